@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using DbAssignSession;
+using System.Data;
+using ZaldeDex.Sessions.Pots;
+
+namespace ZaldeDex.Sessions
+{
+  public class SessionPlayListSources2 : SessionSource
+  {
+    public SessionPlayListSources2()
+    {
+      Initialize();
+    }
+    internal SessionPlayListSources2(DataRow row)
+      : base(row)
+    {
+      Initialize();
+    }
+    /// <summary>
+    /// Both constructors call this, so Files is never null after construction.
+    /// </summary>
+    private void Initialize()
+    {
+      Files = new Dictionary<decimal, IPlaylistFile>();
+    }
+
+    public Dictionary<decimal, IPlaylistFile> Files { get; private set; }
+  }
+}

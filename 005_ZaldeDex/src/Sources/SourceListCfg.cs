@@ -1,0 +1,26 @@
+using System;
+using Wrapper;
+
+namespace ZaldeDex.Sources
+{
+    /// <summary>
+    /// Saved selection. An id of -1 together with SourceType.None means nothing is selected.
+    /// </summary>
+    public class SourceListCfg : DbCustomItem
+    {
+        #region member variables
+        public decimal m_SelectedSourceId;
+        public SourceType m_SelectedSourceType;
+        public string m_SelectedSubType;
+        #endregion
+
+        #region constructors
+        public SourceListCfg()
+        {
+            m_SelectedSourceId = -1;
+            m_SelectedSourceType = SourceType.None;
+            m_SelectedSubType = String.Empty;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,16 @@
+namespace ZaldeDex.Speakers
+{
+	/**
+	 * 	An enumeration of the button types.
+	 */
+	public enum ButtonType
+	{
+		/// <summary>
+		/// Values are explicit; keep them fixed wherever they are stored or compared as integers.
+		/// </summary>
+		NetSpeaker = 0,
+		AxisWizard = 1,
+		AxisSimpleWizard = 2,
+		ThirdParty = 3
+	}
+}
