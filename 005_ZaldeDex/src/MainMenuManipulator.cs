@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Telerik.Windows.Controls;
 using System.Windows.Forms;
 
 using Wrapper;
@@ -8,6 +7,7 @@ using Wrapper;
 using System.Xml.Serialization;
 using CommonUtils;
 using CommonUtils.Navigator;
+using CommonAppAPI;
 
 namespace ZaldeDex
 {

@@ -27,9 +27,7 @@ namespace Wrapper
 		{
 			m_Type = Type;
 			m_Text = Text;
-			// This assigns the parameter, not the node's Text property, so the node label is not
-			// set here.
-			Text = Type + Text;
+			this.Text = Type + Text;
             
 
 			m_ForeBrush = Brushes.Black;

@@ -253,9 +253,9 @@ namespace Wrapper
 					else
 						first = true;
 
-					def_sb.Append(t.m_DbColumn.ColumnName);
+					def_sb.Append(t.m_DbColumn.Name);
 					def_sb.Append("=");
-					DbBasicType.AppendSelect(def_sb, row[t.m_DbColumn.m_DbType.m_StartIndex]);
+					DbBasicType.AppendSelect(def_sb, row[t.m_StartIndex]);
 				}
 
 				if (bin)
@@ -307,7 +307,7 @@ namespace Wrapper
 			m_NeedLoad = false;
 			foreach (DbBasicType t in table.m_Types)
 			{
-				DbDataColumn col = (DbDataColumn)t.m_DbColumn;
+				DbColumn col = t.m_DbColumn;
 				t.m_TmpFlag = col.PrimaryKey || col.TimeCond;
 			}
 
@@ -349,7 +349,7 @@ namespace Wrapper
 			foreach (DbBasicType t in table.m_Types)
 			{
 				t.m_TmpFlag = false;
-				DbDataColumn col = (DbDataColumn)t.m_DbColumn;
+				DbColumn col = t.m_DbColumn;
                 if (!col.PrimaryKey && t.m_StartIndex >= 0)
                 {
 					if (orig)
@@ -394,7 +394,7 @@ namespace Wrapper
 			foreach (DbBasicType t in table.m_Types)
 			{
 				t.m_TmpFlag = false;
-				DbDataColumn col = (DbDataColumn)t.m_DbColumn;
+				DbColumn col = t.m_DbColumn;
                 if (!col.PrimaryKey)
                 {
 					for (int q = t.m_StartIndex; q < t.m_EndIndex; q++)
@@ -422,7 +422,7 @@ namespace Wrapper
 
 			foreach (DbBasicType t in table.m_Types)
 			{
-				DbDataColumn col = (DbDataColumn)t.m_DbColumn;
+				DbColumn col = t.m_DbColumn;
 				t.m_TmpFlag = col.PrimaryKey || col.TimeCond;
 			}
 
@@ -437,7 +437,7 @@ namespace Wrapper
 					m_NeedLoad = true;
 					continue;
 				}
-				DbDataColumn col = (DbDataColumn)t.m_DbColumn;
+				DbColumn col = t.m_DbColumn;
 				if (col.PrimaryKey || col.TimeCond)
 					continue;
 				skip = true;
@@ -471,7 +471,7 @@ namespace Wrapper
 				if (t.m_TmpFlag)
 				{
 					m_Ids[count] = index;
-					m_Orders[count] = ((DbDataColumn)t.m_DbColumn).Order;
+					m_Orders[count] = t.m_DbColumn.Order;
 					count++;
 				}
 				index++;

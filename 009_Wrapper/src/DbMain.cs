@@ -11,6 +11,7 @@ using System.Data;
 using CommonUtils;
 using TracePrintGenerated;
 using CommonUtils.Misc;
+using CommonUtils.Proxies;
 
 
 namespace Wrapper

@@ -403,16 +403,26 @@ namespace Wrapper
             {
                 dbCustomItemType = typeof(DbCustomItem);
                 multiselectExpansionItemType = typeof(CommonUtils.MultiselectTreeView.ExpansionItem);
-                // GetTypes throws ReflectionTypeLoadException if any type in the assembly fails to
-                // load.
-                foreach (Type type in asm.GetTypes())
+                // Types that fail to load (WPF types where WPF is missing, as under Mono) are
+                // skipped; the others are still scanned.
+                Type[] types;
+                try { types = asm.GetTypes(); }
+                catch (ReflectionTypeLoadException ex) { types = ex.Types; }
+                foreach (Type type in types)
                 {
-                    if ((!type.IsAbstract) && (!type.IsInterface))
+                    try
                     {
-                        if ((dbCustomItemType.IsAssignableFrom(type)) || (multiselectExpansionItemType.IsAssignableFrom(type)))
+                        if (type != null && (!type.IsAbstract) && (!type.IsInterface))
                         {
-                            result.Add(type);
+                            if ((dbCustomItemType.IsAssignableFrom(type)) || (multiselectExpansionItemType.IsAssignableFrom(type)))
+                            {
+                                result.Add(type);
+                            }
                         }
+                    }
+                    catch (TypeLoadException)
+                    {
+                        // its base class cannot be loaded here
                     }
                 }
             }

@@ -1227,7 +1227,7 @@ namespace Wrapper
                 {
                     // When the main application has gone idle, the running script is dropped, and
                     // cleanup and hiding happen here instead of at the normal end.
-                    if (WrapperMain.Mode == WrapperModeType.Idle)
+                    if (WrapperMain.Mode == DbMode.Uninitialized)
                     {
                         DbMain.XMLCleanup();
                         if (DbXmlExecutor.m_NoControlsHide)

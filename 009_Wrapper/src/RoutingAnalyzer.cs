@@ -539,7 +539,10 @@ namespace Wrapper
                         k = k == destStp.Length ? k - 1 : k;
 
                         r += string.Format(" -> CR:{0}", Owner.m_Tm.PrintNum(destStp[k].GetValue().Value, "0x{0:x}"));
-                        destStp[k].SetValue(destStp[k].GetValue(), false);
+                        // SetValue takes the value array only; "false" meant: not marked as modified.
+                        bool modified = destStp[k].Modified;
+                        destStp[k].SetValue(new object[] { destStp[k].GetValue() });
+                        destStp[k].Modified = modified;
                     }
                 }
                 ids.Add(ccr.Id);

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using CommonUtils;
-using SQLiteDatabase;
 
 namespace Wrapper
 {

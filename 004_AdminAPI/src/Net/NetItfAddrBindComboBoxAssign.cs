@@ -41,7 +41,7 @@ namespace AdminAPI.Net
       m_Accessor = new DbAccessor(view);
       // A value of -1 means the caller passed no address parameter, so one is created here.
       if (addresses == -1)
-        addresses = view.AddNeededPar(NetItfAddrPar.Create(view));
+        addresses = view.AddNeededPar(NetItfAddrPar.Create(view, NetItfAddrParFlags.None));
       // The -1 entry is the default, and it is selected whenever no binding matches.
       base.AddConstFiller(decimal.MinusOne, "COMMON_DEFAULT", true);
       base.AddParFiller(addresses, "AddrId", "Name");

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using ZaldeDex.Constants.SCHED_TASKS;
+using static ZaldeDex.Constants.SCHED_TASKS;
 using CommonUtils;
 using Wrapper;
 

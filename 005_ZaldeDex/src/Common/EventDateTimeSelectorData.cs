@@ -1,7 +1,7 @@
 using System;
 using ZaldeDex.Entities;
 using System.ComponentModel;
-using ZaldeDex.Constants.SCHED_TASKS;
+using static ZaldeDex.Constants.SCHED_TASKS;
 using System.Collections.ObjectModel;
 using Wrapper;
 using CommonUtils;
@@ -35,11 +35,11 @@ namespace ZaldeDex.Common
             OrdinalWeeks = new ObservableCollection<LocalizedItem>();
             // Adding order is display order. Value is the enum name from ToString, so selection is
             // matched by string, not by enum value.
-            AddOrdinalWeek(Ordinal.OrdinalType.NR_1ST, "SCHED_1ST");
-            AddOrdinalWeek(Ordinal.OrdinalType.NR_2ND, "SCHED_2ND");
-            AddOrdinalWeek(Ordinal.OrdinalType.NR_3RD, "SCHED_3RD");
-            AddOrdinalWeek(Ordinal.OrdinalType.NR_4TH, "SCHED_4TH");
-            AddOrdinalWeek(Ordinal.OrdinalType.LAST, "SCHED_LAST");
+            AddOrdinalWeek(Constants.SCHED_TASKS.Ordinal.OrdinalType.NR_1ST, "SCHED_1ST");
+            AddOrdinalWeek(Constants.SCHED_TASKS.Ordinal.OrdinalType.NR_2ND, "SCHED_2ND");
+            AddOrdinalWeek(Constants.SCHED_TASKS.Ordinal.OrdinalType.NR_3RD, "SCHED_3RD");
+            AddOrdinalWeek(Constants.SCHED_TASKS.Ordinal.OrdinalType.NR_4TH, "SCHED_4TH");
+            AddOrdinalWeek(Constants.SCHED_TASKS.Ordinal.OrdinalType.LAST, "SCHED_LAST");
         }
         
         private void AddOrdinalWeek(Ordinal.OrdinalType week, string localizationKey)
@@ -341,7 +341,7 @@ namespace ZaldeDex.Common
             get
             {
                 if (m_entity == null)
-                    return Ordinal.OrdinalType.NR_1ST;
+                    return Constants.SCHED_TASKS.Ordinal.OrdinalType.NR_1ST;
 
                 return m_entity.Ordinal;
             }

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using ZaldeDex.Constants.SCHED_TASKS;
+using static ZaldeDex.Constants.SCHED_TASKS;
 
 namespace ZaldeDex.Common
 {

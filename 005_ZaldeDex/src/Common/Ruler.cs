@@ -145,7 +145,7 @@ namespace ZaldeDex.Common
 					viewFormat = value;
 					switch (viewFormat)
 					{
-						case ViewFormat.Decimal : 
+						case ViewFormat.DecimalNumber : 
 							RefreshRulerGfx = RefreshRulerGfx_decimal;	
 							break;
 						case ViewFormat.DateTime :

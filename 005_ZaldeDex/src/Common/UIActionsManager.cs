@@ -175,7 +175,7 @@ namespace ZaldeDex.Common
         /// Looks up by the runtime type of target, falling back to base classes. A null target
         /// throws here. An unmapped type gets an empty map registered, so IsEmpty becomes false.
         /// </summary>
-        public bool InvokeAction(int code, object target, UIActionDelegateArgs arg)
+        public bool InvokeAction(int code, object target, UIActionDelegateArgs arg = null)
         {
             return GetMapping(target.GetType()).InvokeAction(code, target, arg);
         }

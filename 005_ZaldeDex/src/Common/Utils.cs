@@ -251,7 +251,7 @@ namespace ZaldeDex.Common
             return true;
         }
 
-        public static bool NameExists(string name, string tableName, string columnName, string filter)
+        public static bool NameExists(string name, string tableName, string columnName, string filter = null)
         {
             DbDataTable table = DbMain.GetTable(tableName);
             return NameExists(name, table, columnName, filter);

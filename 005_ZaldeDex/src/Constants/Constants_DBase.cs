@@ -449,7 +449,7 @@ namespace ZaldeDex.Constants
 
 
         // capture status - 2015-03-17 
-        // it can be following values: ONLINE, IDLE
+        // it can be following values: ONLINE, IDLE, SPEAKER_RECEPTION
         public class CaptState
         {
             public static readonly string ColumnName = typeof(CaptState).Name;
@@ -463,9 +463,11 @@ namespace ZaldeDex.Constants
                 /// </summary>
                 Online = 0,
                 Idle = 1,
+                Speaker_Reception = 2,
             }
             public const string ONLINE = "ONLINE";
             public const string IDLE = "IDLE";
+            public const string SPEAKER_RECEPTION = "SPEAKER_RECEPTION";
         }
 
         // extends TABLE ELLELIX_SRVT_SPEAKERS_INFO

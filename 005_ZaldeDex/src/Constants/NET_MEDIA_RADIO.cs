@@ -10,7 +10,7 @@ namespace ZaldeDex.Constants
   {
     private NET_MEDIA_RADIO() { }
 
-    public static readonly string TableName = typeof(NET_MEDIA_RADIO).Name;
+    public static readonly string TableName = MEDIA_NET_SOURCE.TableName; // the radio sources table is MEDIA_NET_SOURCE
 
     public class Id
     {

@@ -240,7 +240,7 @@ namespace ZaldeDex.Sites
                     var devSources = acc.GetTable("ELLELIX_AXIS_DEV_SOURCES");
                     var propSources = acc.GetTable("ELLELIX_AXIS_PROP_SOURCES");
                     var props = acc.GetTable("ELLELIX_AXIS_PROPS");
-                    var devDests = acc.GetTable("ELLELIX_DEV_DESTS");
+                    var devDests = acc.GetTable("ELLELIX_AXIS_DEV_DESTS");
 
                     DbXmlArray sourceIds = new DbXmlArray();
                     DbXmlArray sourceSelectIds = new DbXmlArray();

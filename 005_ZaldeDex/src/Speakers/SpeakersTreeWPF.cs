@@ -51,16 +51,16 @@ namespace ZaldeDex.Speakers
         {
             base.Init();
 
-            int speakerServicesIndex = AddNeededPar(ELLELIX_SRVT_SPEAKERS.TABLE_NAME); // Територија: Звучници, кой слушае
-            int speakerServicesInfoIndex = AddNeededPar(ELLELIX_SRVT_SPEAKERS_INFO.TABLE_NAME); // Територија: Звучници, кой слушае - информация (Online...)
+            int speakerServicesIndex = AddNeededPar(ELLELIX_SRVT_SPEAKERS.TableName); // Територија: Звучници, кой слушае
+            int speakerServicesInfoIndex = AddNeededPar(ELLELIX_SRVT_SPEAKERS_INFO.TableName); // Територија: Звучници, кой слушае - информация (Online...)
             // Only groups of the speaker type are loaded.
-            int groupServicesIndex = AddNeededPar(ELLELIX_SRVT_GROUPS.TABLE_NAME, "", "", 
+            int groupServicesIndex = AddNeededPar(ELLELIX_SRVT_GROUPS.TableName, "", "", 
                 String.Format("{0}='{1}'", ELLELIX_SRVT_GROUPS.Type.ColumnName, TracePrintGenerated.ELLELIX_SRV_E_GROUP_TYPE.ELLELIX_SRV_E_GROUP_TYPE_SPEAKER)); 
-            int groupServicesRecsIndex = AddNeededPar(ELLELIX_SRVT_GROUPS_RECS.TABLE_NAME); 
-            int speakerDestsIndex = AddNeededPar(ELLELIX_SRVT_COMMON_DSTS.TABLE_NAME);
+            int groupServicesRecsIndex = AddNeededPar(ELLELIX_SRVT_GROUPS_RECS.TableName); 
+            int speakerDestsIndex = AddNeededPar(ELLELIX_SRVT_COMMON_DSTS.TableName);
 
-            int infoHttpDestsIndex = AddNeededPar(ELLELIX_SRVT_HTTP_DESTS.TABLE_NAME);
-            int infoSpeakersDestsInfoIndex = AddNeededPar(ELLELIX_SRVT_COMMON_DSTS_INFO.TABLE_NAME); // Територија: Dst, кой слушае - информация (Online...)
+            int infoHttpDestsIndex = AddNeededPar(ELLELIX_SRVT_HTTP_DESTS.TableName);
+            int infoSpeakersDestsInfoIndex = AddNeededPar(ELLELIX_SRVT_COMMON_DSTS_INFO.TableName); // Територија: Dst, кой слушае - информация (Online...)
             m_source = new SpeakersTreeSource(this);
             // The indexes go in by position, so their order must match SpeakersTreeSource.Init.
             m_source.Init(this, speakerServicesIndex, speakerServicesInfoIndex, groupServicesIndex, groupServicesRecsIndex,
@@ -69,7 +69,7 @@ namespace ZaldeDex.Speakers
 
             // Filtered by SessionId against Par(SessionId), so only destinations of that session
             // are loaded.
-            int sessionDestinationsIndex = AddNeededPar(ELLELIX_SEST_SESSIONS_DESTS.TABLE_NAME, "", "", String.Format("{0}=Par({1})", ELLELIX_SEST_SESSIONS_DESTS.SessionId.ColumnName, ELLELIX_SEST_SESSIONS.SessionId.ColumnName)); // Територија: Сессия, информация за получателях 
+            int sessionDestinationsIndex = AddNeededPar(ELLELIX_SEST_SESSIONS_DESTS.TableName, "", "", String.Format("{0}=Par({1})", ELLELIX_SEST_SESSIONS_DESTS.SessionId.ColumnName, ELLELIX_SEST_SESSIONS.SessionId.ColumnName)); // Територија: Сессия, информация за получателях 
             m_destinationsSource = new SessionDestinationsSource(this, rtvSpeakers);
             m_destinationsSource.Init(sessionDestinationsIndex);
             AddSource(m_destinationsSource);

@@ -1,6 +1,6 @@
 namespace ZaldeDex.Zones {
   using ZaldeDex.Entities;
-  using ZaldeDex.Constants.ELLELIX_SRVT_GROUPS_RECS;
+  using static ZaldeDex.Constants.ELLELIX_SRVT_GROUPS_RECS;
 
   /// <summary>
   /// Zone relation representation

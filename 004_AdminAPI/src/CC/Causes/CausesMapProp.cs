@@ -6,6 +6,7 @@ namespace AdminAPI.CC.Causes
     using System.Drawing;
     using System.Windows.Forms;
     using Wrapper;
+    using CommonUtils;
 
     /// <summary>
     /// Edits one cause map and its ordered item rows. Row order comes from the I_Priority values,

@@ -122,8 +122,8 @@ namespace AdminAPI.CC.Common
                 // and plain letters match.
                 if (m_LocalChars == false)
                 {
-                    strCtrlText = Utils.RemoveDiacritics(strCtrlText.ToString());
-                    strText = Utils.RemoveDiacritics(text);
+                    strCtrlText = CommonUtils.Utils.RemoveDiacritics(strCtrlText.ToString());
+                    strText = CommonUtils.Utils.RemoveDiacritics(text);
                 }
 
                 if ((m_WholeWord == true && m_CaseSensitive == false
@@ -154,8 +154,8 @@ namespace AdminAPI.CC.Common
 
                 if (m_LocalChars == false)
                 {
-                    strCtrlText = Utils.RemoveDiacritics(strCtrlText.ToString());
-                    strText = Utils.RemoveDiacritics(text);
+                    strCtrlText = CommonUtils.Utils.RemoveDiacritics(strCtrlText.ToString());
+                    strText = CommonUtils.Utils.RemoveDiacritics(text);
                 }
 
                 if ((m_WholeWord == true && m_CaseSensitive == false

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Wrapper;
-using Wrapper.Database.XmlExecutor;
 using CommonUtils;
 using AdminAPI;
 

@@ -133,7 +133,7 @@ namespace AdminAPI.CC.Ports
             m_PortTypes = AddNeededPar("CCT_PORT_TYPES", "", "Id,Name,PropertiesId", null, "Name");
             if (m_Parameter == null)
             {
-                m_Ports = AddNeededPar(new ParPorts(this));
+                m_Ports = AddNeededPar(new ParPorts(this, true, false, true, false, null));
                 // With no parameter, the tree shows every port whose stack is not Cornet.
                 m_Tree = new AssignPortTree(this, m_GotoParameter, treeView1,
                                 m_Ports, m_PortTypes,

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Wrapper;
-using Wrapper.Database.XmlExecutor;
 
 
 namespace AdminAPI.CC.Xml

@@ -1,6 +1,7 @@
 using System;
-using GARDARIA.SST.Wrapper;
-using GARDARIA.SST.CommonUtils;
+using Wrapper;
+using CommonUtils;
+using AdminAPI.CC.Wizards;
 
 namespace AdminAPI.Global.Localisation
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using GARDARIA.SST.Wrapper;
-using GARDARIA.SST.CommonUtils;
+using Wrapper;
+using CommonUtils;
 
 namespace AdminAPI.Global.StatusCtrlParams
 {

@@ -39,9 +39,9 @@ namespace ZaldeDex.Sessions.Pots
 
             // The holders are read here, so InitializeHolders must already have created them. Rows
             // are routed by the hash of their table name.
-            m_holders[ZenvoFenTable.ELLELIX_SEST_SESSIONS_SOURCES_hash] = SourcesRowHandler;
-            m_holders[ZenvoFenTable.ELLELIX_SEST_SESSIONS_SOURCES_VOL_hash] = SourcesVolRowHandler;
-            m_holders[ZenvoFenTable.ELLELIX_SEST_SESSIONS_SOURCES_INFO_hash] = SourcesInfoRowHandler;
+            m_holders[NetSpkTable.ELLELIX_SEST_SESSIONS_SOURCES_hash] = SourcesRowHandler;
+            m_holders[NetSpkTable.ELLELIX_SEST_SESSIONS_SOURCES_VOL_hash] = SourcesVolRowHandler;
+            m_holders[NetSpkTable.ELLELIX_SEST_SESSIONS_SOURCES_INFO_hash] = SourcesInfoRowHandler;
         }
 
         protected override void InitializeHolders()
@@ -79,9 +79,9 @@ namespace ZaldeDex.Sessions.Pots
 
             if (Cfg.sessionId == sessionId)
             {
-                if (hash == ZenvoFenTable.ELLELIX_SEST_SESSIONS_SOURCES_hash ||
-                    hash == ZenvoFenTable.ELLELIX_SEST_SESSIONS_SOURCES_VOL_hash ||
-                    hash == ZenvoFenTable.ELLELIX_SEST_SESSIONS_SOURCES_INFO_hash)
+                if (hash == NetSpkTable.ELLELIX_SEST_SESSIONS_SOURCES_hash ||
+                    hash == NetSpkTable.ELLELIX_SEST_SESSIONS_SOURCES_VOL_hash ||
+                    hash == NetSpkTable.ELLELIX_SEST_SESSIONS_SOURCES_INFO_hash)
                 {
                     return Cfg.sessionSourceId == GetSourceId(row);
                 }

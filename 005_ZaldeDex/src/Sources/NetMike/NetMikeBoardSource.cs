@@ -27,7 +27,7 @@ namespace ZaldeDex.Sources.NetMike
             base.Init();
 
             AddDataView(keysPar, KeysParameter, true,
-                new DbAssignColumn(NetSpeaker.DatabaseModel.Tables.ELLELIX_SRVT_KEYS.pName.ColumnName, NetSpeaker.DatabaseModel.Tables.ELLELIX_SRVT_KEYS.pName.ColumnType));
+                new DbAssignColumn(ZaldeDex.Constants.ELLELIX_SRVT_KEYS.pName.ColumnName, ZaldeDex.Constants.ELLELIX_SRVT_KEYS.pName.ColumnType));
         }
 
         public override void DbDataChanged(SetDataEvent e)
@@ -42,7 +42,7 @@ namespace ZaldeDex.Sources.NetMike
                 decimal mikeId = (decimal)mikeIdValue;
                 Data.NetMikedId = mikeId;
 
-                List<ELLELIX_SRVT_KEYS_Entity> netMikeKeys = DatabaseManager.Instance.CreateEntities<ELLELIX_SRVT_KEYS_Entity>(GetDataView(KeysParameter));
+                List<ELLELIX_SRVT_KEYS_Entity> netMikeKeys = AEntity.CreateEntities<ELLELIX_SRVT_KEYS_Entity>(GetDataView(KeysParameter));
 
                 Data.ButtonLabels.Clear();
 
@@ -62,7 +62,7 @@ namespace ZaldeDex.Sources.NetMike
 
             // Only modified key rows are applied; added or deleted rows wait for the next full
             // reload.
-            if (e != null && e.m_Row.Table.TableName == NetSpeaker.DatabaseModel.Tables.ELLELIX_SRVT_KEYS.TableName && e.m_Row.RowState == System.Data.DataRowState.Modified)
+            if (e != null && e.m_Row.Table.TableName == ZaldeDex.Constants.ELLELIX_SRVT_KEYS.TableName && e.m_Row.RowState == System.Data.DataRowState.Modified)
             {
                 ELLELIX_SRVT_KEYS_Entity labelKey = new ELLELIX_SRVT_KEYS_Entity(e.m_Row);
                 // Matched by primary key; if no label matches, the board stays unchanged.

@@ -1,18 +1,4 @@
 #region Imported Types
-using ZaldeDex.Constants.ELLELIX_DEST_PLAYER_INFO.Flags;
-using ZaldeDex.Constants.ELLELIX_SEST_PLAY_LISTS;
-using ZaldeDex.Constants.ELLELIX_SRVT_COMMON_DSTS;
-using ZaldeDex.Constants.ELLELIX_SRVT_COMMON_DSTS.Flags;
-using ZaldeDex.Constants.ELLELIX_SRVT_E_GROUP.Type;
-using ZaldeDex.Constants.ELLELIX_SRVT_GROUPS;
-using ZaldeDex.Constants.ELLELIX_SRVT_GROUPS_RECS;
-using ZaldeDex.Constants.ELLELIX_SRVT_GROUPS_RECS.Type;
-using ZaldeDex.Constants.ELLELIX_SRVT_KEYS;
-using ZaldeDex.Constants.ELLELIX_SRVT_KEYS.Flags;
-using ZaldeDex.Constants.ELLELIX_SRVT_MIKES;
-using ZaldeDex.Constants.ELLELIX_SRVT_MIKES.Flags;
-using ZaldeDex.Constants.ELLELIX_SRVT_SPEAKERS;
-using ZaldeDex.Constants.ELLELIX_SRVT_SPEAKERS.Flags;
 using ZaldeDex.Entities;
 using ZaldeDex.Statistic;
 using ZaldeDex.Zones;
@@ -23,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using TracePrintGenerated;
 using Wrapper;
-using ZaldeDex.Constants.ELLELIX_SES_SESSION_DESTS;
 using ELLELIX_SRVT_GROUPS_RECS_Type = ZaldeDex.Constants.ELLELIX_SRVT_GROUPS_RECS.Type;
 #endregion
 
