@@ -1329,8 +1329,9 @@ namespace Wrapper
       }
 
 
-      public static bool CheckSaved (bool showSavePrompt, bool showDialogProgress, WrapperBoolDel saveDone)
+      public static bool CheckSaved (bool showSavePrompt = true, bool showDialogProgress = true, WrapperBoolDel done = null)
       {
+         WrapperBoolDel saveDone = done;
          // With saving disabled, the check reports success so callers that close or switch never
          // stay blocked.
          if (!m_SaveEnabled)

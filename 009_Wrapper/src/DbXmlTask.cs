@@ -1661,6 +1661,14 @@ namespace Wrapper
             return GetVar(name, strict, false);
         }
 
+        /// <summary>
+        /// Value of a variable, null when it does not exist.
+        /// </summary>
+        public Object GetVar(String name)
+        {
+            return GetVar(name, false);
+        }
+
         public void RemoveVar(String name)
         {
             m_Vars.Remove(name);

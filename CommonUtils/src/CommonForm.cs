@@ -9,6 +9,8 @@ namespace CommonUtils
     /// <summary>
     /// The application's main window, either a WinForms Form or a WPF Window, seen through one
     /// interface: placement, state, enabling, focus and use as a dialog owner.
+    /// Every use of WPF is in its own Wpf* method, run only for a WPF window, and m_Window is an
+    /// object: so the WinForms side also works where WPF is missing (Mono).
     /// </summary>
     public class CommonForm : System.Windows.Forms.IWin32Window
     {
@@ -20,7 +22,8 @@ namespace CommonUtils
         }
 
         public Form m_Form;
-        public Window m_Window;
+        /// <summary>The WPF Window, when the main window is one.</summary>
+        public object m_Window;
 
         public CommonForm(Form form)
         {
@@ -34,7 +37,7 @@ namespace CommonUtils
 
         public IntPtr Handle
         {
-            get { return m_Form != null ? m_Form.Handle : new WindowInteropHelper(m_Window).Handle; }
+            get { return m_Form != null ? m_Form.Handle : WpfHandle(); }
         }
 
         public System.Drawing.Point Location
@@ -45,7 +48,7 @@ namespace CommonUtils
                 {
                     return m_Form.Location;
                 }
-                return new System.Drawing.Point((int)m_Window.Left, (int)m_Window.Top);
+                return WpfLocation();
             }
             set
             {
@@ -55,8 +58,7 @@ namespace CommonUtils
                 }
                 else
                 {
-                    m_Window.Left = value.X;
-                    m_Window.Top = value.Y;
+                    SetWpfLocation(value);
                 }
             }
         }
@@ -69,7 +71,7 @@ namespace CommonUtils
                 {
                     return m_Form.Size;
                 }
-                return new System.Drawing.Size((int)m_Window.Width, (int)m_Window.Height);
+                return WpfSize();
             }
             set
             {
@@ -79,8 +81,7 @@ namespace CommonUtils
                 }
                 else
                 {
-                    m_Window.Width = value.Width;
-                    m_Window.Height = value.Height;
+                    SetWpfSize(value);
                 }
             }
         }
@@ -93,12 +94,7 @@ namespace CommonUtils
                 {
                     return m_Form.StartPosition;
                 }
-                switch (m_Window.WindowStartupLocation)
-                {
-                    case WindowStartupLocation.CenterScreen: return FormStartPosition.CenterScreen;
-                    case WindowStartupLocation.CenterOwner: return FormStartPosition.CenterParent;
-                    default: return FormStartPosition.Manual;
-                }
+                return WpfStartPosition();
             }
             set
             {
@@ -107,12 +103,7 @@ namespace CommonUtils
                     m_Form.StartPosition = value;
                     return;
                 }
-                switch (value)
-                {
-                    case FormStartPosition.CenterScreen: m_Window.WindowStartupLocation = WindowStartupLocation.CenterScreen; break;
-                    case FormStartPosition.CenterParent: m_Window.WindowStartupLocation = WindowStartupLocation.CenterOwner; break;
-                    default: m_Window.WindowStartupLocation = WindowStartupLocation.Manual; break;
-                }
+                SetWpfStartPosition(value);
             }
         }
 
@@ -125,8 +116,7 @@ namespace CommonUtils
                     return m_Form.WindowState == FormWindowState.Maximized ? WindowStateEnum.Maximized :
                            m_Form.WindowState == FormWindowState.Minimized ? WindowStateEnum.Minimized : WindowStateEnum.Normal;
                 }
-                return m_Window.WindowState == System.Windows.WindowState.Maximized ? WindowStateEnum.Maximized :
-                       m_Window.WindowState == System.Windows.WindowState.Minimized ? WindowStateEnum.Minimized : WindowStateEnum.Normal;
+                return WpfWindowState();
             }
             set
             {
@@ -137,15 +127,14 @@ namespace CommonUtils
                 }
                 else
                 {
-                    m_Window.WindowState = value == WindowStateEnum.Maximized ? System.Windows.WindowState.Maximized :
-                                           value == WindowStateEnum.Minimized ? System.Windows.WindowState.Minimized : System.Windows.WindowState.Normal;
+                    SetWpfWindowState(value);
                 }
             }
         }
 
         public bool Enabled
         {
-            get { return m_Form != null ? m_Form.Enabled : m_Window.IsEnabled; }
+            get { return m_Form != null ? m_Form.Enabled : WpfEnabled(); }
             set
             {
                 if (m_Form != null)
@@ -154,7 +143,7 @@ namespace CommonUtils
                 }
                 else
                 {
-                    m_Window.IsEnabled = value;
+                    SetWpfEnabled(value);
                 }
             }
         }
@@ -167,8 +156,91 @@ namespace CommonUtils
             }
             else
             {
-                m_Window.Activate();
+                WpfFocus();
             }
         }
+
+        #region WPF window
+
+        private Window Wpf
+        {
+            get { return (Window)m_Window; }
+        }
+
+        private IntPtr WpfHandle()
+        {
+            return new WindowInteropHelper(Wpf).Handle;
+        }
+
+        private System.Drawing.Point WpfLocation()
+        {
+            return new System.Drawing.Point((int)Wpf.Left, (int)Wpf.Top);
+        }
+
+        private void SetWpfLocation(System.Drawing.Point value)
+        {
+            Wpf.Left = value.X;
+            Wpf.Top = value.Y;
+        }
+
+        private System.Drawing.Size WpfSize()
+        {
+            return new System.Drawing.Size((int)Wpf.Width, (int)Wpf.Height);
+        }
+
+        private void SetWpfSize(System.Drawing.Size value)
+        {
+            Wpf.Width = value.Width;
+            Wpf.Height = value.Height;
+        }
+
+        private FormStartPosition WpfStartPosition()
+        {
+            switch (Wpf.WindowStartupLocation)
+            {
+                case WindowStartupLocation.CenterScreen: return FormStartPosition.CenterScreen;
+                case WindowStartupLocation.CenterOwner: return FormStartPosition.CenterParent;
+                default: return FormStartPosition.Manual;
+            }
+        }
+
+        private void SetWpfStartPosition(FormStartPosition value)
+        {
+            switch (value)
+            {
+                case FormStartPosition.CenterScreen: Wpf.WindowStartupLocation = WindowStartupLocation.CenterScreen; break;
+                case FormStartPosition.CenterParent: Wpf.WindowStartupLocation = WindowStartupLocation.CenterOwner; break;
+                default: Wpf.WindowStartupLocation = WindowStartupLocation.Manual; break;
+            }
+        }
+
+        private WindowStateEnum WpfWindowState()
+        {
+            return Wpf.WindowState == System.Windows.WindowState.Maximized ? WindowStateEnum.Maximized :
+                   Wpf.WindowState == System.Windows.WindowState.Minimized ? WindowStateEnum.Minimized : WindowStateEnum.Normal;
+        }
+
+        private void SetWpfWindowState(WindowStateEnum value)
+        {
+            Wpf.WindowState = value == WindowStateEnum.Maximized ? System.Windows.WindowState.Maximized :
+                              value == WindowStateEnum.Minimized ? System.Windows.WindowState.Minimized : System.Windows.WindowState.Normal;
+        }
+
+        private bool WpfEnabled()
+        {
+            return Wpf.IsEnabled;
+        }
+
+        private void SetWpfEnabled(bool value)
+        {
+            Wpf.IsEnabled = value;
+        }
+
+        private void WpfFocus()
+        {
+            Wpf.Activate();
+        }
+
+        #endregion
     }
 }

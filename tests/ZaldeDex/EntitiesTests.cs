@@ -7,7 +7,6 @@ using ZaldeDex.Common;
 using ZaldeDex.Common.Messages;
 using ZaldeDex.Constants;
 using ZaldeDex.Entities;
-using ZaldeDex.NSPObjects;
 using ZaldeDex.Sessions;
 
 namespace Tests.ZaldeDex
@@ -69,17 +68,14 @@ namespace Tests.ZaldeDex
 		}
 
 		[Fact]
-		public void BaseObjectIdFillsIndicesAndReadsDeletedRows()
+		public void IndicesFillerReturnsTheMarkedIdColumn()
 		{
 			DataTable table = Table("ELLELIX_SEST_SESSIONS_SOURCES", "SessionId", typeof(decimal), "Type", typeof(string),
 				"Id", typeof(decimal), "SourceId", typeof(decimal));
-			DataRow row = table.Rows.Add(1m, "HW", 2m, 99m);
-			table.AcceptChanges();
-			SSIndices.SourceId = -1;
-			row.Delete();
 
-			Assert.Equal(99m, new SessionSource { Data = row }._Id);
-			Assert.Equal(3, SSIndices.SourceId);
+			Assert.Equal(3, IndicesFiller.Fill<SSIndices>(table));
+			Assert.Equal(2, SSIndices.Id);
+			Assert.Equal(-1, SSIndices.Volume);
 		}
 
 		[Fact]

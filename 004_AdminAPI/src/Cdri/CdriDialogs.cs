@@ -246,15 +246,6 @@ namespace AdminAPI.Cdri
 		}
 	}
 
-	/// <summary>Layout of CdriFileView kept in the user preferences (Admin.xml).</summary>
-	public class CdriFileViewPref
-	{
-		public View m_View = View.Details;
-		public int m_NameWidth = 240;
-		public int m_SizeWidth = 80;
-		public int m_DateWidth = 130;
-	}
-
 	/// <summary>
 	/// Lists a directory of a PBX storage. Double click enters a directory (".." goes up); the
 	/// context menu raises FileAdd (upload into the directory) and FileSave (download the file).
@@ -341,7 +332,7 @@ namespace AdminAPI.Cdri
 				}
 				foreach (CdriStorageInfo info in e.Result.CdriStorageInfoList)
 				{
-					bool dir = info.Type != FS_E_ITEM_TYPE.FS_E_STORAGE_ITEM_FILE;
+					bool dir = info.Type != TracePrintGenerated.FS_E_STORAGE_ITEM_TYPE.FS_E_STORAGE_ITEM_FILE;
 					if (dir && !m_EnableDirs)
 					{
 						continue;

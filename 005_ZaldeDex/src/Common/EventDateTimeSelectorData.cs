@@ -1,7 +1,8 @@
 using System;
 using ZaldeDex.Entities;
 using System.ComponentModel;
-using static ZaldeDex.Constants.SCHED_TASKS;
+using Sched = ZaldeDex.Constants.SCHED_TASKS.Sched;
+using Ordinal = ZaldeDex.Constants.SCHED_TASKS.Ordinal;
 using System.Collections.ObjectModel;
 using Wrapper;
 using CommonUtils;

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using static ZaldeDex.Constants.SCHED_TASKS;
+using Sched = ZaldeDex.Constants.SCHED_TASKS.Sched;
 
 namespace ZaldeDex.Common
 {

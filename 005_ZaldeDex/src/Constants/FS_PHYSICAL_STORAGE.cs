@@ -29,7 +29,7 @@ namespace ZaldeDex.Constants
       };
 
       public static readonly string ColumnName = typeof(FS_PHYSICAL_STORAGE.Key_Type).Name;
-      public static readonly Type ColumnType = typeof(decimal);
+      public static readonly Type ColumnType = typeof(string);
     }
 
     public class Key_Location

@@ -73,7 +73,7 @@ namespace ZaldeDex.Scheduler
                 {
                     // A one-off run has no start time to edit, so the picker and its label are
                     // hidden.
-                    bool enabled = schedItem != SchedHow.SCHED_ONCE;
+                    bool enabled = schedItem != SchedHow.ONCE;
                     SetTimeControls(enabled);
 
                     ProvidedUpdateBegin();

@@ -6,6 +6,7 @@ namespace ZaldeDex.Scheduler
 
     using ZaldeDex.Sources;
     using ZaldeDex.Sessions;
+    using Wrapper;
 
     public partial class SchedulerActionProp : NetSpkBasicView
     {

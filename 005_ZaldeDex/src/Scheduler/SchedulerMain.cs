@@ -14,6 +14,7 @@ using ZaldeDex.UI;
 using ZaldeDex.UI.Scheduler.Views;
 using ZaldeDex.Views;
 using NetSpkUtils;
+using Wrapper;
 
 namespace ZaldeDex.Scheduler
 {

@@ -1,7 +1,6 @@
 namespace ZaldeDex.SchedulerWPF {
     using System.Windows;
     using CMnC = CommonUtils.National;
-    using MIC =  CommonUtils.MessageIconClass;
     using ZaldeDex;
     using Wrapper;
     using Wrapper.Print;

@@ -5,7 +5,6 @@ namespace ZaldeDex.SchedulerWPF {
     using ZaldeDex;
     using ZaldeDex.Configuration;
     using Wrapper;
-    using DbParameterClass = Wrapper.PerParameterClass;
     using Con = ZaldeDex.Constants.ELLELIX_SEST_SESSIONS;
     using Entity = ZaldeDex.Entities.ELLELIX_SEST_SESSIONS_Entity;
     using ZaldeDex.ConfigurationWPF;

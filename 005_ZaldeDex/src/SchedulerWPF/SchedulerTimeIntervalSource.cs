@@ -5,7 +5,6 @@ namespace ZaldeDex.SchedulerWPF {
     using Con = ZaldeDex.Constants.DB_TIME_INTERVALS;
     using Entity = ZaldeDex.Entities.DB_TIME_INTERVALS_Entity;
     using Wrapper;
-    using DbParameterClass = Wrapper.PerParameterClass;
     using ZaldeDex.Entities;
     using System.Windows;
     using CommonUtils.UI;

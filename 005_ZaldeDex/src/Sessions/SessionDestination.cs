@@ -1,6 +1,7 @@
 using System;
 using CommonUtils;
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 
 namespace ZaldeDex.Sessions
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DbAssignSession;
+using static ZaldeDex.Sessions.DbAssignSession;
 using System.Data;
 using ZaldeDex.Sessions.Pots;
 

@@ -34,7 +34,11 @@ namespace ZaldeDex.Sessions
         }
 
         [Flags]
-        public enum ExpandType { None = 0, Standard = 1, WindowShade = 2, Extended = 4 }
+        /// <summary>
+        /// StandBy / StandByExpanded are the states a saved session layout restores: the pot
+        /// standard or extended.
+        /// </summary>
+        public enum ExpandType { None = 0, Standard = 1, WindowShade = 2, Extended = 4, StandBy = Standard, StandByExpanded = Extended }
 
         private ExpandType m_expandStateOld;
         private ExpandType m_expandState;

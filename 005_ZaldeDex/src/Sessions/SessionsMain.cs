@@ -1,4 +1,5 @@
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using ZaldeDex.Sessions;
 using ZaldeDex.Sessions.Pots;
 using System;

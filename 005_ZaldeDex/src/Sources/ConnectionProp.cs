@@ -436,7 +436,7 @@ namespace ZaldeDex.Sources
 
         public string TranslateChannels(ConnectionProp.Channels channel)
         {
-	        return Wrapper.National.GetText("CONN_CHANNELS_" + channel.ToString());
+	        return National.GetText("CONN_CHANNELS_" + channel.ToString());
         }
 
 	    /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static ZaldeDex.Sessions.DbAssignSession;
 
 namespace ZaldeDex.Sources
 {

@@ -53,6 +53,11 @@ namespace ZaldeDex.Sources
         SipMike         = 8192,
         Bridge          = 16384,
         /// <summary>
+        /// Marks a sub-filter of a type (a generated-view tag filter is GenView | Child, the tag
+        /// in its SubType). It is not a kind of source, so ShowAll does not include it.
+        /// </summary>
+        Child           = 32768,
+        /// <summary>
         /// All is uint.MaxValue, with every bit set.
         /// </summary>
         All             = 4294967295

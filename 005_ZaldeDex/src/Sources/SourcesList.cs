@@ -714,7 +714,7 @@ namespace ZaldeDex.Sources
             // The menu opens at once. The session list is read asynchronously, and
             // OnReadSessionsDone fills the combo and sets item availability.
             Accessor.Begin(OnReadSessionsDone);
-            Accessor.ReadColumns(Constants.ELLELIX_SEST_SESSIONS.TableName, Constants.ELLELIX_SEST_SESSIONS.SessionId + "," + Constants.ELLELIX_SEST_SESSIONS.pName);
+            Accessor.ReadColumns(Constants.ELLELIX_SEST_SESSIONS.TableName, Constants.ELLELIX_SEST_SESSIONS.SessionId.ColumnName + "," + Constants.ELLELIX_SEST_SESSIONS.pName.ColumnName);
             Accessor.End();
         }
 
@@ -889,7 +889,7 @@ namespace ZaldeDex.Sources
             decimal sessionId;
             // The session id comes from the parent view. When the parent provides none, the call
             // does nothing.
-            decimal? parId = (decimal?)GetProvidedParFromParent(Constants.ELLELIX_SEST_SESSIONS.SessionId);
+            decimal? parId = (decimal?)GetProvidedParFromParent(Constants.ELLELIX_SEST_SESSIONS.SessionId.ColumnName);
             sessionId = parId ?? -1;
 
             InsertSelectedToSession(sessionId);

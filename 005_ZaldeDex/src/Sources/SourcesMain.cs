@@ -2,6 +2,7 @@ using System;
 using Wrapper;
 using System.Windows.Forms;
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using System.Collections.Generic;
 using ZaldeDex.Sources.FileList;
 using CommonUtils.Components;

@@ -49,11 +49,11 @@ namespace ZaldeDex.Speakers
             // back to ServerMode. Insert throws if the index is past the current item count, so
             // the enum values limit the order these inserts can run in.
             m_ComboBox.Items.Clear();
-            m_ComboBox.Items.Insert((int) ServerMode.ServerPassive,
+            m_ComboBox.Items.Insert((int) ServerMode.Passive,
                                     CommonUtils.National.GetText("SPKS_SCAN_MODE_PASSIVE"));
-            m_ComboBox.Items.Insert((int)ServerMode.ServerActive,
+            m_ComboBox.Items.Insert((int)ServerMode.Active,
                         CommonUtils.National.GetText("SPKS_SCAN_MODE_ACTIVE"));
-            m_ComboBox.Items.Insert((int)ServerMode.ServerSearch,
+            m_ComboBox.Items.Insert((int)ServerMode.Search,
                         CommonUtils.National.GetText("SPKS_SCAN_MODE_SEARCH"));
 
             HookEvents();
@@ -96,9 +96,9 @@ namespace ZaldeDex.Speakers
             // Passive sets both flags false, Active sets only the active flag, and Search sets
             // both true.
             m_Row["Flags_ACTIVE_MODE"] =
-                m_ComboBox.SelectedIndex == (int)ServerMode.ServerSearch || m_ComboBox.SelectedIndex == (int)ServerMode.ServerActive;
+                m_ComboBox.SelectedIndex == (int)ServerMode.Search || m_ComboBox.SelectedIndex == (int)ServerMode.Active;
             m_Row["Flags_SEARCH_MODE"] =
-                m_ComboBox.SelectedIndex == (int)ServerMode.ServerSearch;
+                m_ComboBox.SelectedIndex == (int)ServerMode.Search;
             SelectedValueChanged();
             m_Changing = false;
         }
@@ -127,12 +127,12 @@ namespace ZaldeDex.Speakers
                 // The search flag wins over the active flag, and a row with both false reads as
                 // passive. This mirrors the mapping in the change handler.
                 if ((bool)m_Row["Flags_SEARCH_MODE"])
-                    m_ComboBox.SelectedIndex = (int)ServerMode.ServerSearch;
+                    m_ComboBox.SelectedIndex = (int)ServerMode.Search;
                 else
                     if ((bool)m_Row["Flags_ACTIVE_MODE"])
-                        m_ComboBox.SelectedIndex = (int)ServerMode.ServerActive;
+                        m_ComboBox.SelectedIndex = (int)ServerMode.Active;
                     else
-                        m_ComboBox.SelectedIndex = (int)ServerMode.ServerPassive;
+                        m_ComboBox.SelectedIndex = (int)ServerMode.Passive;
                 SelectedValueChanged();
             }
             HookEvents();

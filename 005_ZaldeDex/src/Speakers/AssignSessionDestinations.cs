@@ -40,7 +40,7 @@ namespace ZaldeDex.Speakers
             var isRecNode = node.NodeType == "SpkRecs";
             if (isRecNode || node.Rows[0] != null)
             {
-                var type = isRecNode ? SessionDestinationType.DestinationTypeRecordGroup : SessionDestinationType.DestinationTypeSpeaker;
+                var type = isRecNode ? SessionDestinationType.GROUP : SessionDestinationType.SPEAKER;
                 var hash = (int)SessionDestination.GetSessionInvariantHashCode(isRecNode ? (decimal)node.Rows[2][0] : (decimal)node.Rows[0][0], type);
                 SessionDestination value;
                 var isChecked = destinations.TryGetValue(hash, out value);

@@ -1,4 +1,5 @@
 using System;
+using Wrapper;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -77,7 +78,7 @@ namespace ZaldeDex.Users
 				groupBuilder,
 				m_Cfg,
 				true,
-				1);
+				Wrapper.DbAssignTreeView<ExtendedTreeView>.SelectionMode.FirstNode);
 			m_AssignUsersTree.AfterSetData += new Wrapper.DbAssignTreeView<ExtendedTreeView>.SetDataEventHandler(m_AssignUsersTree_AfterSetData);
 			AddAssign(m_AssignUsersTree);
 		}

@@ -6,6 +6,7 @@ using Wrapper;
 using System.Linq;
 using ZaldeDex.Entities;
 using ZaldeDex;
+using CommonUtils;
 
 namespace ZaldeDex.Zones
 {

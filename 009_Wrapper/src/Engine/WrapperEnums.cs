@@ -1,27 +1,36 @@
 using System;
 using System.Data;
+using System.Xml.Serialization;
 
 namespace Wrapper
 {
     /// <summary>
     /// Mode of the wrapper. The files spell its members three ways; aliases carry equal values.
     /// The bits of Online, Offline, OfflineConnected, Uninitialized (Login/NONE) and OfflineTrace
-    /// are those of CommonAppAPI.AppMode. True/False serve DeviceConnection.m_AutoLogin.
+    /// are those of CommonAppAPI.AppMode. True/False serve DeviceConnection.m_AutoLogin. XML (settings) uses the
+    /// first spelling of each value.
     /// </summary>
     public enum DbMode
     {
         False = 0,
         Online = 1,
+        [XmlIgnore]
         ONLINE = Online,
         Offline = 2,
+        [XmlIgnore]
         OFFLINE = Offline,
+        [XmlIgnore]
         DESKTOP = Offline,
         OfflineConnected = 4,
+        [XmlIgnore]
         OFFLINE_CONNECTED = OfflineConnected,
         Uninitialized = 8,
+        [XmlIgnore]
         Login = Uninitialized,
+        [XmlIgnore]
         NONE = Uninitialized,
         OfflineTrace = 16,
+        [XmlIgnore]
         OFFLINE_TRACE = OfflineTrace,
         WrapperDisabled = 32,
         OnlinePreview = 64,
@@ -52,9 +61,9 @@ namespace Wrapper
         ShowTraceDisplay,
         HideTraceDisplay,
         TabsToShow,
-        LOGIN_SUCCEQDED = WrapperInitialized,
         MODE_CHANGED = ModeInfo,
-        SHOW_DEBUG_OUTPUT = 100,
+        LOGIN_SUCCEQDED = 100,
+        SHOW_DEBUG_OUTPUT,
         NEW_RECEIVER_CONNECTED,
         USER_RIGHTS_CHANGED,
     }
@@ -84,6 +93,7 @@ namespace Wrapper
     public delegate void WrapperBoolDel(bool value);
     public delegate void WrapperIntDel(int value);
     public delegate int WrapperRetIntDel();
+    public delegate bool WrapperRetBoolDel();
     public delegate void WrapperDecimalDel(decimal value);
     public delegate void WrapperObjectDel(object value);
     public delegate void WrapperDataRowDel(DataRow row);

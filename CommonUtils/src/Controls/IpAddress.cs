@@ -100,7 +100,7 @@ namespace CommonUtils
         }
 
         /// <summary>Four octets of an IPv4 address text, or null when it is not one.</summary>
-        private static int[] Parse(string text)
+        public static int[] Parse(string text)
         {
             if (text == null)
                 return null;

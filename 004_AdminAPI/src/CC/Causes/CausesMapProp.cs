@@ -174,7 +174,7 @@ namespace AdminAPI.CC.Causes
             box.ColumnName = "I_SIPCause_Value";
             box.Width = 170;
             box.Sorted = false;
-            box.AddConstFillersFromEnum("SIP_RESPONSE", false);
+            box.AddConstFillersFromEnum("SIP_RESPONSE", false, "");
             this.m_Grid.m_Grid.Items.Insert(10, box);
             // Colouring starts after the cause and Msk columns. With all columns present, Q.850 is
             // at 2–6, GSM at 7–9, and the SIP value and SIP Valid columns at 10–11.

@@ -31,7 +31,7 @@ namespace AdminAPI.CC.Common
             int maxvalue = -1;
             if (causeEnum == null)
                 return 0;
-            DbEnumItem[] items = causeEnum.GetItems();
+            DbEnumItem[] items = causeEnum.GetItems().ToArray();
             foreach (DbEnumItem item in items)
             {
                 int value = GetUserCauseId(item.Name);

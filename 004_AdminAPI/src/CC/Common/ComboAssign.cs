@@ -12,7 +12,7 @@ namespace AdminAPI.CC.Common
     {
 
       // With WantDefault false, the DEFAULT enum item is disabled.
-      DbAssignEnum enum_filler = AddEnumFiller(enum_name, localized_prefix);
+      DbAssignEnumFiller enum_filler = AddEnumFiller(enum_name, localized_prefix);
       enum_filler.EnableItem("DEFAULT", WantDefault);
       m_WantDefault = WantDefault;
       m_Parameter = par;

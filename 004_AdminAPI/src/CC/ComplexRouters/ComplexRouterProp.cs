@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using CommonUtils;
 using Wrapper;
 using AdminAPI.CC.Common;
+using Utils = AdminAPI.CC.Common.Utils;
 using AdminAPI.CC.Delete;
 using AdminAPI.CC.Address;
 using AdminAPI.CC.Destination;

@@ -5,6 +5,7 @@ using CommonUtils;
 using CommonUtils.DataGridViewTools;
 using Wrapper;
 using AdminAPI.CC.Common;
+using Utils = AdminAPI.CC.Common.Utils;
 
 namespace AdminAPI.Misc.TimeConditions
 {

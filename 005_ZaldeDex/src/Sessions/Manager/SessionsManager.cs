@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using NetSpkAppCommon;
 using Wrapper;
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using ZaldeDex.Sources;
 using ZaldeDex.Speakers;
 using CommonUtils;

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using ZaldeDex.ContextLinks;
 using ZaldeDex.Sessions;
 using CommonUtils;
+using CommonUtils.ContextLinks;
 using Wrapper;
 using ZaldeDex.Sources;
 using DatabaseModel;

@@ -1,4 +1,5 @@
 using System;
+using Wrapper;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,7 +12,6 @@ using System.Resources;
 using CommonUtils;
 using System.Windows.Input;
 using System.Drawing;
-using ZaldeDex.Resources;
 using Bitmap = System.Drawing.Bitmap;
 
 namespace ZaldeDex.Sessions.Pots

@@ -1,4 +1,5 @@
 using System;
+using Wrapper;
 using System.Data;
 using System.Linq;
 using System.Text;
@@ -10,6 +11,7 @@ using System.Windows.Media;
 using DatabaseModel;
 using CommonUtils;
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using ZaldeDex.Constants;
 using ZaldeDex.SharedObjects;
 using ZaldeDex.CommandScript;

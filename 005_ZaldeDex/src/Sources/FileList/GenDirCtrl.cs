@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using AdminAPI.Cdri;
 using CommonUtils;
 using Wrapper;

@@ -1,5 +1,4 @@
 using AdminAPI;
-using ZaldeDex.Utils;
 
 namespace ZaldeDex.Sources.FileList
 {

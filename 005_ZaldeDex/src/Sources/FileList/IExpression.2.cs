@@ -1,5 +1,4 @@
 using System;
-using ZaldeDex.Utils.keyword_classes;
 
 namespace ZaldeDex.Sources.FileList
 {

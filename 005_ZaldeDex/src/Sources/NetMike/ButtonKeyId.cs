@@ -5,19 +5,19 @@ namespace ZaldeDex.Sources.NetMike
 /// </summary>
 	public enum ButtonKeyId {
 		/// <summary>
-		/// Numbering starts at 8, so ButtonN equals N + 7 and Button12 is 19.
+		/// Numbering starts at 8, so NUMBERn_NAMEPLATE equals n + 7 and NUMBER12_NAMEPLATE is 19.
 		/// </summary>
-		Button1 = 8,
-		Button2,
-		Button3,
-		Button4,
-		Button5,
-		Button6,
-		Button7,
-		Button8,
-		Button9,
-		Button10,
-		Button11,
-		Button12
+		NUMBER1_NAMEPLATE = 8,
+		NUMBER2_NAMEPLATE,
+		NUMBER3_NAMEPLATE,
+		NUMBER4_NAMEPLATE,
+		NUMBER5_NAMEPLATE,
+		NUMBER6_NAMEPLATE,
+		NUMBER7_NAMEPLATE,
+		NUMBER8_NAMEPLATE,
+		NUMBER9_NAMEPLATE,
+		NUMBER10_NAMEPLATE,
+		NUMBER11_NAMEPLATE,
+		NUMBER12_NAMEPLATE
 	}
 }

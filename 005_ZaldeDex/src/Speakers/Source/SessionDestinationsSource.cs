@@ -50,7 +50,7 @@ namespace ZaldeDex.Speakers.Source
 				{
 					// Any leaf whose Type is not SPEAKER, HTTP entries included, is looked up as a
 					// common destination.
-					var destType = node.IsGroup ? SessionDestinationType.Zone : node.Type == "SPEAKER" ? SessionDestinationType.Speaker : SessionDestinationType.CommonDestination;
+					var destType = node.IsGroup ? SessionDestinationType.GROUP : node.Type == "SPEAKER" ? SessionDestinationType.SPEAKER : SessionDestinationType.COMMON_DST;
 					int hash = SessionDestination.GetSessionInvariantHashCode( node.Id, destType );
 					SessionDestination dest;
 					node.AssignedToSession = destinations.TryGetValue( hash, out dest );

@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+using CommonAppAPI;
+using CommonAppAPI.WinForms;
+using CommonUtils;
+using CommonUtils.Navigator;
+using Wrapper;
+using Wrapper.Trace;
+using Wrapper.TracePrint;
+using ZaldeDex.Constants;
+
+namespace ZaldeDex
+{
+    /// <summary>
+    /// Main window of the control panel: menu, tool bar and status bar around AppMainForm, whose
+    /// application page (MainAppControl) holds the main-menu buttons, the logic-structure path
+    /// and the container of the views.
+    /// </summary>
+    public class MainForm : Form
+    {
+        /// <summary>
+        /// Main-menu tags (MainFormTree) with the full name of the view each opens. The views
+        /// are found by name because they are built by other parts of the panel; a tag whose view
+        /// is not in the assembly (or cannot be loaded) gets no entry and no button.
+        /// </summary>
+        private static readonly string[][] s_MainMenu = new string[][]
+        {
+            new string[] { MainFormTree.TREE_SESSIONS_WPF, "ZaldeDex.Sessions.Manager.SessionsManagerWPFHost" },
+            new string[] { MainFormTree.TREE_ZONES_WPF, "ZaldeDex.Speakers.ZonesMain" },
+            new string[] { MainFormTree.TREE_SOURCES, "ZaldeDex.Sources.SourcesList" },
+            new string[] { MainFormTree.TREE_SHEDULER, "ZaldeDex.Scheduler.SchedulerMain" },
+            new string[] { MainFormTree.TREE_OFFLINE_WPF, "ZaldeDex.Offline.OfflineMainWPFHost" },
+            new string[] { MainFormTree.TREE_SITES, "ZaldeDex.Sites.SitesTreeWPF" },
+            new string[] { MainFormTree.TREE_USERS, "ZaldeDex.Users.SummaryTree" },
+            new string[] { MainFormTree.TREE_ADMIN, typeof(NetSpkAppSettings).FullName },
+        };
+
+        private AppStorage m_Storage;
+        private AppMainForm m_AppMainForm;
+        private MainAppControl m_AppControl;
+        private MainMenuButtonsManager m_ButtonsManager;
+        private MainMenuManipulator m_Manipulator;
+        private MainEventsView m_EventsView;
+        private DbBasicView m_RoleView;
+        private ToolTip m_ToolTip = new ToolTip();
+
+        public MainForm(AppStorage storage, TraceMain traceMain, string startParam)
+        {
+            m_Storage = storage;
+            Tag = "COMMON_APP_NAME";
+            Size = new Size(1024, 720);
+
+            Panel host = new Panel();
+            host.Dock = DockStyle.Fill;
+            Controls.Add(host);
+
+            AppToolStrip toolStrip = new AppToolStrip();
+            AppMenuStrip menuStrip = new AppMenuStrip();
+            AppStatusStrip statusStrip = new AppStatusStrip();
+            Controls.Add(toolStrip);
+            Controls.Add(menuStrip);
+            Controls.Add(statusStrip);
+            MainMenuStrip = menuStrip;
+
+            CommonControlDef[] logicStructure = GetLogicStructure();
+            List<string> tags = new List<string>();
+            foreach (CommonControlDef def in logicStructure)
+            {
+                if (def.m_Level == 0)
+                {
+                    tags.Add(def.m_Text);
+                }
+            }
+            m_AppControl = new MainAppControl(tags.ToArray());
+            m_AppMainForm = new AppMainForm();
+
+            ToolStripMenuItem file = AddMenu(menuStrip.Items, "MENU_FILE");
+            AppMenuStrip.CmdStripMenuItem save = AddCommand(file, "MENU_SAVE", AppMode.Database, Save);
+            save.ShortcutKeys = Keys.Control | Keys.S;
+            AddCommand(file, "MENU_UNDO", AppMode.Database, delegate { m_AppMainForm.Undo(true, AppSaveDataType.Network); });
+            file.DropDownItems.Add(new ToolStripSeparator());
+            AddCommand(file, "MENU_LOGOUT", AppMode.Database, delegate { m_AppMainForm.Logout(); });
+            AddCommand(file, "MENU_EXIT", AppMode.All, delegate { m_AppMainForm.Close(); });
+            ToolStripMenuItem tools = AddMenu(menuStrip.Items, "MENU_TOOLS");
+            AddCommand(tools, "MENU_SETTINGS", AppMode.All, delegate { m_AppMainForm.ShowSettings(); });
+            ToolStripMenuItem language = AddMenu(tools.DropDownItems, "MENU_LANGUAGE");
+            ToolStripMenuItem trace = AddMenu(tools.DropDownItems, "MENU_TRACE");
+            m_AppMainForm.FillStdTraceMenu(trace);
+            ToolStripMenuItem help = AddMenu(menuStrip.Items, "MENU_HELP");
+            AppMenuStrip.CmdStripMenuItem helpItem = AddCommand(help, "MENU_HELP_CONTENTS", AppMode.All, delegate { m_AppMainForm.ShowHelp(); });
+            helpItem.ShortcutKeys = Keys.F1;
+
+            AppToolStrip.CmdStripButton saveButton = AddButton(toolStrip, "MENU_SAVE", AppMode.Database, Save);
+            AddButton(toolStrip, "MENU_UNDO", AppMode.Database, delegate { m_AppMainForm.Undo(true, AppSaveDataType.Network); });
+            AddButton(toolStrip, "MENU_BACK", AppMode.Database, delegate { m_Manipulator.Prev(); });
+            AddButton(toolStrip, "MENU_FORWARD", AppMode.Database, delegate { m_Manipulator.Next(); });
+
+            m_AppMainForm.WrapperComponents = WrapperComponent.All;
+            m_AppMainForm.AppMenuStrip = menuStrip;
+            m_AppMainForm.AppToolStrip = toolStrip;
+            m_AppMainForm.AppStatusStrip = statusStrip;
+            m_AppMainForm.SaveDataButton = saveButton;
+            m_AppMainForm.LanguageToolStripMenuItem = language;
+            m_AppMainForm.AppControl = m_AppControl;
+            m_AppMainForm.AppContainer = m_AppControl.ViewContainer;
+            m_AppMainForm.AppLogicStructure = logicStructure;
+            m_AppMainForm.AppText = "COMMON_APP_NAME";
+            m_AppMainForm.HelpFileName = "index.html";
+            m_AppMainForm.UseHistory = true;
+            m_AppMainForm.AppSettings = new AppSettings();
+            m_AppMainForm.DefaultUserControl = new DefaultBasicView();
+            m_AppMainForm.AddCreator(typeof(DbViewer), new DbViewerCreator(m_AppMainForm.DbViewer));
+            m_AppMainForm.AddCreator(typeof(StatViewer), new StatViewerCreator(m_AppMainForm.StatViewer));
+            m_AppMainForm.AddCreator(typeof(TraceTab), new TraceTabCreator(m_AppMainForm.TraceTab));
+            m_AppMainForm.AppClosed += Close;
+            m_AppMainForm.AppModeChanged += AppMainForm_AppModeChanged;
+            // AppMainForm translates itself; the window's caption and strips are outside it.
+            m_AppMainForm.LanguageChanged += delegate { National.SetTexts(this); };
+
+            AppMainFormInitParams initParams = new AppMainFormInitParams();
+            initParams.appStorage = storage;
+            initParams.mainForm = this;
+            initParams.TraceMain = traceMain;
+            initParams.startParam = startParam;
+            initParams.parent = host;
+            m_AppMainForm.Init(initParams);
+            National.SetTexts(this);
+
+            m_ButtonsManager = new MainMenuButtonsManager(m_AppControl.Buttons);
+            m_Manipulator = new MainMenuManipulator(m_AppMainForm.Navigator, Save,
+                delegate { m_AppMainForm.Undo(false, AppSaveDataType.Network); },
+                storage, m_ButtonsManager, m_AppControl.LogicStructure);
+            m_AppMainForm.AppManipulator = m_Manipulator;
+            // The administration screens open under TREE_ADMIN here, so this window owns their dialogs.
+            AdminAPI.AdminMainForm.m_MainForm = this;
+        }
+
+        public AppMainForm AppMainForm
+        {
+            get { return m_AppMainForm; }
+        }
+
+        /// <summary>
+        /// Level-0 entry per main-menu tag whose view exists; the administration screens of
+        /// AdminAPI below TREE_ADMIN.
+        /// </summary>
+        private static CommonControlDef[] GetLogicStructure()
+        {
+            List<CommonControlDef> defs = new List<CommonControlDef>();
+            foreach (string[] item in s_MainMenu)
+            {
+                Type view = FindView(item[1]);
+                if (view == null)
+                {
+                    continue;
+                }
+                defs.Add(NewDef(item[0], 0, view));
+                if (item[0] == MainFormTree.TREE_ADMIN)
+                {
+                    // Its general settings (AdminAPI.MainSettings) are on the TREE_ADMIN page itself.
+                    foreach (CommonControlDef def in AdminAPI.AdminMainForm.LogicStructure(1))
+                    {
+                        if (def.m_Type != typeof(AdminAPI.MainSettings))
+                        {
+                            defs.Add(def);
+                        }
+                    }
+                }
+            }
+            return defs.ToArray();
+        }
+
+        /// <summary>
+        /// The view type of that name, or null when it is not in the assembly or cannot be
+        /// loaded here (a field of a type the runtime lacks, such as a WPF host under Mono).
+        /// </summary>
+        private static Type FindView(string name)
+        {
+            try
+            {
+                Type view = typeof(MainForm).Assembly.GetType(name);
+                if (view != null)
+                {
+                    foreach (System.Reflection.FieldInfo field in view.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                    {
+                        Type fieldType = field.FieldType;
+                    }
+                }
+                return view;
+            }
+            catch (Exception ex) when (ex is TypeLoadException || ex is System.IO.FileNotFoundException)
+            {
+                return null;
+            }
+        }
+
+        private static DbBasicViewDef NewDef(string text, int level, Type view)
+        {
+            DbBasicViewDef def = new DbBasicViewDef(view, null, null);
+            def.m_Text = text;
+            def.m_Level = level;
+            return def;
+        }
+
+        /// <summary>
+        /// Opens the events list and reads the user's role when a database is opened; closes the
+        /// list when the application returns to the login page.
+        /// </summary>
+        private void AppMainForm_AppModeChanged(int mode)
+        {
+            if ((mode & AppMode.Database) != 0 && m_EventsView == null && m_Manipulator != null)
+            {
+                m_EventsView = new MainEventsView(m_Manipulator, m_ToolTip);
+                m_EventsView.Dock = DockStyle.Fill;
+                m_EventsView.Events.ShowEvents += delegate(bool show) { m_AppControl.EventsPanel.Visible = show; };
+                m_AppControl.EventsPanel.Controls.Add(m_EventsView);
+                DbBasicView.InitView(m_EventsView, null);
+                ReadUserRole();
+            }
+            else if (mode == AppMode.Login && m_EventsView != null)
+            {
+                m_AppControl.EventsPanel.Visible = false;
+                m_EventsView.DisposeView();
+                m_EventsView = null;
+                AdminMain.m_UserIsAdmin = false;
+            }
+        }
+
+        /// <summary>
+        /// The logged-in user is an administrator when his one login row has the role ADMIN.
+        /// </summary>
+        private void ReadUserRole()
+        {
+            AdminMain.m_UserIsAdmin = false;
+            if (WrapperMain.ActualUser == null)
+            {
+                return;
+            }
+            if (m_RoleView != null)
+            {
+                m_RoleView.Dispose();
+            }
+            m_RoleView = new DbBasicView();
+            m_RoleView.Accessor.Begin(delegate
+            {
+                DbDataTable logins = m_RoleView.Accessor.GetTable("SEC_LOGINS");
+                if (logins == null)
+                {
+                    return;
+                }
+                string user = string.Format("{0}", WrapperMain.ActualUser);
+                List<DataRow> rows = new List<DataRow>();
+                foreach (DataRow row in logins.Rows)
+                {
+                    if (row["UserName_Login"] as string == user)
+                    {
+                        rows.Add(row);
+                    }
+                }
+                AdminMain.m_UserIsAdmin = rows.Count == 1 && (rows[0]["Role"] as string) == "ADMIN";
+            });
+            m_RoleView.Accessor.ReadColumns("SEC_LOGINS", "UserName_Login,Role");
+            m_RoleView.Accessor.End();
+        }
+
+        private void Save()
+        {
+            m_AppMainForm.Save(AppSaveDataType.Network);
+        }
+
+        private static ToolStripMenuItem AddMenu(ToolStripItemCollection items, string textKey)
+        {
+            ToolStripMenuItem menu = new ToolStripMenuItem(textKey);
+            menu.Tag = textKey;
+            items.Add(menu);
+            return menu;
+        }
+
+        private static AppMenuStrip.CmdStripMenuItem AddCommand(ToolStripMenuItem menu, string textKey, int modes, WrapperVoidDel click)
+        {
+            AppMenuStrip.CmdStripMenuItem item = new AppMenuStrip.CmdStripMenuItem();
+            item.Tag = textKey;
+            item.Text = textKey;
+            item.VisibleModes = AppMode.All;
+            item.EnabledModes = modes;
+            item.Click += delegate { click(); };
+            menu.DropDownItems.Add(item);
+            return item;
+        }
+
+        private static AppToolStrip.CmdStripButton AddButton(AppToolStrip strip, string textKey, int modes, WrapperVoidDel click)
+        {
+            AppToolStrip.CmdStripButton button = new AppToolStrip.CmdStripButton();
+            button.Tag = textKey;
+            button.Text = textKey;
+            button.VisibleModes = modes;
+            button.Click += delegate { click(); };
+            strip.Items.Add(button);
+            return button;
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (e.Cancel)
+            {
+                return;
+            }
+            m_AppMainForm.Exit();
+            m_Manipulator.SaveSettings();
+            AdminAPI.AdminMain.SaveSettings();
+            AdminMain.SaveSettings();
+        }
+    }
+}

@@ -1,0 +1,424 @@
+// Stand-in for the native PBX link library (DbExternal, local database part): the library keeps the
+// local "loc_" database itself. Here it is held in memory: records in the binary layout of the
+// scheme (fixed part of RecordSize bytes, texts and blobs behind it), keyed by their primary key bytes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace Wrapper
+{
+    public static partial class DbExternal
+    {
+        private class LocalTable
+        {
+            public DbExternalTable Def;
+            public List<DbExternalColumn> Cols = new List<DbExternalColumn>();
+            public int PkOffset;
+            public int PkSize;
+            public SortedDictionary<string, byte[]> Rows = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
+        }
+
+        private class LocalChange
+        {
+            public int TableId;
+            public string Key;
+            /// <summary>New record, null for a delete.</summary>
+            public byte[] Rec;
+        }
+
+        private static Dictionary<int, LocalTable> s_Local;
+        private static readonly Dictionary<int, List<LocalChange>> s_Trans = new Dictionary<int, List<LocalChange>>();
+        private static int s_LastTran;
+
+        /// <summary>Takes the local tables of the scheme just read (ReadLocalScheme(true)); their data starts empty.</summary>
+        private static void InitLocalDb()
+        {
+            s_Local = new Dictionary<int, LocalTable>();
+            s_Trans.Clear();
+            foreach (DbExternalTable t in m_Tables)
+            {
+                LocalTable lt = new LocalTable();
+                lt.Def = t;
+                int start = -1, end = -1;
+                foreach (DbExternalColumn c in m_Columns)
+                {
+                    if (c.TableId != t.Id)
+                        continue;
+                    lt.Cols.Add(c);
+                    if (c.PrimaryKey)
+                    {
+                        if (start < 0 || c.Offset < start)
+                            start = c.Offset;
+                        if (c.Offset + c.Size > end)
+                            end = c.Offset + c.Size;
+                    }
+                }
+                lt.PkOffset = Math.Max(start, 0);
+                lt.PkSize = Math.Max(end - start, 0);
+                s_Local.Add(t.Id, lt);
+            }
+        }
+
+        private static LocalTable Local(int tableId)
+        {
+            LocalTable t = null;
+            if (s_Local != null)
+                s_Local.TryGetValue(tableId, out t);
+            return t;
+        }
+
+        private static string KeyOf(byte[] bytes, int offset, int size)
+        {
+            StringBuilder sb = new StringBuilder(size * 2);
+            for (int i = 0; i < size; i++)
+                sb.Append((offset + i < bytes.Length ? bytes[offset + i] : 0).ToString("X2"));
+            return sb.ToString();
+        }
+
+        #region Record layout
+
+        private static bool IsText(DbExternalColumn c)
+        {
+            return c.Type == EDbExternalColumnType.Char && c.Format != EDbExternalColumnFormat.Hex
+                && c.Format != EDbExternalColumnFormat.IpAddr && c.Format != EDbExternalColumnFormat.MacAddr;
+        }
+
+        private static byte[] ReadZ(byte[] rec, int pos, int max)
+        {
+            int end = pos;
+            while (end < rec.Length && rec[end] != 0 && (max < 0 || end - pos < max))
+                end++;
+            byte[] b = new byte[end - pos + 1];
+            Array.Copy(rec, pos, b, 0, end - pos);
+            return b;
+        }
+
+        private static int Int32At(byte[] rec, int pos)
+        {
+            return pos + 4 <= rec.Length ? BitConverter.ToInt32(rec, pos) : 0;
+        }
+
+        /// <summary>The field of column c of a full record, in the form a mapped record carries it.</summary>
+        private static byte[] FieldOf(byte[] rec, DbExternalColumn c)
+        {
+            if (c.Secured)
+            {
+                int ptr = c.Type == EDbExternalColumnType.PChar ? Int32At(rec, c.Offset) : Int32At(rec, c.Offset + 4);
+                if (ptr == 0 || ptr + 13 > rec.Length)
+                    return new byte[13];
+                int len = 13 + Int32At(rec, ptr + 5) + Int32At(rec, ptr + 9);
+                byte[] b = new byte[Math.Min(len, rec.Length - ptr)];
+                Array.Copy(rec, ptr, b, 0, b.Length);
+                return b;
+            }
+            switch (c.Type)
+            {
+                case EDbExternalColumnType.PChar:
+                    {
+                        int ptr = Int32At(rec, c.Offset);
+                        return ptr == 0 ? new byte[1] : ReadZ(rec, ptr, -1);
+                    }
+                case EDbExternalColumnType.Image:
+                    {
+                        int len = Int32At(rec, c.Offset);
+                        int ptr = Int32At(rec, c.Offset + 4);
+                        if (ptr == 0 || len <= 0)
+                            return new byte[4];
+                        byte[] b = new byte[4 + len];
+                        BitConverter.GetBytes(len).CopyTo(b, 0);
+                        Array.Copy(rec, ptr, b, 4, Math.Min(len, rec.Length - ptr));
+                        return b;
+                    }
+                case EDbExternalColumnType.DateTime:
+                    return Slice(rec, c.Offset, 4);
+                default:
+                    if (IsText(c))
+                        return ReadZ(rec, c.Offset, c.Size - 1);
+                    return Slice(rec, c.Offset, c.Size);
+            }
+        }
+
+        private static byte[] Slice(byte[] rec, int pos, int size)
+        {
+            byte[] b = new byte[size];
+            if (pos < rec.Length)
+                Array.Copy(rec, pos, b, 0, Math.Min(size, rec.Length - pos));
+            return b;
+        }
+
+        /// <summary>Length of the field of column c at pos of a mapped record.</summary>
+        private static int MappedLength(byte[] rec, int pos, DbExternalColumn c)
+        {
+            if (c.Secured)
+                return 13 + Int32At(rec, pos + 5) + Int32At(rec, pos + 9);
+            switch (c.Type)
+            {
+                case EDbExternalColumnType.PChar:
+                    return ReadZ(rec, pos, -1).Length;
+                case EDbExternalColumnType.Image:
+                    return 4 + Math.Max(Int32At(rec, pos), 0);
+                case EDbExternalColumnType.DateTime:
+                    return 4;
+                default:
+                    return IsText(c) ? ReadZ(rec, pos, c.Size - 1).Length : c.Size;
+            }
+        }
+
+        /// <summary>A full record from the mapped fields of every column.</summary>
+        private static byte[] Compose(LocalTable t, byte[][] fields)
+        {
+            MemoryStream ms = new MemoryStream();
+            ms.SetLength(t.Def.RecordSize);
+            BinaryWriter w = new BinaryWriter(ms);
+            for (int i = 0; i < t.Cols.Count; i++)
+            {
+                DbExternalColumn c = t.Cols[i];
+                byte[] f = fields[i];
+                ms.Position = c.Offset;
+                if (c.Secured)
+                {
+                    if (c.Type != EDbExternalColumnType.PChar)
+                        w.Write(Int32At(f, 5));
+                    AppendTail(ms, w, f, c.Offset + (c.Type == EDbExternalColumnType.PChar ? 0 : 4));
+                    continue;
+                }
+                switch (c.Type)
+                {
+                    case EDbExternalColumnType.PChar:
+                        if (f.Length > 1)
+                            AppendTail(ms, w, f, c.Offset);
+                        else
+                            w.Write(0);
+                        break;
+                    case EDbExternalColumnType.Image:
+                        int len = Int32At(f, 0);
+                        w.Write(len);
+                        if (len > 0)
+                        {
+                            byte[] data = new byte[len];
+                            Array.Copy(f, 4, data, 0, Math.Min(len, f.Length - 4));
+                            AppendTail(ms, w, data, c.Offset + 4);
+                        }
+                        else
+                            w.Write(0);
+                        break;
+                    default:
+                        w.Write(f, 0, Math.Min(f.Length, c.Type == EDbExternalColumnType.DateTime ? 4 : c.Size));
+                        break;
+                }
+            }
+            return ms.ToArray();
+        }
+
+        private static void AppendTail(MemoryStream ms, BinaryWriter w, byte[] data, int slot)
+        {
+            int ptr = (int)ms.Length;
+            ms.Position = slot;
+            w.Write(ptr);
+            ms.Position = ptr;
+            w.Write(data);
+        }
+
+        private static byte[][] Split(LocalTable t, byte[] rec)
+        {
+            byte[][] fields = new byte[t.Cols.Count][];
+            for (int i = 0; i < t.Cols.Count; i++)
+                fields[i] = FieldOf(rec, t.Cols[i]);
+            return fields;
+        }
+
+        /// <summary>The mapped record of the columns with the given orders.</summary>
+        private static byte[] Map(LocalTable t, byte[] rec, int[] orders)
+        {
+            MemoryStream ms = new MemoryStream();
+            foreach (int o in orders)
+            {
+                DbExternalColumn c = t.Cols.Find(x => x.Order == o);
+                if (c == null)
+                    continue;
+                byte[] f = FieldOf(rec, c);
+                ms.Write(f, 0, f.Length);
+            }
+            return ms.ToArray();
+        }
+
+        #endregion
+
+        #region Local requests
+
+        public static int Subscribe(bool local, int userRef, int tableId)
+        {
+            if (!local)
+                return Device(userRef);
+            return Post(true, userRef, -1, Local(tableId) == null ? ErrNoSuchTable : null, null);
+        }
+
+        public static int SelectAll(bool local, int userRef, int tableId, int[] orders)
+        {
+            if (!local)
+                return Device(userRef);
+            LocalTable t = Local(tableId);
+            if (t == null)
+                return Post(true, userRef, -1, ErrNoSuchTable, null);
+            List<byte[]> recs = new List<byte[]>();
+            foreach (byte[] rec in t.Rows.Values)
+                recs.Add(orders == null ? rec : Map(t, rec, orders));
+            return Post(true, userRef, -1, null, recs);
+        }
+
+        public static int SelectKey(bool local, int userRef, int tableId, byte[] key)
+        {
+            if (!local)
+                return Device(userRef);
+            LocalTable t = Local(tableId);
+            if (t == null)
+                return Post(true, userRef, -1, ErrNoSuchTable, null);
+            byte[] rec;
+            if (!t.Rows.TryGetValue(KeyOf(key, 0, t.PkSize), out rec))
+                return Post(true, userRef, -1, ErrNoSuchKey, null);
+            return Post(true, userRef, -1, null, new List<byte[]> { rec });
+        }
+
+        /// <summary>Rows whose first partialCount key columns equal those of key.</summary>
+        public static int SelectKeys(bool local, int userRef, int tableId, byte[] key, int partialCount)
+        {
+            if (!local)
+                return Device(userRef);
+            LocalTable t = Local(tableId);
+            if (t == null)
+                return Post(true, userRef, -1, ErrNoSuchTable, null);
+            int len = 0, n = 0;
+            foreach (DbExternalColumn c in t.Cols)
+                if (c.PrimaryKey && n++ < partialCount)
+                    len = Math.Max(len, c.Offset + c.Size - t.PkOffset);
+            string prefix = KeyOf(key, 0, len);
+            List<byte[]> recs = new List<byte[]>();
+            foreach (KeyValuePair<string, byte[]> r in t.Rows)
+                if (r.Key.StartsWith(prefix, StringComparison.Ordinal))
+                    recs.Add(r.Value);
+            return Post(true, userRef, -1, null, recs);
+        }
+
+        /// <summary>count key values after the highest in use (only the last key column of an automatic key counts).</summary>
+        public static int ReadPk(bool local, int userRef, int tableId, int count)
+        {
+            if (!local)
+                return Device(userRef);
+            LocalTable t = Local(tableId);
+            if (t == null)
+                return Post(true, userRef, -1, ErrNoSuchTable, null);
+            DbExternalColumn last = null;
+            foreach (DbExternalColumn c in t.Cols)
+                if (c.PrimaryKey)
+                    last = c;
+            ulong max = 0;
+            foreach (byte[] rec in t.Rows.Values)
+            {
+                byte[] f = Slice(rec, last.Offset, last.Size);
+                ulong v = 0;
+                for (int i = f.Length - 1; i >= 0; i--)
+                    v = v << 8 | f[i];
+                max = Math.Max(max, v);
+            }
+            byte[] pk = new byte[t.PkSize];
+            ulong next = max + 1;
+            for (int i = 0; i < last.Size && last.Offset - t.PkOffset + i < pk.Length; i++)
+                pk[last.Offset - t.PkOffset + i] = (byte)(next >> (8 * i));
+            return Post(true, userRef, -1, null, new List<byte[]> { pk });
+        }
+
+        public static int BeginTran(bool local, int userRef)
+        {
+            if (!local)
+                return Device(userRef);
+            int tran = ++s_LastTran;
+            s_Trans.Add(tran, new List<LocalChange>());
+            return Post(true, userRef, tran, null, null);
+        }
+
+        private static int Change(int userRef, int tran, LocalChange change, string error)
+        {
+            List<LocalChange> list;
+            if (!s_Trans.TryGetValue(tran, out list))
+                return Post(true, userRef, tran, ErrNoSuchTran, null);
+            if (error == null)
+                list.Add(change);
+            return Post(true, userRef, tran, error, null);
+        }
+
+        public static int Insert(bool local, int userRef, int tran, int tableId, byte[] rec)
+        {
+            if (!local)
+                return Device(userRef);
+            LocalTable t = Local(tableId);
+            if (t == null)
+                return Post(true, userRef, tran, ErrNoSuchTable, null);
+            string key = KeyOf(rec, t.PkOffset, t.PkSize);
+            string error = t.Rows.ContainsKey(key) ? ErrKeyExists : null;
+            return Change(userRef, tran, new LocalChange { TableId = tableId, Key = key, Rec = rec }, error);
+        }
+
+        public static int Delete(bool local, int userRef, int tran, int tableId, int timecond, byte[] key)
+        {
+            if (!local)
+                return Device(userRef);
+            LocalTable t = Local(tableId);
+            if (t == null)
+                return Post(true, userRef, tran, ErrNoSuchTable, null);
+            string k = KeyOf(key, 0, t.PkSize);
+            return Change(userRef, tran, new LocalChange { TableId = tableId, Key = k }, t.Rows.ContainsKey(k) ? null : ErrNoSuchKey);
+        }
+
+        /// <summary>Writes the mapped fields of rec (columns by orders) into the stored record of key.</summary>
+        public static int Update(bool local, int userRef, int tran, int tableId, int timecond, byte[] key, int[] orders, byte[] rec)
+        {
+            if (!local)
+                return Device(userRef);
+            LocalTable t = Local(tableId);
+            if (t == null)
+                return Post(true, userRef, tran, ErrNoSuchTable, null);
+            string k = KeyOf(key, 0, t.PkSize);
+            byte[] old;
+            if (!t.Rows.TryGetValue(k, out old))
+                return Post(true, userRef, tran, ErrNoSuchKey, null);
+            byte[][] fields = Split(t, old);
+            int pos = 0;
+            foreach (int o in orders)
+            {
+                int i = t.Cols.FindIndex(x => x.Order == o);
+                if (i < 0 || pos >= rec.Length)
+                    continue;
+                int len = MappedLength(rec, pos, t.Cols[i]);
+                fields[i] = Slice(rec, pos, len);
+                pos += len;
+            }
+            return Change(userRef, tran, new LocalChange { TableId = tableId, Key = k, Rec = Compose(t, fields) }, null);
+        }
+
+        /// <summary>Ends a transaction: its changes are applied, or dropped when rollback is set.</summary>
+        public static int EndTran(bool local, int userRef, int tran, bool rollback)
+        {
+            if (!local)
+                return Device(userRef);
+            List<LocalChange> list;
+            if (!s_Trans.TryGetValue(tran, out list))
+                return Post(true, userRef, tran, ErrNoSuchTran, null);
+            s_Trans.Remove(tran);
+            if (!rollback)
+            {
+                foreach (LocalChange c in list)
+                {
+                    LocalTable t = Local(c.TableId);
+                    if (c.Rec == null)
+                        t.Rows.Remove(c.Key);
+                    else
+                        t.Rows[c.Key] = c.Rec;
+                }
+            }
+            return Post(true, userRef, tran, null, null);
+        }
+
+        #endregion
+    }
+}

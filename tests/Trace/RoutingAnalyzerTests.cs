@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using CommonUtils;
+using Wrapper;
+using Wrapper.Trace;
+using Wrapper.TracePrint;
+using Xunit;
+
+namespace Tests.Trace
+{
+	public class RoutingAnalyzerTests
+	{
+		private static IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				yield return c;
+				foreach (Control d in All(c))
+				{
+					yield return d;
+				}
+			}
+		}
+
+		private static void Chain(TreeNodeCollection nodes, List<string> texts)
+		{
+			foreach (TreeNode n in nodes)
+			{
+				texts.Add(n.Text);
+				Chain(n.Nodes, texts);
+			}
+		}
+
+		[Fact]
+		public void FindsTheCallAndItsRoute()
+		{
+			if (WrapperMain.m_AppStorage == null)
+			{
+				WrapperMain.m_AppStorage = new AppStorage("NetSpkTests", "Trace");
+			}
+			TraceMain trace = new TraceMain();
+			TraceTab tab = new TraceTab();
+			using (Form form = new Form())
+			{
+				tab.Dock = DockStyle.Fill;
+				form.Controls.Add(tab);
+				form.Show();
+				trace.AddTraceChild(tab.traceViewer1);
+				trace.AddTraceChild(tab.traceAnalyzerManagerViewer1.TraceAnalyzerManager);
+				trace.LoadTraceFile(TraceFileTests.DataFile());
+				tab.tabTrace.SelectedIndex = 1;
+
+				tab.traceAnalyzerManagerViewer1.StartAnalysis();
+				RoutingDisplay display = null;
+				foreach (Control c in All(tab))
+				{
+					display = c as RoutingDisplay ?? display;
+				}
+				Application.DoEvents();
+				Assert.Single(display.m_List.Items);
+				ListViewItem call = display.m_List.Items[0];
+				call.Selected = true;
+				Application.DoEvents();
+				List<string> route = new List<string>();
+				Chain(display.m_Tree.Nodes, route);
+
+				Assert.Equal("26", call.SubItems[1].Text);
+				Assert.Equal("100", call.SubItems[7].Text);
+				Assert.Equal("200", call.SubItems[8].Text);
+				Assert.Equal(new string[] { "SETUP_IND[CR : 26]", "PORT[3] <- CR:26", "STATION[7]", "USER[4]", "ROUTER[2]",
+					"Router rec : Default", "USER[8]", "STATION[9]" }, route);
+			}
+		}
+	}
+}
