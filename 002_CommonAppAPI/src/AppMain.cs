@@ -65,7 +65,8 @@ namespace CommonAppAPI
                 Directory.CreateDirectory(m_AppStorage.GetConfigPath());
             }
 
-            string path = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+            // Without an entry assembly (a test host) the folder of this library is used.
+            string path = System.IO.Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location);
             // The language file is read from the folder of the entry executable, not from the
             // config folder.
             National.LoadLanguages(path + "\\" + m_LangFileName);
@@ -131,14 +132,13 @@ namespace CommonAppAPI
             XmlSerializer deSerializer = new XmlSerializer(typeof(AppPref));
             try
             {
-                //To read the file, create a FileStream.
-                FileStream myFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-
-                //Call the Deserialize method and cast to the object type.
-                m_AppPref = (AppPref)deSerializer.Deserialize(myFileStream);
-
-                myFileStream.Close();
-
+                //To read the file, create a FileStream. It is closed also when the file is in the
+                //older format, so that the upgrade can read it and SaveSettings can write it.
+                using (FileStream myFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                {
+                    //Call the Deserialize method and cast to the object type.
+                    m_AppPref = (AppPref)deSerializer.Deserialize(myFileStream);
+                }
             }
             catch
             {

@@ -6,7 +6,7 @@ namespace ZaldeDex
     /// <summary>
     /// Typed reads of one column of a DataRow, by column name or by column index, in the given row
     /// version (Default when none is given). DBNull reads as 0, false, null or the enum's default.
-    /// A version the row does not hold (Default or Current of a deleted row) is read from Original.
+    /// A version the row does not hold is read from Original (a deleted row) or else Current (an added row).
     /// </summary>
     public static class DataRowExtensions
     {
@@ -14,7 +14,9 @@ namespace ZaldeDex
         {
             if (row.HasVersion(version))
                 return version;
-            return row.HasVersion(DataRowVersion.Original) ? DataRowVersion.Original : version;
+            if (row.HasVersion(DataRowVersion.Original))
+                return DataRowVersion.Original;
+            return row.HasVersion(DataRowVersion.Current) ? DataRowVersion.Current : version;
         }
 
         public static object GetObject(this DataRow row, string column, DataRowVersion version = DataRowVersion.Default)
@@ -48,6 +50,19 @@ namespace ZaldeDex
         public static int GetDecimalAndInt(this DataRow row, int column, DataRowVersion version = DataRowVersion.Default)
         {
             return (int)row.GetDecimal(column, version);
+        }
+
+        /// <summary>
+        /// The decimal column read as double.
+        /// </summary>
+        public static double GetDecimalAndDouble(this DataRow row, string column, DataRowVersion version = DataRowVersion.Default)
+        {
+            return (double)row.GetDecimal(column, version);
+        }
+
+        public static double GetDecimalAndDouble(this DataRow row, int column, DataRowVersion version = DataRowVersion.Default)
+        {
+            return (double)row.GetDecimal(column, version);
         }
 
         public static string GetString(this DataRow row, string column, DataRowVersion version = DataRowVersion.Default)

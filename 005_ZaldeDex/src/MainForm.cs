@@ -22,20 +22,18 @@ namespace ZaldeDex
     public class MainForm : Form
     {
         /// <summary>
-        /// Main-menu tags (MainFormTree) with the full name of the view each opens. The views
-        /// are found by name because they are built by other parts of the panel; a tag whose view
-        /// is not in the assembly (or cannot be loaded) gets no entry and no button.
+        /// Main-menu tags (MainFormTree) with the view each opens.
         /// </summary>
-        private static readonly string[][] s_MainMenu = new string[][]
+        private static readonly object[][] s_MainMenu = new object[][]
         {
-            new string[] { MainFormTree.TREE_SESSIONS_WPF, "ZaldeDex.Sessions.Manager.SessionsManagerWPFHost" },
-            new string[] { MainFormTree.TREE_ZONES_WPF, "ZaldeDex.Speakers.ZonesMain" },
-            new string[] { MainFormTree.TREE_SOURCES, "ZaldeDex.Sources.SourcesList" },
-            new string[] { MainFormTree.TREE_SHEDULER, "ZaldeDex.Scheduler.SchedulerMain" },
-            new string[] { MainFormTree.TREE_OFFLINE_WPF, "ZaldeDex.Offline.OfflineMainWPFHost" },
-            new string[] { MainFormTree.TREE_SITES, "ZaldeDex.Sites.SitesTreeWPF" },
-            new string[] { MainFormTree.TREE_USERS, "ZaldeDex.Users.SummaryTree" },
-            new string[] { MainFormTree.TREE_ADMIN, typeof(NetSpkAppSettings).FullName },
+            new object[] { MainFormTree.TREE_SESSIONS_WPF, typeof(Sessions.Manager.SessionsManagerWPFHost) },
+            new object[] { MainFormTree.TREE_ZONES_WPF, typeof(Zones.ZonesMainHost) },
+            new object[] { MainFormTree.TREE_SOURCES, typeof(Sources.SourcesMain) },
+            new object[] { MainFormTree.TREE_SHEDULER, typeof(Scheduler.SchedulerMain) },
+            new object[] { MainFormTree.TREE_OFFLINE_WPF, typeof(Offline.OfflineMainWPFHost) },
+            new object[] { MainFormTree.TREE_SITES, typeof(Sites.SitesHost) },
+            new object[] { MainFormTree.TREE_USERS, typeof(Users.SummaryTree) },
+            new object[] { MainFormTree.TREE_ADMIN, typeof(NetSpkAppSettings) },
         };
 
         private AppStorage m_Storage;
@@ -127,6 +125,9 @@ namespace ZaldeDex
             initParams.startParam = startParam;
             initParams.parent = host;
             m_AppMainForm.Init(initParams);
+            // The wrapper reported WrapperInitialized inside Init, before AppMainForm listened to it;
+            // AppMainForm stays disabled until it hears it, so it is reported again.
+            WrapperMain.InfoEvent(WrapperInfoEvent.WrapperInitialized);
             National.SetTexts(this);
 
             m_ButtonsManager = new MainMenuButtonsManager(m_AppControl.Buttons);
@@ -144,26 +145,22 @@ namespace ZaldeDex
         }
 
         /// <summary>
-        /// Level-0 entry per main-menu tag whose view exists; the administration screens of
+        /// Level-0 entry per main-menu tag; the administration screens of
         /// AdminAPI below TREE_ADMIN.
         /// </summary>
         private static CommonControlDef[] GetLogicStructure()
         {
             List<CommonControlDef> defs = new List<CommonControlDef>();
-            foreach (string[] item in s_MainMenu)
+            foreach (object[] item in s_MainMenu)
             {
-                Type view = FindView(item[1]);
-                if (view == null)
-                {
-                    continue;
-                }
-                defs.Add(NewDef(item[0], 0, view));
-                if (item[0] == MainFormTree.TREE_ADMIN)
+                string tag = (string)item[0];
+                defs.Add(NewDef(tag, 0, (Type)item[1]));
+                if (tag == MainFormTree.TREE_ADMIN)
                 {
                     // Its general settings (AdminAPI.MainSettings) are on the TREE_ADMIN page itself.
                     foreach (CommonControlDef def in AdminAPI.AdminMainForm.LogicStructure(1))
                     {
-                        if (def.m_Type != typeof(AdminAPI.MainSettings))
+                        if (def.m_Type == null || def.m_Type.FullName != "AdminAPI.MainSettings")
                         {
                             defs.Add(def);
                         }
@@ -171,30 +168,6 @@ namespace ZaldeDex
                 }
             }
             return defs.ToArray();
-        }
-
-        /// <summary>
-        /// The view type of that name, or null when it is not in the assembly or cannot be
-        /// loaded here (a field of a type the runtime lacks, such as a WPF host under Mono).
-        /// </summary>
-        private static Type FindView(string name)
-        {
-            try
-            {
-                Type view = typeof(MainForm).Assembly.GetType(name);
-                if (view != null)
-                {
-                    foreach (System.Reflection.FieldInfo field in view.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-                    {
-                        Type fieldType = field.FieldType;
-                    }
-                }
-                return view;
-            }
-            catch (Exception ex) when (ex is TypeLoadException || ex is System.IO.FileNotFoundException)
-            {
-                return null;
-            }
         }
 
         private static DbBasicViewDef NewDef(string text, int level, Type view)

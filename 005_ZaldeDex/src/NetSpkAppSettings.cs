@@ -18,19 +18,25 @@ namespace ZaldeDex
         public const string SettingsAdmin = "SETTINGS_COMMON_ADMIN";
 
         private TabControl m_Tabs = new TabControl();
-        private AdminAPI.MainSettings m_MainSettings;
+        /// <summary>AdminAPI.MainSettings (Init, SaveSettings), or null when it is not built.</summary>
+        private dynamic m_MainSettings;
 
         public NetSpkAppSettings()
         {
             m_Tabs.Dock = DockStyle.Fill;
             Controls.Add(m_Tabs);
 
-            m_MainSettings = new AdminAPI.MainSettings();
-            AddPage(SettingsGeneral, m_MainSettings);
-            m_MainSettings.Init();
+            // The general settings and the licence view are found by name: they are AdminAPI's and
+            // are shown only when they are built.
+            Type general = typeof(AdminAPI.AdminMainForm).Assembly.GetType("AdminAPI.MainSettings");
+            if (general != null)
+            {
+                m_MainSettings = Activator.CreateInstance(general);
+                AddPage(SettingsGeneral, (Control)m_MainSettings);
+                m_MainSettings.Init();
+            }
 
-            // The licence view is found by name: it is AdminAPI's and opens only when it is built.
-            Type licences = typeof(AdminAPI.MainSettings).Assembly.GetType("AdminAPI.Misc.Licenses.LicMain");
+            Type licences = typeof(AdminAPI.AdminMainForm).Assembly.GetType("AdminAPI.Misc.Licenses.LicMain");
             if (licences != null)
             {
                 DbBasicView view = (DbBasicView)Activator.CreateInstance(licences);
@@ -77,7 +83,10 @@ namespace ZaldeDex
         {
             if (disposing)
             {
-                m_MainSettings.SaveSettings();
+                if (m_MainSettings != null)
+                {
+                    m_MainSettings.SaveSettings();
+                }
                 foreach (TabPage tab in m_Tabs.TabPages)
                 {
                     foreach (Control page in tab.Controls)

@@ -28,6 +28,9 @@ namespace ZaldeDex
             XmlFunctionsManager.Initialize();
             AdminAPI.AdminMain.Init(storage, null);
             AdminAPI.AdminMain.SetAdminApiResources();
+            Sources.SourcesScripts.Register();
+            Users.UsersScripts.Register();
+            Scheduler.SchedulerScripts.Register();
             AdminMain.Init(storage);
             if (NetSpkProgram.CheckRunLocal(AppName, ref splash, typeof(AdminAPI.AdminMainForm), ref localConfig))
             {

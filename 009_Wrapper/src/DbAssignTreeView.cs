@@ -941,7 +941,7 @@ namespace Wrapper
                     }
                 }
             }
-            public void AddRelation(string type, string tableName4Nodes, DbAssignColumn idColumn, DbAssignColumn parentIdColumn, string tableName4ParentNodes, DbAssignColumn idColumnParentTable, string tableName4Data, DbAssignColumn dataTableFKColumn, NodeNameFormat nodeNameDataFormatString, int imageIndex, string uniqueConstraint, params ProvidedParTemplate[] propagateData)
+            public void AddRelation(string type, string tableName4Nodes, DbAssignColumn idColumn, DbAssignColumn parentIdColumn, string tableName4ParentNodes, DbAssignColumn idColumnParentTable, string tableName4Data, DbAssignColumn dataTableFKColumn, NodeNameFormat nodeNameDataFormatString, int imageIndex = -1, string uniqueConstraint = null, params ProvidedParTemplate[] propagateData)
             {
                 AddRelation(type, tableName4Nodes, idColumn, parentIdColumn, tableName4ParentNodes, idColumnParentTable, tableName4Data, dataTableFKColumn, nodeNameDataFormatString, null, imageIndex, uniqueConstraint, propagateData);
             }

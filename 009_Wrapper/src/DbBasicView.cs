@@ -1286,7 +1286,7 @@ namespace Wrapper
             return assign;
         }
 
-        public DbAssignIpAddress Assign(IpAddress ipAddr, Label caption, int par, string column_name, bool disappearing)
+        public DbAssignIpAddress Assign(IpAddress ipAddr, Label caption, int par, string column_name, bool disappearing = false)
         {
             DbAssignIpAddress assign = new DbAssignIpAddress(this, ipAddr, caption, par, column_name, disappearing);
             AddAssign(assign);

@@ -403,8 +403,7 @@ namespace Wrapper
             {
                 dbCustomItemType = typeof(DbCustomItem);
                 multiselectExpansionItemType = typeof(CommonUtils.MultiselectTreeView.ExpansionItem);
-                // Types that fail to load (WPF types where WPF is missing, as under Mono) are
-                // skipped; the others are still scanned.
+                // The types that load are scanned even when some type of the assembly fails to load.
                 Type[] types;
                 try { types = asm.GetTypes(); }
                 catch (ReflectionTypeLoadException ex) { types = ex.Types; }
@@ -412,7 +411,7 @@ namespace Wrapper
                 {
                     try
                     {
-                        if (type != null && (!type.IsAbstract) && (!type.IsInterface))
+                        if ((type != null) && (!type.IsAbstract) && (!type.IsInterface))
                         {
                             if ((dbCustomItemType.IsAssignableFrom(type)) || (multiselectExpansionItemType.IsAssignableFrom(type)))
                             {
@@ -422,7 +421,7 @@ namespace Wrapper
                     }
                     catch (TypeLoadException)
                     {
-                        // its base class cannot be loaded here
+                        // a type whose base class fails to load is not scanned
                     }
                 }
             }

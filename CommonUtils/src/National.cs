@@ -385,7 +385,7 @@ namespace CommonUtils
                 return;
             }
             ListView list = control as ListView;
-            if (list != null)
+            if (list != null && !list.VirtualMode)
             {
                 foreach (ListViewItem item in list.Items)
                 {

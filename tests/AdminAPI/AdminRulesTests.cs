@@ -1,13 +1,17 @@
 using System;
 using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Threading;
 using AdminAPI;
+using AdminAPI.CC.Add;
 using AdminAPI.Misc.TimeConditions;
 using CommonUtils;
 using Xunit;
 
 namespace Tests.AdminAPI
 {
-    /// <summary>Rules the admin screens rest on: the licence gate and the time-interval texts.</summary>
+    /// <summary>Rules the admin screens rest on: the licence gate, the time-interval texts, the CSV import of ports.</summary>
     public class AdminRulesTests
     {
         static DataView Licences(params string[] featureStatus)
@@ -49,6 +53,44 @@ namespace Tests.AdminAPI
             Assert.Equal(7m, plain.Id);
             Assert.Equal(National.GetText("TC_ALWAYS"), plain.ToString());
             Assert.Equal(National.GetText("TC_NEVER"), new TcIntervalHelper(Interval(true)).ToString());
+        }
+        /// <summary>The CSV import as the import dialog runs it, with the rows it hands to the script exposed.</summary>
+        class PortsImport : CSVXMLImport
+        {
+            public PortsImport(ColumnMappingCollection cmc, string file) : base("CCImportPorts", cmc, file, "PORTS") { }
+            public DataTransferParam Row(int i) { return (DataTransferParam)((DataTransferParams)CreateDataParams()).Get(i); }
+        }
+
+        [Fact]
+        public void CsvImportOfPortsFillsMissingAndInvalidValuesFromTheDefaults()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            string file = Path.Combine(Path.GetTempPath(), "ports_" + Guid.NewGuid().ToString("N") + ".csv");
+            try
+            {
+                File.WriteAllText(file, "Name,StackId,RingTon\r\nPort A,SIP,abc\r\n");
+                ColumnMapping ring = new ColumnMapping("RingTon", "RingTon", -1m, false);
+                ring.m_CheckType = ColumnMapping.CheckType.DECIMAL;
+                ColumnMappingCollection cmc = ColumnMappingCollection.Create(
+                    new ColumnMapping("Name", "Name"), new ColumnMapping("StackId", "StackId"), ring,
+                    new ColumnMapping("Comment", "Comment", "", false));
+                DataTransferParam row = new PortsImport(cmc, file).Row(0);
+                Assert.Equal("Port A", row.Get("Name"));
+                Assert.Equal("SIP", row.Get("StackId"));
+                Assert.Equal(-1m, row.Get("RingTon"));
+                Assert.Equal("", row.Get("Comment"));
+
+                // A column the file lacks and that has no default fails the import.
+                cmc.Add(new ColumnMapping("PortTypeId", "PortTypeId"));
+                ImportException e = Assert.Throws<ImportException>(() => new PortsImport(cmc, file).Row(0));
+                Assert.Equal(ImportException.ErrorCode.BADTABLESCHEMA, e.m_ErrorCode);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
         }
     }
 }

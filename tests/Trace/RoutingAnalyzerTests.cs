@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.Trace
 {
+	[Collection("Wrapper")]
 	public class RoutingAnalyzerTests
 	{
 		private static IEnumerable<Control> All(Control parent)

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using CommonUtils;
 using Wrapper;
@@ -11,6 +12,9 @@ namespace Tests.Wrapper
     public class ViewsTests
     {
         const string Table = "ELLELIX_SEST_SESSIONS";
+
+        // The test views add their controls after base.Init(): the control walk there names WPF hosts,
+        // and Mono has no WPF assemblies.
 
         /// <summary>Shows pName of the session row picked by pk through two binders.</summary>
         class SessionView : DbBasicView
@@ -44,6 +48,32 @@ namespace Tests.Wrapper
                 m_Assign = Assign(m_Grid, null, AddNeededPar(Table, "", ""));
                 m_Assign.AddProvidedPar("SessionId", "SessionId");
             }
+        }
+
+        /// <summary>Lists the LDAP partitions of the server provided as ServerId.</summary>
+        class PartitionListView : DbBasicView
+        {
+            public FastDataGrid m_Grid = new FastDataGrid();
+            public DbAssignFastDataGrid m_Assign;
+
+            public override void Init()
+            {
+                base.Init();
+                Controls.Add(m_Grid);
+                m_Grid.Items.Add(new FastDataGridItem { ColumnName = "Id" });
+                m_Assign = Assign(m_Grid, null, AddNeededPar("LDAP_PARTITIONS", "", "", "ServerId=Par(ServerId)", ""));
+            }
+        }
+
+        static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         static DataTable Login()
@@ -128,6 +158,46 @@ namespace Tests.Wrapper
             }
             finally
             {
+                WrapperMain.LogoutWithoutPrompts();
+            }
+        }
+        [Fact]
+        public void FastDataGridInsertsRowUnderProvidedKey()
+        {
+            Login();
+            try
+            {
+                PartitionListView view = new PartitionListView();
+                DbBasicView.InitView(view, null);
+                view.SetProvidedPar("ServerId", 7m);
+
+                view.m_Assign.InsertRow("Par(ServerId)");
+                view.m_Assign.InsertRow("Par(ServerId)");
+                DataRow[] rows = DbMain.GetTable("LDAP_PARTITIONS").Select("", "Id");
+                Assert.Equal(new object[] { 7m, 7m }, rows.Select(r => r["ServerId"]).ToArray());
+                Assert.Equal(new object[] { 1m, 2m }, rows.Select(r => r["Id"]).ToArray());
+                Assert.Equal(2, view.m_Grid.DataView.Count);
+            }
+            finally
+            {
+                WrapperMain.LogoutWithoutPrompts();
+            }
+        }
+
+        [Fact]
+        public void DbViewerListsTablesOfOpenedDatabase()
+        {
+            DbViewer viewer = new DbViewer();
+            WrapperMain.DbViewer = viewer;
+            try
+            {
+                Login();
+                ListBox tables = Find<ListBox>(viewer);
+                Assert.Contains(Table + " (2)", tables.Items.Cast<object>().Select(i => i.ToString()));
+            }
+            finally
+            {
+                WrapperMain.DbViewer = null;
                 WrapperMain.LogoutWithoutPrompts();
             }
         }

@@ -52,7 +52,7 @@ namespace AdminAPI.Bill
             // BeforeSet and Par must be set before Init. Their values are taken here once, and
             // later changes are not seen.
             m_AssignObj = new AssignCreditObj(this, Accessor, button1, tarif,allowedtariffs,
-                                     m_Parameter, Par, BeforeSet);
+                                     (string)m_Parameter, Par, BeforeSet);
             AddAssign(m_AssignObj);
 
             fastDataGrid1.ReadOnly = true;

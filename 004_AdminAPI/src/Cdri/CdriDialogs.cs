@@ -255,7 +255,7 @@ namespace AdminAPI.Cdri
 		public event EventHandler<CdriFileViewEventArgs> FileAdd;
 		public event EventHandler<CdriFileViewEventArgs> FileSave;
 
-		private ListView m_List;
+		public ListView listView;
 		private CdriStorage m_Storage;
 		private CdriAddr m_Addr;
 		private string m_Path = "";
@@ -265,14 +265,14 @@ namespace AdminAPI.Cdri
 		public CdriFileView()
 		{
 			CdriFileViewPref pref = AdminMain.m_UserPref != null ? AdminMain.m_UserPref.m_CdriFileViewPref : new CdriFileViewPref();
-			m_List = new ListView();
-			m_List.Dock = DockStyle.Fill;
-			m_List.View = pref.m_View;
-			m_List.FullRowSelect = true;
-			m_List.Columns.Add(National.GetText("COMMON_NAME"), pref.m_NameWidth);
-			m_List.Columns.Add(National.GetText("COMMON_SIZE"), pref.m_SizeWidth, HorizontalAlignment.Right);
-			m_List.Columns.Add(National.GetText("COMMON_DATE"), pref.m_DateWidth);
-			m_List.DoubleClick += new EventHandler(m_List_DoubleClick);
+			listView = new ListView();
+			listView.Dock = DockStyle.Fill;
+			listView.View = pref.m_View;
+			listView.FullRowSelect = true;
+			listView.Columns.Add(National.GetText("COMMON_NAME"), pref.m_NameWidth);
+			listView.Columns.Add(National.GetText("COMMON_SIZE"), pref.m_SizeWidth, HorizontalAlignment.Right);
+			listView.Columns.Add(National.GetText("COMMON_DATE"), pref.m_DateWidth);
+			listView.DoubleClick += new EventHandler(m_List_DoubleClick);
 			ContextMenuStrip menu = new ContextMenuStrip();
 			m_AddItem = new ToolStripMenuItem(National.GetText("COMMON_ADD"), null, delegate { Raise(FileAdd, m_Path); });
 			m_SaveItem = new ToolStripMenuItem(National.GetText("COMMON_SAVE"), null, delegate { SaveSelected(); });
@@ -281,10 +281,10 @@ namespace AdminAPI.Cdri
 			menu.Opening += delegate
 			{
 				m_AddItem.Enabled = m_EnableEdit && m_EnableFileAdd && m_Addr != null;
-				m_SaveItem.Enabled = m_EnableFileSave && m_List.SelectedItems.Count == 1 && !(m_List.SelectedItems[0].Tag is string);
+				m_SaveItem.Enabled = m_EnableFileSave && listView.SelectedItems.Count == 1 && !(listView.SelectedItems[0].Tag is string);
 			};
-			m_List.ContextMenuStrip = menu;
-			Controls.Add(m_List);
+			listView.ContextMenuStrip = menu;
+			Controls.Add(listView);
 		}
 
 		public bool EnableDirs { set { m_EnableDirs = value; } }
@@ -322,13 +322,13 @@ namespace AdminAPI.Cdri
 			}
 			else if (e.State == CdriStorageState.Result && e.Result != null && e.Result.IsOpSuccesful() && e.Result.CdriStorageInfoList != null)
 			{
-				m_List.BeginUpdate();
-				m_List.Items.Clear();
+				listView.BeginUpdate();
+				listView.Items.Clear();
 				if (m_Path != "" && m_EnableDirs)
 				{
 					ListViewItem up = new ListViewItem("..");
 					up.Tag = "..";
-					m_List.Items.Add(up);
+					listView.Items.Add(up);
 				}
 				foreach (CdriStorageInfo info in e.Result.CdriStorageInfoList)
 				{
@@ -341,19 +341,19 @@ namespace AdminAPI.Cdri
 					item.SubItems.Add(dir ? "" : info.Size.ToString());
 					item.SubItems.Add(info.LastWriteTimeUtc.ToLocalTime().ToString());
 					item.Tag = dir ? (object)info.Name : info;
-					m_List.Items.Add(item);
+					listView.Items.Add(item);
 				}
-				m_List.EndUpdate();
+				listView.EndUpdate();
 			}
 		}
 
 		private void m_List_DoubleClick(object sender, EventArgs e)
 		{
-			if (m_List.SelectedItems.Count != 1 || !(m_List.SelectedItems[0].Tag is string))
+			if (listView.SelectedItems.Count != 1 || !(listView.SelectedItems[0].Tag is string))
 			{
 				return;
 			}
-			string dir = (string)m_List.SelectedItems[0].Tag;
+			string dir = (string)listView.SelectedItems[0].Tag;
 			if (dir == "..")
 			{
 				string trimmed = m_Path.TrimEnd('\\', '/');
@@ -369,7 +369,7 @@ namespace AdminAPI.Cdri
 
 		private void SaveSelected()
 		{
-			CdriStorageInfo info = (CdriStorageInfo)m_List.SelectedItems[0].Tag;
+			CdriStorageInfo info = (CdriStorageInfo)listView.SelectedItems[0].Tag;
 			Raise(FileSave, m_Path + info.Name);
 		}
 

@@ -5,6 +5,7 @@ using Wrapper;
 using System.Globalization;
 using ZaldeDex.Common;
 using CommonUtils;
+using Utils = ZaldeDex.Common.Utils;
 
 namespace ZaldeDex.Scheduler
 {

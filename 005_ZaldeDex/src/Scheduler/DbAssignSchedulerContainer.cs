@@ -12,6 +12,7 @@ using ZaldeDex.Sessions;
 using ZaldeDex.Sources;
 
 using CommonUtils;
+using Utils = ZaldeDex.Common.Utils;
 using FileList = ZaldeDex.Sources.FileList;
 
 namespace ZaldeDex.Scheduler

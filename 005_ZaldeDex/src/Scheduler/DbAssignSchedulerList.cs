@@ -6,6 +6,7 @@ using System.Data;
 using System.Windows;
 
 using CommonUtils;
+using Utils = ZaldeDex.Common.Utils;
 
 using ZaldeDex.Common;
 using Wrapper;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CommonUtils;
+using Utils = ZaldeDex.Common.Utils;
 using ZaldeDex.Common;
 using Wrapper;
 using CommonAppAPI;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 
 using CommonUtils;
+using Utils = ZaldeDex.Common.Utils;
 
 using ZaldeDex.Common;
 using ZaldeDex.Constants;

@@ -9,6 +9,7 @@ using ZaldeDex.Common;
 using ZaldeDex.Constants;
 using System.Windows;
 using CommonUtils;
+using Utils = ZaldeDex.Common.Utils;
 using System.Windows.Forms;
 
 namespace ZaldeDex.SchedulerWPF

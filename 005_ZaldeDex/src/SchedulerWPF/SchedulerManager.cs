@@ -55,7 +55,7 @@ namespace ZaldeDex.SchedulerWPF {
              );
         }
 
-        public static void DeleteScheduler(decimal schedulerId, Wrapper.DbXmlTaskDone del) {
+        public static void DeleteScheduler(decimal schedulerId, Wrapper.DbXmlTaskDone del = null) {
             DbXmlExecutor.Execute("DeleteScheduler2", del, new object[] {
                 schedulerId
             });

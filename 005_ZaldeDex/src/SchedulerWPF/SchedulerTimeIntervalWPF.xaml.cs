@@ -6,7 +6,6 @@ namespace ZaldeDex.SchedulerWPF {
     using ZaldeDex.Constants;
     using ZaldeDex;
     using Wrapper;
-    using ErDSEntityEntity = ZaldeDex.Entities.DSER_ERROR_DESCRIPTIONS_Entity;
     using CMnC = CommonUtils.National;
     using CommonUtils;
     using ZaldeDex.ErrorReporting;

@@ -8,6 +8,10 @@ namespace ZaldeDex.Sites
         NotAuthorized,
         NotDiscovered,
         Ok,
-        Adding
+        Adding,
+        /// <summary>Configured and also among the discovered devices.</summary>
+        Added,
+        /// <summary>Configured, not (yet) discovered.</summary>
+        Configured
     }
 }

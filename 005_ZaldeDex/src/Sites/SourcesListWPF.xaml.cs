@@ -66,7 +66,7 @@ namespace ZaldeDex.Sites
                             done();
                         }
                     });
-                    acc.Insert("ELLELIX_AXIS_PROPS", null,
+                    acc.Insert("ELLELIX_AXIS_PROPS", (string)null,
                         new DbColFill("ObjectType", ((string[])m_Parameter)[0]),
                         new DbColFill("ObjectId", GetProvidedParFromParent(((string[])m_Parameter)[1])));
                     acc.End();

@@ -756,7 +756,7 @@ namespace ZaldeDex.Sources
                 Accessor,
                 National.GetText("NEW_SESSION"),
                 Constants.ELLELIX_SEST_SESSIONS.TableName,
-                Constants.ELLELIX_SEST_SESSIONS.pName,
+                Constants.ELLELIX_SEST_SESSIONS.pName.ColumnName,
                 delegate(string newSessionName)
                 {
                     DbXmlExecutor.Execute(

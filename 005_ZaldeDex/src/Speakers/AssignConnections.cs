@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using Wrapper;
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using CommonUtils;
 
 namespace ZaldeDex.Speakers

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Wrapper;
 using AdminAPI;
 using CommonUtils;
-using SpeakerAudio;
+using static ZaldeDex.Speakers.SpeakerAudio;
 
 namespace ZaldeDex.Speakers
 {

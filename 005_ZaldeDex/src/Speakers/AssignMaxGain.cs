@@ -4,7 +4,7 @@ using Wrapper;
 using System.Data;
 using AdminAPI;
 using CommonUtils;
-using SpeakerAudio;
+using static ZaldeDex.Speakers.SpeakerAudio;
 
 namespace ZaldeDex.Speakers
 {

@@ -35,6 +35,9 @@ namespace ZaldeDex.Speakers
 
     public event EventHandler SetDataFinished;
 
+    /// <summary>Assign that marks the rebuilt nodes (the session's destinations); run after every full refresh.</summary>
+    public DbAssignCommon Child { get; set; }
+
     public AssignSpeakersTree(DbBasicView view, MultiselectTreeView treeView, int spksPar, int spksInfoPar, int spksGroupPar, int spksRecsPar) : base(view)
     {
       m_treeView = treeView;
@@ -223,6 +226,10 @@ namespace ZaldeDex.Speakers
         if (evH != null)
         {
           evH(this, null);
+        }
+        if (Child != null)
+        {
+          Child.SetData(null);
         }
       } 
       else

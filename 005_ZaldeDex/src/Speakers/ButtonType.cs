@@ -11,6 +11,8 @@ namespace ZaldeDex.Speakers
 		NetSpeaker = 0,
 		AxisWizard = 1,
 		AxisSimpleWizard = 2,
-		ThirdParty = 3
+		ThirdParty = 3,
+		/// <summary>Scan button (sets its flag when clicked, like ThirdParty).</summary>
+		Scan = 4
 	}
 }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using ZaldeDex.ContextLinks;
 using ZaldeDex.Entities;
 using ZaldeDex.Properties;

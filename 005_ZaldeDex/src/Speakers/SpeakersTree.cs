@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Wrapper;
 using CommonUtils;
+using ZaldeDex.Sources;
 
 namespace ZaldeDex.Speakers
 {

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using CommonAppAPI;
 using ZaldeDex.Common;
+using Utils = ZaldeDex.Common.Utils;
 using ZaldeDex.ContextLinks;
 using CommonUtils.ContextLinks;
 

@@ -136,11 +136,11 @@ namespace ZaldeDex.Zones
 	{
 		private bool? m_isChecked = false;
 		private BasicDestinationState m_state = BasicDestinationState.Idle;
+		private List<ZoneItem> m_zones;
 
 		public BasicDestination(DestinationType type)
 		{
 			Type = type;
-			Zones = new List<ZoneItem>();
 		}
 
 		public DestinationType Type { get; private set; }
@@ -148,7 +148,10 @@ namespace ZaldeDex.Zones
 		public decimal Id { get; set; }
 
 		/// <summary>The zones the destination belongs to.</summary>
-		public List<ZoneItem> Zones { get; private set; }
+		public List<ZoneItem> Zones
+		{
+			get { return m_zones ?? (m_zones = new List<ZoneItem>()); }
+		}
 
 		public bool? IsChecked
 		{

@@ -390,7 +390,7 @@ namespace ZaldeDex.Zones
         private void CheckItemForContextMenu(MouseButtonEventArgs e)
         {
             // A click outside any row leaves the selection and the event untouched.
-            GridViewRow row = Common.VisualTree.VisualUpwardSearch<GridViewRow>(e.OriginalSource as DependencyObject);
+            GridViewRow row = ZaldeDex.Common.VisualTree.VisualUpwardSearch<GridViewRow>(e.OriginalSource as DependencyObject);
             if (row != null)
             {
                 // Right-clicking an unselected row replaces the selection with that row alone.

@@ -1,7 +1,7 @@
 using CommonUtils;
 using ZaldeDex.Constants;
 using ZaldeDex.Entities;
-using ZaldeDex.Speakers.SpeakerAudio;
+using static ZaldeDex.Speakers.SpeakerAudio;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

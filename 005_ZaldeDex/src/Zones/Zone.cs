@@ -5,7 +5,7 @@ using CommonUtils.General;
 
 using ZaldeDex.Constants;
 using ZaldeDex.Common;
-using ZaldeDex.NetSpkUtils;
+using NetSpkUtils;
 using ZaldeDex.Entities;
 using ZaldeDex;
 

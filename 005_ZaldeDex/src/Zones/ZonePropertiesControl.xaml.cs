@@ -3,7 +3,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 
-using ZaldeDex.NetSpkUtils;
+using NetSpkUtils;
 using ZaldeDex.Constants;
 using ZaldeDex.Entities;
 using ZaldeDex.Common;

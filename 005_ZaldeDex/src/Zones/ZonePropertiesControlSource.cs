@@ -3,7 +3,7 @@ using System.Data;
 using ZaldeDex.Common;
 using ZaldeDex.Constants;
 using ZaldeDex.Entities;
-using ZaldeDex.NetSpkUtils;
+using NetSpkUtils;
 
 namespace ZaldeDex.Zones
 {

@@ -1,5 +1,5 @@
 using ZaldeDex.Common;
-using ZaldeDex.NetSpkUtils;
+using NetSpkUtils;
 using ZaldeDex.Constants;
 
 

@@ -94,10 +94,19 @@ namespace Wrapper
             return DbMain.GetBitFieldByName(name);
         }
 
-        /// <summary>Loads the rows of the keys ("1,2" = one key, "" = all rows) that are not loaded yet.</summary>
+        /// <summary>
+        /// Loads the rows of the keys ("1,2" = one key, "" = all rows) that are not loaded yet. A key value
+        /// written Par(Name) is the view's provided parameter; nothing is read while one is not provided.
+        /// </summary>
         public void ReadRows(string table, string keys)
         {
-            GetRequest().ReadRows(table, keys ?? "");
+            string resolved = ResolveKey(keys ?? "");
+            if (resolved == null)
+            {
+                SetError(String.Format("Key '{0}' of table '{1}' names a parameter that is not provided", keys, table));
+                return;
+            }
+            GetRequest().ReadRows(table, resolved);
         }
 
         public void ReadRows(string table)
@@ -139,6 +148,10 @@ namespace Wrapper
             DbDataTable t = GetTable(table);
             if (t == null)
                 return SetError(String.Format("Table '{0}' not found", table));
+            string resolved = ResolveKey(key);
+            if (resolved == null)
+                return SetError(String.Format("Key '{0}' of table '{1}' names a parameter that is not provided", key, table));
+            key = resolved;
             DataRow row = t.NewRow();
             foreach (DbBasicType type in t.m_Types)
                 type.SetDefault(row);
@@ -259,6 +272,33 @@ namespace Wrapper
                 pos = j + 1;
             }
             sb.Append(text, pos, text.Length - pos);
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// The key with every Par(Name) replaced by the plain (unquoted, invariant) text of the view's provided
+        /// parameter Name, as the key parser takes values; null when a parameter it names is not provided.
+        /// </summary>
+        private string ResolveKey(string key)
+        {
+            if (key == null || key.IndexOf("Par(", StringComparison.Ordinal) < 0)
+                return key;
+            StringBuilder sb = new StringBuilder();
+            int pos = 0;
+            while (true)
+            {
+                int i = key.IndexOf("Par(", pos, StringComparison.Ordinal);
+                int j = i < 0 ? -1 : key.IndexOf(')', i + 4);
+                if (j < 0)
+                    break;
+                object val = m_View == null ? null : m_View.GetProvidedPar(key.Substring(i + 4, j - i - 4));
+                if (val == null || val is DBNull)
+                    return null;
+                sb.Append(key, pos, i - pos);
+                sb.Append(Convert.ToString(val, CultureInfo.InvariantCulture));
+                pos = j + 1;
+            }
+            sb.Append(key, pos, key.Length - pos);
             return sb.ToString();
         }
 

@@ -3,7 +3,7 @@ namespace Wrapper
     /// <summary>The windows and panes of the wrapper that WrapperMain holds.</summary>
     public static partial class WrapperMain
     {
-        private static DbSaveForm s_DbSaveForm;
+        private static System.Windows.Forms.Form s_DbSaveForm;
 
         /// <summary>Log of an offline save to the device (made on first use).</summary>
         public static DbSaveForm m_DbSaveForm
@@ -12,7 +12,7 @@ namespace Wrapper
             {
                 if (s_DbSaveForm == null || s_DbSaveForm.IsDisposed)
                     s_DbSaveForm = new DbSaveForm();
-                return s_DbSaveForm;
+                return (DbSaveForm)s_DbSaveForm;
             }
         }
 

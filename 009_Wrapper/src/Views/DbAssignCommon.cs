@@ -21,6 +21,12 @@ namespace Wrapper
 
         readonly List<Par> m_Pars = new List<Par>();
 
+        /// <summary>
+        /// A binder that works on what this one shows (e.g. marks the nodes this one builds); it is
+        /// filled again after every SetData of this one.
+        /// </summary>
+        public DbAssignCommon Child { get; set; }
+
         protected DbAssignCommon(IDbCommonView view)
             : base(view)
         {
@@ -99,11 +105,15 @@ namespace Wrapper
                 ClearData();
             Accessible = accessible;
             SetData(null);
+            if (Child != null)
+                Child.Fill();
         }
 
         internal override void DataChanged(DbNeededPar par, SetDataEvent e)
         {
             SetData(e);
+            if (Child != null)
+                Child.Fill();
         }
 
         /// <summary>

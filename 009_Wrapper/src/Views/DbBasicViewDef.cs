@@ -14,7 +14,7 @@ namespace Wrapper
     {
         public object m_Parameter;
         public object m_JumpParameter;
-        public IDbCommonView m_ParentView;
+        internal IDbCommonView m_ParentView;
 
         public DbBasicViewDef(Type type, object par, object jump_par)
             : base(null, 0, type)
@@ -79,13 +79,11 @@ namespace Wrapper
     public class DbBasicViewHistoryItem : CommonStateItem
     {
         public object m_Parameter;
-        public object m_JumpParameter;
 
         public DbBasicViewHistoryItem(DbBasicViewDef def, UserControl control)
             : base(def, control)
         {
             m_Parameter = def.m_Parameter;
-            m_JumpParameter = def.m_JumpParameter;
         }
     }
 
@@ -94,11 +92,8 @@ namespace Wrapper
     /// </summary>
     public class DbBasicViewTreeNode : TreeNode
     {
-        public DbBasicViewDef m_Def;
-
         public DbBasicViewTreeNode(DbBasicViewDef def)
         {
-            m_Def = def;
             Tag = def;
             if (def != null && def.m_Text != null)
                 Text = National.TextExists(def.m_Text) ? National.GetText(def.m_Text) : def.m_Text;

@@ -438,6 +438,41 @@ namespace Wrapper
             return m_Parent;
         }
 
+        // ---------------------------------------------------------------- events and teardown
+
+        /// <summary>
+        /// Detaches (false) or reattaches (true) the events of the binders and needed parameters.
+        /// </summary>
+        internal void SetEvents(bool set)
+        {
+            foreach (DbAssignItem item in m_Items)
+                if (set)
+                    item.SetEvents();
+                else
+                    item.DisposeEvents();
+            foreach (DbNeededPar par in m_NeededPars)
+                if (set)
+                    par.SetEvents();
+                else
+                    par.DisposeEvents();
+        }
+
+        /// <summary>
+        /// Releases the binders and parameters of a view that goes away and forgets the view.
+        /// </summary>
+        internal void Teardown()
+        {
+            SetEvents(false);
+            foreach (DbAssignItem item in m_Items)
+                item.BeforeDispose();
+            m_Items.Clear();
+            m_NeededPars.Clear();
+            m_ProvidedPars.Clear();
+            m_Childs.Clear();
+            m_AllViews.Remove(m_View);
+            WrapperMain.ViewsCountChanged(m_AllViews.Count);
+        }
+
         // ---------------------------------------------------------------- batch updates
 
         /// <summary>

@@ -12,7 +12,6 @@ namespace Wrapper
     {
         None,
         Question,
-        Warning,
         Error
     }
 
@@ -71,7 +70,6 @@ namespace Wrapper
             switch (image)
             {
                 case DbYesNoFormImage.Question: icon = SystemIcons.Question; break;
-                case DbYesNoFormImage.Warning: icon = SystemIcons.Warning; break;
                 case DbYesNoFormImage.Error: icon = SystemIcons.Error; break;
             }
             if (icon == null)

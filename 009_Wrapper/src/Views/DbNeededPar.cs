@@ -281,11 +281,39 @@ namespace Wrapper
             return m_Pk.Contains(par) || m_Filter.Contains(par) || m_Order.Contains(par);
         }
 
+        /// <summary>
+        /// The key with its Par(Name) values filled in, as ReadRows takes it; null when a provided
+        /// parameter it names is not set.
+        /// </summary>
+        string ResolveKey()
+        {
+            string[] values = m_Pk.Split(',', ';');
+            for (int i = 0; i < values.Length; i++)
+            {
+                string value = values[i].Trim();
+                if (value.StartsWith("Par(") && value.EndsWith(")"))
+                {
+                    object par = m_View == null ? null : m_View.GetProvidedPar(value.Substring(4, value.Length - 5));
+                    if (par == null || par is DBNull)
+                        return null;
+                    value = Convert.ToString(par, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                values[i] = value;
+            }
+            return string.Join(",", values);
+        }
+
         protected override void CacheData()
         {
+            string key = ResolveKey();
+            if (key == null)
+            {
+                CacheDataDone();
+                return;
+            }
             Begin(new WrapperVoidDel(CacheDataDone));
-            if (m_Pk.Length != 0 || m_Columns.Length == 0)
-                ReadRows(m_TableName, m_Pk);
+            if (key.Length != 0 || m_Columns.Length == 0)
+                ReadRows(m_TableName, key);
             if (m_Columns.Length != 0)
                 ReadColumns(m_TableName, m_Columns);
             End();
@@ -299,32 +327,59 @@ namespace Wrapper
             {
                 string filter = MakeFilter(table);
                 if (filter != null)
-                    m_DataView = new DataView(table, filter, m_Order, DataViewRowState.CurrentRows);
+                {
+                    try
+                    {
+                        m_DataView = new DataView(table, filter, m_Order, DataViewRowState.CurrentRows);
+                    }
+                    catch (Exception e)
+                    {
+                        // A key or filter the table cannot evaluate leaves the parameter unavailable.
+                        WrapperMain.OutDebug(WrapperOutputType.Error, string.Format("Parameter of table '{0}': {1}", m_TableName, e.Message));
+                    }
+                }
             }
             if (m_SetDataViewHandler != null)
                 m_SetDataViewHandler(this, new SetDataViewEventArgs(m_DataView));
         }
 
         /// <summary>
+        /// Primary key column i of the table (the scheme's key columns, else DataTable.PrimaryKey).
+        /// </summary>
+        static DataColumn KeyColumn(DataTable table, int i)
+        {
+            DbDataTable dbTable = table as DbDataTable;
+            if (dbTable != null && dbTable.m_PkStartIndex >= 0 && i < dbTable.m_PkCount)
+                return table.Columns[dbTable.m_PkStartIndex + i];
+            DataColumn[] pk = table.PrimaryKey;
+            return i < pk.Length ? pk[i] : null;
+        }
+
+        /// <summary>
         /// Joins the key condition and the filter; null when a provided parameter they name is not
-        /// set. The key values (comma separated) go to the table's primary key columns in order.
+        /// set. The key values (comma separated, each a Par(Name) or a literal) go to the table's
+        /// primary key columns in order.
         /// </summary>
         string MakeFilter(DataTable table)
         {
             List<string> parts = new List<string>();
             if (m_Pk.Length != 0)
             {
-                string key = FormatParam(m_Pk);
-                if (key == null)
-                    return null;
-                string[] values = key.Split(',');
-                DataColumn[] pk = table.PrimaryKey;
+                string[] values = m_Pk.Split(',', ';');
                 for (int i = 0; i < values.Length; i++)
                 {
-                    DataColumn col = i < pk.Length ? pk[i] : (i < table.Columns.Count ? table.Columns[i] : null);
+                    DataColumn col = KeyColumn(table, i);
                     if (col == null)
                         return null;
-                    parts.Add("[" + col.ColumnName + "]=" + values[i].Trim());
+                    string value = values[i].Trim();
+                    string literal;
+                    if (value.Contains("Par("))
+                        literal = FormatParam(value);
+                    else
+                        literal = col.DataType == typeof(string) ? FormatSelectString(value) : value;
+                    if (literal == null)
+                        return null;
+                    parts.Add("[" + col.ColumnName + "]=" + literal);
                 }
             }
             if (m_Filter.Length != 0)

@@ -22,8 +22,6 @@ namespace Wrapper
 
         public object m_Parameter { get; set; }
 
-        public bool AlwaysReload { get; set; }
-
         public DbWpfView()
         {
             m_CommonView = new DbCommonView(this);
@@ -53,6 +51,9 @@ namespace Wrapper
                 return;
             view.m_Inited = true;
             view.m_Exited = false;
+            // A view exited before is shown again.
+            if (!DbCommonView.m_AllViews.Contains(view))
+                DbCommonView.m_AllViews.Add(view);
             view.Init();
         }
 
@@ -87,17 +88,7 @@ namespace Wrapper
             if (BeforeDispose != null)
                 BeforeDispose();
             Clear();
-            foreach (DbAssignItem item in m_CommonView.m_Items)
-            {
-                item.DisposeEvents();
-                item.BeforeDispose();
-            }
-            m_CommonView.m_Items.Clear();
-            foreach (DbNeededPar par in m_CommonView.m_NeededPars)
-                par.DisposeEvents();
-            m_CommonView.m_NeededPars.Clear();
-            m_CommonView.m_ProvidedPars.Clear();
-            m_CommonView.m_Childs.Clear();
+            m_CommonView.Teardown();
             foreach (object child in NestedViews(this))
             {
                 if (child is DbWpfView)
@@ -105,8 +96,6 @@ namespace Wrapper
                 else if (child is DbBasicView)
                     ((DbBasicView)child).Dispose();
             }
-            DbCommonView.m_AllViews.Remove(this);
-            WrapperMain.ViewsCountChanged(DbCommonView.m_AllViews.Count);
         }
 
         void IDbCommonViewInternal.DisposeView()
@@ -149,26 +138,20 @@ namespace Wrapper
             return true;
         }
 
-        public void Reload(bool reloadAll)
+        void Reload(bool reloadAll)
         {
             if (WantsReload(reloadAll))
-                m_CommonView.Reload(AlwaysReload);
+                m_CommonView.Reload(false);
         }
 
         void IDbCommonViewInternal.BeginUpdate()
         {
-            foreach (DbAssignItem item in m_CommonView.m_Items)
-                item.DisposeEvents();
-            foreach (DbNeededPar par in m_CommonView.m_NeededPars)
-                par.DisposeEvents();
+            m_CommonView.SetEvents(false);
         }
 
         void IDbCommonViewInternal.EndUpdate()
         {
-            foreach (DbAssignItem item in m_CommonView.m_Items)
-                item.SetEvents();
-            foreach (DbNeededPar par in m_CommonView.m_NeededPars)
-                par.SetEvents();
+            m_CommonView.SetEvents(true);
             Reload(false);
         }
 
@@ -178,11 +161,6 @@ namespace Wrapper
         }
 
         // ---------------------------------------------------------------- parameters and binders
-
-        public int AddNeededPar(DbNeededPar par)
-        {
-            return m_CommonView.AddNeededPar(par);
-        }
 
         public int AddNeededPar(string table_name, string pk, string columns)
         {
@@ -217,6 +195,11 @@ namespace Wrapper
         public void AddChildView(IDbCommonView view)
         {
             m_CommonView.AddChildView(view);
+        }
+
+        public void AddChildView(IDbCommonView view, object par)
+        {
+            m_CommonView.AddChildView(view, par);
         }
 
         public void RemoveChildView(IDbCommonView view)

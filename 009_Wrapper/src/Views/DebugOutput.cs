@@ -20,9 +20,6 @@ namespace Wrapper
             m_Text.ReadOnly = true;
             m_Text.WordWrap = false;
             m_Text.Font = new Font(FontFamily.GenericMonospace, 8.25f);
-            ContextMenuStrip menu = new ContextMenuStrip();
-            menu.Items.Add("Clear", null, delegate { m_Text.Clear(); });
-            m_Text.ContextMenuStrip = menu;
             Controls.Add(m_Text);
         }
 

@@ -38,7 +38,6 @@ namespace Wrapper
         void BeginUpdate();
         void EndUpdate();
         void NeededParLoaded();
-        void Reload(bool reloadAll);
     }
 
     /// <summary>

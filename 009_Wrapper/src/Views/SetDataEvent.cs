@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 
 namespace Wrapper
@@ -39,7 +40,7 @@ namespace Wrapper
     /// One change of a row of a needed parameter's table. m_Row is the changed row (for Clear, a
     /// row of the cleared table is not available and m_Row is a detached new row of it).
     /// </summary>
-    public class SetDataEvent
+    public class SetDataEvent : EventArgs
     {
         public DataRow m_Row;
         public SetDataEventType m_Type;

@@ -64,6 +64,26 @@ namespace CommonUtils.Components
                 m_Owner = owner;
             }
 
+            /// <summary>Adds a control as a slave.</summary>
+            public void Add(Control control)
+            {
+                Add(new SlaveControl { Slave = control });
+            }
+
+            /// <summary>Removes the slave that holds the control; false when none does.</summary>
+            public bool Remove(Control control)
+            {
+                for (int i = 0; i < Count; i++)
+                {
+                    if (this[i].Slave == control)
+                    {
+                        RemoveAt(i);
+                        return true;
+                    }
+                }
+                return false;
+            }
+
             protected override void InsertItem(int index, SlaveControl item)
             {
                 base.InsertItem(index, item);

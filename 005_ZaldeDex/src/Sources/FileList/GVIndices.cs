@@ -6,6 +6,7 @@ namespace ZaldeDex.Sources.FileList
     /// </summary>
     public class GVIndices
     {
+        public static int GenViewId = -1;
         public static int pName = -1;
         public static int GenTag_Type = -1;
     }

@@ -4,7 +4,8 @@ namespace ZaldeDex.Sources.FileList
     {
         /// <summary>
         /// Values are explicit and grouped: generate states 0 to 2, include states 3 to 5, delete
-        /// states 6 and 7.
+        /// states 6 and 7; the states of a folder's processing (the State column of
+        /// ELLELIX_SEST_GEN_DIRS, parsed by name in GenDirCtrl) 8 to 15.
         /// </summary>
         GENERATED = 0,
         GENERATING = 1,
@@ -14,6 +15,14 @@ namespace ZaldeDex.Sources.FileList
         WAIT_INCLUDE = 5,
         DELETING = 6,
         WAIT_DELETE = 7,
+        NONE = 8,
+        QUEUED = 9,
+        PROCESSING = 10,
+        DONE = 11,
+        ERROR = 12,
+        ABORTED = 13,
+        PURGING = 14,
+        PURGED = 15,
     }
 
     public enum GenTag

@@ -1,0 +1,156 @@
+using Wrapper;
+
+namespace ZaldeDex.Speakers
+{
+	/// <summary>
+	/// Database scripts of the speaker and zone screens (run through DbXmlExecutor): speakers, speaker groups
+	/// (zones) and the group records that put speakers into groups.
+	/// </summary>
+	public static class SpeakersScripts
+	{
+		private static bool s_Registered;
+
+		/// <summary>Registers the scripts once (the speaker screens call it before they run them).</summary>
+		public static void Register()
+		{
+			if (s_Registered)
+			{
+				return;
+			}
+			s_Registered = true;
+			DbXmlExecutor.AddResource("Speakers.xml", Scripts);
+		}
+
+		private const string Scripts = @"<Scripts>
+  <!-- A new speaker (name, serial number, MAC address); spkId = its id. -->
+  <function Name=""InsertSpk"" In=""name,serial,mac"" Out=""spkId"">
+    <insert Table=""'ELLELIX_SRVT_SPEAKERS'"" Var=""row"">
+      <col pName=""name"" UniKey_Serial=""serial"" UniKey_Mac=""mac""/>
+    </insert>
+    <set Var=""spkId"" Exp=""row.SpeakerId""/>
+  </function>
+
+  <!-- Detected speakers (structs with Name, Serial, Mac) become speakers of the database. -->
+  <function Name=""InsertSpks"" In=""spks"">
+    <for_each Var=""s"" In=""spks"">
+      <insert Table=""'ELLELIX_SRVT_SPEAKERS'"" Var=""row"">
+        <col pName=""s.Name"" UniKey_Serial=""s.Serial"" UniKey_Mac=""s.Mac""/>
+      </insert>
+    </for_each>
+  </function>
+
+  <!-- Removes speakers (array of ids) with their group records. -->
+  <function Name=""DeleteSpks"" In=""spks"">
+    <for_each Var=""s"" In=""spks"">
+      <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""SpeakerId=Exp(s)"" Var=""recs""/>
+      <delete Var=""recs""/>
+      <select Table=""'ELLELIX_SRVT_SPEAKERS'"" Where=""SpeakerId=Exp(s)"" Var=""rows""/>
+      <delete Var=""rows""/>
+    </for_each>
+  </function>
+
+  <!-- A new group (zone) under parent (-1: a root group); grpId = its id. -->
+  <function Name=""InsertGrp"" In=""name,parent"" Out=""grpId"">
+    <insert Table=""'ELLELIX_SRVT_GROUPS'"" Var=""row"">
+      <col pName=""name"" ParentGroupId=""parent""/>
+    </insert>
+    <set Var=""grpId"" Exp=""row.GroupId""/>
+  </function>
+
+  <!-- Puts speakers (array of ids) into a group; a speaker already in it is not added twice. -->
+  <function Name=""InsertSpkRecArray"" In=""spks,grp"">
+    <for_each Var=""s"" In=""spks"">
+      <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""GroupId=Exp(grp) AND SpeakerId=Exp(s)"" Var=""recs""/>
+      <set Var=""found"" Exp=""0""/>
+      <for_each Var=""r"" In=""recs"">
+        <inc Var=""found""/>
+      </for_each>
+      <if Exp=""found = 0"">
+        <insert Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Var=""rec"">
+          <col GroupId=""grp"" SpeakerId=""s"" Id=""s"" Type=""'SPEAKER'""/>
+        </insert>
+      </if>
+    </for_each>
+  </function>
+
+  <!-- Takes speakers (array of ids) out of a group. -->
+  <function Name=""DeleteSpkRecArray"" In=""spks,grp"">
+    <for_each Var=""s"" In=""spks"">
+      <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""GroupId=Exp(grp) AND SpeakerId=Exp(s)"" Var=""recs""/>
+      <delete Var=""recs""/>
+    </for_each>
+  </function>
+
+  <!-- Removes one group record (a speaker from its group). -->
+  <function Name=""DeleteSpkRec"" In=""rec"">
+    <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""RecId=Exp(rec)"" Var=""recs""/>
+    <delete Var=""recs""/>
+  </function>
+
+  <!-- Removes a group and its records; its subgroups are removed too (recursive) or move to its parent. -->
+  <function Name=""DeleteSpkGrp"" In=""grp,recursive"">
+    <select Table=""'ELLELIX_SRVT_GROUPS'"" Where=""GroupId=Exp(grp)"" Var=""groups""/>
+    <for_each Var=""g"" In=""groups"">
+      <set Var=""parent"" Exp=""g.ParentGroupId""/>
+    </for_each>
+    <select Table=""'ELLELIX_SRVT_GROUPS'"" Where=""ParentGroupId=Exp(grp)"" Var=""children""/>
+    <for_each Var=""c"" In=""children"">
+      <if Exp=""recursive"">
+        <DeleteSpkGrp grp=""c.GroupId"" recursive=""recursive""/>
+      </if>
+      <else>
+        <set Var=""c.ParentGroupId"" Exp=""parent""/>
+      </else>
+    </for_each>
+    <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""GroupId=Exp(grp)"" Var=""recs""/>
+    <delete Var=""recs""/>
+    <delete Var=""groups""/>
+  </function>
+  <!-- Zones screen (WPF): a new zone of the given group type under parent. -->
+  <function Name=""CreateZone"" In=""name,parent,type"" Out=""grpId"">
+    <insert Table=""'ELLELIX_SRVT_GROUPS'"" Var=""row"">
+      <col pName=""name"" ParentGroupId=""parent"" Type=""type""/>
+    </insert>
+    <set Var=""grpId"" Exp=""row.GroupId""/>
+  </function>
+
+  <!-- Removes a zone with its subzones and records. -->
+  <function Name=""RemoveZone"" In=""zone"">
+    <DeleteSpkGrp grp=""zone"" recursive=""zone = zone""/>
+  </function>
+
+  <!-- Makes a zone a subzone of target. -->
+  <function Name=""MoveZone"" In=""zone,target"">
+    <select Table=""'ELLELIX_SRVT_GROUPS'"" Where=""GroupId=Exp(zone)"" Var=""groups""/>
+    <for_each Var=""g"" In=""groups"">
+      <set Var=""g.ParentGroupId"" Exp=""target""/>
+    </for_each>
+  </function>
+
+  <!-- Puts a destination (id, type SPEAKER/COMMON_DST/MIKE/HTTP) into a zone; once per zone. -->
+  <function Name=""AddDestinationToZone"" In=""id,type,zone"">
+    <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""GroupId=Exp(zone) AND Id=Exp(id) AND Type=Exp(type)"" Var=""recs""/>
+    <set Var=""found"" Exp=""0""/>
+    <for_each Var=""r"" In=""recs"">
+      <inc Var=""found""/>
+    </for_each>
+    <if Exp=""found = 0 AND type = 'SPEAKER'"">
+      <insert Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Var=""rec"">
+        <col GroupId=""zone"" Id=""id"" Type=""type"" SpeakerId=""id""/>
+      </insert>
+    </if>
+    <if Exp=""found = 0 AND type &lt;&gt; 'SPEAKER'"">
+      <insert Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Var=""rec"">
+        <col GroupId=""zone"" Id=""id"" Type=""type""/>
+      </insert>
+    </if>
+  </function>
+
+  <!-- Takes a destination out of a zone. -->
+  <function Name=""RemoveDestinationFromZone"" In=""id,type,zone"">
+    <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""GroupId=Exp(zone) AND Id=Exp(id) AND Type=Exp(type)"" Var=""recs""/>
+    <delete Var=""recs""/>
+  </function>
+</Scripts>";
+	}
+}
