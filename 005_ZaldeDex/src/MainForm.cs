@@ -125,9 +125,6 @@ namespace ZaldeDex
             initParams.startParam = startParam;
             initParams.parent = host;
             m_AppMainForm.Init(initParams);
-            // The wrapper reported WrapperInitialized inside Init, before AppMainForm listened to it;
-            // AppMainForm stays disabled until it hears it, so it is reported again.
-            WrapperMain.InfoEvent(WrapperInfoEvent.WrapperInitialized);
             National.SetTexts(this);
 
             m_ButtonsManager = new MainMenuButtonsManager(m_AppControl.Buttons);

@@ -21,6 +21,8 @@ namespace Wrapper
         private static DbMode m_Mode = DbMode.Uninitialized;
         private static WrapperComponent m_Components;
         private static Timer m_Timer;
+        /// <summary>WrapperInitialized is reported by the event loop: the callers of Init hook InfoEventDelegate after it.</summary>
+        private static bool m_InitReportPending;
         private static string m_ActDbVersion;
         private static int m_ViewsCount;
 
@@ -92,7 +94,7 @@ namespace Wrapper
             m_Timer.Enabled = true;
 
             SetMode(components == WrapperComponent.None ? DbMode.WrapperDisabled : DbMode.Uninitialized);
-            InfoEvent(WrapperInfoEvent.WrapperInitialized);
+            m_InitReportPending = true;
         }
 
         public static void Exit()
@@ -367,6 +369,11 @@ namespace Wrapper
         {
             if (WrapperExternal.m_Exited)
                 return;
+            if (m_InitReportPending)
+            {
+                m_InitReportPending = false;
+                InfoEvent(WrapperInfoEvent.WrapperInitialized);
+            }
             if (m_IsConnecting)
             {
                 if (m_Progress.Result == DialogResult.Cancel)
