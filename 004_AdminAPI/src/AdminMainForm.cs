@@ -20,7 +20,8 @@ namespace AdminAPI
 		/// <summary>
 		/// Text key, depth below TREE_ADMIN, view type name (null for a folder) and, where the view
 		/// needs one, the name of the UserRightsMain definition it takes as parameter, of each admin
-		/// screen. Types are looked up by name, so a screen this build lacks is left out.
+		/// screen. Types are looked up by name, so a screen this build lacks is left out. The licence
+		/// view (LicMain) is not here: its host names its table and CTI requests and shows it itself.
 		/// </summary>
 		private static readonly object[][] m_Screens = new object[][]
 		{
@@ -47,7 +48,6 @@ namespace AdminAPI
 			new object[] { "ADMIN_NET_TFTPC", 1, "AdminAPI.Net.NetTftpc" },
 			new object[] { "ADMIN_NET_TCP_ALLOC", 1, "AdminAPI.Net.NetTcpAllocMain" },
 			new object[] { "ADMIN_SYSTEM", 0, null },
-			new object[] { "ADMIN_LICENCES", 1, "AdminAPI.Misc.Licenses.LicMain" },
 			new object[] { "ADMIN_BACKUP", 1, "AdminAPI.Misc.DbBackup" },
 			new object[] { "ADMIN_SCHED", 1, "AdminAPI.Misc.Scheduler.SchedSpec" },
 			new object[] { "ADMIN_DATETIME", 1, "AdminAPI.Misc.PbxDateTime.GetDateTime" },

@@ -36,6 +36,7 @@ namespace ZaldeDex
                 AddNeededPar("ELLELIX_SRVT_GLOBAL", "", ""),
                 AddNeededPar("ELLELIX_AXIS_DEVS", "", ""));
             m_Events.Configuration = new EventsConfiguration();
+            AddAssign(m_Events);
         }
 
         public AssignEvents Events

@@ -26,7 +26,7 @@ namespace ZaldeDex
             m_Tabs.Dock = DockStyle.Fill;
             Controls.Add(m_Tabs);
 
-            // The general settings and the licence view are found by name: they are AdminAPI's and
+            // The general settings are found by name: they are AdminAPI's and
             // are shown only when they are built.
             Type general = typeof(AdminAPI.AdminMainForm).Assembly.GetType("AdminAPI.MainSettings");
             if (general != null)
@@ -36,13 +36,16 @@ namespace ZaldeDex
                 m_MainSettings.Init();
             }
 
-            Type licences = typeof(AdminAPI.AdminMainForm).Assembly.GetType("AdminAPI.Misc.Licenses.LicMain");
-            if (licences != null)
-            {
-                DbBasicView view = (DbBasicView)Activator.CreateInstance(licences);
-                AddPage(SettingsLicence, view);
-                DbBasicView.InitView(view, null);
-            }
+            // The licence view shows the device's licence files (LIC_FILES: Name, LicenseId, Status)
+            // and sends the files to load or delete in CTI requests; the host names both.
+            AdminAPI.Misc.Licenses.LicMain licences = new AdminAPI.Misc.Licenses.LicMain();
+            licences.StatusTableName = "LIC_FILES";
+            licences.CtiInsertLicenceReq = "CTI_INSERT_LICENCE_REQ";
+            licences.CtiDeleteLicenceReq = "CTI_DELETE_LICENCE_REQ";
+            licences.CtiIeLicence = "CTI_IE_LICENCE";
+            licences.CtiIeResult = "CTI_IE_RESULT";
+            AddPage(SettingsLicence, licences);
+            DbBasicView.InitView(licences, null);
 
             Form owner = AdminAPI.AdminMainForm.m_MainForm;
             AdminAPI.AdminMainForm admin = new AdminAPI.AdminMainForm();

@@ -8,7 +8,7 @@ using Wrapper.TracePrint;
 
 namespace ZaldeDex
 {
-    static class Program
+    public static class Program
     {
         public const string AppName = "ZaldeDex";
 
@@ -22,16 +22,7 @@ namespace ZaldeDex
             SplashScreen splash = null;
             bool localConfig = false;
             AppStorage storage = new AppStorage("NetSpk", AppName);
-            // The scripts and settings are registered first: the administration window of
-            // -localConfig needs them too.
-            NetSpkUtils.Main.Init();
-            XmlFunctionsManager.Initialize();
-            AdminAPI.AdminMain.Init(storage, null);
-            AdminAPI.AdminMain.SetAdminApiResources();
-            Sources.SourcesScripts.Register();
-            Users.UsersScripts.Register();
-            Scheduler.SchedulerScripts.Register();
-            AdminMain.Init(storage);
+            Init(storage);
             if (NetSpkProgram.CheckRunLocal(AppName, ref splash, typeof(AdminAPI.AdminMainForm), ref localConfig))
             {
                 return;
@@ -42,6 +33,22 @@ namespace ZaldeDex
             MainForm form = new MainForm(storage, traceMain, args.Length > 0 ? args[0] : null);
             form.Shown += delegate { splash.Close(); };
             Application.Run(form);
+        }
+
+        /// <summary>
+        /// Registers the scripts and settings before any window is made: the administration
+        /// window of -localConfig needs them too.
+        /// </summary>
+        public static void Init(AppStorage storage)
+        {
+            NetSpkUtils.Main.Init();
+            XmlFunctionsManager.Initialize();
+            AdminAPI.AdminMain.Init(storage, null);
+            AdminAPI.AdminMain.SetAdminApiResources();
+            Sources.SourcesScripts.Register();
+            Users.UsersScripts.Register();
+            Scheduler.SchedulerScripts.Register();
+            AdminMain.Init(storage);
         }
     }
 }

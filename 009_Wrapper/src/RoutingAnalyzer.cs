@@ -1456,15 +1456,12 @@ namespace Wrapper
                         this.m_Tar.ParseMessage(out from);
                         stp.m_From = from;
                         
-                        // The per-call tables are created here, once for each CR. The routing
+                        // The per-call tables are created here, anew at each setup of a CR. The routing
                         // handlers index them directly and expect this step to have run.
-                        m_LastBinded.Add(cr.Value, new List<int>());
-                        m_Forwardings.Add(cr.Value, new List<CCRForw>());
+                        m_LastBinded[cr.Value] = new List<int>();
+                        m_Forwardings[cr.Value] = new List<CCRForw>();
                         m_LastTo[cr.Value] = 0;
-                        // Dictionary.Add throws if the same CR already has an entry. A second
-                        // SETUP_IND for one CR within a run therefore depends on this step being
-                        // reached only once.
-                        m_LastRouting.Add(cr.Value, 0);
+                        m_LastRouting[cr.Value] = 0;
                         #region parsing CP_IE_CALLED_ADDRESS
                         if (this.m_Tar.SetElement("CP_IE_CALLED_ADDRESS") > 0)
                         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -31,7 +32,8 @@ namespace CommonUtils
     {
         /// <summary>
         /// Opens a help file with the program registered for it (browser, CHM viewer). A relative
-        /// path is taken from the folder of the executable. Returns false when the file is missing.
+        /// path is taken from the folder of the executable. Returns false when the file is missing or
+        /// nothing opens it.
         /// </summary>
         public static bool ShowHelp(string path)
         {
@@ -45,9 +47,24 @@ namespace CommonUtils
             {
                 return false;
             }
-            ProcessStartInfo info = new ProcessStartInfo(path);
-            info.UseShellExecute = true;
-            Process.Start(info);
+            try
+            {
+                ProcessStartInfo info = new ProcessStartInfo(path);
+                info.UseShellExecute = true;
+                Process.Start(info);
+            }
+            catch (Win32Exception)
+            {
+                // Mono (Linux) does not pass a document to the desktop's opener itself.
+                try
+                {
+                    Process.Start(new ProcessStartInfo("xdg-open", "\"" + path + "\"") { UseShellExecute = false });
+                }
+                catch (Win32Exception)
+                {
+                    return false;
+                }
+            }
             return true;
         }
 

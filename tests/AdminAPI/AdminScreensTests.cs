@@ -102,5 +102,106 @@ namespace Tests.AdminAPI
                 Logout(host);
             }
         }
+
+        [Fact]
+        public void DhcpSubnetIsAddedWithTheOptionsOfItsDialog()
+        {
+            Form host = Login();
+            try
+            {
+                AdminMain.SetAdminApiResources();
+                using (global::AdminAPI.Net.NetDhcpSubnet dialog = new global::AdminAPI.Net.NetDhcpSubnet())
+                {
+                    string[,] fields = { { "ipAddrMin", "192.168.1.10" }, { "ipAddrMax", "192.168.1.100" },
+                        { "ipSubnetMask", "255.255.255.0" }, { "ipAddrRouter", "192.168.1.1" }, { "ipAddrDns1", "192.168.1.2" } };
+                    for (int i = 0; i < fields.GetLength(0); i++)
+                        dialog.Controls.Find(fields[i, 0], true)[0].Text = fields[i, 1];
+                    bool done = false;
+                    new global::AdminAPI.Net.NetDhcpSubnetCreateTran(new DbAccessor(), dialog, () => done = true).Execute();
+                    Assert.True(done);
+                }
+                DataRow subnet = DbMain.GetTable("DHCP_SUBNETS").Select().Single();
+                Assert.Equal(new[] { 3232235786m, 3232235876m }, new[] { (decimal)subnet["RangeMin"], (decimal)subnet["RangeMax"] });
+                DataRow[] options = DbMain.GetTable("DHCP_OPTIONS").Select("Subnet=" + subnet["Id"], "Id");
+                Assert.Equal(new object[] { "SUBNET_MASK", "ROUTER", "DNS_SERVER" }, options.Select(o => o["Tag"]).ToArray());
+                Assert.Equal(new[] { 4294967040m, 3232235777m }, new[] { (decimal)options[0]["ValueInt"], (decimal)options[1]["ValueInt"] });
+                Assert.Equal(new byte[] { 192, 168, 1, 2 }, (byte[])options[2]["ValueBin"]);
+            }
+            finally
+            {
+                Logout(host);
+            }
+        }
+
+        /// <summary>
+        /// Runs job on the admin host form over an offline database, started as the control panel
+        /// starts AdminAPI (preferences, view settings, scripts); restores the view settings.
+        /// </summary>
+        static void WithAdmin(Action<AdminMainForm> job)
+        {
+            Form host = Login();
+            AdminMainForm admin = null;
+            System.Collections.Generic.List<DbSerializableConfig> configs = DbBasicViewConfigs.m_AllConfigs;
+            try
+            {
+                AdminMain.Init(WrapperMain.m_AppStorage, null);
+                DbBasicView.SetViewConfigs(new System.Collections.Generic.List<DbSerializableConfig>());
+                AdminMain.SetAdminApiResources();
+                admin = new AdminMainForm();
+                admin.Show();
+                job(admin);
+            }
+            finally
+            {
+                if (admin != null)
+                    admin.Close();
+                DbBasicView.SetViewConfigs(configs);
+                Logout(host);
+            }
+        }
+
+        [Fact]
+        public void ChosenPortShowsItsTabs()
+        {
+            WithAdmin(admin =>
+            {
+                DbXmlExecutor.Execute("InsertCCPortTypeNoProp", null, "Trunks");
+                new CCAddDbPort(new DbAccessor()).InsertPort("ISDN 1", "Trunks", StackType.Bri, null, null);
+                Control ports = admin.Open(typeof(global::AdminAPI.CC.Ports.PortsMain), null);
+                TreeView tree = (TreeView)ports.Controls.Find("treeView1", true)[0];
+                tree.SelectedNode = tree.Nodes[0];
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                Assert.Single(ports.Controls.Find("portsProp1", true)[0].Controls.OfType<global::AdminAPI.CC.Ports.PortsTab>());
+            });
+        }
+
+        [Fact]
+        public void EveryRootScreenOpensOnAnOfflineDatabase()
+        {
+            WithAdmin(admin =>
+            {
+                // A set-up PBX: with CCT_GLOBAL empty the localisation screen offers the set-up wizard.
+                DbAccessor accessor = new DbAccessor();
+                accessor.Begin(null);
+                accessor.Insert("CCT_GLOBAL", "0");
+                accessor.End();
+                System.Collections.Generic.List<string> failed = new System.Collections.Generic.List<string>();
+                foreach (global::CommonUtils.Navigator.CommonControlDef def in AdminMainForm.LogicStructure(0))
+                {
+                    if (def.m_Type == null)
+                        continue;
+                    try
+                    {
+                        admin.Open(def.m_Type, def is DbBasicViewDef ? ((DbBasicViewDef)def).m_Parameter : null);
+                        Application.DoEvents();
+                    }
+                    catch (Exception e)
+                    {
+                        failed.Add(def.m_Text + ": " + e);
+                    }
+                }
+                Assert.True(failed.Count == 0, string.Join("\n\n", failed));
+            });
+        }
     }
 }

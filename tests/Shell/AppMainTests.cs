@@ -11,6 +11,7 @@ namespace Tests.Shell
         public void LoadSettingsUpgradesOldFormatAndMapsDeprecatedStartViews()
         {
             string file = Path.GetTempFileName();
+            AppPref saved = AppMain.m_AppPref;
             try
             {
                 File.WriteAllText(file, "<?xml version=\"1.0\"?><UserPref><m_Language>Cz</m_Language>" +
@@ -30,6 +31,7 @@ namespace Tests.Shell
             }
             finally
             {
+                AppMain.m_AppPref = saved;
                 File.Delete(file);
             }
         }

@@ -72,5 +72,78 @@ namespace Tests.Trace
 					"Router rec : Default", "USER[8]", "STATION[9]" }, route);
 			}
 		}
+
+		/// <summary>The trace appended to itself sets the CR up twice: still one call.</summary>
+		[Fact]
+		public void CallSetUpTwiceOnOneCrIsOneCall()
+		{
+			if (WrapperMain.m_AppStorage == null)
+			{
+				WrapperMain.m_AppStorage = new AppStorage("NetSpkTests", "Trace");
+			}
+			TraceMain trace = new TraceMain();
+			TraceTab tab = new TraceTab();
+			using (Form form = new Form())
+			{
+				form.Controls.Add(tab);
+				form.Show();
+				TraceAnalyzerManager manager = tab.traceAnalyzerManagerViewer1.TraceAnalyzerManager;
+				trace.AddTraceChild(manager);
+				trace.LoadTraceFile(TraceFileTests.DataFile());
+				trace.AppendTraceFile(TraceFileTests.DataFile());
+				manager.SetAnalyzeMode(TraceAnalyzerMode.Once);
+
+				manager.Start();
+				RoutingDisplay display = null;
+				foreach (Control c in All(tab))
+				{
+					display = c as RoutingDisplay ?? display;
+				}
+				Assert.Single(display.m_List.Items);
+			}
+		}
+
+		/// <summary>From files the call keeps the name of its file.</summary>
+		[Fact]
+		public void AnalyzerWindowFindsTheCallInTheFileItIsGiven()
+		{
+			TraceMain oldTrace = WrapperMain.TraceMain;
+			AppStorage oldStorage = WrapperMain.m_AppStorage;
+			try
+			{
+				WrapperMain.m_AppStorage = new AppStorage("NetSpkTests", "TraceForm");
+				WrapperMain.TraceMain = new TraceMain();
+				using (TraceAnalyzerManagerForm form = new TraceAnalyzerManagerForm())
+				{
+					form.Show();
+					TraceAnalyzerManagerViewer viewer = null;
+					ListBox files = null;
+					foreach (Control c in All(form))
+					{
+						viewer = c as TraceAnalyzerManagerViewer ?? viewer;
+						files = c as ListBox ?? files;
+					}
+					files.Items.Clear();
+					files.Items.Add(TraceFileTests.DataFile());
+
+					viewer.StartAnalysis();
+					RoutingDisplay display = null;
+					foreach (Control c in All(form))
+					{
+						display = c as RoutingDisplay ?? display;
+					}
+					Application.DoEvents();
+
+					Assert.Single(display.m_List.Items);
+					Assert.Equal("26", display.m_List.Items[0].SubItems[1].Text);
+					Assert.Equal(TraceFileTests.DataFile(), display.m_List.Items[0].SubItems[9].Text);
+				}
+			}
+			finally
+			{
+				WrapperMain.TraceMain = oldTrace;
+				WrapperMain.m_AppStorage = oldStorage;
+			}
+		}
 	}
 }

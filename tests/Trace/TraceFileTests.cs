@@ -1,10 +1,13 @@
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using Wrapper.Trace;
 using Wrapper.TracePrint;
 using Xunit;
 
 namespace Tests.Trace
 {
+	[Collection("Wrapper")]
 	public class TraceFileTests
 	{
 		/// <summary>routing.trc: one routed call, written by TraceMain.SaveTraceFile.</summary>
@@ -52,14 +55,39 @@ namespace Tests.Trace
 			Assert.Equal(4, trace.LinesCount);
 		}
 
+		private static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				T found = c as T ?? Find<T>(c);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Refused after a loaded trace whose record is selected: the viewer is left empty.</summary>
 		[Fact]
 		public void OtherFileIsRefused()
 		{
 			string file = Path.GetTempFileName();
 			File.WriteAllText(file, "not a trace");
 			TraceMain trace = new TraceMain();
+			TraceViewer viewer = new TraceViewer();
+			using (Form form = new Form())
+			{
+				form.Controls.Add(viewer);
+				form.Show();
+				trace.AddTraceChild(viewer);
+				trace.LoadTraceFile(DataFile());
+				ListView list = Find<ListView>(viewer);
+				list.SelectedIndices.Add(0);
 
-			Assert.Throws<InvalidDataException>(() => trace.LoadTraceFile(file));
+				Assert.Throws<InvalidDataException>(() => trace.LoadTraceFile(file));
+				Assert.Equal(0, list.VirtualListSize);
+			}
 			File.Delete(file);
 		}
 	}

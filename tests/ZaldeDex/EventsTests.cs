@@ -1,6 +1,9 @@
+using System;
 using System.Data;
+using System.Reflection;
 using System.Linq;
 using System.Windows.Forms;
+using CommonAppAPI;
 using CommonUtils;
 using CommonUtils.Navigator;
 using Tests.Wrapper;
@@ -15,50 +18,25 @@ namespace Tests.ZaldeDex
 	[Collection("Wrapper")]
 	public class EventsTests
 	{
-		/// <summary>The events panel's assign over the tables MainEventsView gives it (controls added after
-		/// base.Init(), which Mono needs).</summary>
-		class EventsView : DbBasicView
-		{
-			public ControlListContainer m_List = new ControlListContainer();
-			MainMenuManipulator m_Manipulator;
-
-			public EventsView(MainMenuManipulator manipulator)
-			{
-				m_Manipulator = manipulator;
-			}
-
-			public override void Init()
-			{
-				base.Init();
-				AssignEvents events = new AssignEvents(this, m_List, m_Manipulator, null,
-					AddNeededPar("ELLELIX_SEST_GEN_DIRS", "", ""), AddNeededPar("ELLELIX_SRVT_GROUPS", "", ""),
-					AddNeededPar("ELLELIX_SRVT_SPEAKERS", "", ""), AddNeededPar("ELLELIX_SEST_SESSIONS_SOURCES", "", ""),
-					AddNeededPar("ELLELIX_SEST_SESSIONS_DESTS", "", ""), AddNeededPar("ELLELIX_SRVT_USERS", "", ""),
-					AddNeededPar("ELLELIX_SEST_SESSIONS", "", ""), AddNeededPar("LIC_FEATURES", "", ""),
-					AddNeededPar("NET_TCP_ALLOC_INTERVALS", "", ""), AddNeededPar("ELLELIX_SRVT_COMMON_SRCS", "", ""),
-					AddNeededPar("ELLELIX_SRVT_COMMON_DSTS", "", ""), AddNeededPar("ELLELIX_SRVT_PROXIES", "", ""),
-					AddNeededPar("ELLELIX_SRVT_PROXIES_INFO", "", ""), AddNeededPar("NET_TCP_ALLOC_INTERVALS", "", ""),
-					AddNeededPar("ELLELIX_SRVT_GLOBAL", "", ""), AddNeededPar("ELLELIX_AXIS_DEVS", "", ""));
-				events.Configuration = new EventsConfiguration();
-				AddAssign(events);
-				Controls.Add(m_List);
-			}
-		}
-
-		static EventsView Open(int port)
+		/// <summary>The events panel of the main window (MainEventsView) over the offline database.</summary>
+		static MainEventsView Open(int port)
 		{
 			WrapperTestLogin.Use(false, port);
 			WrapperMain.Login();
-			MainMenuManipulator manipulator = new MainMenuManipulator(new CommonNavigator(), null, null,
-				new AppStorage("NetSpkTests", "ZaldeDex"), new MainMenuButtonsManager(new ThreeStateButton[0]), new LogicStructure());
-			EventsView view = new EventsView(manipulator);
+			return Open(new MainMenuManipulator(new CommonNavigator(), null, null, new AppStorage("NetSpkTests", "ZaldeDex"),
+				new MainMenuButtonsManager(new ThreeStateButton[0]), new LogicStructure()));
+		}
+
+		static MainEventsView Open(MainMenuManipulator manipulator)
+		{
+			MainEventsView view = new MainEventsView(manipulator, null);
 			DbBasicView.InitView(view, null);
 			return view;
 		}
 
-		static EventItem Item(EventsView view, EventItemType type)
+		static EventItem Item(MainEventsView view, EventItemType type)
 		{
-			return view.m_List.Items.Cast<EventItem>().FirstOrDefault(i => i.m_EventType == type);
+			return view.Controls.OfType<ControlListContainer>().Single().Items.Cast<EventItem>().FirstOrDefault(i => i.m_EventType == type);
 		}
 
 		static void Insert(string table, params DbColFill[] cols)
@@ -74,7 +52,9 @@ namespace Tests.ZaldeDex
 		[Fact]
 		public void EmptyDatabaseWarnsOfSessionsSpeakersAndZonesThenOfTheSessionsSourcesAndDestinations()
 		{
-			EventsView view = Open(6996);
+			bool generated = global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled;
+			global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = false;
+			MainEventsView view = Open(6996);
 			try
 			{
 				Assert.NotNull(Item(view, EventItemType.EmptySessions));
@@ -90,9 +70,16 @@ namespace Tests.ZaldeDex
 
 				Insert("ELLELIX_SRVT_SPEAKERS", new DbColFill("pName", "Hall"));
 				Assert.Null(Item(view, EventItemType.EmptySpeakers));
+
+				// The generated views' root folder is asked for only while generated playlists are on.
+				Assert.Null(Item(view, EventItemType.EmptyGenViewRootDir));
+				global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = true;
+				Insert("ELLELIX_SRVT_SPEAKERS", new DbColFill("pName", "Desk"));
+				Assert.NotNull(Item(view, EventItemType.EmptyGenViewRootDir));
 			}
 			finally
 			{
+				global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = generated;
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}
@@ -100,7 +87,7 @@ namespace Tests.ZaldeDex
 		[Fact]
 		public void LicenceWarningsFollowTheCountsAndTheTrialRest()
 		{
-			EventsView view = Open(6997);
+			MainEventsView view = Open(6997);
 			try
 			{
 				// More speakers requested than licensed: the count warning; an exceeded non-trial
@@ -126,7 +113,7 @@ namespace Tests.ZaldeDex
 		[Fact]
 		public void SharedMulticastAddressAndDuplicateProxyNameAreReported()
 		{
-			EventsView view = Open(6998);
+			MainEventsView view = Open(6998);
 			try
 			{
 				Insert("ELLELIX_SRVT_COMMON_SRCS", new DbColFill("pMulticastAddress", "239.1.1.1"), new DbColFill("Flags_MULTICAST", true));
@@ -142,6 +129,51 @@ namespace Tests.ZaldeDex
 			}
 			finally
 			{
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		[Fact]
+		public void ClickOnALicenceWarningOpensTheAdministratorViewOnItsLicences()
+		{
+			WrapperTestLogin.Use(false, 6990);
+			WrapperMain.Login();
+			AppPref pref = AppMain.m_AppPref;
+			global::AdminAPI.AdminPref adminPref = global::AdminAPI.AdminMain.m_UserPref;
+			global::AdminAPI.CC.Common.CCPortColors portColors = global::AdminAPI.CC.Common.StackTypeDef.m_PortColors;
+			CommonNavigator navigator = new CommonNavigator();
+			try
+			{
+				AppMain.m_AppPref = new AppPref();
+				// The administrator view's settings as the start reads them (AdminAPI.AdminMain.Init).
+				global::AdminAPI.AdminMain.m_UserPref = new global::AdminAPI.AdminPref();
+				global::AdminAPI.CC.Common.StackTypeDef.m_PortColors = global::AdminAPI.AdminMain.m_UserPref.m_PortColors;
+				navigator.AddCreator(typeof(UserControl), new CommonCreator());
+				navigator.SetContainer(new Panel());
+				DbBasicViewDef admin = new DbBasicViewDef(typeof(NetSpkAppSettings), null, null);
+				admin.m_Text = "TREE_ADMIN";
+				navigator.SetLogicStructure(new CommonControlDef[] { admin });
+				MainMenuManipulator manipulator = new MainMenuManipulator(navigator, null, null, new AppStorage("NetSpkTests", "ZaldeDex"),
+					new MainMenuButtonsManager(new ThreeStateButton[] { new MainMenuButton("TREE_ADMIN") }), new LogicStructure());
+				manipulator.Fill(null, null);
+				MainEventsView view = Open(manipulator);
+				Licence("NETSPK_CNT", 10m, 12m);
+
+				Label text = Item(view, EventItemType.MaximumNetSpeakersCountReached).label1;
+				typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(text, new object[] { EventArgs.Empty });
+				for (DateTime end = DateTime.Now.AddSeconds(20); !(navigator.ActUserControl is NetSpkAppSettings) && DateTime.Now < end; )
+				{
+					Application.DoEvents();
+				}
+				TabControl tabs = navigator.ActUserControl.Controls.OfType<TabControl>().Single();
+				Assert.Equal(NetSpkAppSettings.SettingsLicence, tabs.SelectedTab.Tag);
+			}
+			finally
+			{
+				navigator.CloseActControl();
+				AppMain.m_AppPref = pref;
+				global::AdminAPI.AdminMain.m_UserPref = adminPref;
+				global::AdminAPI.CC.Common.StackTypeDef.m_PortColors = portColors;
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}

@@ -1,10 +1,15 @@
 using System;
 using System.Data;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Linq;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using ZaldeDex.Common;
 using ZaldeDex.Scheduler;
+using ZaldeDex.SchedulerWPF;
 using ZaldeDex.Sessions;
 
 namespace Tests.ZaldeDex
@@ -88,8 +93,152 @@ namespace Tests.ZaldeDex
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}
-			/// <summary>The month calendar and day view of the WinForms scheduler over the tasks (controls added after
-		/// base.Init(), which Mono needs).</summary>
+
+		[Fact]
+		public void WpfSchedulerHasItsSequenceAndTimeConditionFromStartToEndAndCopiesAndDeletesThem()
+		{
+			Login(6993);
+			try
+			{
+				DbXmlTask created = null;
+				SchedulerManager.CreateScheduler("Evening", new DateTime(2031, 5, 6, 18, 15, 0), new DateTime(2031, 7, 1, 20, 0, 0), t => created = t);
+				decimal id = (decimal)created.GetVar("newSchedulerId");
+				DataRow sched = DbMain.GetTable("ELLELIX_SRVT_SCHEDULERS").Select("SchedulerId=" + id).Single();
+				decimal seq = (decimal)sched["SequenceId"], cond = (decimal)sched["TimeCond"];
+				Assert.Equal("Evening", DbMain.GetTable("ELLELIX_SRVT_SEQUENCES").Select("SequenceId=" + seq).Single()["pName"]);
+				DataRow interval = DbMain.GetTable("DB_TIME_INTERVALS").Select("CondId=" + cond).Single();
+				Assert.Equal(new object[] { 2031m, 5m, 6m, 18m, 15m, 2031m, 7m, 1m, 20m, 0m, true, true, true },
+					new[] { "Begin_Year", "Begin_Month", "Begin_Day", "Begin_Hour", "Begin_Minute", "End_Year", "End_Month", "End_Day",
+						"End_Hour", "End_Minute", "Validity_BEGIN", "Validity_END", "Validity_ON_SUNDAY" }.Select(c => interval["Time_" + c]).ToArray());
+				Assert.Equal(id, DbMain.GetTable("DB_TIME_CONDITIONS").Select("Id=" + cond).Single()["Owner_Id"]);
+
+				Scheduler.CreateSchedulerAction(seq, 5000, SessionCmd.ACTIVATE_SESSION, 3, 0, 0, 0, false);
+				DbXmlTask copied = null;
+				SchedulerManager.CopyScheduler("Evening copy", t => copied = t, id);
+				DataRow copy = DbMain.GetTable("ELLELIX_SRVT_SCHEDULERS").Select("SchedulerId=" + copied.GetVar("newSchedulerId")).Single();
+				Assert.NotEqual(seq, copy["SequenceId"]);
+				Assert.Equal(5000m, DbMain.GetTable("ELLELIX_SRVT_SEQUENCES_ACTIONS").Select("SequenceId=" + copy["SequenceId"]).Single()["Delta"]);
+				Assert.Equal(18m, DbMain.GetTable("DB_TIME_INTERVALS").Select("CondId=" + copy["TimeCond"]).Single()["Time_Begin_Hour"]);
+
+				bool deleted = false;
+				SchedulerManager.DeleteScheduler(id, t => deleted = t != null);
+				Assert.True(deleted);
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_SCHEDULERS").Select("SchedulerId=" + id));
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_SEQUENCES_ACTIONS").Select("SequenceId=" + seq));
+				Assert.Empty(DbMain.GetTable("DB_TIME_INTERVALS").Select("CondId=" + cond));
+				Assert.Empty(DbMain.GetTable("DB_TIME_CONDITIONS").Select("Id=" + cond));
+				Assert.Single(DbMain.GetTable("ELLELIX_SRVT_SEQUENCES_ACTIONS").Select("SequenceId=" + copy["SequenceId"]));
+			}
+			finally
+			{
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		/// <summary>The action timeline of the WinForms scheduler (SchedulerActions) under a view that provides the
+		/// chosen task, as SchedulerList does in SchedulerMain.</summary>
+		class TimelineView : DbBasicView
+		{
+			public SchedulerActions m_Actions = new SchedulerActions();
+
+			public TimelineView()
+			{
+				m_Actions.Actions = new Actions();
+				m_Actions.SessionList = new SessionList();
+				m_Actions.ContextMenuStrip = new ContextMenuStrip();
+				Controls.Add(m_Actions);
+				AddChildView(m_Actions);
+			}
+		}
+
+		static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				T found = c as T ?? Find<T>(c);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void ActionDraggedBeforeTheTaskStartIsRefusedAndAfterItMoves()
+		{
+			Login(6989);
+			TimelineView view = new TimelineView();
+			try
+			{
+				DataRow task = CreateTask("Drag", new DateTime(2031, 5, 6, 12, 0, 0));
+				new DbAccessor().Insert("ELLELIX_SEST_SESSIONS", "", new DbColFill("pName", "Lobby"), new DbColFill("FreeRideId", -1m));
+				decimal session = (decimal)DbMain.GetTable("ELLELIX_SEST_SESSIONS").Select("pName='Lobby'").Single()["SessionId"];
+				Scheduler.CreateSchedulerAction((decimal)task["Reference"], 60000, SessionCmd.ACTIVATE_SESSION, session, 0, 0, 0, false);
+				DataRow action = DbMain.GetTable("ELLELIX_SRVT_SEQUENCES_ACTIONS").Select("SequenceId=" + task["Reference"]).Single();
+
+				view.Size = new Size(1200, 600);
+				view.SetProvidedPar("TaskId", task["Id"]);
+				DbBasicView.InitView(view, null);
+				Control block = Find<SchedulerContainer>(view).Controls.Cast<Control>().Single(c => c is ISchedulerControl);
+				Action<int> drag = delegate (int dx)
+				{
+					foreach (object[] step in new[] { new object[] { "OnMouseDown", 0 }, new object[] { "OnMouseMove", dx }, new object[] { "OnMouseUp", dx } })
+						typeof(Control).GetMethod((string)step[0], BindingFlags.NonPublic | BindingFlags.Instance)
+							.Invoke(block, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5 + (int)step[1], 5, 0) });
+				};
+
+				drag(50);
+				decimal moved = (decimal)action["Delta"];
+				Assert.True(moved > 60000m);
+				drag(-3000);
+				Assert.Equal(moved, action["Delta"]);
+			}
+			finally
+			{
+				view.Dispose();
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		/// <summary>The properties of the chosen task (SchedulerProp with its repeat settings) under a view that
+		/// provides the task, as SchedulerList does in SchedulerMain.</summary>
+		class PropView : DbBasicView
+		{
+			public SchedulerProp m_Prop = new SchedulerProp();
+
+			public PropView()
+			{
+				Controls.Add(m_Prop);
+				AddChildView(m_Prop);
+			}
+		}
+
+		[Fact]
+		public void TaskBecomesWeeklyOnAChosenDayThroughItsProperties()
+		{
+			Login(6988);
+			PropView view = new PropView();
+			try
+			{
+				DataRow task = CreateTask("Weekdays", new DateTime(2031, 5, 6, 7, 0, 0));
+				view.SetProvidedPar("TaskId", task["Id"]);
+				DbBasicView.InitView(view, null);
+
+				ComboBox how = Find<ComboBox>(view.m_Prop);
+				how.SelectedItem = how.Items.Cast<DbAssignEnumItem>().Single(i => (string)i.m_Value == "WEEKLY");
+				Assert.Equal("WEEKLY", task["Sched"]);
+				Func<int> days = () => Enum.GetNames(typeof(DayOfWeek)).Count(d => (bool)task["MaskOfDays_" + d.ToUpper() + "_MASK"]);
+				Assert.Equal(0, days());
+				Find<CheckBox>(view.m_Prop).Checked = true;
+				Assert.Equal(1, days());
+			}
+			finally
+			{
+				view.Dispose();
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		/// <summary>The month calendar and day view of the WinForms scheduler over the tasks.</summary>
 		class CalendarView : DbBasicView
 		{
 			public Pabo.Calendar.MonthCalendar m_Calendar = new Pabo.Calendar.MonthCalendar();

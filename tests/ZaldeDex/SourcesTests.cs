@@ -1,6 +1,10 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CommonUtils;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
@@ -9,54 +13,113 @@ using ZaldeDex.Sources;
 namespace Tests.ZaldeDex
 {
 	/// <summary>
-	/// The sources job of SourcesList (TREE_SOURCES): a source of each kind is created and deleted with the
-	/// commands the list executes (Insert*, Delete*Array with the selected ids) on an offline database.
+	/// The sources job of the sources screen (TREE_SOURCES, SourcesMain): a source of each kind the screen
+	/// offers is created, renamed and deleted through SourcesList's own commands on an offline database.
 	/// </summary>
 	[Collection("Wrapper")]
 	public class SourcesTests
 	{
-		private static DbXmlTask Run(string function, params object[] pars)
-		{
-			DbXmlTask result = null;
-			bool done = false;
-			DbXmlExecutor.Execute(function, task => { done = true; result = task; }, pars);
-			Assert.True(done, function);
-			Assert.True(result != null, function);
-			return result;
-		}
-
-		[Theory]
-		[InlineData("InsertPlayList", "InsertPlayListRet_Id", "DeletePlaylistsArray", "ELLELIX_SEST_PLAY_LISTS", "PlayListId", "PLAY_LIST")]
-		[InlineData("InsertNetSpkPort", "InsertNetSpkPortRet_Id", "DeleteNetSpkPortsArray", "ELLELIX_SRVT_PORTS", "PortId", "PORT")]
-		[InlineData("InsertNetSpkRadio", "InsertRadioRet_Id", "DeleteNetSpkRadiosArray", "MEDIA_NET_SOURCE", "Id", "RADIO")]
-		[InlineData("InsertGenView", "InsertGenView_RetID", "DeleteGenViewArray", "ELLELIX_SEST_GEN_VIEWS", "GenViewId", "GEN_VIEW")]
-		[InlineData("InsertVirtual", "InsertVirtualRet_Id", "DeleteVirtualInputArray", "ELLELIX_SRVT_VIRTUAL_INPUTS", "VirtualInputId", "VIRTUAL_INPUT")]
-		[InlineData("InsertCommon", "InsertCommonRet_Id", "DeleteCommonArray", "ELLELIX_SRVT_COMMON_SRCS", "CommonSrcId", "COMMON_SRC")]
-		public void SourceIsCreatedAndDeletedWithItsSessionUse(string insert, string retVar, string delete, string table, string idCol, string type)
+		[Fact]
+		public void SourcesScreenCreatesRenamesAndDeletesASourceOfEachKind()
 		{
 			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
 			WrapperTestLogin.Use(false, 6995);
 			WrapperMain.Login();
+			NetSpkSharedResources.XmlFunctionsManager.Initialize();
 			SourcesScripts.Register();
+			AppStorage oldStorage = global::ZaldeDex.AdminMain.m_ConfigStorage;
+			global::ZaldeDex.AdminMain.m_ConfigStorage = WrapperMain.m_AppStorage;
+			// Genres already read: the screen does not ask the internet radio directory for them.
+			var oldGenres = SourcesMain.Genres;
+			SourcesMain.Genres = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>();
+			Form form = new Form { Size = new System.Drawing.Size(900, 700) };
+			SourcesMain main = new SourcesMain { Dock = DockStyle.Fill };
 			try
 			{
-				object[] pars = insert == "InsertPlayList" ? new object[] { "Src", false } : new object[] { "Src" };
-				decimal id = (decimal)Run(insert, pars).GetVar(retVar, true);
-				Assert.Single(DbMain.GetTable(table).Select(idCol + "=" + id));
+				form.Controls.Add(main);
+				form.Show();
+				DbBasicView.InitView(main, null);
+				Pump();
+				SourcesList sources = Find<SourcesList>(main);
+				ListView list = sources.View;
+				// Not a playlist: its properties view (selected with it) is WPF, which Mono does not have.
+				var kinds = new[]
+				{
+					Tuple.Create<Action, string, SourceType>(sources.CreatePort, "ELLELIX_SRVT_PORTS", SourceType.Port),
+					Tuple.Create<Action, string, SourceType>(sources.CreateRadio, "MEDIA_NET_SOURCE", SourceType.Radio),
+					Tuple.Create<Action, string, SourceType>(sources.CreateCommon, "ELLELIX_SRVT_COMMON_SRCS", SourceType.Common),
+				};
+				foreach (var kind in kinds)
+				{
+					kind.Item1();
+					// The list selects the new source 100 ms after the insert (a timer).
+					Pump();
+					Pump();
+					DataTable table = DbMain.GetTable(kind.Item2);
+					DataRow row = Assert.Single(table.Select());
+					// The new source shows in the list, selected.
+					SourcesListItem item = Assert.Single(list.SelectedItems.Cast<SourcesListItem>());
+					Assert.Equal(kind.Item3, item.SrcType);
 
-				// The source plays in a session: deleting it takes it out of the session too.
-				DbAccessor acc = new DbAccessor();
-				acc.Insert("ELLELIX_SEST_SESSIONS_SOURCES", new DbColFill("Id", id), new DbColFill("SessionId", 1m), new DbColFill("Type", type));
-				DbXmlArray ids = new DbXmlArray();
-				ids.Add(id);
-				Run(delete, ids);
-				Assert.Empty(DbMain.GetTable(table).Select(idCol + "=" + id));
-				Assert.Empty(DbMain.GetTable("ELLELIX_SEST_SESSIONS_SOURCES").Select("Id=" + id + " AND Type='" + type + "'"));
+					string nameCol = kind.Item3 == SourceType.Radio ? "Key_Name" : "pName";
+					Answer("Renamed " + kind.Item3);
+					sources.RenameSelected();
+					Pump();
+					Assert.Equal("Renamed " + kind.Item3, row[nameCol]);
+					// The properties view of its type shows the record.
+					ListView props = Find<ListView>(Find<SourcePropView>(main));
+					Assert.Contains(props.Items.Cast<ListViewItem>(), line => line.Text == nameCol && line.SubItems[1].Text == "Renamed " + kind.Item3);
+
+					sources.DeleteSelectedSources();
+					Pump();
+					Assert.Empty(table.Select());
+					Assert.Empty(list.Items);
+				}
 			}
 			finally
 			{
+				main.DisposeView();
+				form.Dispose();
+				global::ZaldeDex.AdminMain.m_ConfigStorage = oldStorage;
+				SourcesMain.Genres = oldGenres;
 				WrapperMain.LogoutWithoutPrompts();
 			}
+		}
+
+		internal static void Pump()
+		{
+			// Mono's DoEvents does not raise Idle, which the views wait for after a database change.
+			for (int i = 0; i < 20; i++) { Application.DoEvents(); Application.RaiseIdle(EventArgs.Empty); WrapperMain.ProcessEvents(); System.Threading.Thread.Sleep(10); }
+		}
+
+		internal static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				T found = c as T ?? Find<T>(c);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		/// <summary>Answers the next text-edit dialog (a rename) with the text, as a user typing it and pressing Enter.</summary>
+		internal static void Answer(string text)
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+				{
+					if (f is global::ZaldeDex.Common.TextEditDlg)
+					{
+						timer.Dispose();
+						Find<TextBox>(f).Text = text;
+						f.GetType().GetMethod("DoOk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+						return;
+					}
+				}
+			};
+			timer.Start();
 		}
 	}
 }

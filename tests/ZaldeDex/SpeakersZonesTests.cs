@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using CommonUtils.ContextLinks;
 using Tests.Wrapper;
@@ -92,6 +93,192 @@ namespace Tests.ZaldeDex
 			}
 		}
 
+		[Fact]
+		public void ZonesScreenCreatesAndDeletesDestinationsAndSetsZoneMuteAndVolume()
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6996);
+			WrapperMain.Login();
+			SpeakersScripts.Register();
+			try
+			{
+				// The commands DestinationsSource / ZonePropertiesControl execute, with their arguments.
+				decimal zone = (decimal)Run("CreateZone", "Zone A", -1m, default(TracePrintGenerated.ELLELIX_SRV_E_GROUP_TYPE)).GetVar("grpId", true);
+				Run("CreateCommonDestination", "Destination 1", zone);
+				Run("CreateCommonDestination", "Destination 2", -1m);
+				Run("CreateHttpDestination", "HTTP 1", zone);
+				DataTable recs = DbMain.GetTable("ELLELIX_SRVT_GROUPS_RECS");
+				DataRow[] commons = DbMain.GetTable("ELLELIX_SRVT_COMMON_DSTS").Select("", "pName");
+				Assert.Equal(2, commons.Length);
+				decimal common = (decimal)commons[0]["CommonDstId"];
+				decimal http = (decimal)DbMain.GetTable("ELLELIX_SRVT_HTTP_DESTS").Select("pName='HTTP 1'")[0]["HttpDestId"];
+				// Only the destinations made in a zone are put into it; -1 is no zone.
+				Assert.Single(recs.Select("GroupId=" + zone + " AND Type='COMMON_DST' AND Id=" + common));
+				Assert.Single(recs.Select("Type='COMMON_DST'"));
+				Assert.Single(recs.Select("GroupId=" + zone + " AND Type='HTTP' AND Id=" + http));
+
+				decimal spk = (decimal)Run("InsertSpk", "NetSpeaker", "", "").GetVar("spkId", true);
+				Run("AddDestinationToZone", spk, "SPEAKER", zone);
+				Run("DeleteCommonDestination", common);
+				Run("DeleteHttpDestination", http);
+				Run("DeleteSpeakerDestination", spk);
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_SPEAKERS").Select("SpeakerId=" + spk));
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_COMMON_DSTS").Select("CommonDstId=" + common));
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_HTTP_DESTS").Select());
+				Assert.Empty(recs.Select("GroupId=" + zone));
+
+				Run("MuteZone", zone, true);
+				Run("SetZonesVolume", zone, 80m);
+				DataRow group = DbMain.GetTable("ELLELIX_SRVT_GROUPS").Select("GroupId=" + zone)[0];
+				Assert.Equal(true, group["Flags_MUTE"]);
+				Assert.Equal(80m, group["Volume"]);
+				Run("MuteZone", zone, false);
+				Assert.Equal(false, group["Flags_MUTE"]);
+			}
+			finally
+			{
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		[Fact]
+		public void SpeakerScreensAddGroupRenameAndDeleteThroughTheirCommands()
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6997);
+			WrapperMain.Login();
+			// The control panel keeps the views' settings (a restored selection among them).
+			List<DbSerializableConfig> configs = DbBasicViewConfigs.m_AllConfigs;
+			List<DbCustomConfig> customConfigs = new List<DbCustomConfig>(DbBasicView.m_AllCustomConfigs);
+			DbBasicViewConfigs.m_AllConfigs = new List<DbSerializableConfig>();
+			Form form = new Form { Size = new System.Drawing.Size(900, 700) };
+			SpeakersMain speakers = new SpeakersMain { Dock = DockStyle.Fill };
+			ZonesMain zones = new ZonesMain { Dock = DockStyle.Fill };
+			try
+			{
+				// A speaker the network found is added to the database (SPKS_ADD_TO_SPEAKERS).
+				form.Controls.Add(speakers);
+				form.Show();
+				DbBasicView.InitView(speakers, null);
+				new DbAccessor().Insert("ELLELIX_SRVT_DETECTED_SPEAKERS", "00:11:22:33:44:55", new DbColFill("UniKey_Serial", "S1"));
+				Pump();
+				ListView list = Find<SpeakersList>(speakers).View;
+				list.Items[0].Selected = true;
+				form.ActiveControl = list;
+				Pump();
+				Click(speakers, "SPKS_ADD_TO_SPEAKERS");
+				Pump();
+				DataTable spks = DbMain.GetTable("ELLELIX_SRVT_SPEAKERS");
+				DataRow spk = Assert.Single(spks.Select("UniKey_Mac='00:11:22:33:44:55'"));
+				decimal spkId = (decimal)spk["SpeakerId"];
+
+				// Renaming the speaker to an empty name keeps its name; a new name is taken.
+				string spkName = (string)spk["pName"];
+				foreach (ListViewItem item in list.Items)
+					item.Selected = ((Speaker)item).Id == spkId;
+				form.ActiveControl = list;
+				Pump();
+				Answer("");
+				Click(speakers, "SPKS_RENAME_DB_SPK");
+				Assert.Equal(spkName, spk["pName"]);
+				Answer("Lobby");
+				Click(speakers, "SPKS_RENAME_DB_SPK");
+				Assert.Equal("Lobby", spk["pName"]);
+
+				// The zones screen makes a root zone and, with all speakers shown beside it, puts the speaker in.
+				speakers.DisposeView();
+				form.Controls.Remove(speakers);
+				form.Controls.Add(zones);
+				DbBasicView.InitView(zones, null);
+				Pump();
+				TreeView tree = Find<TreeView>(zones);
+				form.ActiveControl = tree;
+				tree.SelectedNode = null;
+				Click(zones, "SPKS_CREATE_GROUP_ROOT");
+				Pump();
+				DataTable groups = DbMain.GetTable("ELLELIX_SRVT_GROUPS");
+				DataRow group = Assert.Single(groups.Select());
+				decimal groupId = (decimal)group["GroupId"];
+				Find<SpeakersList>(zones).checkBox1.Checked = true;
+				tree.SelectedNode = Node(tree, (string)group["pName"]);
+				Pump();
+				foreach (ListViewItem item in Find<SpeakersList>(zones).View.Items)
+					item.Selected = ((Speaker)item).Id == spkId;
+				form.ActiveControl = tree;
+				Click(zones, "SPKS_ADD_TO_GROUP_EXT");
+				Pump();
+				Assert.Single(DbMain.GetTable("ELLELIX_SRVT_GROUPS_RECS").Select("GroupId=" + groupId + " AND SpeakerId=" + spkId));
+
+				// Renaming to an empty name keeps the old one; a new name is taken. The user clicks the zone
+				// in the tree before each command.
+				string oldName = (string)group["pName"];
+				Action clickZone = delegate
+				{
+					form.ActiveControl = Find<SpeakersList>(zones).View;
+					form.ActiveControl = tree;
+					tree.SelectedNode = Node(tree, (string)group["pName"]);
+				};
+				clickZone();
+				Answer("");
+				Click(zones, "SPKS_RENAME_ZONE");
+				Assert.Equal(oldName, group["pName"]);
+				clickZone();
+				Answer("Hall");
+				Click(zones, "SPKS_RENAME_ZONE");
+				Assert.Equal("Hall", group["pName"]);
+
+				// Deleting the zone takes its records; the speaker stays.
+				clickZone();
+				Click(zones, "SPKS_DELETE_NODE_TREE");
+				Pump();
+				Assert.Empty(groups.Select());
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_GROUPS_RECS").Select());
+				Assert.Single(spks.Select("SpeakerId=" + spkId));
+			}
+			finally
+			{
+				// The views leave idle handlers that wait for the tree's focus.
+				foreach (Control view in new Control[] { speakers, zones })
+					foreach (string name in new[] { "Application_Idle", "WTF_Solver", "DelayedView_SelectedIndexChanged" })
+						if (view.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(EventArgs) }, null) != null)
+							Application.Idle -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), view, name);
+				if (zones.Parent != null)
+					zones.DisposeView();
+				form.Dispose();
+				DbBasicViewConfigs.m_AllConfigs = configs;
+				DbBasicView.m_AllCustomConfigs.Clear();
+				DbBasicView.m_AllCustomConfigs.AddRange(customConfigs);
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		/// <summary>Answers the next text-edit dialog of a rename with the text, as a user typing it and pressing Enter.</summary>
+		static void Answer(string text)
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+				{
+					if (f is global::ZaldeDex.Common.TextEditDlg)
+					{
+						timer.Dispose();
+						Find<TextBox>(f).Text = text;
+						f.GetType().GetMethod("DoOk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+						return;
+					}
+				}
+			};
+			timer.Start();
+		}
+
+		static TreeNode Node(TreeView tree, string text)
+		{
+			foreach (TreeNode node in tree.Nodes)
+				if (node.Text == text) return node;
+			return null;
+		}
+
 		static T Find<T>(Control parent) where T : Control
 		{
 			foreach (Control c in parent.Controls)
@@ -109,7 +296,15 @@ namespace Tests.ZaldeDex
 				if (c.ContextMenuStrip != null)
 					foreach (ToolStripItem item in c.ContextMenuStrip.Items)
 						if (item.Tag is LinkDef && ((LinkDef)item.Tag).m_Text == text) return (LinkDef)item.Tag;
-			return null;
+			throw new InvalidOperationException("No link " + text);
+		}
+
+		/// <summary>Runs a view's context command as its menu does, once the view enables it.</summary>
+		static void Click(Control view, string text)
+		{
+			LinkDef link = Link(view, text);
+			Assert.True(link.IsEnabled(), text);
+			link.Click();
 		}
 
 		static IEnumerable<Control> AllControls(Control parent)

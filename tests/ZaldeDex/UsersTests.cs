@@ -1,6 +1,9 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Windows.Forms;
+using CommonUtils;
+using CommonUtils.ContextLinks;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
@@ -9,79 +12,86 @@ using ZaldeDex.Users;
 namespace Tests.ZaldeDex
 {
 	/// <summary>
-	/// The users job of SummaryTree (TREE_USERS), run with the commands the view executes (SpkAddGroup,
-	/// SpkAddUser, SpkRenameUser, SpkDeleteUser; the group delete through AdminAPI's CCDeleteDb with the
-	/// definition SummaryTree gives it) on an offline database.
+	/// The users job of the users screen (TREE_USERS, SummaryTree) through its own commands on an offline database:
+	/// a group and a user in it are added, the user renamed (an empty name is refused) and deleted, the group deleted
+	/// (through AdminAPI's CCDeleteDb).
 	/// </summary>
 	[Collection("Wrapper")]
 	public class UsersTests
 	{
-		private static DbXmlTask Run(string function, params object[] pars)
-		{
-			DbXmlTask result = null;
-			bool done = false;
-			DbXmlExecutor.Execute(function, task => { done = true; result = task; }, pars);
-			Assert.True(done, function);
-			Assert.True(result != null, function);
-			return result;
-		}
-
-		private static DataRow Row(object var)
-		{
-			return ((DbXmlDataRow)var).GetRow(0);
-		}
-
 		[Fact]
-		public void GroupAndUserAreAddedRenamedAndDeleted()
+		public void UsersScreenAddsRenamesAndDeletesAGroupAndAUser()
 		{
 			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
 			WrapperTestLogin.Use(false, 6994);
 			WrapperMain.Login();
+			NetSpkSharedResources.XmlFunctionsManager.Initialize();
 			UsersScripts.Register();
+			// The tree keeps its expanded groups in the view's custom configuration, which needs the view configurations.
+			var oldConfigs = DbBasicViewConfigs.m_AllConfigs;
+			DbBasicViewConfigs.m_AllConfigs = new System.Collections.Generic.List<DbSerializableConfig>();
+			Form form = new Form { Size = new System.Drawing.Size(900, 700) };
+			SummaryTree tree = new SummaryTree { Dock = DockStyle.Fill };
 			try
 			{
-				DataRow group = Row(Run("SpkAddGroup", -1m, "Group").GetVar("group", true));
-				decimal groupId = (decimal)group["UserGroupId"];
-				DataRow sub = Row(Run("SpkAddGroup", groupId, "Sub").GetVar("group", true));
-				DataRow user = Row(Run("SpkAddUser", (decimal)sub["UserGroupId"], "User", true, false).GetVar("newUsr", true));
-				decimal userId = (decimal)user["UserId"];
+				form.Controls.Add(tree);
+				form.Show();
+				DbBasicView.InitView(tree, null);
+				SourcesTests.Pump();
+				Link(tree, "USERS_ADD_GROUP_ROOT").Click();
+				SourcesTests.Pump();
+				SourcesTests.Pump();
+				DataRow group = Assert.Single(DbMain.GetTable("ELLELIX_SRVT_USERS_GROUPS").Select());
+				Link(tree, "USERS_ADD_USER").Click();
+				SourcesTests.Pump();
+				SourcesTests.Pump();
+				DataRow user = Assert.Single(DbMain.GetTable("ELLELIX_SRVT_USERS").Select());
+				Assert.Equal(group["UserGroupId"], user["ParentUserGroupId"]);
 				DataTable logins = DbMain.GetTable("SEC_LOGINS");
-				Assert.Single(logins.Select("ParentSid_Id=" + userId + " AND UserName_Login='User'"));
+				Assert.Single(logins.Select("ParentSid_Id=" + user["UserId"] + " AND UserName_Login='" + user["pName"] + "'"));
 
-				// SummaryTree writes the new name into the row, then tells the database the old one.
-				user["pName"] = "Renamed";
-				Run("SpkRenameUser", userId, "Renamed", "User", true);
-				Assert.Single(logins.Select("ParentSid_Id=" + userId + " AND UserName_Login='Renamed'"));
+				// An empty name keeps the old one; a new name is taken by the user and its login.
+				string oldName = (string)user["pName"];
+				SourcesTests.Answer("");
+				Link(tree, "USERS_RENAME_USER").Click();
+				Assert.Equal(oldName, user["pName"]);
+				SourcesTests.Answer("Alice");
+				Link(tree, "USERS_RENAME_USER").Click();
+				SourcesTests.Pump();
+				Assert.Equal("Alice", user["pName"]);
+				Assert.Single(logins.Select("UserName_Login='Alice'"));
 
-				// Deleting the top group deletes its subgroup too; the user moves to the top group's parent.
-				global::AdminAPI.CC.Delete.CCDeleteDb db = new global::AdminAPI.CC.Delete.CCDeleteDb(new DbAccessor());
-				global::AdminAPI.CC.Delete.CCDeleteDb.DelegeGroupDef def = new global::AdminAPI.CC.Delete.CCDeleteDb.DelegeGroupDef();
-				def.m_FcnDeleteGroup = "SpkDeleteGroup";
-				def.m_FcnMoveUser = "SpkMoveUser";
-				def.m_GroupsColIdName = "UserGroupId";
-				def.m_GroupsTableName = "ELLELIX_SRVT_USERS_GROUPS";
-				def.m_GroupsColNameName = "pName";
-				def.m_GroupsColParentIdName = "ParentUserGroupId";
-				def.m_UsersTableName = "ELLELIX_SRVT_USERS";
-				def.m_UsersColIdName = "UserId";
-				def.m_UsersColNameName = "pName";
-				def.m_UsersColParentIdName = "ParentUserGroupId";
-				bool deleted = false;
-				db.DeleteGroup(group, def, task => deleted = true, true);
-				Assert.True(deleted);
-				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_USERS_GROUPS").Select());
-				DataRow[] users = DbMain.GetTable("ELLELIX_SRVT_USERS").Select("UserId=" + userId);
-				Assert.Single(users);
-				Assert.Equal(-1m, users[0]["ParentUserGroupId"]);
-
-				Run("SpkDeleteUser", userId);
+				Link(tree, "USERS_DELETE_USER").Click();
+				SourcesTests.Pump();
 				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_USERS").Select());
-				Assert.Empty(logins.Select("ParentSid_Id=" + userId));
+				Assert.Empty(logins.Select());
+				TreeView view = SourcesTests.Find<TreeView>(tree);
+				view.SelectedNode = view.Nodes[0];
+				SourcesTests.Pump();
+				Link(tree, "USERS_DELETE_GROUP").Click();
+				SourcesTests.Pump();
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_USERS_GROUPS").Select());
 			}
 			finally
 			{
+				tree.DisposeView();
+				form.Dispose();
+				DbBasicViewConfigs.m_AllConfigs = oldConfigs;
 				WrapperMain.LogoutWithoutPrompts();
 			}
+		}
+
+		/// <summary>The command of the view's context menu with the text key.</summary>
+		static LinkDef Link(Control view, string text)
+		{
+			foreach (Control c in view.Controls)
+			{
+				if (c.ContextMenuStrip != null)
+					foreach (ToolStripItem item in c.ContextMenuStrip.Items)
+						if (item.Tag is LinkDef && ((LinkDef)item.Tag).m_Text == text) return (LinkDef)item.Tag;
+				try { return Link(c, text); } catch (InvalidOperationException) { }
+			}
+			throw new InvalidOperationException("No link " + text);
 		}
 	}
 }

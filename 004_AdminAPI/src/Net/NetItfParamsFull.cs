@@ -412,10 +412,10 @@ namespace AdminAPI.Net
 
 		public override void Init()
 		{
-			AddView(0, typeof(NetSvcMsgb));
-			AddView(1, typeof(NetSvcNtp));
-			AddView(2, typeof(Snmp.NetSnmpTab));
-			AddView(3, typeof(NetSvcSystem));
+			AddView(1, typeof(NetSvcMsgb));
+			AddView(2, typeof(NetSvcNtp));
+			AddView(3, typeof(Snmp.NetSnmpTab));
+			AddView(4, typeof(NetSvcSystem));
 			SetDefaultView(null);
 			// The shown view follows NetSvcViewId, matched against the indexes given to AddView.
 			SetVariablePar("NetSvcViewId");

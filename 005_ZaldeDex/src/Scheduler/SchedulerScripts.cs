@@ -4,26 +4,34 @@ using Wrapper;
 namespace ZaldeDex.Scheduler
 {
     /// <summary>
-    /// Registers the scheduler's script functions (Scripts/Scheduler.xml, embedded) with the
+    /// Registers the script functions of the schedulers (Scripts/Scheduler.xml, embedded) with the
     /// script executor: CreateScheduler, CopyScheduler, DeleteScheduler, CreateSchedulerAction,
-    /// DeleteSchedulerAction, ComputePlaylistDuration, ComputeGenViewDuration.
+    /// DeleteSchedulerAction, ComputePlaylistDuration, ComputeGenViewDuration and the WPF
+    /// scheduler's CreateScheduler2, CopyScheduler2, DeleteScheduler2; and those of the offline
+    /// actions (Offline/Scripts/Offline.xml): InsertOfflineAction, DeleteOfflineActionsArray,
+    /// InsertOfflineActionSpeaker, RemoveOfflineActionSpeaker.
     /// </summary>
     public static class SchedulerScripts
     {
-        const string Resource = "ZaldeDex.Scheduler.Scripts.Scheduler.xml";
-        static int s_LoadId = -1;
+        static readonly string[] Resources = { "Scheduler.xml", "ZaldeDex.Scheduler.Scripts.Scheduler.xml",
+            "Offline.xml", "ZaldeDex.Offline.Scripts.Offline.xml" };
+        static bool s_Registered;
 
         /// <summary>
         /// Adds the scripts once; call at start, before a scheduler screen opens.
         /// </summary>
         public static void Register()
         {
-            if (s_LoadId >= 0)
+            if (s_Registered)
                 return;
-            using (Stream stream = typeof(SchedulerScripts).Assembly.GetManifestResourceStream(Resource))
-            using (StreamReader reader = new StreamReader(stream))
+            s_Registered = true;
+            for (int i = 0; i < Resources.Length; i += 2)
             {
-                s_LoadId = DbXmlExecutor.AddResource("Scheduler.xml", reader.ReadToEnd());
+                using (Stream stream = typeof(SchedulerScripts).Assembly.GetManifestResourceStream(Resources[i + 1]))
+                using (StreamReader reader = new StreamReader(stream))
+                {
+                    DbXmlExecutor.AddResource(Resources[i], reader.ReadToEnd());
+                }
             }
         }
     }

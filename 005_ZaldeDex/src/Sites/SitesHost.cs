@@ -19,6 +19,7 @@ namespace ZaldeDex.Sites
             Name = "SitesHost";
             Tag = ZaldeDex.Constants.MainFormTree.TREE_SITES;
             BackColor = System.Drawing.Color.White;
+            SitesScripts.Register();
             InitializeWPFHost();
         }
 

@@ -717,6 +717,7 @@ namespace ZaldeDex.Sources
                     (e.m_Type == SetDataEventType.ADD && e.m_Row.RowState != DataRowState.Detached))
                 {
                     NET_MEDIA_RADIO_Entity radio = new NET_MEDIA_RADIO_Entity(e.m_Row);
+                    bool listed = false;
                     foreach (SourcesListItem item in m_listView.Items)
                     {
                         if (item.SrcType == SourceType.Radio)
@@ -727,10 +728,12 @@ namespace ZaldeDex.Sources
                                 // Every listed radio item with this Id is renamed, not just the
                                 // first.
                                 item.Text = radio.Key_Name;
+                                listed = true;
                             }
                         }
                     }
-                    return true;
+                    // A new radio (inserted, not listed yet) falls through to the rebuild that lists it.
+                    return listed;
                 }
             }
             return false;

@@ -16,6 +16,7 @@ namespace ZaldeDex.Sources
         private readonly string m_TableName;
         private readonly string m_IdPar;
         protected ListView m_List;
+        private DataView m_Record;
 
         protected SourcePropView(string tableName, string idPar)
         {
@@ -40,9 +41,25 @@ namespace ZaldeDex.Sources
 
         private void OnParChanged(object sender, DbNeededParConst.SetDataViewEventArgs args)
         {
+            // The lines follow the record while it is shown (a rename changes the row, not the parameter).
+            if (m_Record != null)
+                m_Record.ListChanged -= View_ListChanged;
+            m_Record = args.DataView;
+            if (m_Record != null)
+                m_Record.ListChanged += View_ListChanged;
+            Fill();
+        }
+
+        private void View_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
+        {
+            Fill();
+        }
+
+        private void Fill()
+        {
             m_List.BeginUpdate();
             m_List.Items.Clear();
-            DataView view = args.DataView;
+            DataView view = m_Record;
             if (view != null && view.Count > 0)
             {
                 DataRowView row = view[0];

@@ -195,6 +195,9 @@ namespace ZaldeDex.Sources
 
             // From here on, filter changes are forwarded to m_sourcesList.
             m_initDone = true;
+            // A first start has no saved filter (None): the list follows the "All" filter selected above.
+            if (m_sourcesList.SourceTypeFilter == SourceType.None)
+                m_sourcesList.SetType(allFilter.SrcType, allFilter.SubType);
         }
 
         #region File acces
@@ -471,9 +474,24 @@ namespace ZaldeDex.Sources
             return count;
         }
 
+        /// <summary>
+        /// Selects the "all" filter, so that a new source shows in the list (the combo holds
+        /// FilterItems, not SourceType values).
+        /// </summary>
+        private void ShowAllSources()
+        {
+            foreach (FilterItem fi in comboBox1.Items)
+            {
+                if (fi.SrcType == SourceType.All)
+                {
+                    comboBox1.SelectedItem = fi;
+                }
+            }
+        }
+
         public void CreatePlaylist()
         {
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
 
             // The insert runs inside the callback, with the name it receives.
             Common.Utils.GetFirstUsableCounteredName(Accessor, National.GetText("NEW_PLAYLIST"), Constants.ELLELIX_SEST_PLAY_LISTS.TableName, "pName",
@@ -491,7 +509,7 @@ namespace ZaldeDex.Sources
 
         public void CreateGenView()
         {
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
 
             Common.Utils.GetFirstUsableCounteredName(Accessor, National.GetText("NEW_GENPLAYLIST"), Constants.ELLELIX_SEST_GEN_VIEWS.TableName, "pName",
                 delegate(string newSrcName)
@@ -503,7 +521,7 @@ namespace ZaldeDex.Sources
 
         public void CreatePort()
         {
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
 
             Common.Utils.GetFirstUsableCounteredName(Accessor, National.GetText("NEW_PORT"), Constants.ELLELIX_SRVT_PORTS.TableName, "pName",
                 delegate(string newSrcName)
@@ -515,7 +533,7 @@ namespace ZaldeDex.Sources
 
         public void CreateRadio()
         {
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
 
             Common.Utils.GetFirstUsableCounteredName(Accessor, National.GetText("NEW_RADIO"), Constants.MEDIA_NET_SOURCE.TableName, "Key_Name",
                 delegate(string newSrcName)
@@ -527,7 +545,7 @@ namespace ZaldeDex.Sources
 
         public void CreateVirtualInput()
         {
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
 
             Common.Utils.GetFirstUsableCounteredName(Accessor, National.GetText("NEW_VIRTUAL_INPUT"), Constants.ELLELIX_SRVT_VIRTUAL_INPUTS.TableName, "pName", 
                 delegate(string newSrcName)
@@ -539,7 +557,7 @@ namespace ZaldeDex.Sources
 
         public void CreateCommon()
         {
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
 
             Common.Utils.GetFirstUsableCounteredName(Accessor, National.GetText("NEW_COMMON"), Constants.ELLELIX_SRVT_COMMON_SRCS.TableName, "pName",
                 delegate(string newSrcName)
@@ -563,7 +581,7 @@ namespace ZaldeDex.Sources
                 return;
 
             decimal id = (decimal)task.GetVar("InsertCommonRet_Id", true);
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
             // Selection is deferred 100 ms so the new row can reach the list before FindSourceItem
             // looks for it. If the row is still missing, nothing is selected.
             DelayedTaskControl.RunDelayedTask(new DelayedTask(new RenameDelegate(EnsureVisible), this, id, SourceType.Common), 100);
@@ -575,7 +593,7 @@ namespace ZaldeDex.Sources
                 return;
 
             decimal id = (decimal)task.GetVar("InsertPlayListRet_Id", true);
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
             DelayedTaskControl.RunDelayedTask(new DelayedTask(new RenameDelegate(EnsureVisible), this, id, SourceType.MP3PlayList), 100);
         }
 
@@ -585,8 +603,8 @@ namespace ZaldeDex.Sources
                 return;
 
             decimal id = (decimal)task.GetVar("InsertGenView_RetID", true);
-            comboBox1.SelectedItem = SourceType.ShowAll;
-            DelayedTaskControl.RunDelayedTask(new DelayedTask(new RenameDelegate(EnsureVisible), this, id, SourceType.Port), 100);
+            ShowAllSources();
+            DelayedTaskControl.RunDelayedTask(new DelayedTask(new RenameDelegate(EnsureVisible), this, id, SourceType.GenView), 100);
         }
 
         private void OnPortInsertEnd(DbXmlTask task)
@@ -595,7 +613,7 @@ namespace ZaldeDex.Sources
                 return;
 
             decimal id = (decimal)task.GetVar("InsertNetSpkPortRet_Id", true);
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
             DelayedTaskControl.RunDelayedTask(new DelayedTask(new RenameDelegate(EnsureVisible), this, id, SourceType.Port), 100);
         }
 
@@ -605,7 +623,7 @@ namespace ZaldeDex.Sources
                 return;
 
             decimal id = (decimal)task.GetVar("InsertRadioRet_Id", true);
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
             DelayedTaskControl.RunDelayedTask(new DelayedTask(new RenameDelegate(EnsureVisible), this, id, SourceType.Radio), 100);
         }
 
@@ -615,7 +633,7 @@ namespace ZaldeDex.Sources
                 return;
 
             decimal id = (decimal)task.GetVar("InsertVirtualRet_Id", true);
-            comboBox1.SelectedItem = SourceType.ShowAll;
+            ShowAllSources();
             DelayedTaskControl.RunDelayedTask(new DelayedTask(new RenameDelegate(EnsureVisible), this, id, SourceType.VirtualInput), 100);
         }
 

@@ -6,7 +6,8 @@ namespace ZaldeDex.Sources
     /// Database scripts of the sources screen (SourcesList, run through DbXmlExecutor): a new
     /// source of each kind (the Out variable is the id the list selects afterwards) and the
     /// deletion of selected sources (an array of ids per kind). Deleting a source also takes it
-    /// out of the sessions that play it (ELLELIX_SEST_SESSIONS_SOURCES rows of its type and id).
+    /// out of the sessions that play it (ELLELIX_SEST_SESSIONS_SOURCES rows of its type and id, with
+    /// their state rows: DeleteSessionSourceRows of 006 Sessions.xml).
     /// A bridge is a speaker used as a source: it is not deleted, only its AUDIO_SOURCE flag is
     /// cleared.
     /// </summary>
@@ -54,7 +55,7 @@ namespace ZaldeDex.Sources
   <!-- Deletes the rows of table whose column idCol is id, and the session sources of that type and id. -->
   <function Name=""DeleteSourceRows"" In=""table,idCol,id,type"">
     <select Table=""'ELLELIX_SEST_SESSIONS_SOURCES'"" Where=""Type=Exp(type) AND Id=Exp(id)"" Var=""srcs""/>
-    <delete Var=""srcs""/>
+    <DeleteSessionSourceRows srcs=""srcs""/>
     <select Table=""table"" WhereAsExp=""idCol + '=' + id"" Var=""rows""/>
     <delete Var=""rows""/>
   </function>
@@ -106,7 +107,7 @@ namespace ZaldeDex.Sources
   <function Name=""UnsetBridgeArray"" In=""ids"">
     <for_each Var=""i"" In=""ids"">
       <select Table=""'ELLELIX_SEST_SESSIONS_SOURCES'"" Where=""Type='BRIDGE' AND Id=Exp(i)"" Var=""srcs""/>
-      <delete Var=""srcs""/>
+      <DeleteSessionSourceRows srcs=""srcs""/>
       <select Table=""'ELLELIX_SRVT_SPEAKERS'"" Where=""SpeakerId=Exp(i)"" Var=""spks""/>
       <for_each Var=""s"" In=""spks"">
         <set Var=""s.Flags_AUDIO_SOURCE"" Exp=""false""/>

@@ -61,6 +61,9 @@ namespace ZaldeDex.Speakers
             catch
             {
             }
+            // No info row (a speaker not in the database yet): nothing to show.
+            if (dv == null || dv.Count == 0)
+                return;
 
             // Values are stored at ten times the shown ohms, so 80 is shown as "8.0 Ohm".
             decimal ImpedanceLeft = (decimal)dv[0].Row["ImpedLeft"];

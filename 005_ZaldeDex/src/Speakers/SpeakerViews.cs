@@ -141,5 +141,16 @@ namespace ZaldeDex.Speakers
 			listView1 = new ListView { Dock = DockStyle.Fill, View = System.Windows.Forms.View.Details, FullRowSelect = true, HideSelection = false, MultiSelect = false };
 			Controls.Add(listView1);
 		}
+
+		/// <summary>The channels of the speakers' application (AppId of the parent) with their state and client link.</summary>
+		public override void Init()
+		{
+			base.Init();
+			AddProvidedParFromParent(new string[] { "AppId" });
+			int chans = AddNeededPar("MSGBT_CHAN", "", "", "AppId=Par(AppId)", "");
+			int info = AddNeededPar("MSGBT_CHAN_INFO", "", "");
+			int links = AddNeededPar("MSGBT_LL_TCPCLN", "", "");
+			AddAssign(new AssignConnections(this, this, chans, info, links));
+		}
 	}
 }

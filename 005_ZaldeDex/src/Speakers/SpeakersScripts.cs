@@ -151,6 +151,80 @@ namespace ZaldeDex.Speakers
     <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""GroupId=Exp(zone) AND Id=Exp(id) AND Type=Exp(type)"" Var=""recs""/>
     <delete Var=""recs""/>
   </function>
+  <!-- Zones screen: a new common (RTP) destination, put into zone unless zone is -1 (no zone selected). -->
+  <function Name=""CreateCommonDestination"" In=""name,zone"">
+    <insert Table=""'ELLELIX_SRVT_COMMON_DSTS'"" Var=""row"">
+      <col pName=""name""/>
+    </insert>
+    <if Exp=""zone &lt;&gt; -1"">
+      <AddDestinationToZone id=""row.CommonDstId"" type=""'COMMON_DST'"" zone=""zone""/>
+    </if>
+  </function>
+
+  <!-- Zones screen: a new HTTP destination, put into zone unless zone is -1. -->
+  <function Name=""CreateHttpDestination"" In=""name,zone"">
+    <insert Table=""'ELLELIX_SRVT_HTTP_DESTS'"" Var=""row"">
+      <col pName=""name""/>
+    </insert>
+    <if Exp=""zone &lt;&gt; -1"">
+      <AddDestinationToZone id=""row.HttpDestId"" type=""'HTTP'"" zone=""zone""/>
+    </if>
+  </function>
+
+  <!-- Removes a common destination from the database: its zone records, its state row and itself. -->
+  <function Name=""DeleteCommonDestination"" In=""id"">
+    <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""Type='COMMON_DST' AND Id=Exp(id)"" Var=""recs""/>
+    <delete Var=""recs""/>
+    <select Table=""'ELLELIX_SRVT_COMMON_DSTS_INFO'"" Where=""CommonDstId=Exp(id)"" Var=""info""/>
+    <delete Var=""info""/>
+    <select Table=""'ELLELIX_SRVT_COMMON_DSTS'"" Where=""CommonDstId=Exp(id)"" Var=""rows""/>
+    <delete Var=""rows""/>
+  </function>
+
+  <!-- Removes an HTTP destination from the database with its zone records. -->
+  <function Name=""DeleteHttpDestination"" In=""id"">
+    <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""Type='HTTP' AND Id=Exp(id)"" Var=""recs""/>
+    <delete Var=""recs""/>
+    <select Table=""'ELLELIX_SRVT_HTTP_DESTS'"" Where=""HttpDestId=Exp(id)"" Var=""rows""/>
+    <delete Var=""rows""/>
+  </function>
+
+  <!-- Removes a speaker destination from the database (as DeleteSpks does for one speaker). -->
+  <function Name=""DeleteSpeakerDestination"" In=""id"">
+    <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""SpeakerId=Exp(id) OR (Type='SPEAKER' AND Id=Exp(id))"" Var=""recs""/>
+    <delete Var=""recs""/>
+    <select Table=""'ELLELIX_SRVT_SPEAKERS'"" Where=""SpeakerId=Exp(id)"" Var=""rows""/>
+    <delete Var=""rows""/>
+  </function>
+
+  <!-- Zone properties: mutes or unmutes a zone (its MUTE flag, read back by the zone properties). -->
+  <function Name=""MuteZone"" In=""zone,muted"">
+    <select Table=""'ELLELIX_SRVT_GROUPS'"" Where=""GroupId=Exp(zone)"" Var=""groups""/>
+    <for_each Var=""g"" In=""groups"">
+      <set Var=""g.Flags_MUTE"" Exp=""muted""/>
+    </for_each>
+  </function>
+
+  <!-- Zone properties: the zone's absolute volume. -->
+  <function Name=""SetZonesVolume"" In=""zone,volume"">
+    <select Table=""'ELLELIX_SRVT_GROUPS'"" Where=""GroupId=Exp(zone)"" Var=""groups""/>
+    <for_each Var=""g"" In=""groups"">
+      <set Var=""g.Volume"" Exp=""volume""/>
+    </for_each>
+  </function>
+  <!-- The message-bus application that serves the speakers (MSGBT_APP of type SPEAKER); -1 when there is none. -->
+  <function Name=""GetSpeakersAppId"" Out=""retAppId"">
+    <set Var=""retAppId"" Exp=""-1""/>
+    <select Table=""'MSGBT_APP'"" Where=""Cfg_Type='SPEAKER'"" Var=""apps""/>
+    <for_each Var=""a"" In=""apps"">
+      <set Var=""retAppId"" Exp=""a.Head_Id""/>
+    </for_each>
+  </function>
+  <!-- A speaker that is no longer an audio source (bridge) leaves the sessions it was a source of. -->
+  <function Name=""RemoveBridgeSpeakerFromSessions"" In=""spk"">
+    <select Table=""'ELLELIX_SEST_SESSIONS_SOURCES'"" Where=""Type='BRIDGE' AND Id=Exp(spk)"" Var=""srcs""/>
+    <delete Var=""srcs""/>
+  </function>
 </Scripts>";
 	}
 }

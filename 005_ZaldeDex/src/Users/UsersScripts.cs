@@ -62,7 +62,7 @@ namespace ZaldeDex.Users
     <select Table=""'SEC_LOGINS'"" Where=""ParentSid_Type='USER' AND ParentSid_Id=Exp(user)"" Var=""lgns""/>
     <delete Var=""lgns""/>
     <select Table=""'ELLELIX_SEST_SESSIONS_SOURCES'"" Where=""Type='USER' AND Id=Exp(user)"" Var=""srcs""/>
-    <delete Var=""srcs""/>
+    <DeleteSessionSourceRows srcs=""srcs""/>
     <select Table=""'ELLELIX_SRVT_USERS'"" Where=""UserId=Exp(user)"" Var=""rows""/>
     <delete Var=""rows""/>
   </function>

@@ -16,6 +16,8 @@ namespace ZaldeDex.Zones
             Name = "ZonesMainHost";
             Tag = ZaldeDex.Constants.MainFormTree.TREE_ZONES_WPF;
             BackColor = System.Drawing.Color.White;
+            // The zones and destinations commands are database scripts of the speaker screens.
+            Speakers.SpeakersScripts.Register();
             InitializeWPFHost();
         }
 

@@ -24,6 +24,21 @@ namespace Wrapper
             }
         }
 
+        /// <summary>True when TraceMain holds records (loaded from a file or received).</summary>
+        private static bool HasTraceRecords
+        {
+            get { return TraceMain != null && TraceMain.Records.Count > 0; }
+        }
+
+        /// <summary>
+        /// Called by TraceMain when records were loaded: the trace tab is shown once there are records
+        /// (it is hidden again only by a mode change).
+        /// </summary>
+        internal static void TraceRecordsChanged()
+        {
+            InfoEvent(WrapperInfoEvent.TabsToShow, TabsToShow(m_Mode));
+        }
+
         static partial void OnModeChanged(DbMode mode)
         {
             if (TraceMain != null)

@@ -145,7 +145,10 @@ namespace Wrapper
             }
         }
 
-        /// <summary>Tabs for a mode: 1 database, 8 save button, 16 trace, 32 statistics.</summary>
+        /// <summary>
+        /// Tabs for a mode: 1 database, 8 save button, 16 trace (when the connection traces or a
+        /// trace file is loaded), 32 statistics.
+        /// </summary>
         private static int TabsToShow(DbMode mode)
         {
             bool trace = m_ActCon != null && m_ActCon.m_Trace != DeviceTrace.Disabled;
@@ -153,9 +156,9 @@ namespace Wrapper
             {
                 case DbMode.Online:
                 case DbMode.OfflineConnected:
-                    return 1 | 8 | 32 | (trace ? 16 : 0);
+                    return 1 | 8 | 32 | (trace || HasTraceRecords ? 16 : 0);
                 case DbMode.Offline:
-                    return 1 | 8;
+                    return 1 | 8 | (HasTraceRecords ? 16 : 0);
                 case DbMode.OfflineTrace:
                 case DbMode.WrapperDisabled:
                     return 16;

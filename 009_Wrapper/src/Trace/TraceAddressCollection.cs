@@ -30,11 +30,12 @@ namespace Wrapper.Trace
         }
 
         /// <summary>
-        /// Stores the address and gives it the next id.
+        /// Stores the address and gives it the next id; read from files, it keeps the file's name.
         /// </summary>
         public TraceAddress Add(TraceAddress Address)
         {
             Address.Id = m_All.Count;
+            Address.FileName = m_Manager.ActFile;
             m_All.Add(Address);
             List<TraceAddress> L;
             if (!m_ByType.TryGetValue(Address.GetType(), out L))

@@ -228,6 +228,7 @@ namespace Wrapper.Trace
             m_Interval.Value = Math.Max(m_Interval.Minimum, Math.Min(m_Interval.Maximum, P.m_Interval));
             m_Showing = false;
             ShowFiles();
+            ShowRunning();
         }
 
         /// <summary>
@@ -257,6 +258,7 @@ namespace Wrapper.Trace
                 m_Showing = false;
             }
             ShowFiles();
+            ShowRunning();
         }
 
         private void ShowFiles()

@@ -132,11 +132,15 @@ namespace Wrapper.Trace
             m_List.Invalidate();
         }
 
+        /// <summary>
+        /// The records are gone already: the list is emptied first, so that nothing asks for them
+        /// (clearing a selection first would fetch the selected item).
+        /// </summary>
         void ITraceChild.ClearRecords()
         {
-            m_List.SelectedIndices.Clear();
             m_List.VirtualListSize = 0;
             m_Text.Text = "";
+            m_Status.Text = "";
         }
 
         void ITraceChild.Init(TraceMain trace_main)
@@ -156,6 +160,25 @@ namespace Wrapper.Trace
         {
             string File = pars.Length > 0 ? pars[0] as string : null;
             m_Status.Text = string.Format("{0} {1}: {2} records", infoEventType == ITraceMainInfoEventType.FileLoaded ? "Loaded" : "Saved", File, m_Main.Records.Count);
+            if (infoEventType == ITraceMainInfoEventType.FileLoaded)
+            {
+                ShowPage();
+            }
+        }
+
+        /// <summary>
+        /// Brings the viewer to the front: selects the tab page holding it in each tab control above it.
+        /// </summary>
+        private void ShowPage()
+        {
+            for (Control C = this; C.Parent != null; C = C.Parent)
+            {
+                TabControl Tabs = C.Parent as TabControl;
+                if (Tabs != null && C is TabPage)
+                {
+                    Tabs.SelectedTab = (TabPage)C;
+                }
+            }
         }
     }
 

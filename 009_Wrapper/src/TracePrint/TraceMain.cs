@@ -195,6 +195,10 @@ namespace Wrapper.TracePrint
                     {
                         C.AddRecords();
                     }
+                    if (WrapperMain.TraceMain == this && m_OnlineReader.Count > 0)
+                    {
+                        WrapperMain.TraceRecordsChanged();
+                    }
                 }
             }
             if (Online)

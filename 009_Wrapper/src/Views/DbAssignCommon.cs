@@ -7,8 +7,9 @@ namespace Wrapper
     /// <summary>
     /// Binder base working with a list of its own parameters: AddPar registers a needed parameter
     /// of the view with the columns the binder reads, GetPar(index) gives its data view (null while
-    /// the parameter is not loaded or lacks a column). SetData is called with null after a load and
-    /// with the changed row after a row change.
+    /// the parameter is not loaded or lacks a column). SetData is called with null after a load (once
+    /// every needed parameter has data; before that ClearData) and with the changed row after a row
+    /// change.
     /// </summary>
     public abstract class DbAssignCommon : DbAssignItem
     {
@@ -101,10 +102,13 @@ namespace Wrapper
             for (int i = 0; i < m_Pars.Count; i++)
                 if (m_Pars[i].m_Needed && GetPar(i) == null)
                     accessible = false;
-            if (!accessible)
-                ClearData();
             Accessible = accessible;
-            SetData(null);
+            // A binder reads its needed parameters without checking them, so it gets no data
+            // until all of them are loaded.
+            if (accessible)
+                SetData(null);
+            else
+                ClearData();
             if (Child != null)
                 Child.Fill();
         }

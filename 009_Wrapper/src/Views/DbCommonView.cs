@@ -366,7 +366,9 @@ namespace Wrapper
             {
                 if (m_FromParent.Contains(name))
                     SetProvidedPar(name, m_Parent.GetProvidedPar(name));
-                else if (!m_ProvidedPars.ContainsKey(name) && !m_ChangedPars.Contains(name))
+                // Also when this view holds its own copy (a variable view's transferred
+                // parameters): its binders read the parent's value and renew the copy.
+                else if (!m_ChangedPars.Contains(name))
                     m_ChangedPars.Add(name);
             }
             ProvidedUpdateEnd();

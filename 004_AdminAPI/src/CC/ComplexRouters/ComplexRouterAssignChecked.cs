@@ -11,7 +11,7 @@ namespace AdminAPI.CC.ComplexRouters
 	/// Which compare (or change) columns a complex router shows, and in which order: a checked
 	/// list with up/down/all buttons and an "extended information" box, kept in the router row
 	/// (CmpOrder/ChangeOrder = the checked names in order, Flags_CMP_INFO/Flags_CHANGE_INFO).
-	/// Every change rebuilds the router's grid (ComplexRouterProp.AssignTable).
+	/// Every change rebuilds the router's grid (ComplexRouterProp.AssignTable) once it is bound.
 	/// </summary>
 	public class ComplexRouterAssignChecked : DbAssignCommon
 	{
@@ -62,6 +62,9 @@ namespace AdminAPI.CC.ComplexRouters
 			AddControl(down);
 			AddControl(info);
 			AddControl(all);
+			// The view binds its grid after both sections, so a fill during its Init leaves the
+			// grid to be built when the Init is over.
+			view.AfterInit += delegate { m_Router.AssignTable(); };
 		}
 
 		/// <summary>The list item: the column name with its text.</summary>
@@ -113,7 +116,10 @@ namespace AdminAPI.CC.ComplexRouters
 			{
 				m_Router.SetShowComments(m_Row["Flags_SHOW_COMMENTS"] is bool && (bool)m_Row["Flags_SHOW_COMMENTS"]);
 			}
-			m_Router.AssignTable();
+			if (m_Router.m_Grid != null)
+			{
+				m_Router.AssignTable();
+			}
 		}
 
 		private string[] Columns

@@ -198,7 +198,8 @@ namespace AdminAPI.CC.Wizards
 			accessor.Begin();
 			if (global == null || global.Rows.Count == 0)
 			{
-				accessor.Insert("CCT_GLOBAL", "", fills.ToArray());
+				// The table holds one row (key 0).
+				accessor.Insert("CCT_GLOBAL", "0", fills.ToArray());
 			}
 			else
 			{

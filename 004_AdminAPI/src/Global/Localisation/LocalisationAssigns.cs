@@ -121,8 +121,9 @@ namespace AdminAPI.Global.Localisation
 		{
 			DataView rows = GetPar(m_Par);
 			m_Row = (rows == null || rows.Count == 0) ? null : rows[0].Row;
+			// The view's own change handler needs a chosen item once one was chosen, so the
+			// selection only ever moves to the item of the stored language.
 			m_Filling = true;
-			m_Combo.SelectedIndex = -1;
 			if (m_Row != null && m_Row[m_Column] != DBNull.Value)
 			{
 				decimal lang = Convert.ToDecimal(m_Row[m_Column]);
@@ -130,7 +131,10 @@ namespace AdminAPI.Global.Localisation
 				{
 					if (((CmbDestinaceItem)m_Combo.Items[i]).Lang == lang)
 					{
-						m_Combo.SelectedIndex = i;
+						if (m_Combo.SelectedIndex != i)
+						{
+							m_Combo.SelectedIndex = i;
+						}
 						break;
 					}
 				}
