@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using CommonUtils;
 using Wrapper;
+using Xunit;
 
 namespace Tests.Wrapper
 {
@@ -31,6 +32,18 @@ namespace Tests.Wrapper
             WrapperMain.m_AppStorage = new AppStorage("NetSpkTests", "Wrapper");
             WrapperMain.ILogin = login;
             return login;
+        }
+    }
+
+    static class Scripts
+    {
+        /// <summary>Runs a script function on the open database; the task it ends with (it must end).</summary>
+        public static DbXmlTask Run(string function, params object[] pars)
+        {
+            DbXmlTask result = null;
+            DbXmlExecutor.Execute(function, task => result = task, pars);
+            Assert.True(result != null, function);
+            return result;
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.Wrapper.Scripts;
 using ZaldeDex.Scheduler;
 
 namespace Tests.ZaldeDex
@@ -11,14 +12,6 @@ namespace Tests.ZaldeDex
 	[Collection("Wrapper")]
 	public class OfflineTests
 	{
-		static DbXmlTask Run(string function, params object[] pars)
-		{
-			DbXmlTask result = null;
-			DbXmlExecutor.Execute(function, t => result = t, pars);
-			Assert.NotNull(result);
-			return result;
-		}
-
 		static DataRow[] Rows(string table, string filter)
 		{
 			return DbMain.GetTable(table).Select(filter);

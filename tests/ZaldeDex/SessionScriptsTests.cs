@@ -6,6 +6,7 @@ using CommonUtils;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.Wrapper.Scripts;
 using ZaldeDex.Sources;
 
 namespace Tests.ZaldeDex
@@ -18,14 +19,6 @@ namespace Tests.ZaldeDex
 	[Collection("Wrapper")]
 	public class SessionScriptsTests
 	{
-		private static DbXmlTask Run(string function, params object[] pars)
-		{
-			DbXmlTask result = null;
-			DbXmlExecutor.Execute(function, task => result = task, pars);
-			Assert.True(result != null, function);
-			return result;
-		}
-
 		[Fact]
 		public void SessionOfSelectedSourcesIsCreatedAndDeleted()
 		{

@@ -4,6 +4,7 @@ using System.IO;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.Wrapper.Scripts;
 using ZaldeDex.Sites;
 
 namespace Tests.ZaldeDex
@@ -16,14 +17,6 @@ namespace Tests.ZaldeDex
 	[Collection("Wrapper")]
 	public class SitesTests
 	{
-		private static DbXmlTask Run(string function, params object[] pars)
-		{
-			DbXmlTask result = null;
-			DbXmlExecutor.Execute(function, task => result = task, pars);
-			Assert.True(result != null, function);
-			return result;
-		}
-
 		[Fact]
 		public void SiteGetsItsLeaderAndADiscoveredDeviceAndIsRemovedWithThem()
 		{

@@ -142,6 +142,52 @@ namespace Tests.ZaldeDex
 		}
 
 		[Fact]
+		public void ConnectionScreensCreateAndDeleteChannelsAndSipMicConnections()
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6987);
+			WrapperMain.Login();
+			SpeakersScripts.Register();
+			try
+			{
+				// The commands SpeakersMain / SipMicConnectionsMain execute, with their arguments.
+				DataTable apps = DbMain.GetTable("MSGBT_APP");
+				DataRow speakersApp = apps.NewRow();
+				decimal app = 7m;
+				speakersApp["Head_Id"] = app;
+				speakersApp["Cfg_Type"] = "SPEAKER";
+				apps.Rows.Add(speakersApp);
+				Assert.Equal(3m, Run("InsertConnection", 3m, "Connection 1").GetVar("InsertConnection_connId", true));
+				decimal spk = (decimal)Run("InsertSpk", "NetSpeaker", "", "").GetVar("spkId", true);
+				DataRow speaker = DbMain.GetTable("ELLELIX_SRVT_SPEAKERS").Select("SpeakerId=" + spk)[0];
+				speaker["MsgbChannId"] = 3m;
+				// The connection list shows the channel (AppId of the speakers' application) with its client link.
+				DataRow chan = DbMain.GetTable("MSGBT_CHAN").Select("Id=3 AND Name='Connection 1' AND AppId=" + app + " AND Cfg_LLType='TCPCLN'")[0];
+				DataRow[] links = DbMain.GetTable("MSGBT_LL_TCPCLN").Select("Head_ChanId=3");
+				Assert.Equal(chan["LLId"], Assert.Single(links)["Head_Id"]);
+				Assert.Equal("", links[0]["Cfg_RemoteAddr"]);
+				Run("DeleteConnection", 3m, false);
+				Assert.Empty(DbMain.GetTable("MSGBT_CHAN").Select("Id=3"));
+				Assert.Empty(DbMain.GetTable("MSGBT_LL_TCPCLN").Select("Head_ChanId=3"));
+				Assert.Equal(-1m, speaker["MsgbChannId"]);
+
+				Assert.Equal(2m, Run("SipMicInsertConnection", 2m, "SIP 1").GetVar("InsertConnection_connId", true));
+				Assert.Single(DbMain.GetTable("ELLELIX_SRVT_SIP_MIC_CONS").Select("Id=2 AND pName='SIP 1'"));
+				Assert.Equal(2, DbMain.GetTable("ELLELIX_SRVT_KEYS").Select("DeviceId=2 AND Action='UNASSIGNED'").Length);
+				Run("SipMicDeleteConnection", 2m, true);
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_SIP_MIC_CONS").Select());
+				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_KEYS").Select("DeviceId=2"));
+
+				Run("ChangeSipMicPassword", new DbSecuredColumn("secret"));
+				Assert.Equal("secret", DbMain.GetTable("ELLELIX_SRVT_GLOBAL").Rows[0]["SipMicPwd"].ToString());
+			}
+			finally
+			{
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		[Fact]
 		public void SpeakerScreensAddGroupRenameAndDeleteThroughTheirCommands()
 		{
 			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");

@@ -4,7 +4,8 @@ namespace ZaldeDex.Speakers
 {
 	/// <summary>
 	/// Database scripts of the speaker and zone screens (run through DbXmlExecutor): speakers, speaker groups
-	/// (zones) and the group records that put speakers into groups.
+	/// (zones) and the group records that put speakers into groups;
+	/// the speakers' message-broker channels and the SIP microphone connections.
 	/// </summary>
 	public static class SpeakersScripts
 	{
@@ -224,6 +225,87 @@ namespace ZaldeDex.Speakers
   <function Name=""RemoveBridgeSpeakerFromSessions"" In=""spk"">
     <select Table=""'ELLELIX_SEST_SESSIONS_SOURCES'"" Where=""Type='BRIDGE' AND Id=Exp(spk)"" Var=""srcs""/>
     <delete Var=""srcs""/>
+  </function>
+  <!-- SpeakersMain: a new message-broker channel of the speakers' application (Id and unique Name from the caller);
+       InsertConnection_connId = its id, which On_InsertConn_End selects in the connection list. The callers leave the
+       link layer open: the channel gets a TCP client link (Cfg_LLType TCPCLN with its MSGBT_LL_TCPCLN row), because the
+       connection list shows each channel's client address and port; the address stays empty for the user to fill in,
+       the port is the first broker channel port that NewMsgbtChan (NetSvcMsgbUtils) hands out. -->
+  <function Name=""InsertConnection"" In=""id,name"" Out=""InsertConnection_connId"">
+    <GetSpeakersAppId/>
+    <insert Table=""'MSGBT_CHAN'"" Var=""chan"">
+      <col Id=""id"" Name=""name"" AppId=""retAppId"" Cfg_LLType=""'TCPCLN'"" MsgBMngId=""-1""/>
+    </insert>
+    <insert Table=""'MSGBT_LL_TCPCLN'"" Var=""link"">
+      <col Head_ChanId=""id"" Cfg_RemoteAddr=""''"" Cfg_RemotePort=""6992""/>
+    </insert>
+    <set Var=""chan.LLId"" Exp=""link.Head_Id""/>
+    <set Var=""InsertConnection_connId"" Exp=""chan.Id""/>
+  </function>
+
+  <!-- Removes a channel (MSGBT_CHAN Id) with its link-layer rows and state. The speakers that use it as their
+       channel are removed too (removeSpeakers) or keep no channel (MsgbChannId -1); SpeakersMain passes false. -->
+  <function Name=""DeleteConnection"" In=""id,removeSpeakers"">
+    <select Table=""'ELLELIX_SRVT_SPEAKERS'"" Where=""MsgbChannId=Exp(id)"" Var=""spks""/>
+    <for_each Var=""s"" In=""spks"">
+      <if Exp=""removeSpeakers"">
+        <select Table=""'ELLELIX_SRVT_GROUPS_RECS'"" Where=""SpeakerId=Exp(s.SpeakerId)"" Var=""recs""/>
+        <delete Var=""recs""/>
+      </if>
+      <else>
+        <set Var=""s.MsgbChannId"" Exp=""-1""/>
+      </else>
+    </for_each>
+    <if Exp=""removeSpeakers"">
+      <delete Var=""spks""/>
+    </if>
+    <select Table=""'MSGBT_LL_TCPCLN'"" Where=""Head_ChanId=Exp(id)"" Var=""links""/>
+    <delete Var=""links""/>
+    <select Table=""'MSGBT_CHAN_INFO'"" Where=""Id=Exp(id)"" Var=""infos""/>
+    <delete Var=""infos""/>
+    <select Table=""'MSGBT_CHAN'"" Where=""Id=Exp(id)"" Var=""chans""/>
+    <delete Var=""chans""/>
+  </function>
+
+  <!-- SipMicConnectionsMain: a new SIP microphone connection (Id and unique pName from the caller) with the two
+       button keys (KeyId 0 and 1, unassigned) whose mode its properties view sets; InsertConnection_connId = its id
+       (the name On_InsertConn_End reads). -->
+  <function Name=""SipMicInsertConnection"" In=""id,name"" Out=""InsertConnection_connId"">
+    <insert Table=""'ELLELIX_SRVT_SIP_MIC_CONS'"" Var=""con"">
+      <col Id=""id"" pName=""name""/>
+    </insert>
+    <insert Table=""'ELLELIX_SRVT_KEYS'"" Var=""key"">
+      <col DeviceType=""'SIP_MIKE'"" DeviceId=""id"" KeyId=""0"" Action=""'UNASSIGNED'""/>
+    </insert>
+    <insert Table=""'ELLELIX_SRVT_KEYS'"" Var=""key"">
+      <col DeviceType=""'SIP_MIKE'"" DeviceId=""id"" KeyId=""1"" Action=""'UNASSIGNED'""/>
+    </insert>
+    <set Var=""InsertConnection_connId"" Exp=""con.Id""/>
+  </function>
+
+  <!-- Removes a SIP microphone connection; its button keys too (removeKeys; SipMicConnectionsMain passes true). -->
+  <function Name=""SipMicDeleteConnection"" In=""id,removeKeys"">
+    <if Exp=""removeKeys"">
+      <select Table=""'ELLELIX_SRVT_KEYS'"" Where=""DeviceType='SIP_MIKE' AND DeviceId=Exp(id)"" Var=""keys""/>
+      <delete Var=""keys""/>
+    </if>
+    <select Table=""'ELLELIX_SRVT_SIP_MIC_CONS'"" Where=""Id=Exp(id)"" Var=""cons""/>
+    <delete Var=""cons""/>
+  </function>
+
+  <!-- The password of the SIP microphone server (a DbSecuredColumn), kept beside its port settings in the global row. -->
+  <function Name=""ChangeSipMicPassword"" In=""pwd"">
+    <select Table=""'ELLELIX_SRVT_GLOBAL'"" Var=""globals""/>
+    <set Var=""found"" Exp=""0""/>
+    <for_each Var=""g"" In=""globals"">
+      <set Var=""g.SipMicPwd"" Exp=""pwd""/>
+      <inc Var=""found""/>
+    </for_each>
+    <if Exp=""found = 0"">
+      <insert Table=""'ELLELIX_SRVT_GLOBAL'"" Var=""g"">
+        <col SipMicPwd=""pwd""/>
+      </insert>
+    </if>
   </function>
 </Scripts>";
 	}
