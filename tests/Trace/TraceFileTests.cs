@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Wrapper.Trace;
 using Wrapper.TracePrint;
 using Xunit;
+using static Tests.TestUI;
 
 namespace Tests.Trace
 {
@@ -53,19 +54,6 @@ namespace Tests.Trace
 				"CP_IE_CALLING_ADDRESS ([0:100])",
 				"CC_IE_DEST_INFO (Port:3 Station:7 User:4 PortType:1 StatioType:1)" }, trace.Lines);
 			Assert.Equal(4, trace.LinesCount);
-		}
-
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				T found = c as T ?? Find<T>(c);
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return null;
 		}
 
 		/// <summary>Refused after a loaded trace whose record is selected: the viewer is left empty.</summary>

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using CommonUtils;
 using Wrapper;
 using Xunit;
+using static Tests.TestUI;
 
 namespace Tests.Wrapper
 {
@@ -63,17 +64,6 @@ namespace Tests.Wrapper
                 m_Grid.Items.Add(new FastDataGridItem { ColumnName = "Id" });
                 m_Assign = Assign(m_Grid, null, AddNeededPar("LDAP_PARTITIONS", "", "", "ServerId=Par(ServerId)", ""));
             }
-        }
-
-        static T Find<T>(Control parent) where T : Control
-        {
-            foreach (Control c in parent.Controls)
-            {
-                T found = c as T ?? Find<T>(c);
-                if (found != null)
-                    return found;
-            }
-            return null;
         }
 
         static DataTable Login()

@@ -7,6 +7,7 @@ using System.Linq;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.TestUI;
 using ZaldeDex.Common;
 using ZaldeDex.Scheduler;
 using ZaldeDex.SchedulerWPF;
@@ -149,17 +150,6 @@ namespace Tests.ZaldeDex
 				Controls.Add(m_Actions);
 				AddChildView(m_Actions);
 			}
-		}
-
-		static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				T found = c as T ?? Find<T>(c);
-				if (found != null)
-					return found;
-			}
-			return null;
 		}
 
 		[Fact]

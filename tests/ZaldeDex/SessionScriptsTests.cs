@@ -6,6 +6,7 @@ using CommonUtils;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.TestUI;
 using static Tests.Wrapper.Scripts;
 using ZaldeDex.Sources;
 
@@ -39,11 +40,11 @@ namespace Tests.ZaldeDex
 				form.Controls.Add(main);
 				form.Show();
 				DbBasicView.InitView(main, null);
-				SourcesTests.Pump();
-				SourcesList sources = SourcesTests.Find<SourcesList>(main);
+				Pump();
+				SourcesList sources = Find<SourcesList>(main);
 				sources.CreatePort();
 				sources.CreateRadio();
-				SourcesTests.Pump();
+				Pump();
 				// The screen's list selects one source at a time: the session is made of the port.
 				SourcesListItem port = null, radio = null;
 				foreach (SourcesListItem item in sources.View.Items)
@@ -52,7 +53,7 @@ namespace Tests.ZaldeDex
 				}
 				port.Selected = true;
 				sources.CreateSessionUsingSelectedSources();
-				SourcesTests.Pump();
+				Pump();
 				DataRow session = Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS").Select());
 				decimal sessionId = (decimal)session["SessionId"];
 				Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS_INFO").Select("SessionId=" + sessionId));
@@ -62,7 +63,7 @@ namespace Tests.ZaldeDex
 
 				// The sessions screen drops both sources on the session: only the radio is new.
 				global::ZaldeDex.Sessions.SessionOperation.InsertSources(sessionId, new System.Collections.Generic.List<object> { port, radio });
-				SourcesTests.Pump();
+				Pump();
 				Assert.Equal(2, srcs.Select("SessionId=" + sessionId).Length);
 				Assert.Equal(2, srcsInfo.Select("SessionId=" + sessionId).Length);
 
@@ -74,7 +75,7 @@ namespace Tests.ZaldeDex
 				// Deleting the port on the sources screen takes it out of the session; then the session is deleted (SessionPropWPF).
 				port.Selected = true;
 				sources.DeleteSelectedSources();
-				SourcesTests.Pump();
+				Pump();
 				Assert.Empty(srcs.Select());
 				Assert.Empty(srcsInfo.Select());
 				Run("DeleteSession", sessionId, false);

@@ -2,12 +2,12 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using CommonUtils;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.TestUI;
 using ZaldeDex.Sources;
 
 namespace Tests.ZaldeDex
@@ -84,42 +84,6 @@ namespace Tests.ZaldeDex
 				SourcesMain.Genres = oldGenres;
 				WrapperMain.LogoutWithoutPrompts();
 			}
-		}
-
-		internal static void Pump()
-		{
-			// Mono's DoEvents does not raise Idle, which the views wait for after a database change.
-			for (int i = 0; i < 20; i++) { Application.DoEvents(); Application.RaiseIdle(EventArgs.Empty); WrapperMain.ProcessEvents(); System.Threading.Thread.Sleep(10); }
-		}
-
-		internal static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				T found = c as T ?? Find<T>(c);
-				if (found != null) return found;
-			}
-			return null;
-		}
-
-		/// <summary>Answers the next text-edit dialog (a rename) with the text, as a user typing it and pressing Enter.</summary>
-		internal static void Answer(string text)
-		{
-			Timer timer = new Timer { Interval = 50 };
-			timer.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (f is global::ZaldeDex.Common.TextEditDlg)
-					{
-						timer.Dispose();
-						Find<TextBox>(f).Text = text;
-						f.GetType().GetMethod("DoOk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
-						return;
-					}
-				}
-			};
-			timer.Start();
 		}
 	}
 }

@@ -8,6 +8,7 @@ using CommonUtils.ContextLinks;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.TestUI;
 using ZaldeDex.Speakers;
 
 namespace Tests.ZaldeDex
@@ -298,51 +299,11 @@ namespace Tests.ZaldeDex
 			}
 		}
 
-		/// <summary>Answers the next text-edit dialog of a rename with the text, as a user typing it and pressing Enter.</summary>
-		static void Answer(string text)
-		{
-			Timer timer = new Timer { Interval = 50 };
-			timer.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (f is global::ZaldeDex.Common.TextEditDlg)
-					{
-						timer.Dispose();
-						Find<TextBox>(f).Text = text;
-						f.GetType().GetMethod("DoOk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
-						return;
-					}
-				}
-			};
-			timer.Start();
-		}
-
 		static TreeNode Node(TreeView tree, string text)
 		{
 			foreach (TreeNode node in tree.Nodes)
 				if (node.Text == text) return node;
 			return null;
-		}
-
-		static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control c in parent.Controls)
-			{
-				if (c is T) return (T)c;
-				T inner = Find<T>(c);
-				if (inner != null) return inner;
-			}
-			return null;
-		}
-
-		static LinkDef Link(Control view, string text)
-		{
-			foreach (Control c in AllControls(view))
-				if (c.ContextMenuStrip != null)
-					foreach (ToolStripItem item in c.ContextMenuStrip.Items)
-						if (item.Tag is LinkDef && ((LinkDef)item.Tag).m_Text == text) return (LinkDef)item.Tag;
-			throw new InvalidOperationException("No link " + text);
 		}
 
 		/// <summary>Runs a view's context command as its menu does, once the view enables it.</summary>
@@ -351,20 +312,6 @@ namespace Tests.ZaldeDex
 			LinkDef link = Link(view, text);
 			Assert.True(link.IsEnabled(), text);
 			link.Click();
-		}
-
-		static IEnumerable<Control> AllControls(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				yield return c;
-				foreach (Control d in AllControls(c)) yield return d;
-			}
-		}
-
-		static void Pump()
-		{
-			for (int i = 0; i < 20; i++) { Application.DoEvents(); WrapperMain.ProcessEvents(); System.Threading.Thread.Sleep(10); }
 		}
 	}
 }

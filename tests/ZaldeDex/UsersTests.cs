@@ -3,10 +3,10 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using CommonUtils;
-using CommonUtils.ContextLinks;
 using Tests.Wrapper;
 using Wrapper;
 using Xunit;
+using static Tests.TestUI;
 using ZaldeDex.Users;
 
 namespace Tests.ZaldeDex
@@ -37,14 +37,14 @@ namespace Tests.ZaldeDex
 				form.Controls.Add(tree);
 				form.Show();
 				DbBasicView.InitView(tree, null);
-				SourcesTests.Pump();
+				Pump();
 				Link(tree, "USERS_ADD_GROUP_ROOT").Click();
-				SourcesTests.Pump();
-				SourcesTests.Pump();
+				Pump();
+				Pump();
 				DataRow group = Assert.Single(DbMain.GetTable("ELLELIX_SRVT_USERS_GROUPS").Select());
 				Link(tree, "USERS_ADD_USER").Click();
-				SourcesTests.Pump();
-				SourcesTests.Pump();
+				Pump();
+				Pump();
 				DataRow user = Assert.Single(DbMain.GetTable("ELLELIX_SRVT_USERS").Select());
 				Assert.Equal(group["UserGroupId"], user["ParentUserGroupId"]);
 				DataTable logins = DbMain.GetTable("SEC_LOGINS");
@@ -52,24 +52,24 @@ namespace Tests.ZaldeDex
 
 				// An empty name keeps the old one; a new name is taken by the user and its login.
 				string oldName = (string)user["pName"];
-				SourcesTests.Answer("");
+				Answer("");
 				Link(tree, "USERS_RENAME_USER").Click();
 				Assert.Equal(oldName, user["pName"]);
-				SourcesTests.Answer("Alice");
+				Answer("Alice");
 				Link(tree, "USERS_RENAME_USER").Click();
-				SourcesTests.Pump();
+				Pump();
 				Assert.Equal("Alice", user["pName"]);
 				Assert.Single(logins.Select("UserName_Login='Alice'"));
 
 				Link(tree, "USERS_DELETE_USER").Click();
-				SourcesTests.Pump();
+				Pump();
 				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_USERS").Select());
 				Assert.Empty(logins.Select());
-				TreeView view = SourcesTests.Find<TreeView>(tree);
+				TreeView view = Find<TreeView>(tree);
 				view.SelectedNode = view.Nodes[0];
-				SourcesTests.Pump();
+				Pump();
 				Link(tree, "USERS_DELETE_GROUP").Click();
-				SourcesTests.Pump();
+				Pump();
 				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_USERS_GROUPS").Select());
 			}
 			finally
@@ -79,19 +79,6 @@ namespace Tests.ZaldeDex
 				DbBasicViewConfigs.m_AllConfigs = oldConfigs;
 				WrapperMain.LogoutWithoutPrompts();
 			}
-		}
-
-		/// <summary>The command of the view's context menu with the text key.</summary>
-		static LinkDef Link(Control view, string text)
-		{
-			foreach (Control c in view.Controls)
-			{
-				if (c.ContextMenuStrip != null)
-					foreach (ToolStripItem item in c.ContextMenuStrip.Items)
-						if (item.Tag is LinkDef && ((LinkDef)item.Tag).m_Text == text) return (LinkDef)item.Tag;
-				try { return Link(c, text); } catch (InvalidOperationException) { }
-			}
-			throw new InvalidOperationException("No link " + text);
 		}
 	}
 }
