@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using CommonUtils;
 using CommonUtils.Navigator;
 using Wrapper;
+using AdminAPI.Common;
 
 namespace AdminAPI
 {
@@ -18,47 +19,38 @@ namespace AdminAPI
 		public static Form m_MainForm;
 
 		/// <summary>
-		/// Text key, depth below TREE_ADMIN, view type name (null for a folder) and, where the view
+		/// Text key, depth below TREE_ADMIN, view type (null for a folder) and, where the view
 		/// needs one, the name of the UserRightsMain definition it takes as parameter, of each admin
-		/// screen. Types are looked up by name, so a screen this build lacks is left out. The licence
-		/// view (LicMain) is not here: its host names its table and CTI requests and shows it itself.
+		/// screen. A view that takes its key from a parent is not here on its own: it is shown
+		/// beside (or inside) the view that provides its key, or the host provides the key
+		/// (ChildViewsHost). The licence view (LicMain) is not here: its host names its table and
+		/// CTI requests and shows it itself.
 		/// </summary>
 		private static readonly object[][] m_Screens = new object[][]
 		{
 			new object[] { "ADMIN_CC", 0, null },
-			new object[] { "ADMIN_PORTS", 1, "AdminAPI.CC.Ports.PortsMain" },
-			new object[] { "ADMIN_STATION_PROFILES", 1, "AdminAPI.CC.Stations.StationProfilesList" },
-			new object[] { "ADMIN_PROPERTIES_CUSTOMER", 1, "AdminAPI.CC.Properties.PropertiesCustomer" },
-			new object[] { "ADMIN_COMPLEX_ROUTERS", 1, "AdminAPI.CC.ComplexRouters.ComplexRouterProp" },
-			new object[] { "ADMIN_CAUSES_MAP", 1, "AdminAPI.CC.Causes.CausesMapProp" },
-			new object[] { "ADMIN_CREDIT_NAMES", 1, "AdminAPI.Bill.CreditNamesList" },
-			new object[] { "ADMIN_LOCALISATION", 1, "AdminAPI.Global.Localisation.Localisation" },
-			new object[] { "ADMIN_STATUS_CTRL", 1, "AdminAPI.Global.StatusCtrlParams.StatusCtrlParams" },
+			new object[] { "ADMIN_PORTS", 1, typeof(CC.Ports.PortsMain) },
+			new object[] { "ADMIN_COMPLEX_ROUTERS", 1, new ChildViewsHost.Def(typeof(CC.ComplexRouters.ComplexRouterProp)) { m_Key = "RouterId", m_Table = "CCT_COMPLEX_ROUTERS" } },
+			new object[] { "ADMIN_CAUSES_MAP", 1, new ChildViewsHost.Def(typeof(CC.Causes.CausesMapProp)) { m_Key = "CauseMapId", m_Table = "CPT_CAUSE_MAP" } },
+			new object[] { "ADMIN_LOCALISATION", 1, typeof(Global.Localisation.Localisation) },
+			new object[] { "ADMIN_STATUS_CTRL", 1, typeof(Global.StatusCtrlParams.StatusCtrlParams) },
 			new object[] { "ADMIN_NET", 0, null },
-			new object[] { "ADMIN_NET_ITF", 1, "AdminAPI.Net.NetItfMain" },
-			new object[] { "ADMIN_NET_ITF_PARAMS", 1, "AdminAPI.Net.NetItfParams" },
-			new object[] { "ADMIN_NET_SVC", 1, "AdminAPI.Net.NetSvcMain" },
-			new object[] { "ADMIN_NET_DHCP", 1, "AdminAPI.Net.NetDhcp" },
-			new object[] { "ADMIN_NET_LDAP_SVR", 1, "AdminAPI.Net.NetLdapSvrList" },
-			new object[] { "ADMIN_NET_LDAP_SVR_PROP", 1, "AdminAPI.Net.NetLdapSvr" },
-			new object[] { "ADMIN_NET_LDAP_PARTITIONS", 1, "AdminAPI.Net.NetLdapPartitions" },
-			new object[] { "ADMIN_NET_LDAP_STATUS", 1, "AdminAPI.Net.NetLdapStatus" },
-			new object[] { "ADMIN_NET_SIP_PB", 1, "AdminAPI.Net.NetSipPbMain" },
-			new object[] { "ADMIN_NET_TFTP", 1, "AdminAPI.Net.NetTftpMain" },
-			new object[] { "ADMIN_NET_TFTPC", 1, "AdminAPI.Net.NetTftpc" },
-			new object[] { "ADMIN_NET_TCP_ALLOC", 1, "AdminAPI.Net.NetTcpAllocMain" },
+			new object[] { "ADMIN_NET_ITF", 1, typeof(Net.NetItfMain) },
+			new object[] { "ADMIN_NET_SVC", 1, typeof(Net.NetSvcMain) },
+			new object[] { "ADMIN_NET_DHCP", 1, typeof(Net.NetDhcp) },
+			new object[] { "ADMIN_NET_LDAP_SVR", 1, new ChildViewsHost.Def(typeof(Net.NetLdapSvrList), typeof(Net.NetLdapSvr), typeof(Net.NetLdapPartitions), typeof(Net.NetLdapStatus)) },
+			new object[] { "ADMIN_NET_SIP_PB", 1, typeof(Net.NetSipPbMain) },
+			new object[] { "ADMIN_NET_TFTP", 1, typeof(Net.NetTftpMain) },
+			new object[] { "ADMIN_NET_TFTPC", 1, typeof(Net.NetTftpc) },
+			new object[] { "ADMIN_NET_TCP_ALLOC", 1, typeof(Net.NetTcpAllocMain) },
 			new object[] { "ADMIN_SYSTEM", 0, null },
-			new object[] { "ADMIN_BACKUP", 1, "AdminAPI.Misc.DbBackup" },
-			new object[] { "ADMIN_SCHED", 1, "AdminAPI.Misc.Scheduler.SchedSpec" },
-			new object[] { "ADMIN_DATETIME", 1, "AdminAPI.Misc.PbxDateTime.GetDateTime" },
-			new object[] { "ADMIN_USER_RIGHTS", 1, "AdminAPI.Misc.Security.UserRightsList", "CCUsers" },
-			new object[] { "ADMIN_TIME_CONDITIONS", 1, "AdminAPI.Misc.TimeConditions.TcList" },
-			new object[] { "ADMIN_TIME_CONDITION", 1, "AdminAPI.Misc.TimeConditions.TcProp" },
-			new object[] { "ADMIN_HOLIDAYS", 1, "AdminAPI.Misc.TimeConditions.HolidayMain" },
-			new object[] { "ADMIN_PROGRESS", 1, "AdminAPI.Sw.SwProgressMain" },
-			new object[] { "ADMIN_PROGRESS_FILE", 1, "AdminAPI.Sw.SwProgressFileProp" },
-			new object[] { "ADMIN_PROGRESS_INFO", 1, "AdminAPI.Sw.SwProgressInfo" },
-			new object[] { "ADMIN_SETTINGS", 0, "AdminAPI.MainSettings" },
+			new object[] { "ADMIN_BACKUP", 1, new ChildViewsHost.Def(typeof(Misc.DbBackup)) { m_Key = "SchedTaskId", m_Table = "SCHED_TASKS", m_Filter = "Type='BACKUP_DB'", m_Row = new DbColFill[] { new DbColFill("Type", "BACKUP_DB"), new DbColFill("Sched", "NONE") } } },
+			new object[] { "ADMIN_DATETIME", 1, typeof(Misc.PbxDateTime.GetDateTime) },
+			new object[] { "ADMIN_USER_RIGHTS", 1, typeof(Misc.Security.UserRightsList), "CCUsers" },
+			new object[] { "ADMIN_TIME_CONDITIONS", 1, new ChildViewsHost.Def(typeof(Misc.TimeConditions.TcList), typeof(Misc.TimeConditions.TcProp)) },
+			new object[] { "ADMIN_HOLIDAYS", 1, typeof(Misc.TimeConditions.HolidayMain) },
+			new object[] { "ADMIN_PROGRESS", 1, typeof(Sw.SwProgressMain) },
+			new object[] { "ADMIN_SETTINGS", 0, typeof(MainSettings) },
 		};
 
 		/// <summary>
@@ -71,13 +63,9 @@ namespace AdminAPI
 			List<CommonControlDef> defs = new List<CommonControlDef>();
 			for (int i = 0; i < m_Screens.Length; i++)
 			{
-				string name = (string)m_Screens[i][2];
-				Type type = name == null ? null : typeof(AdminMainForm).Assembly.GetType(name);
-				if (name != null && type == null)
-				{
-					continue;
-				}
-				object par = m_Screens[i].Length > 3 ? Parameter((string)m_Screens[i][3]) : null;
+				ChildViewsHost.Def host = m_Screens[i][2] as ChildViewsHost.Def;
+				Type type = host != null ? typeof(ChildViewsHost) : (Type)m_Screens[i][2];
+				object par = host ?? (m_Screens[i].Length > 3 ? Parameter((string)m_Screens[i][3]) : null);
 				CommonControlDef def = type != null && typeof(DbBasicView).IsAssignableFrom(type) ? new DbBasicViewDef(type, par, null) : new CommonControlDef(null, 0, type);
 				def.m_Text = (string)m_Screens[i][0];
 				def.m_Level = baseLevel + (int)m_Screens[i][1];
@@ -89,8 +77,7 @@ namespace AdminAPI
 		/// <summary>The UserRightsMain definition of that name (its static method), or null.</summary>
 		private static object Parameter(string name)
 		{
-			Type rights = typeof(AdminMainForm).Assembly.GetType("AdminAPI.Misc.Security.UserRightsMain");
-			System.Reflection.MethodInfo method = rights == null ? null : rights.GetMethod(name);
+			System.Reflection.MethodInfo method = typeof(Misc.Security.UserRightsMain).GetMethod(name);
 			return method == null ? null : method.Invoke(null, null);
 		}
 
@@ -175,6 +162,13 @@ namespace AdminAPI
 			}
 			m_Actual = control;
 			return control;
+		}
+
+		/// <summary>Unsaved changes are asked about, as the panel asks; Cancel keeps the window.</summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			e.Cancel = e.Cancel || !DbMain.CheckSaved(true);
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)

@@ -76,10 +76,11 @@ namespace ZaldeDex
             m_AppMainForm = new AppMainForm();
 
             ToolStripMenuItem file = AddMenu(menuStrip.Items, "MENU_FILE");
-            AppMenuStrip.CmdStripMenuItem save = AddCommand(file, "MENU_SAVE", AppMode.Database, Save);
-            save.ShortcutKeys = Keys.Control | Keys.S;
+            AddCommand(file, "MENU_SAVE", AppMode.Database, Save, Keys.Control | Keys.S);
             AddCommand(file, "MENU_UNDO", AppMode.Database, delegate { m_AppMainForm.Undo(true, AppSaveDataType.Network); });
             file.DropDownItems.Add(new ToolStripSeparator());
+            AddCommand(file, "MENU_CONNECT", AppMode.Offline, delegate { m_AppMainForm.Connect(); });
+            AddCommand(file, "MENU_DISCONNECT", AppMode.OfflineConnected, delegate { m_AppMainForm.Disconnect(); });
             AddCommand(file, "MENU_LOGOUT", AppMode.Database, delegate { m_AppMainForm.Logout(); });
             AddCommand(file, "MENU_EXIT", AppMode.All, delegate { m_AppMainForm.Close(); });
             ToolStripMenuItem tools = AddMenu(menuStrip.Items, "MENU_TOOLS");
@@ -87,9 +88,19 @@ namespace ZaldeDex
             ToolStripMenuItem language = AddMenu(tools.DropDownItems, "MENU_LANGUAGE");
             ToolStripMenuItem trace = AddMenu(tools.DropDownItems, "MENU_TRACE");
             m_AppMainForm.FillStdTraceMenu(trace);
+            ToolStripMenuItem admin = AddMenu(menuStrip.Items, "MENU_ADMIN");
+            AddCommand(admin, "MAIN_MENU_CC_WIZARD", AppMode.Database, AdminAPI.AdminMain.ShowCcWizard);
+            AddCommand(admin, "MAIN_MENU_ONVIF_WIZARD", AppMode.Database, AdminAPI.AdminMain.ShowOnvifWizard);
+            AddCommand(admin, "MAIN_MENU_VOICEMAIL_ROUTERS", AppMode.Database, AdminAPI.AdminMain.ShowVoicemailRoutersRecords);
+            AddCommand(admin, "MAIN_MENU_COMPANY_PROFILE", AppMode.Database, AdminAPI.AdminMain.ImpExpCompanyStructure);
+            AddCommand(admin, "MAIN_MENU_IMPORT_LOGS", AppMode.Connected, AdminAPI.AdminMain.ImportAllLogs);
+            AddCommand(admin, "MENU_IMPORT_SELECTIVE_LOGS", AppMode.Connected, AdminAPI.AdminMain.ImportSelectiveLogs);
+            AddCommand(admin, "MENU_IMPORT_DB", AppMode.Database, AdminAPI.AdminMain.ImportDb);
+            AddCommand(admin, "MENU_EXPORT_DB", AppMode.Offline | AppMode.OfflineConnected, delegate { AdminAPI.AdminMain.ExportDb(new SaveFileDialog()); });
+            AddCommand(admin, "MENU_RESTART_PBX", AppMode.Connected, delegate { AdminAPI.AdminMain.RestartPbx(AdminMain.m_UserIsAdmin); });
+            AddCommand(admin, "MENU_FACTORY_RESET", AppMode.Connected, delegate { AdminAPI.AdminMain.FactoryResetPbx(AdminMain.m_UserIsAdmin); });
             ToolStripMenuItem help = AddMenu(menuStrip.Items, "MENU_HELP");
-            AppMenuStrip.CmdStripMenuItem helpItem = AddCommand(help, "MENU_HELP_CONTENTS", AppMode.All, delegate { m_AppMainForm.ShowHelp(); });
-            helpItem.ShortcutKeys = Keys.F1;
+            AddCommand(help, "MENU_HELP_CONTENTS", AppMode.All, delegate { m_AppMainForm.ShowHelp(); }, Keys.F1);
 
             AppToolStrip.CmdStripButton saveButton = AddButton(toolStrip, "MENU_SAVE", AppMode.Database, Save);
             AddButton(toolStrip, "MENU_UNDO", AppMode.Database, delegate { m_AppMainForm.Undo(true, AppSaveDataType.Network); });
@@ -108,6 +119,7 @@ namespace ZaldeDex
             m_AppMainForm.AppText = "COMMON_APP_NAME";
             m_AppMainForm.HelpFileName = "index.html";
             m_AppMainForm.UseHistory = true;
+            m_AppMainForm.ShowSavePrompt = true;
             m_AppMainForm.AppSettings = new AppSettings();
             m_AppMainForm.DefaultUserControl = new DefaultBasicView();
             m_AppMainForm.AddCreator(typeof(DbViewer), new DbViewerCreator(m_AppMainForm.DbViewer));
@@ -134,6 +146,7 @@ namespace ZaldeDex
             m_AppMainForm.AppManipulator = m_Manipulator;
             // The administration screens open under TREE_ADMIN here, so this window owns their dialogs.
             AdminAPI.AdminMainForm.m_MainForm = this;
+            AdminAPI.AdminMain.SaveRequest = delegate(bool prompt) { m_AppMainForm.Save(AppSaveDataType.Network, prompt); };
         }
 
         public AppMainForm AppMainForm
@@ -189,6 +202,7 @@ namespace ZaldeDex
                 m_AppControl.EventsPanel.Controls.Add(m_EventsView);
                 DbBasicView.InitView(m_EventsView, null);
                 ReadUserRole();
+                Sessions.SessionsCmdsManager.Init(new DbAccessor(), false);
             }
             else if (mode == AppMode.Login && m_EventsView != null)
             {
@@ -231,6 +245,9 @@ namespace ZaldeDex
                     }
                 }
                 AdminMain.m_UserIsAdmin = rows.Count == 1 && (rows[0]["Role"] as string) == "ADMIN";
+                // The warnings are checked again now that the role is known (the read may end after a logout).
+                if (m_EventsView != null)
+                    m_EventsView.Events.Fill();
             });
             m_RoleView.Accessor.ReadColumns("SEC_LOGINS", "UserName_Login,Role");
             m_RoleView.Accessor.End();
@@ -249,9 +266,11 @@ namespace ZaldeDex
             return menu;
         }
 
-        private static AppMenuStrip.CmdStripMenuItem AddCommand(ToolStripMenuItem menu, string textKey, int modes, WrapperVoidDel click)
+        private static AppMenuStrip.CmdStripMenuItem AddCommand(ToolStripMenuItem menu, string textKey, int modes, WrapperVoidDel click, Keys keys = Keys.None)
         {
             AppMenuStrip.CmdStripMenuItem item = new AppMenuStrip.CmdStripMenuItem();
+            // Mono registers a shortcut only when it is set before the item is added to its menu.
+            item.ShortcutKeys = keys;
             item.Tag = textKey;
             item.Text = textKey;
             item.VisibleModes = AppMode.All;
@@ -275,6 +294,7 @@ namespace ZaldeDex
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
+            e.Cancel = e.Cancel || !DbMain.CheckSaved(true);
             if (e.Cancel)
             {
                 return;

@@ -498,7 +498,7 @@ namespace ZaldeDex
                 {
                     if (!useParameter)
                         return nd.m_Node;
-                    else if (nd.m_Parameter != null && nd.m_Parameter.Equals(parameter))
+                    else if (Equals(nd.m_Parameter, parameter))
                         return nd.m_Node;
                 }
 

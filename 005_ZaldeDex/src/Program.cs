@@ -1,9 +1,12 @@
 using System;
 using System.Windows.Forms;
+using CommonAppAPI;
+using CommonAppAPI.WinForms;
 using CommonUtils;
 using CommonUtils.Misc;
 using NetSpkSharedResources;
 using NetSpkUtils;
+using Wrapper;
 using Wrapper.TracePrint;
 
 namespace ZaldeDex
@@ -20,15 +23,29 @@ namespace ZaldeDex
         static void Main(string[] args)
         {
             SplashScreen splash = null;
-            bool localConfig = false;
+            bool localConfig = Array.IndexOf(args, "-localConfig") >= 0;
             AppStorage storage = new AppStorage("NetSpk", AppName);
             Init(storage);
+            TraceMain traceMain = new TraceMain();
+            if (localConfig)
+            {
+                // As the panel's offline mode: the saved language, and the database of the device
+                // that "Work offline" opens.
+                AppMain.WrapperComponents = WrapperComponent.All;
+                AppMain.InitWinForms(storage, traceMain, null);
+                SerializablePref views = null;
+                AppMainForm.LoadSerializableSettings(ref views, storage.GetConfigFilePath(AppMain.m_ViewsFileName));
+                DbBasicView.SetViewConfigs(views.m_Configs);
+                Login login = new Login();
+                WrapperMain.ILogin = login;
+                login.Init();
+                WrapperMain.Login();
+            }
             if (NetSpkProgram.CheckRunLocal(AppName, ref splash, typeof(AdminAPI.AdminMainForm), ref localConfig))
             {
+                WrapperMain.Exit();
                 return;
             }
-
-            TraceMain traceMain = new TraceMain();
 
             MainForm form = new MainForm(storage, traceMain, args.Length > 0 ? args[0] : null);
             form.Shown += delegate { splash.Close(); };

@@ -652,8 +652,8 @@ namespace NetSpkUtils {
 		}
 
 		/// <summary>
-		/// The splash is always shown first, and it stays up even when the local configuration form
-		/// is run. Callers get it through the ref parameter so they can close it.
+		/// The splash is always shown first; the local configuration form closes it when it shows.
+		/// Callers get it through the ref parameter so they can close it.
 		/// </summary>
 		public static bool CheckRunLocal(string appName, ref SplashScreen splashScreen, Type mainFormType, ref bool localConfig)
 		{
@@ -687,7 +687,10 @@ namespace NetSpkUtils {
 				}
 				// Application.Run blocks until the form closes. True then tells the caller that
 				// the local configuration has finished, and that the normal app should not start.
-				System.Windows.Forms.Application.Run((System.Windows.Forms.Form)(constructor.Invoke(new object[] { })));
+				System.Windows.Forms.Form form = (System.Windows.Forms.Form)(constructor.Invoke(new object[] { }));
+				SplashScreen splash = splashScreen;
+				form.Shown += delegate { splash.Close(); };
+				System.Windows.Forms.Application.Run(form);
 				return true;
 			}
 

@@ -359,12 +359,28 @@ namespace Wrapper
             // records.
             m_Preferences.m_OfflineFiles.Sort();
             ShowProgressBar(m_Preferences.m_OfflineFiles.Count);
+            bool refused = false;
             for (int i = 0; i < m_Preferences.m_OfflineFiles.Count; i++)
             {
                 m_ActFile = m_Preferences.m_OfflineFiles[i];
                 SetChildActFileName(m_ActFile);
-                ReadTraceFromFile(m_ActFile);
+                try
+                {
+                    ReadTraceFromFile(m_ActFile);
+                }
+                catch (Exception ex)
+                {
+                    // Refused as Tools > Trace > Load refuses it, and taken off the saved list.
+                    MessageBox.Show(ex.Message, National.GetText("COMMON_APP_NAME"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    m_Preferences.m_OfflineFiles.RemoveAt(i--);
+                    refused = true;
+                }
                 IncProgressBar ();
+            }
+            if (refused)
+            {
+                SaveSettings();
+                m_Settings.Init();
             }
             // Reset afterwards so ActFile returns null once file reading ends.
             m_ActFile = null;

@@ -1,8 +1,11 @@
 // Stand-in for the native PBX link library (WrapperExternal part): the link to a device over TCP, the
-// reversible data encoding used by secured columns, and the library version. The PBX protocol itself
-// is not available here: a link that cannot be opened, or that opens to something that is not a PBX,
-// ends in the error state that an unreachable device gives.
+// reversible data encoding used by secured columns, and the library version. The link talks to the device
+// program of stubs/Device with the stand-ins' own framing (DeviceLink): the device asks for a login
+// (AuthRequested; the caller answers with Authenticate), and the link is Connected once it accepts it. A link
+// that cannot be opened, a refused login, or a link that breaks ends in the Failed state with LinkError.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -44,7 +47,8 @@ namespace Wrapper
 
         /// <summary>
         /// Starts opening the link to the device at address:port. The result shows in LinkState
-        /// (Connected or Failed) once the attempt ends.
+        /// (Connected or Failed) once the attempt ends; meanwhile AuthRequested tells that the device
+        /// waits for Authenticate.
         /// </summary>
         public static void Connect(string address, int port)
         {
@@ -52,10 +56,14 @@ namespace Wrapper
             lock (s_Lock)
             {
                 attempt = ++s_Attempt;
+                CloseLink();
                 s_State = WrapperLinkState.Connecting;
                 s_Error = null;
+                s_AuthRequested = false;
+                s_AuthRefused = false;
+                s_Received.Clear();
             }
-            Thread t = new Thread(() => TryConnect(attempt, address, port));
+            Thread t = new Thread(() => RunLink(attempt, address, port));
             t.IsBackground = true;
             t.Start();
         }
@@ -65,26 +73,121 @@ namespace Wrapper
             lock (s_Lock)
             {
                 s_Attempt++;
+                CloseLink();
                 s_State = WrapperLinkState.Idle;
+                s_AuthRequested = false;
+                s_Received.Clear();
             }
         }
 
-        private static void TryConnect(int attempt, string address, int port)
+        private static TcpClient s_Client;
+        private static NetworkStream s_Stream;
+        private static bool s_AuthRequested;
+        private static bool s_AuthRefused;
+        private static readonly Dictionary<byte, Queue<byte[]>> s_Received = new Dictionary<byte, Queue<byte[]>>();
+
+        /// <summary>True while the device waits for the login (answer with Authenticate).</summary>
+        public static bool AuthRequested
         {
-            string error;
+            get { lock (s_Lock) return s_AuthRequested; }
+        }
+
+        /// <summary>True when the link failed because the device refused the login.</summary>
+        public static bool AuthRefused
+        {
+            get { lock (s_Lock) return s_AuthRefused; }
+        }
+
+        /// <summary>Answers the device's request for a login.</summary>
+        public static void Authenticate(string user, string password)
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            w.Write(DeviceLink.LinkAuth);
+            w.Write(user ?? "");
+            w.Write(password ?? "");
+            Stream stream;
+            lock (s_Lock)
+            {
+                if (!s_AuthRequested)
+                    return;
+                s_AuthRequested = false;
+                stream = s_Stream;
+            }
+            Write(stream, DeviceLink.ChannelLink, ms.ToArray());
+        }
+
+        /// <summary>Sends a payload on a channel; false when the link is not Connected.</summary>
+        public static bool Send(byte channel, byte[] payload)
+        {
+            Stream stream;
+            lock (s_Lock)
+                stream = s_State == WrapperLinkState.Connected ? s_Stream : null;
+            return Write(stream, channel, payload);
+        }
+
+        /// <summary>The next payload received on a channel, null when none.</summary>
+        public static byte[] Receive(byte channel)
+        {
+            lock (s_Lock)
+            {
+                Queue<byte[]> q;
+                return s_Received.TryGetValue(channel, out q) && q.Count > 0 ? q.Dequeue() : null;
+            }
+        }
+
+        private static readonly object s_WriteLock = new object();
+
+        /// <summary>Writes a frame (not under s_Lock, so that the reader can take what the device sends meanwhile).</summary>
+        private static bool Write(Stream stream, byte channel, byte[] payload)
+        {
+            if (stream == null)
+                return false;
             try
             {
-                using (TcpClient client = new TcpClient())
+                lock (s_WriteLock)
+                    DeviceLink.WriteFrame(stream, channel, payload);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        // Called under s_Lock.
+        private static void CloseLink()
+        {
+            if (s_Client != null)
+                s_Client.Close();
+            s_Client = null;
+            s_Stream = null;
+        }
+
+        /// <summary>Opens the link, then reads its frames until it ends.</summary>
+        private static void RunLink(int attempt, string address, int port)
+        {
+            string error;
+            TcpClient client = new TcpClient();
+            try
+            {
+                IAsyncResult ar = client.BeginConnect(address, port, null, null);
+                if (!ar.AsyncWaitHandle.WaitOne(m_ConnectTimeout))
+                    error = string.Format("Device {0}:{1} does not answer", address, port);
+                else
                 {
-                    IAsyncResult ar = client.BeginConnect(address, port, null, null);
-                    if (!ar.AsyncWaitHandle.WaitOne(m_ConnectTimeout))
-                        error = string.Format("Device {0}:{1} does not answer", address, port);
-                    else
+                    client.EndConnect(ar);
+                    lock (s_Lock)
                     {
-                        client.EndConnect(ar);
-                        // Something answered, but the PBX link protocol is not part of this stand-in.
-                        error = string.Format("Device {0}:{1} does not answer as a PBX", address, port);
+                        if (attempt != s_Attempt)
+                        {
+                            client.Close();
+                            return;
+                        }
+                        s_Client = client;
+                        s_Stream = client.GetStream();
                     }
+                    error = ReadLink(attempt, client.GetStream(), address, port);
                 }
             }
             catch (Exception e)
@@ -95,9 +198,56 @@ namespace Wrapper
             {
                 if (attempt != s_Attempt)
                     return;
+                CloseLink();
                 s_State = WrapperLinkState.Failed;
+                s_AuthRequested = false;
                 s_Error = error;
             }
+        }
+
+        /// <summary>Reads frames until the link ends; returns the reason it ended.</summary>
+        private static string ReadLink(int attempt, Stream s, string address, int port)
+        {
+            try
+            {
+                byte channel;
+                byte[] payload;
+                while (DeviceLink.ReadFrame(s, out channel, out payload))
+                {
+                    lock (s_Lock)
+                    {
+                        if (attempt != s_Attempt)
+                            return null;
+                        if (channel != DeviceLink.ChannelLink)
+                        {
+                            Queue<byte[]> q;
+                            if (!s_Received.TryGetValue(channel, out q))
+                                s_Received.Add(channel, q = new Queue<byte[]>());
+                            q.Enqueue(payload);
+                            continue;
+                        }
+                        BinaryReader r = new BinaryReader(new MemoryStream(payload));
+                        switch (r.ReadByte())
+                        {
+                            case DeviceLink.LinkAuthRequest:
+                                s_AuthRequested = true;
+                                break;
+                            case DeviceLink.LinkAuthOk:
+                                s_State = WrapperLinkState.Connected;
+                                break;
+                            case DeviceLink.LinkAuthFailed:
+                                s_AuthRefused = true;
+                                return r.ReadString();
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                if (!(e is IOException) && !(e is ObjectDisposedException))
+                    return string.Format("Device {0}:{1}: {2}", address, port, e.Message);
+            }
+            return string.Format("The link to device {0}:{1} was lost", address, port);
         }
 
         public static string GetVersion()

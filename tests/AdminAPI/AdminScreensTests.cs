@@ -154,7 +154,14 @@ namespace Tests.AdminAPI
             finally
             {
                 if (admin != null)
+                {
+                    // Closing asks about unsaved changes: the test's changes are not kept.
+                    Timer no = new Timer { Interval = 50 };
+                    no.Tick += delegate { foreach (Form f in Application.OpenForms) if (f is DbSaveChanges) { f.DialogResult = DialogResult.No; break; } };
+                    no.Start();
                     admin.Close();
+                    no.Dispose();
+                }
                 DbBasicView.SetViewConfigs(configs);
                 Logout(host);
             }
@@ -172,6 +179,40 @@ namespace Tests.AdminAPI
                 tree.SelectedNode = tree.Nodes[0];
                 tree.SelectedNode = tree.Nodes[0].Nodes[0];
                 Assert.Single(ports.Controls.Find("portsProp1", true)[0].Controls.OfType<global::AdminAPI.CC.Ports.PortsTab>());
+            });
+        }
+
+        static Control OpenEntry(AdminMainForm admin, string text)
+        {
+            DbBasicViewDef def = (DbBasicViewDef)AdminMainForm.LogicStructure(0).First(d => d.m_Text == text);
+            Control screen = admin.Open(def.m_Type, def.m_Parameter);
+            TestUI.Pump();
+            return screen;
+        }
+
+        [Fact]
+        public void TimeConditionEntryGivesTheChosenConditionToItsProperties()
+        {
+            WithAdmin(admin =>
+            {
+                DbXmlExecutor.Execute("TCInsertDefault", null, false);
+                Control screen = OpenEntry(admin, "ADMIN_TIME_CONDITIONS");
+                ListBox conditions = TestUI.Find<ListBox>(TestUI.Find<global::AdminAPI.Misc.TimeConditions.TcList>(screen));
+                conditions.SelectedIndex = 1;
+                TestUI.Pump();
+                Assert.Equal(((DbAssignEnumItem)conditions.SelectedItem).m_Value, TestUI.Find<global::AdminAPI.Misc.TimeConditions.TcProp>(screen).GetProvidedPar("CondId"));
+            });
+        }
+
+        [Fact]
+        public void HolidayListShowsTheHolidays()
+        {
+            WithAdmin(admin =>
+            {
+                DbXmlExecutor.Execute("AddHoliday", null, "New Year", 0m, 1m, 1m);
+                DbXmlExecutor.Execute("AddHoliday", null, "Christmas Day", 0m, 12m, 25m);
+                Control screen = OpenEntry(admin, "ADMIN_HOLIDAYS");
+                Assert.Equal(2, TestUI.Find<ListBox>(TestUI.Find<global::AdminAPI.Misc.TimeConditions.HolidayList>(screen)).Items.Count);
             });
         }
 

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using CommonAppAPI;
 using CommonAppAPI.WinForms;
 using CommonUtils;
+using Wrapper;
 using Wrapper.TracePrint;
 using Xunit;
 using ZaldeDex;
@@ -55,10 +56,32 @@ namespace Tests.Shell
                 return view == null ? null : view.GetType().FullName;
             }
 
+            /// <summary>
+            /// Administration › Voicemail routers run to its "Save and finish" over an unsaved user;
+            /// whether db.xml then holds the user.
+            /// </summary>
+            public bool WizardSaveAndFinishWritesDb()
+            {
+                new DbAccessor().Insert("CCT_USERS", "", new DbColFill("Name", "Wizard user"));
+                Answer(typeof(global::AdminAPI.CC.Wizards.WizardForm), "COMMON_NEXT", "COMMON_NEXT");
+                Item(m_Form.MainMenuStrip.Items, "MAIN_MENU_VOICEMAIL_ROUTERS").PerformClick();
+                return File.ReadAllText(DbMain.m_StoredFilename).Contains("Wizard user");
+            }
+
+            /// <summary>Exit with an unsaved change, answered Cancel: whether window and change stay.</summary>
+            public bool ExitCancelKeepsWindowAndChange()
+            {
+                new DbAccessor().Insert("CCT_USERS", "", new DbColFill("Name", "Kept user"));
+                Answer(typeof(DbSaveChanges), DialogResult.Cancel);
+                Item(m_Form.MainMenuStrip.Items, "MENU_EXIT").PerformClick();
+                return !m_Form.IsDisposed && m_Form.Visible && DbMain.HasChanges(false);
+            }
+
             public void Close()
             {
                 if (m_Form != null)
                 {
+                    WrapperMain.LogoutWithoutPrompts();
                     m_Form.Close();
                     m_Form.Dispose();
                 }
@@ -75,6 +98,42 @@ namespace Tests.Shell
                     Application.DoEvents();
                     Thread.Sleep(10);
                 }
+            }
+
+            /// <summary>At each tick, the next answer to the open dialog of that type: a button's tag or a result.</summary>
+            static void Answer(Type dialog, params object[] answers)
+            {
+                int next = 0;
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        if (dialog.IsInstanceOfType(f) && f.Visible)
+                        {
+                            object answer = answers[next++];
+                            if (next == answers.Length)
+                                timer.Dispose();
+                            if (answer is DialogResult)
+                                f.DialogResult = (DialogResult)answer;
+                            else
+                                Find(f, (string)answer).PerformClick();
+                            return;
+                        }
+                    }
+                };
+                timer.Start();
+            }
+
+            static ToolStripItem Item(ToolStripItemCollection items, string tag)
+            {
+                foreach (ToolStripItem item in items)
+                {
+                    ToolStripItem found = (item.Tag as string) == tag ? item : item is ToolStripMenuItem ? Item(((ToolStripMenuItem)item).DropDownItems, tag) : null;
+                    if (found != null)
+                        return found;
+                }
+                return null;
             }
 
             static Button Find(Control parent, string tag)
@@ -111,17 +170,20 @@ namespace Tests.Shell
         }
 
         /// <summary>
-        /// One test for both jobs: Mono shares a class's load state between AppDomains, and once the
-        /// first start has gone offline, the WPF host named by the main menu has failed to load.
+        /// One test for the panel's jobs (start, work offline, a wizard's save, the save question of
+        /// Exit): Mono shares a class's load state between AppDomains, and once the first start has
+        /// gone offline, the WPF host named by the main menu has failed to load.
         /// </summary>
         [Fact]
-        public void StartShowsLoginPageAndWorkOfflineOpensStartView()
+        public void StartWorkOfflineWizardSaveAndExitQuestion()
         {
             Run(delegate(Panel panel)
             {
                 panel.Start("TREE_USERS");
                 Assert.True(panel.LoginPageShown);
                 Assert.Equal("ZaldeDex.Users.SummaryTree", panel.WorkOffline());
+                Assert.True(panel.WizardSaveAndFinishWritesDb());
+                Assert.True(panel.ExitCancelKeepsWindowAndChange());
             });
         }
     }

@@ -56,7 +56,7 @@ namespace Tests.Trace
 			Assert.Equal(4, trace.LinesCount);
 		}
 
-		/// <summary>Refused after a loaded trace whose record is selected: the viewer is left empty.</summary>
+		/// <summary>Refused after a loaded trace whose record is selected: the loaded records stay.</summary>
 		[Fact]
 		public void OtherFileIsRefused()
 		{
@@ -74,7 +74,7 @@ namespace Tests.Trace
 				list.SelectedIndices.Add(0);
 
 				Assert.Throws<InvalidDataException>(() => trace.LoadTraceFile(file));
-				Assert.Equal(0, list.VirtualListSize);
+				Assert.Equal(6, list.VirtualListSize);
 			}
 			File.Delete(file);
 		}

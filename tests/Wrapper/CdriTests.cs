@@ -32,7 +32,7 @@ namespace Tests.Wrapper
         {
             string dir = Path.Combine(Path.GetTempPath(), "cdri_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            CdriExternal.m_StorageRoot = Path.Combine(dir, "device");
+            TestDevice.LogIn();
             try
             {
                 byte[] data = new byte[100000];
@@ -56,10 +56,16 @@ namespace Tests.Wrapper
                 CdriFile missing = new CdriFile();
                 missing.DownloadFile(va, "none.wav", -1, Path.Combine(dir, "c.wav"));
                 Assert.Equal(CdriFileState.SourceError, Run(missing));
+
+                // Without a device the file does not get there.
+                WrapperMain.LogoutWithoutPrompts();
+                CdriFile offline = new CdriFile();
+                offline.UploadFile(local, va, "d.wav");
+                Assert.Equal(CdriFileState.DestinationError, Run(offline));
             }
             finally
             {
-                CdriExternal.m_StorageRoot = null;
+                WrapperMain.LogoutWithoutPrompts();
                 Directory.Delete(dir, true);
             }
         }

@@ -189,6 +189,37 @@ namespace Tests.ZaldeDex
 			}
 		}
 
+		[Fact]
+		public void ActionPropertiesInitialiseUnderTheTimelineAndShowTheChosenAction()
+		{
+			Login(6987);
+			TimelineView view = new TimelineView();
+			SchedulerActionProp prop = new SchedulerActionProp();
+			// Joined as SchedulerMain joins them: the properties under the timeline, which provides the chosen action.
+			view.m_Actions.AddChildView(prop);
+			view.Controls.Add(prop);
+			try
+			{
+				DataRow task = CreateTask("Props", new DateTime(2031, 5, 6, 12, 0, 0));
+				new DbAccessor().Insert("ELLELIX_SEST_SESSIONS", "", new DbColFill("pName", "Hall"), new DbColFill("FreeRideId", -1m));
+				decimal session = (decimal)DbMain.GetTable("ELLELIX_SEST_SESSIONS").Select("pName='Hall'").Single()["SessionId"];
+				Scheduler.CreateSchedulerAction((decimal)task["Reference"], 60000, SessionCmd.ACTIVATE_SESSION, session, 0, 0, 0, false);
+				view.Size = new Size(1200, 600);
+				view.SetProvidedPar("TaskId", task["Id"]);
+				// No action is chosen yet (no ActionId): the properties get no data rather than a throw.
+				DbBasicView.InitView(view, null);
+				Control block = Find<SchedulerContainer>(view).Controls.Cast<Control>().Single(c => c is ISchedulerControl);
+				foreach (string step in new[] { "OnMouseDown", "OnMouseUp" })
+					typeof(Control).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(block, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+				Assert.Equal(new DateTime(2031, 5, 6, 12, 1, 0), Find<DateTimePicker>(prop).Value);
+			}
+			finally
+			{
+				view.Dispose();
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
 		/// <summary>The properties of the chosen task (SchedulerProp with its repeat settings) under a view that
 		/// provides the task, as SchedulerList does in SchedulerMain.</summary>
 		class PropView : DbBasicView

@@ -9,13 +9,15 @@ using Xunit;
 using static Tests.TestUI;
 using static Tests.Wrapper.Scripts;
 using ZaldeDex.Sources;
+using ZaldeDex.Sessions;
 
 namespace Tests.ZaldeDex
 {
 	/// <summary>
 	/// The session and playlist script calls (006 Sessions.xml, 007 PlaylistDbUtils) on an offline database: the
 	/// sources screen makes a session of its selected sources, the sessions screen takes a source out and deletes
-	/// the session, the playlist view adds files and a stream address and removes a file (the callers' arguments).
+	/// the session, the session pots' commands go to the device (SessionsCmdsManager), the playlist view adds files and
+	/// a stream address and removes a file (the callers' arguments).
 	/// </summary>
 	[Collection("Wrapper")]
 	public class SessionScriptsTests
@@ -88,6 +90,44 @@ namespace Tests.ZaldeDex
 				form.Dispose();
 				global::ZaldeDex.AdminMain.m_ConfigStorage = oldStorage;
 				SourcesMain.Genres = oldGenres;
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		[Fact]
+		public void SessionCommandRowsAreWrittenForTheDeviceAndAnswered()
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6997);
+			WrapperMain.Login();
+			NetSpkSharedResources.XmlFunctionsManager.Initialize();
+			try
+			{
+				// A row the device answered before this login: the login's Init (MainForm) takes it as free.
+				DataRow reused = ((DbXmlDataRow)Run("SessionCmd", "NONE", -1m, -1m, -1m, -1m, false).GetVar("SessionCmdRet", true)).GetRow(0);
+				reused["State"] = "OK";
+				DbMain.CheckSaved(false, false, null);
+				SessionsCmdsManager.Init(new DbAccessor(), false);
+				var got = new System.Collections.Generic.List<SessionCommandEventArg>();
+				// The master pot activates session 1 (in the free row); its playlist pot plays and stops source 2 (new rows).
+				SessionsCmdsManager.DoCommand(new SessionCommandRequest(SessionCmd.ACTIVATE_SESSION, 1, -1, -1, -1), got.Add);
+				SessionsCmdsManager.DoCommand(new SessionCommandRequest(SessionCmd.PLAY, 1, 2, -1, -1), got.Add);
+				SessionsCmdsManager.DoCommand(new SessionCommandRequest(SessionCmd.STOP, 1, 2, -1, -1), got.Add);
+				// The device answers the activation in its row.
+				reused["State"] = "OK";
+				Assert.Equal(new[] { SessionCmd.PLAY, SessionCmd.STOP, SessionCmd.ACTIVATE_SESSION }, got.ConvertAll(a => a.sessCmd).ToArray());
+				Assert.Equal(SessionCmdState.OK, got[2].sessCmdState);
+
+				// Each request was saved for the device: the next login reads them.
+				WrapperMain.LogoutWithoutPrompts();
+				WrapperMain.Login();
+				SessionsCmdsManager.Init(new DbAccessor(), false);
+				DataRow[] rows = DbMain.GetTable("ELLELIX_SEST_CMDS").Select("State='REQUEST' AND CmdPar1=1", "Id");
+				Assert.Equal(new[] { "ACTIVATE_SESSION", "PLAY", "STOP" }, Array.ConvertAll(rows, r => (string)r["Cmd"]));
+				Assert.Equal(new[] { -1m, 2m, 2m }, Array.ConvertAll(rows, r => (decimal)r["CmdPar2"]));
+			}
+			finally
+			{
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}

@@ -32,6 +32,7 @@ namespace Tests.ZaldeDex
 			// Genres already read: the screen does not ask the internet radio directory for them.
 			var oldGenres = SourcesMain.Genres;
 			SourcesMain.Genres = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>();
+			global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = true;
 			Form form = new Form { Size = new System.Drawing.Size(900, 700) };
 			SourcesMain main = new SourcesMain { Dock = DockStyle.Fill };
 			try
@@ -48,6 +49,7 @@ namespace Tests.ZaldeDex
 					Tuple.Create<Action, string, SourceType>(sources.CreatePort, "ELLELIX_SRVT_PORTS", SourceType.Port),
 					Tuple.Create<Action, string, SourceType>(sources.CreateRadio, "MEDIA_NET_SOURCE", SourceType.Radio),
 					Tuple.Create<Action, string, SourceType>(sources.CreateCommon, "ELLELIX_SRVT_COMMON_SRCS", SourceType.Common),
+					Tuple.Create<Action, string, SourceType>(sources.CreateGenView, "ELLELIX_SEST_GEN_VIEWS", SourceType.GenView),
 				};
 				foreach (var kind in kinds)
 				{
@@ -66,9 +68,15 @@ namespace Tests.ZaldeDex
 					sources.RenameSelected();
 					Pump();
 					Assert.Equal("Renamed " + kind.Item3, row[nameCol]);
-					// The properties view of its type shows the record.
-					ListView props = Find<ListView>(Find<SourcePropView>(main));
-					Assert.Contains(props.Items.Cast<ListViewItem>(), line => line.Text == nameCol && line.SubItems[1].Text == "Renamed " + kind.Item3);
+					// The properties view of its type shows the record and edits it (a name typed and left, a flag ticked).
+					SourcePropView props = Find<SourcePropView>(main);
+					TextBox name = Find<TextBox>(props);
+					Assert.Equal("Renamed " + kind.Item3, name.Text);
+					name.Text = "Edited " + kind.Item3;
+					name.Focus();
+					list.Focus();
+					Assert.Equal("Edited " + kind.Item3, row[nameCol]);
+					if (kind.Item3 == SourceType.Common) { Find<CheckBox>(props).Checked = true; Assert.True((bool)row["Flags_MULTICAST"]); }
 
 					sources.DeleteSelectedSources();
 					Pump();
@@ -82,6 +90,7 @@ namespace Tests.ZaldeDex
 				form.Dispose();
 				global::ZaldeDex.AdminMain.m_ConfigStorage = oldStorage;
 				SourcesMain.Genres = oldGenres;
+				global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = false;
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}

@@ -131,6 +131,8 @@ namespace CommonAppAPI.WinForms
         {
             m_State.Text = "";
             Store(false);
+            // File › Connect of an offline login authenticates with the password typed for it (not written).
+            ChosenDeviceConnection.m_Password = DeviceStorage.EncryptString(m_Password.Text);
         }
 
         public void Exit()

@@ -187,7 +187,7 @@ namespace AdminAPI.Cdri
 			}
 			else
 			{
-				m_File.DownloadFile(RemoteStorage, job[1], 0, job[0]);
+				m_File.DownloadFile(RemoteStorage, job[1], -1, job[0]);
 			}
 		}
 

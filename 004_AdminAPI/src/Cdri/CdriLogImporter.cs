@@ -143,7 +143,7 @@ namespace AdminAPI.Cdri
 			m_Label.Text = name;
 			m_File = new CdriFile();
 			m_File.StateChanged += new EventHandler<EventArgs>(File_StateChanged);
-			m_File.DownloadFile(m_Addr, name, 0, Path.Combine(m_Folder, Path.GetFileName(name)));
+			m_File.DownloadFile(m_Addr, name, -1, Path.Combine(m_Folder, Path.GetFileName(name)));
 		}
 
 		private void File_StateChanged(object sender, EventArgs e)

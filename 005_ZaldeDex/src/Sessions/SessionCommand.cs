@@ -124,10 +124,10 @@ namespace ZaldeDex.Sessions
             m_row[SCMDIndices.CmdPar3] = request.CmdPar3;
             m_row[SCMDIndices.CmdPar4] = request.CmdPar4;
             // Writing REQUEST triggers table_ColumnChanged, which skips that state, so no handler
-            // fires here.
+            // fires here. Saved (as CreateCmdDone saves a new row), so the request reaches the device.
             m_row[SCMDIndices.State] = SessionsCmdsManager.cmdStates[(int)request.sessCmdState];
 
-            m_row.AcceptChanges();
+            Wrapper.DbMain.CheckSaved(false, false, null);
         }
 
         /// <summary>

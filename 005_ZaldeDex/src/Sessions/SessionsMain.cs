@@ -728,7 +728,8 @@ namespace ZaldeDex.Sessions
                             1m/*repeat*/,
                             0m/*transLimited*/,
                             AdminMain.m_localSettings.m_listeningInHwId/*listeningInHwId*/,
-                            false/*freeRide*/);
+                            false/*freeRide*/,
+                            500m/*masterFadeTime*/);
                     }));
             }
             else

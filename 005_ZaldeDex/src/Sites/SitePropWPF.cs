@@ -86,11 +86,12 @@ namespace ZaldeDex.Sites
 				}
 			}
 
-			/// <summary>A new non-empty name is written to the site row (saved with the database).</summary>
+			/// <summary>A new non-empty name that no other site has is written to the site row (saved with the database).</summary>
 			public void Rename(string name)
 			{
 				DataRow site = GetDataRow("SITE");
-				if (site == null || string.IsNullOrEmpty(name) || name == site["Name"].ToString())
+				if (site == null || string.IsNullOrEmpty(name) || name == site["Name"].ToString()
+					|| site.Table.Select(string.Format("Name='{0}'", name.Replace("'", "''"))).Length > 0)
 				{
 					m_name.Text = site == null ? "" : site["Name"].ToString();
 					return;

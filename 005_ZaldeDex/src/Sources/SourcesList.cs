@@ -195,9 +195,9 @@ namespace ZaldeDex.Sources
 
             // From here on, filter changes are forwarded to m_sourcesList.
             m_initDone = true;
-            // A first start has no saved filter (None): the list follows the "All" filter selected above.
-            if (m_sourcesList.SourceTypeFilter == SourceType.None)
-                m_sourcesList.SetType(allFilter.SrcType, allFilter.SubType);
+            // The list was filled in AddAssign, before its groups existed: it is filled again into
+            // them, with the filter selected above ("All" on a first start, which has none saved).
+            m_sourcesList.SetType(((FilterItem)comboBox1.SelectedItem).SrcType, ((FilterItem)comboBox1.SelectedItem).SubType);
         }
 
         #region File acces

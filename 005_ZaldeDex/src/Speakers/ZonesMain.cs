@@ -693,7 +693,7 @@ namespace ZaldeDex.Speakers
                     type = "GROUP"; //Group
                 }
 
-                DbXmlExecutor.Execute("InsertDestinationToSession", new DbXmlTaskDone(On_DestinationInsert_end), sessionId, id, type, false);
+                DbXmlExecutor.Execute("InsertDestinationToSession", new DbXmlTaskDone(On_DestinationInsert_end), sessionId, id, type, true, false);
             }
             else if (focusDetector1.Focused == speakersList1.View)
             {

@@ -72,7 +72,7 @@ namespace ZaldeDex.Zones
 
         private void cbVolume_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-
+            SetZonesVolume();
         }
 
 

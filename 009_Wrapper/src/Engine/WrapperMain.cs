@@ -252,6 +252,7 @@ namespace Wrapper
             if (m_ActCon == null || m_IsConnecting)
                 return;
             m_IsConnecting = true;
+            m_AuthRequested = false;
             m_Connecting.ShowDialog();
             WrapperExternal.Connect(m_ActCon.m_Address, m_ActCon.m_Port);
         }
@@ -389,7 +390,17 @@ namespace Wrapper
                 {
                     switch (WrapperExternal.LinkState)
                     {
+                        case WrapperLinkState.Connecting:
+                            // The device asks for the login: the user and password of the login page.
+                            if (WrapperExternal.AuthRequested)
+                            {
+                                m_AuthRequested = true;
+                                WrapperExternal.Authenticate(m_ActCon.m_Username, DeviceStorage.DecryptString(m_ActCon.m_Password));
+                            }
+                            break;
                         case WrapperLinkState.Failed:
+                            if (WrapperExternal.AuthRefused && ILogin != null)
+                                ILogin.AuthenticationFailed();
                             LinkFailed(WrapperExternal.LinkError);
                             break;
                         case WrapperLinkState.Connected:
@@ -398,6 +409,8 @@ namespace Wrapper
                     }
                 }
             }
+            else if (IsConnected && WrapperExternal.LinkState == WrapperLinkState.Failed)
+                LinkFailed(WrapperExternal.LinkError);
             while (DbExternal.NextEvent())
                 DbMain.ProcessEvent();
             CdriExternal.ProcessEvents();

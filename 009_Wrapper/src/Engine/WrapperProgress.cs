@@ -22,8 +22,19 @@ namespace Wrapper
         private ProgressBar m_Bar;
         private Button m_ButtonCtrl;
 
-        /// <summary>Button the user pressed (Cancel for a cancel button, OK for an OK button), None while none.</summary>
-        public DialogResult Result;
+        /// <summary>Button the user pressed (Cancel for a cancel button, OK for an OK button), None while none; OK set by the code ends the progress as the OK button does.</summary>
+        public DialogResult Result
+        {
+            get { return m_Result; }
+            set
+            {
+                m_Result = value;
+                if (value == DialogResult.OK)
+                    Hide();
+            }
+        }
+
+        private DialogResult m_Result;
 
         public bool Visible
         {
@@ -115,8 +126,6 @@ namespace Wrapper
             m_ButtonCtrl.Click += delegate
             {
                 Result = m_Button == National.GetText("COMMON_OK") ? DialogResult.OK : DialogResult.Cancel;
-                if (Result == DialogResult.OK)
-                    Hide();
             };
             m_Form.Controls.AddRange(new Control[] { m_Label, m_Bar, m_ButtonCtrl });
         }

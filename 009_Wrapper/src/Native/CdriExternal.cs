@@ -1,8 +1,11 @@
-// Stand-in for the native PBX link library (CDRI part: device storages and files). The storages of
-// the device are folders under m_StorageRoot, one per address: log_<SERVICE> for a logical service,
-// phy_<n> for a physical location, the id for a storage id. Files addressed by a database id are
-// db/<id>. Calls work on these folders and answer with the events the library sends, which
-// ProcessEvents hands to the streams.
+// Stand-in for the native PBX link library (CDRI part: device storages and files). The storages are the
+// device's (stubs/Device, DeviceStorage): one per address, named log_<SERVICE> for a logical service,
+// phy_<n> for a physical location, the id for a storage id; files addressed by a database id are in the
+// storage "db". The W* calls that touch a storage go to the device over the link (channel
+// DeviceLink.ChannelCdri); its answers, and the events the library makes itself, are queued here and
+// handed to the streams by ProcessEvents. Without a link the calls fail as on a missing device.
+//   Request payload: int32 resource key, op byte, then the op's arguments (BinaryWriter strings / ints).
+//   Answer payload: int32 resource key, then events: int32 WRAP_CDRI_E_EVENT and its data (see Answer).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,19 +17,32 @@ namespace Wrapper
 {
     public static class CdriExternal
     {
-        /// <summary>Folder that stands in for the storages of the device; by default CdriStorage in the data folder.</summary>
-        public static string m_StorageRoot;
+        // Ops of a request.
+        public const byte OpStorageOpen = 1;        // storage
+        public const byte OpCreateDir = 2;          // storage, path
+        public const byte OpDeleteDir = 3;          // storage, path
+        public const byte OpRecursiveDeleteDir = 4; // storage, path
+        public const byte OpDeleteFile = 5;         // storage, path
+        public const byte OpRename = 6;             // storage, path, new path
+        public const byte OpList = 7;               // storage, path
+        public const byte OpGetInfo = 8;            // storage, path
+        public const byte OpGetUsage = 9;           // storage, path
+        public const byte OpUnzip = 10;             // storage, destination path, zip storage, zip name
+        public const byte OpFileOpen = 11;          // storage, name, int access (CDRI_E_MODE), int disposition
+        public const byte OpFileClose = 12;
+        public const byte OpFileRead = 13;          // int count, long position
+        public const byte OpFileWrite = 14;         // int length, bytes
 
         internal class Resource
         {
             public CdriStream Stream;
             public CDRI_E_TYPE Type;
             public CDRI_E_MODE Mode;
-            public string Folder;
+            public string Storage;
+            public string FileStorage;
             public string FileName;
             public CDRI_E_MODE Access;
             public FS_E_FILE_DISPOSITION Disposition;
-            public FileStream File;
             public IntPtr Addr;
             public int AddrSize;
             public Dictionary<IntPtr, int> Segments = new Dictionary<IntPtr, int>();
@@ -43,17 +59,6 @@ namespace Wrapper
         private static readonly Queue<Event> s_Events = new Queue<Event>();
         private static int s_LastKey;
 
-        internal static string Root
-        {
-            get
-            {
-                if (m_StorageRoot != null)
-                    return m_StorageRoot;
-                string data = WrapperMain.m_AppStorage != null ? WrapperMain.m_AppStorage.GetDataPath() : Path.GetTempPath();
-                return Path.Combine(data, "CdriStorage");
-            }
-        }
-
         public static void AllocResource(CdriStream stream, CDRI_E_TYPE type, CDRI_E_MODE mode)
         {
             Resource r = new Resource { Stream = stream, Type = type, Mode = mode };
@@ -67,8 +72,8 @@ namespace Wrapper
             Resource r = Get(stream.Handle);
             if (r != null)
             {
-                if (r.File != null)
-                    r.File.Dispose();
+                if (r.FileName != null)
+                    Request(stream.Handle, OpFileClose);
                 if (r.Addr != IntPtr.Zero)
                     Marshal.FreeHGlobal(r.Addr);
                 s_Resources.Remove(stream.Handle);
@@ -107,36 +112,58 @@ namespace Wrapper
             return r;
         }
 
-        /// <summary>Folder of a storage address (as CdriAddr.ToIntPtr gives it).</summary>
-        internal static string Folder(IntPtr addr)
+        /// <summary>Storage name of an address (as CdriAddr.ToIntPtr gives it).</summary>
+        internal static string Storage(IntPtr addr)
         {
             int len = Marshal.ReadInt32(addr);
             byte[] v = new byte[len];
             Marshal.Copy(addr + 4, v, 0, len);
-            return Folder(v);
+            return Storage(v);
         }
 
-        internal static string Folder(byte[] v)
+        internal static string Storage(byte[] v)
         {
-            string name;
             if (v.Length == 5 && v[0] == CdriAddr.KindLogical)
-                name = "log_" + ((FS_E_LOG_STORAGE_SERVICE)BitConverter.ToInt32(v, 1)).ToString();
-            else if (v.Length == 5 && v[0] == CdriAddr.KindPhysical)
-                name = "phy_" + BitConverter.ToInt32(v, 1);
-            else if (v.Length == 17 && v[0] == CdriAddr.KindId)
+                return Service((FS_E_LOG_STORAGE_SERVICE)BitConverter.ToInt32(v, 1));
+            if (v.Length == 5 && v[0] == CdriAddr.KindPhysical)
+                return "phy_" + BitConverter.ToInt32(v, 1);
+            if (v.Length == 17 && v[0] == CdriAddr.KindId)
             {
                 byte[] g = new byte[16];
                 Array.Copy(v, 1, g, 0, 16);
-                name = new Guid(g).ToString("N");
+                return new Guid(g).ToString("N");
             }
-            else
-                return null;
-            return Path.Combine(Root, name);
+            return null;
         }
 
         internal static string Service(FS_E_LOG_STORAGE_SERVICE service)
         {
-            return Path.Combine(Root, "log_" + service.ToString());
+            return "log_" + service.ToString();
+        }
+
+        /// <summary>Sends a request of the resource to the device; false without a link.</summary>
+        internal static bool Request(IntPtr handle, byte op, params object[] args)
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            w.Write(handle.ToInt32());
+            w.Write(op);
+            foreach (object a in args)
+            {
+                if (a is string)
+                    w.Write((string)a);
+                else if (a is int)
+                    w.Write((int)a);
+                else if (a is long)
+                    w.Write((long)a);
+                else
+                {
+                    byte[] b = (byte[])a;
+                    w.Write(b.Length);
+                    w.Write(b);
+                }
+            }
+            return WrapperExternal.Send(DeviceLink.ChannelCdri, ms.ToArray());
         }
 
         /// <summary>Queues an event (a structure starting with its event code) for the stream of handle.</summary>
@@ -152,9 +179,76 @@ namespace Wrapper
             Post(handle, new CdriEventDataHead { Event = ev }, IntPtr.Zero);
         }
 
-        /// <summary>Hands the queued events to their streams, then lets the active streams read their caches.</summary>
+        private static CdriStorageTime Time(long ticks)
+        {
+            DateTime t = new DateTime(ticks, DateTimeKind.Utc);
+            return new CdriStorageTime { Year = (uint)t.Year, Month = (uint)t.Month, Day = (uint)t.Day, Hour = (uint)t.Hour, Minute = (uint)t.Minute, Second = (uint)t.Second, Microsecond = (uint)(t.Millisecond * 1000) };
+        }
+
+        /// <summary>
+        /// Queues the events of a device answer. Data after the event code: CLOSE (storage or file) int
+        /// result; OPEN (storage or file) long size; RX int length, bytes; TX ulong ack; OPERATION_COMPLETE int result,
+        /// ulong size, bool item, and for an item: name, int type, int attributes, long create / access /
+        /// write time (UTC ticks). Other events carry nothing.
+        /// </summary>
+        private static void Answer(byte[] payload)
+        {
+            BinaryReader r = new BinaryReader(new MemoryStream(payload));
+            IntPtr h = new IntPtr(r.ReadInt32());
+            while (r.BaseStream.Position < r.BaseStream.Length)
+            {
+                WRAP_CDRI_E_EVENT ev = (WRAP_CDRI_E_EVENT)r.ReadInt32();
+                switch (ev)
+                {
+                    case WRAP_CDRI_E_EVENT.WCDRI_E_EVENT_CLOSE:
+                        Post(h, new CdriStorageEventClose { Event = ev, Result = r.ReadInt32() }, IntPtr.Zero);
+                        break;
+                    case WRAP_CDRI_E_EVENT.WCDRI_E_EVENT_OPEN:
+                        Post(h, new CdriFileEventOpen { Event = ev, Size = r.ReadInt64() }, IntPtr.Zero);
+                        break;
+                    case WRAP_CDRI_E_EVENT.WCDRI_EVENT_RX:
+                        byte[] b = r.ReadBytes(r.ReadInt32());
+                        IntPtr p = Marshal.AllocHGlobal(Math.Max(b.Length, 1));
+                        Marshal.Copy(b, 0, p, b.Length);
+                        Post(h, new CdriEventDataRx { Event = ev, Data = p, Size = b.Length }, p);
+                        break;
+                    case WRAP_CDRI_E_EVENT.WCDRI_EVENT_TX:
+                        Post(h, new CdriEventDataTx { Event = ev, Ack = r.ReadUInt64() }, IntPtr.Zero);
+                        break;
+                    case WRAP_CDRI_E_EVENT.WCDRI_E_EVENT_OPERATION_COMPLETE:
+                        CdriStorageEventOpComplete e = new CdriStorageEventOpComplete { Event = ev, Result = r.ReadInt32(), Size = r.ReadUInt64() };
+                        IntPtr name = IntPtr.Zero;
+                        if (r.ReadBoolean())
+                        {
+                            byte[] n = Encoding.UTF8.GetBytes(r.ReadString());
+                            name = Marshal.AllocHGlobal(Math.Max(n.Length, 1));
+                            Marshal.Copy(n, 0, name, n.Length);
+                            e.Name = name;
+                            e.NameSize = n.Length;
+                            e.Type = (FS_E_STORAGE_ITEM_TYPE)r.ReadInt32();
+                            e.Attributes = (FS_B_STORAGE_ITEM_ATTRIBUTES)r.ReadInt32();
+                            e.CreateTime = Time(r.ReadInt64());
+                            e.AccessTime = Time(r.ReadInt64());
+                            e.WriteTime = Time(r.ReadInt64());
+                        }
+                        Post(h, e, name);
+                        break;
+                    default:
+                        Post(h, ev);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes the device's answers, hands the queued events to their streams, then lets the active
+        /// streams read their caches.
+        /// </summary>
         public static void ProcessEvents()
         {
+            byte[] payload;
+            while ((payload = WrapperExternal.Receive(DeviceLink.ChannelCdri)) != null)
+                Answer(payload);
             while (s_Events.Count > 0)
             {
                 Event e = s_Events.Dequeue();

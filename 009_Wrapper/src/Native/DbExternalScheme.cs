@@ -133,6 +133,24 @@ namespace Wrapper
             }
         }
 
+        /// <summary>Fills the scheme lists with the device's scheme (the scheme file's text it sent); returns an error or null.</summary>
+        private static string LoadRemoteScheme(List<byte[]> bytes)
+        {
+            ClearScheme();
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.Load(new MemoryStream(bytes[0]));
+                LoadScheme(doc.DocumentElement, false);
+                return null;
+            }
+            catch (Exception e)
+            {
+                ClearScheme();
+                return "Device scheme: " + e.Message;
+            }
+        }
+
         private static void ClearScheme()
         {
             m_Tables.Clear();

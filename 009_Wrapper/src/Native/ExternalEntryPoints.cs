@@ -1,8 +1,10 @@
-// Stand-in for the native PBX link library (its W* entry points): the CTI XML channel, which needs
-// the PBX link (see WrapperExternal), and PCM playback, which takes the 8 kHz 16-bit mono PCM it is
-// given and plays it out at its real rate (there is no sound device behind it).
+// Stand-in for the native PBX link library (its W* entry points): the CTI XML channel, which goes over
+// the PBX link (WrapperExternal, channel DeviceLink.ChannelCti; payload: the transaction id as uint32, then
+// the document as a BinaryWriter string, both ways), and PCM playback, which takes the 8 kHz 16-bit mono
+// PCM it is given and plays it out at its real rate (there is no sound device behind it).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 
@@ -18,6 +20,17 @@ namespace Wrapper
             int ev = 0;
             lock (s_Lock)
             {
+                byte[] payload;
+                while ((payload = WrapperExternal.Receive(DeviceLink.ChannelCti)) != null)
+                {
+                    BinaryReader r = new BinaryReader(new MemoryStream(payload));
+                    CtiWrapper.Result res = new CtiWrapper.Result();
+                    res.Event = (int)CtiWrapper.Event.Document;
+                    res.Tid = r.ReadUInt32();
+                    res.Message = r.ReadString();
+                    if (s_XmlInited)
+                        s_XmlResults.Enqueue(res);
+                }
                 if (s_XmlResults.Count > 0)
                     ev |= WrapperMain.EventCti;
                 if (s_AudioEvents.Count > 0)
@@ -41,12 +54,22 @@ namespace Wrapper
             }
         }
 
-        /// <summary>Sends a CTI document over the PBX link; a document sent while the link is down is lost, as on a dropped link.</summary>
+        /// <summary>
+        /// Sends a CTI document over the PBX link. A document that cannot be sent (no link) gets the
+        /// library's Error result for its transaction.
+        /// </summary>
         public static void WXmlSend(string xml, UInt32 tid)
         {
-            if (!s_XmlInited || WrapperExternal.LinkState != WrapperLinkState.Connected)
+            if (!s_XmlInited)
                 return;
-            // The PBX side of the link is not part of the stand-in; a connected link never exists here.
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            w.Write(tid);
+            w.Write(xml ?? "");
+            if (WrapperExternal.Send(DeviceLink.ChannelCti, ms.ToArray()))
+                return;
+            lock (s_Lock)
+                s_XmlResults.Enqueue(new CtiWrapper.Result { Event = (int)CtiWrapper.Event.Error, Message = "No link to the device", Status = 1, Tid = tid });
         }
 
         /// <summary>Next CTI result (CtiWrapper.Result layout); Event None when nothing is waiting.</summary>

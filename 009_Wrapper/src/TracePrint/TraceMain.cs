@@ -199,13 +199,14 @@ namespace Wrapper.TracePrint
                     {
                         WrapperMain.TraceRecordsChanged();
                     }
+                    // Also after a partial read: the status shows the records now held.
+                    InfoEvent(ITraceMainInfoEventType.FileLoaded, FileName);
                 }
             }
             if (Online)
             {
                 Pref.m_LastFile = FileName;
                 SavePref();
-                InfoEvent(ITraceMainInfoEventType.FileLoaded, FileName);
             }
         }
 
@@ -214,6 +215,8 @@ namespace Wrapper.TracePrint
         /// </summary>
         public void LoadTraceFile(string FileName)
         {
+            // The records shown stay until the file proves a trace.
+            new TraceStreamReader(this).ReadFile(FileName, null, false);
             ClearRecords();
             ReadTraceFile(FileName, m_OnlineReader, null);
         }

@@ -106,6 +106,7 @@ namespace TracePrintGenerated
         LICENSEVFS = 8,
         LOGVFS = 9,
         FS_C_SVC_LL_CLM = 10,
+        TFTP = 11,
     }
 
     public enum ELLELIX_SRV_E_GROUP_TYPE

@@ -67,7 +67,7 @@ namespace Wrapper
             if (dv == null)
                 return null;
             foreach (DbAssignColumn col in p.m_Columns)
-                if (col != null && GetIndex(dv, col.m_Column) < 0)
+                if (col != null && col.m_Column != null && GetIndex(dv, col.m_Column) < 0)
                     return null;
             return dv;
         }
@@ -98,14 +98,18 @@ namespace Wrapper
 
         public override void Fill()
         {
-            bool accessible = true;
+            bool accessible = true, loaded = true;
             for (int i = 0; i < m_Pars.Count; i++)
+            {
                 if (m_Pars[i].m_Needed && GetPar(i) == null)
                     accessible = false;
+                if (GetNeededPar(m_Pars[i].m_Par) == null)
+                    loaded = false;
+            }
             Accessible = accessible;
-            // A binder reads its needed parameters without checking them, so it gets no data
-            // until all of them are loaded.
-            if (accessible)
+            // A binder reads its parameters without checking them, so it gets no data until all
+            // of them are loaded (one whose provided parameter is not set yet is not).
+            if (accessible && loaded)
                 SetData(null);
             else
                 ClearData();

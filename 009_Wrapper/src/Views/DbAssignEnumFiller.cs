@@ -270,8 +270,9 @@ namespace Wrapper
             DataView par = GetPar();
             if (par == null)
                 return;
+            // Without a value column the row itself is the item's value.
             foreach (DataRowView rv in par)
-                AddItem(collection, rv.Row[m_ColumnValue], GetText(rv.Row), false, rv.Row);
+                AddItem(collection, m_ColumnValue == null ? rv.Row : rv.Row[m_ColumnValue], GetText(rv.Row), false, rv.Row);
         }
 
         public override bool SetProvidedPars(List<string> pars, DbAssignEnumItem item)

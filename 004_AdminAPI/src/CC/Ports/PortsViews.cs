@@ -21,6 +21,17 @@ namespace AdminAPI.CC.Ports
 			SetDefaultView(null);
 			SetVariablePar("PortTreeType");
 		}
+
+		/// <summary>Properties created on a port type are written to the type, as PortsTab does for a port.</summary>
+		public override void ActViewChanged(IDbCommonView view)
+		{
+			if (view is Properties.PropertiesMain)
+				((Properties.PropertiesMain)view).PropertiesEvent += delegate(Properties.PropertiesEventType type, decimal id)
+				{
+					if (type == Properties.PropertiesEventType.Created)
+						Properties.PropertiesMain.AssignPropertiesCommon(Accessor.FormatParam("Par(PortTypeId)"), id, "CCT_PORT_TYPES", null);
+				};
+		}
 	}
 
 	/// <summary>

@@ -160,6 +160,7 @@ public class AssignPortTree : DbAssignCommon
 		{
 			old_port_types.Add(t);
 		}
+		m_TreeView.SelectedNode = null;
 		m_TreeView.Nodes.Clear();
 
 		m_PortTypes = new Dictionary<int, PortTreeItem>();

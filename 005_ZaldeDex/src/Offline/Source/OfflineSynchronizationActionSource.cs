@@ -7,8 +7,8 @@ namespace ZaldeDex.Offline.Source
     /// <summary>
     /// Source of the offline view's "Synchronize" button: the offline action provided as ActionId.
     /// SynchronizeCurrentAction asks for the action to be written to its speakers' SD cards now by
-    /// setting the action's Flags_SYNC_NOW (as the WinForms "sync now" button does); the button is
-    /// enabled only while one action is selected.
+    /// setting the action's Flags_SYNC_NOW (as the WinForms "sync now" button does) and saving it, so the
+    /// request reaches the device; the button is enabled only while one action is selected.
     /// </summary>
     public class OfflineSynchronizationSource : DbWpfCommonSource
     {
@@ -28,7 +28,7 @@ namespace ZaldeDex.Offline.Source
         }
 
         /// <summary>
-        /// Marks the selected action for synchronization (nothing happens unless exactly one action is selected).
+        /// Marks the selected action for synchronization and saves it (nothing happens unless exactly one action is selected).
         /// </summary>
         public void SynchronizeCurrentAction()
         {
@@ -36,6 +36,7 @@ namespace ZaldeDex.Offline.Source
             if (actions == null || actions.Count != 1)
                 return;
             actions[0].Row[ELLELIX_SRVT_OFFLINE_ACTIONS.Flags_SYNC_NOW.ColumnName] = true;
+            DbMain.Save(false, true, null);
         }
 
         public override void DbDataChanged(SetDataEvent e)

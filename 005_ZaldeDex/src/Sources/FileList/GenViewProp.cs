@@ -6,7 +6,7 @@ namespace ZaldeDex.Sources.FileList
     public class GenViewProp : SourcePropView
     {
         public GenViewProp()
-            : base(Constants.ELLELIX_SEST_GEN_VIEWS.TableName, "GenViewId")
+            : base(Constants.ELLELIX_SEST_GEN_VIEWS.TableName, "GenViewId", "pName", "GenTag_Type")
         {
         }
     }

@@ -6,7 +6,7 @@ namespace ZaldeDex.Sources.HWInput
     public class MicLineInProp : SourcePropView
     {
         public MicLineInProp()
-            : base(Constants.ELLELIX_SEST_HW_SOURCES.TableName, "HwSourceId")
+            : base(Constants.ELLELIX_SEST_HW_SOURCES.TableName, "HwSourceId", "pName", "Flags_PLAYBACK", "Flags_RECORD")
         {
         }
     }

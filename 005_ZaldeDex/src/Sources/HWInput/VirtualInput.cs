@@ -11,7 +11,7 @@ namespace ZaldeDex.Sources.HWInput
         private ConnectionProp m_Connection;
 
         public VirtualInput()
-            : base(Constants.ELLELIX_SRVT_VIRTUAL_INPUTS.TableName, "VirtualInputId")
+            : base(Constants.ELLELIX_SRVT_VIRTUAL_INPUTS.TableName, "VirtualInputId", "pName")
         {
             m_Connection = new ConnectionProp();
             m_Connection.m_Parameter = ConnectionProp.ConnectionPreset.VirtualInput;

@@ -11,7 +11,7 @@ namespace ZaldeDex.Sources.HWInput
         private ConnectionProp m_Connection;
 
         public VirtualUser()
-            : base(Constants.ELLELIX_SRVT_USERS.TableName, "UserId")
+            : base(Constants.ELLELIX_SRVT_USERS.TableName, "UserId", "pName")
         {
             m_Connection = new ConnectionProp();
             m_Connection.m_Parameter = ConnectionProp.ConnectionPreset.VirtualUser;

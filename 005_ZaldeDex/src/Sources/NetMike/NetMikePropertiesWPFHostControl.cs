@@ -6,7 +6,7 @@ namespace ZaldeDex.Sources.NetMike
     public class NetMikePropertiesWPFHostControl : SourcePropView
     {
         public NetMikePropertiesWPFHostControl()
-            : base(Constants.ELLELIX_SRVT_MIKES.TableName, Constants.ELLELIX_SRVT_MIKES.MikeId.ColumnName)
+            : base(Constants.ELLELIX_SRVT_MIKES.TableName, Constants.ELLELIX_SRVT_MIKES.MikeId.ColumnName, "pName")
         {
         }
     }

@@ -6,7 +6,7 @@ namespace ZaldeDex.Sources.RTP
     public class RTPPropHost : SourcePropView
     {
         public RTPPropHost()
-            : base(Constants.ELLELIX_SRVT_COMMON_SRCS.TableName, "CommonSrcId")
+            : base(Constants.ELLELIX_SRVT_COMMON_SRCS.TableName, "CommonSrcId", "pName", "pMulticastAddress", "Flags_MULTICAST")
         {
         }
     }

@@ -6,7 +6,7 @@ namespace ZaldeDex.Sources.Radio
     public class RadioPropWpfHost : SourcePropView
     {
         public RadioPropWpfHost()
-            : base(Constants.MEDIA_NET_SOURCE.TableName, "RadioId")
+            : base(Constants.MEDIA_NET_SOURCE.TableName, "RadioId", "Key_Name")
         {
         }
     }

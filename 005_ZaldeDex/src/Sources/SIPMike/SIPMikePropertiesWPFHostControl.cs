@@ -6,7 +6,7 @@ namespace ZaldeDex.Sources.SIPMike
     public class SIPMikePropertiesWPFHostControl : SourcePropView
     {
         public SIPMikePropertiesWPFHostControl()
-            : base(Constants.ELLELIX_SRVT_MIKES.TableName, Constants.ELLELIX_SRVT_MIKES.MikeId.ColumnName)
+            : base(Constants.ELLELIX_SRVT_MIKES.TableName, Constants.ELLELIX_SRVT_MIKES.MikeId.ColumnName, "pName")
         {
         }
     }

@@ -6,7 +6,7 @@ namespace ZaldeDex.Sources.Sip
     public class SipProp : SourcePropView
     {
         public SipProp()
-            : base(Constants.ELLELIX_SRVT_PORTS.TableName, "PortId")
+            : base(Constants.ELLELIX_SRVT_PORTS.TableName, "PortId", "pName")
         {
         }
     }

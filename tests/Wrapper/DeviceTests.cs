@@ -1,0 +1,53 @@
+using System.Data;
+using Wrapper;
+using Xunit;
+
+namespace Tests.Wrapper
+{
+    [Collection("Wrapper")]
+    public class DeviceTests
+    {
+        [Fact]
+        public void OnlineLoginAndSaveReachTheDevice()
+        {
+            TestDevice.Start();
+            WrapperTestLogin wrong = WrapperTestLogin.Use(true, TestDevice.Port);
+            wrong.ChosenDeviceConnection.m_Username = TestDevice.User;
+            wrong.ChosenDeviceConnection.m_Password = DeviceStorage.EncryptString("wrong");
+            WrapperMain.SetMode(DbMode.Login);
+            WrapperMain.Login();
+            TestDevice.Until(() => wrong.m_Last != null);
+            Assert.Equal(LoginState.UnsuccesfullTryToLog, wrong.m_Last);
+
+            TestDevice.LogIn();
+            try
+            {
+                string name = "S" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+                DbAccessor acc = new DbAccessor();
+                acc.Begin(delegate { acc.Insert("ELLELIX_SEST_SESSIONS", "", new DbColFill("pName", name)); });
+                acc.ReadRows("ELLELIX_SEST_SESSIONS", "");
+                acc.End();
+                TestDevice.Until(() => DbMain.HasChanges(false));
+                bool? saved = null;
+                DbMain.SaveWithoutDialogProgress(false, ok => saved = ok);
+                TestDevice.Until(() => saved != null);
+                Assert.True(saved);
+
+                // A new login reads it from the device.
+                WrapperMain.LogoutWithoutPrompts();
+                TestDevice.LogIn();
+                DataTable sessions = null;
+                acc = new DbAccessor();
+                acc.Begin(delegate { sessions = acc.GetTable("ELLELIX_SEST_SESSIONS"); });
+                acc.ReadRows("ELLELIX_SEST_SESSIONS", "");
+                acc.End();
+                TestDevice.Until(() => sessions != null);
+                Assert.Single(sessions.Select("pName='" + name + "'"));
+            }
+            finally
+            {
+                WrapperMain.LogoutWithoutPrompts();
+            }
+        }
+    }
+}
