@@ -191,7 +191,7 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
-        public void TimeConditionEntryGivesTheChosenConditionToItsProperties()
+        public void TimeConditionEntryShowsTheIntervalsOfTheChosenCondition()
         {
             WithAdmin(admin =>
             {
@@ -200,7 +200,9 @@ namespace Tests.AdminAPI
                 ListBox conditions = TestUI.Find<ListBox>(TestUI.Find<global::AdminAPI.Misc.TimeConditions.TcList>(screen));
                 conditions.SelectedIndex = 1;
                 TestUI.Pump();
-                Assert.Equal(((DbAssignEnumItem)conditions.SelectedItem).m_Value, TestUI.Find<global::AdminAPI.Misc.TimeConditions.TcProp>(screen).GetProvidedPar("CondId"));
+                object id = ((DbAssignEnumItem)conditions.SelectedItem).m_Value;
+                Assert.Equal(DbMain.GetTable("DB_TIME_INTERVALS").Select("CondId=" + id).Length,
+                    TestUI.Find<ListBox>(TestUI.Find<global::AdminAPI.Misc.TimeConditions.TcIntervals>(screen)).Items.Count);
             });
         }
 

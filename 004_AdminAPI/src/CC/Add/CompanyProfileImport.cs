@@ -1052,8 +1052,8 @@ public class CompanyProfileImport
 		}
 
 		// Each level after the root takes a name and a number column, so a depth of 3 gives 5
-		// structure columns. With no groups this gives -1.
-		m_StructureLength = m_StructureLength * 2 - 1;
+		// structure columns. With no groups there is still the Company column.
+		m_StructureLength = Math.Max(m_StructureLength * 2 - 1, 1);
 
 		// structure + user columns + stations items
 		ExportCols[] cols = new ExportCols[m_StructureLength + 6 + 9];

@@ -78,13 +78,14 @@ namespace AdminAPI.Misc.TimeConditions
 		private void SelectedIndexChanged(object sender, EventArgs e)
 		{
 			DataRow row = GetSelectedRow();
-			// With no selection, or a deleted row, both parameters are published as -1. They are
-			// set between ProvidedUpdateBegin and ProvidedUpdateEnd.
+			// With no selection, or a deleted row, Id is published as -1 and CondId stays the
+			// parent's condition (the list reads it too). They are set between
+			// ProvidedUpdateBegin and ProvidedUpdateEnd.
 			if(row == null || row.RowState == DataRowState.Deleted)
 			{
 				m_View.ProvidedUpdateBegin();
 				m_View.SetProvidedPar("Id", -1m);
-				m_View.SetProvidedPar("CondId", -1m);
+				m_View.SetProvidedPar("CondId", m_View.GetProvidedParFromParent("CondId") ?? -1m);
 				m_View.ProvidedUpdateEnd();
 				return;
 			}

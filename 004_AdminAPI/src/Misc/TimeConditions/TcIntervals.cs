@@ -33,6 +33,9 @@ namespace AdminAPI.Misc.TimeConditions
 		{
 			base.Init();
 
+			// The condition comes from the parent; this view provides CondId too (for TcCond), so it
+			// keeps the parent's value rather than reading its own.
+			AddProvidedParFromParent("CondId");
 			int par = AddNeededPar("DB_TIME_INTERVALS", "Par(CondId)", "");
 
 			m_ListBox = new AssignTimeConditionListBox(this, this.listBox, par);
