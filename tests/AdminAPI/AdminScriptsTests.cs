@@ -273,6 +273,47 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
+        public void ExportedCompanyProfileIsImportedIntoAnEmptyDatabase()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + ".xml");
+            Form host = Login();
+            try
+            {
+                decimal firm = Insert("CCT_GROUPS", new DbColFill("Name", "Firm"), new DbColFill("GroupId", -1m));
+                decimal sales = Insert("CCT_GROUPS", new DbColFill("Name", "Sales"), new DbColFill("GroupId", firm));
+                decimal eva = Insert("CCT_USERS", new DbColFill("Name", "Eva"), new DbColFill("GroupId", sales));
+                Scripts.Run("InsertLogin", "eva", "MANAGER", eva, "USER", false);
+                TextBox result = new TextBox();
+                new CompanyProfileImport(result).Export(file, CompanyProfileImport.Format.XML);
+                for (int i = 0; i < 50 && result.Text == ""; i++) TestUI.Pump();
+                Assert.True(Errors() == "", Errors());
+            }
+            finally
+            {
+                Logout(host);
+            }
+            host = Login();
+            try
+            {
+                string[] done = null;
+                new CompanyProfileImport(new TextBox()).Import(false, false, file, m => done = m);
+                for (int i = 0; i < 50 && done == null; i++) TestUI.Pump();
+                Assert.True(Errors() == "", Errors());
+                Assert.NotNull(done);
+                DataRow sales = Rows("CCT_GROUPS", "Name='Sales'").Single();
+                Assert.Equal("Firm", Rows("CCT_GROUPS", "Id=" + sales["GroupId"]).Single()["Name"]);
+                DataRow eva = Rows("CCT_USERS", "Name='Eva'").Single();
+                Assert.Equal(sales["Id"], eva["GroupId"]);
+                Assert.Equal("MANAGER", Rows("SEC_LOGINS", "UserName_Login='eva'").Single()["Role"]);
+            }
+            finally
+            {
+                Logout(host);
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void GsmNetworkIsNamedWithItsCountry()
         {
             AdminMain.SetAdminApiResources();

@@ -26,6 +26,7 @@ namespace Wrapper
     ///   &lt;function Name="F" [In="a,b"] [Out="c"] [Debug="1"]&gt; commands &lt;/function&gt;
     ///   &lt;profile Name="P" Fill="a,b"&gt; &lt;item Text="..."|NationalText="..." [Exp="bool expression"] .../&gt; &lt;/profile&gt;
     ///   &lt;table Name="T" [ReadOnly="1"]&gt; &lt;column Name="C" [Type="string|decimal|bool"]/&gt;... &lt;row C="value" .../&gt;... &lt;/table&gt;
+    ///   &lt;table Name="T" Fields="C,D" Default="'',0"&gt; &lt;rec Rec="'value',1"/&gt;... &lt;/table&gt; (the form a table export writes)
     /// &lt;/Scripts&gt;
     /// </code>
     /// A command is an element named after its DbXmlCmd class: the class name without the
@@ -212,6 +213,11 @@ namespace Wrapper
             t.m_LoadId = loadId;
             t.m_ReadOnly = el.GetAttribute("ReadOnly", "") == "1";
             t.m_ExtLoadIds = new List<int>();
+            // The defaults of a table export give the column types.
+            t.m_Default = List(el.GetAttribute("Default", ""));
+            string[] fields = el.GetAttribute("Fields", "").Split(',');
+            for (int i = 0; i < t.m_Default.Length; i++)
+                t.Columns.Add(fields[i], t.m_Default.Get(i).GetType());
             XPathNodeIterator it = el.SelectChildren(XPathNodeType.Element);
             while (it.MoveNext())
             {
@@ -239,6 +245,13 @@ namespace Wrapper
                     }
                     t.Rows.Add(row);
                 }
+                else if (c.Name == "rec")
+                {
+                    DbXmlArray rec = List(c.GetAttribute("Rec", ""));
+                    System.Data.DataRow row = t.Rows.Add();
+                    for (int i = 0; i < rec.Length; i++)
+                        row[i] = rec.Get(i);
+                }
                 else
                     DbXmlExc.Throw(source, c, "Unknown element '{0}' in table '{1}'", c.Name, t.TableName);
             }
@@ -261,6 +274,12 @@ namespace Wrapper
                 DbXmlExc.Throw(source, nav, "Value '{0}' is not {1}", text, type.Name);
                 return null;
             }
+        }
+
+        /// <summary>A comma list of script literals ('text', 1, false, #d...#) as an array.</summary>
+        private static DbXmlArray List(string values)
+        {
+            return values.Length == 0 ? new DbXmlArray() : (DbXmlArray)new DbXmlTask(null, null).GetExpression("{" + values + "}");
         }
 
         private static int Line(XPathNavigator nav)
