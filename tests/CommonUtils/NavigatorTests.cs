@@ -40,5 +40,24 @@ namespace Tests.CommonUtils
 			Assert.Null(nav.Next());
 			Assert.IsType<ViewA>(nav.Prev().m_UserControl);
 		}
+
+		[Fact]
+		public void ClosesAViewWhoseControlsLostTheFocusUnvalidated()
+		{
+			// Mono keeps the controls the focus left for one that causes no validation (the tool
+			// strip) pending in the form; closing their view below a nested container ended in a
+			// NullReferenceException in Mono's ContainerControl.RemoveFromValidationChain.
+			CommonNavigator nav = new CommonNavigator();
+			nav.AddCreator(typeof(UserControl), new CommonCreator());
+			Form form = new Form();
+			Panel container = new Panel { Parent = new UserControl { Parent = form } };
+			ToolStrip toolStrip = new ToolStrip { Parent = form, CausesValidation = false };
+			nav.SetContainer(container);
+			nav.SetActControl(new CommonControlDef("A", 0, typeof(ViewA)));
+			form.ActiveControl = new TextBox { Parent = nav.ActUserControl };
+			form.ActiveControl = toolStrip;
+			nav.SetActControl(new CommonControlDef("B", 0, typeof(ViewB)));
+			Assert.IsType<ViewB>(nav.ActUserControl);
+		}
 	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace CommonUtils.Navigator
@@ -122,10 +124,33 @@ namespace CommonUtils.Navigator
             m_ActDef = null;
             if (creator != null)
             {
+                DropPendingValidation(control);
                 creator.DisposeControl(control);
             }
             ShowDefault();
             OnActUserControlChanged();
+        }
+
+        /// <summary>
+        /// Takes control and its children out of the validation that Mono's WinForms keeps pending in
+        /// the form when the focus moves to a control that causes none (a tool strip or menu strip).
+        /// Mono's ContainerControl.ChildControlRemoved looks a removed control up in the form's list
+        /// but removes it from the list of the nearest container, which is null below a nested
+        /// container: removing the control would end in a NullReferenceException. .NET has no such
+        /// list (the field is not found) and is left as it is.
+        /// </summary>
+        public static void DropPendingValidation(Control control)
+        {
+            Form form = control.FindForm();
+            FieldInfo field = typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance);
+            ArrayList pending = form != null && field != null ? (ArrayList)field.GetValue(form) : null;
+            for (int i = pending == null ? -1 : pending.Count - 1; i >= 0; i--)
+            {
+                if (pending[i] == control || control.Contains((Control)pending[i]))
+                {
+                    pending.RemoveAt(i);
+                }
+            }
         }
 
         /// <summary>Opens the previous history entry again; null at the start of the history.</summary>
