@@ -219,6 +219,19 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
+        public void BrokerChannelIsAddedOnItsScreen()
+        {
+            WithAdmin(admin =>
+            {
+                admin.Open(typeof(global::AdminAPI.Net.NetSvcMsgb), null);
+                TestUI.Pump();
+                DbXmlExecutor.Execute("NewMsgbtChan", null);
+                TestUI.Pump();
+                Assert.Equal(0m, DbMain.GetTable("MSGBT_CHANNELS").Select().Single()["PollTout"]);
+            });
+        }
+
+        [Fact]
         public void EveryRootScreenOpensOnAnOfflineDatabase()
         {
             WithAdmin(admin =>

@@ -25,13 +25,13 @@ namespace AdminAPI.Net
 				{
 					dataRow = dataRow2;
 					// An unticked Timed row always gets PollTout 0. A ticked row still at 0 gets
-					// 2500.
-					if (!(bool)dataRow["Timed"])
+					// 2500. A row is written only when it changes: each write comes back here.
+					if (!(bool)dataRow["Timed"] && (decimal)dataRow["PollTout"] != 0m)
 					{
 						dataRow["PollTout"] = 0m;
 						dataRow.EndEdit();
 					}
-					else if ((decimal)dataRow["PollTout"] == 0m)
+					else if ((bool)dataRow["Timed"] && (decimal)dataRow["PollTout"] == 0m)
 					{
 						dataRow["PollTout"] = 2500m;
 						dataRow.EndEdit();
