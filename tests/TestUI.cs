@@ -48,6 +48,44 @@ namespace Tests
 			timer.Start();
 		}
 
+		/// <summary>At each tick, the next answer to the open dialog of that type: a button's tag or a result. The timer ends after the last answer; a caller may end it sooner.</summary>
+		public static Timer Answer(Type dialog, params object[] answers)
+		{
+			int next = 0;
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+				{
+					if (dialog.IsInstanceOfType(f) && f.Visible)
+					{
+						object answer = answers[next++];
+						if (next == answers.Length)
+							timer.Dispose();
+						if (answer is DialogResult)
+							f.DialogResult = (DialogResult)answer;
+						else
+							Find(f, (string)answer).PerformClick();
+						return;
+					}
+				}
+			};
+			timer.Start();
+			return timer;
+		}
+
+		/// <summary>The first button with that tag (text key) below parent.</summary>
+		public static Button Find(Control parent, string tag)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				Button found = (c is Button && (c.Tag as string) == tag) ? (Button)c : Find(c, tag);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
 		/// <summary>The context command of that text below the view (as its menus offer it).</summary>
 		public static LinkDef Link(Control view, string text)
 		{

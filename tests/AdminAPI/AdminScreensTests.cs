@@ -156,9 +156,7 @@ namespace Tests.AdminAPI
                 if (admin != null)
                 {
                     // Closing asks about unsaved changes: the test's changes are not kept.
-                    Timer no = new Timer { Interval = 50 };
-                    no.Tick += delegate { foreach (Form f in Application.OpenForms) if (f is DbSaveChanges) { f.DialogResult = DialogResult.No; break; } };
-                    no.Start();
+                    Timer no = TestUI.Answer(typeof(DbSaveChanges), DialogResult.No);
                     admin.Close();
                     no.Dispose();
                 }

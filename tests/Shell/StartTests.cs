@@ -50,7 +50,7 @@ namespace Tests.Shell
             /// <summary>Clicks "Work offline"; the name of the view the navigator then shows.</summary>
             public string WorkOffline()
             {
-                Find(m_Form.AppMainForm.Login, "LOGIN_OFFLINE").PerformClick();
+                TestUI.Find(m_Form.AppMainForm.Login, "LOGIN_OFFLINE").PerformClick();
                 Pump(delegate { return m_Form.AppMainForm.Navigator.ActUserControl != null; });
                 UserControl view = m_Form.AppMainForm.Navigator.ActUserControl;
                 return view == null ? null : view.GetType().FullName;
@@ -63,7 +63,7 @@ namespace Tests.Shell
             public bool WizardSaveAndFinishWritesDb()
             {
                 new DbAccessor().Insert("CCT_USERS", "", new DbColFill("Name", "Wizard user"));
-                Answer(typeof(global::AdminAPI.CC.Wizards.WizardForm), "COMMON_NEXT", "COMMON_NEXT");
+                TestUI.Answer(typeof(global::AdminAPI.CC.Wizards.WizardForm), "COMMON_NEXT", "COMMON_NEXT");
                 Item(m_Form.MainMenuStrip.Items, "MAIN_MENU_VOICEMAIL_ROUTERS").PerformClick();
                 return File.ReadAllText(DbMain.m_StoredFilename).Contains("Wizard user");
             }
@@ -72,7 +72,7 @@ namespace Tests.Shell
             public bool ExitCancelKeepsWindowAndChange()
             {
                 new DbAccessor().Insert("CCT_USERS", "", new DbColFill("Name", "Kept user"));
-                Answer(typeof(DbSaveChanges), DialogResult.Cancel);
+                TestUI.Answer(typeof(DbSaveChanges), DialogResult.Cancel);
                 Item(m_Form.MainMenuStrip.Items, "MENU_EXIT").PerformClick();
                 return !m_Form.IsDisposed && m_Form.Visible && DbMain.HasChanges(false);
             }
@@ -100,47 +100,11 @@ namespace Tests.Shell
                 }
             }
 
-            /// <summary>At each tick, the next answer to the open dialog of that type: a button's tag or a result.</summary>
-            static void Answer(Type dialog, params object[] answers)
-            {
-                int next = 0;
-                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms)
-                    {
-                        if (dialog.IsInstanceOfType(f) && f.Visible)
-                        {
-                            object answer = answers[next++];
-                            if (next == answers.Length)
-                                timer.Dispose();
-                            if (answer is DialogResult)
-                                f.DialogResult = (DialogResult)answer;
-                            else
-                                Find(f, (string)answer).PerformClick();
-                            return;
-                        }
-                    }
-                };
-                timer.Start();
-            }
-
             static ToolStripItem Item(ToolStripItemCollection items, string tag)
             {
                 foreach (ToolStripItem item in items)
                 {
                     ToolStripItem found = (item.Tag as string) == tag ? item : item is ToolStripMenuItem ? Item(((ToolStripMenuItem)item).DropDownItems, tag) : null;
-                    if (found != null)
-                        return found;
-                }
-                return null;
-            }
-
-            static Button Find(Control parent, string tag)
-            {
-                foreach (Control c in parent.Controls)
-                {
-                    Button found = (c is Button && (c.Tag as string) == tag) ? (Button)c : Find(c, tag);
                     if (found != null)
                         return found;
                 }
