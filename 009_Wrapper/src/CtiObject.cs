@@ -144,6 +144,21 @@ namespace Wrapper
             xml.Append( "/>" );
         }
 
+        /// <summary>
+        ///    Objects of the same type and identifier are equal (CtiHook
+        ///    keeps its hooks in a map keyed by the object).
+        /// </summary>
+        public override bool Equals( object obj )
+        {
+            CtiObject other = obj as CtiObject;
+            return other != null && other.Type == Type && other.Id == Id;
+        }
+
+        public override int GetHashCode()
+        {
+            return ( (int)Type << 24 ) ^ Id;
+        }
+
         //------------------------------------------------------------
         #endregion
     }
