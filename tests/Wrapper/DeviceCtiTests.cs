@@ -61,12 +61,27 @@ namespace Tests.Wrapper
             while (!done() && sw.ElapsedMilliseconds < 15000)
             {
                 Application.DoEvents();
-                WrapperMain.ProcessEvents();
-                // The CTI step of the event loop (the control panel runs the wrapper with every component).
-                CtiWrapper.GetResult(ExternalEntryPoints.PendingEvents());
+                Events();
                 Thread.Sleep(5);
             }
             Assert.True(done());
+        }
+
+        /// <summary>One pass of the event loop as the control panel runs it.</summary>
+        static void Events()
+        {
+            WrapperMain.ProcessEvents();
+            // The CTI step of the event loop (the control panel runs the wrapper with every component).
+            CtiWrapper.GetResult(ExternalEntryPoints.PendingEvents());
+        }
+
+        /// <summary>The event loop on a timer, as the control panel runs it (also inside its dialogs); dispose it to end it.</summary>
+        public static System.Windows.Forms.Timer EventLoop()
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = WrapperMain.EventInterval };
+            timer.Tick += delegate { Events(); };
+            timer.Start();
+            return timer;
         }
 
         /// <summary>Sends a CTI request as the screens do; the answer's result.</summary>

@@ -25,6 +25,8 @@ namespace Wrapper
         private static bool m_InitReportPending;
         private static string m_ActDbVersion;
         private static int m_ViewsCount;
+        /// <summary>Depth of the event loop (ProcessEvents; a dialog it shows may run it again).</summary>
+        private static int m_EventDepth;
 
         public static AppStorage m_AppStorage;
         public static DevicePref m_ActDevice;
@@ -373,6 +375,19 @@ namespace Wrapper
         {
             if (WrapperExternal.m_Exited)
                 return;
+            m_EventDepth++;
+            try
+            {
+                ProcessEventsCore();
+            }
+            finally
+            {
+                m_EventDepth--;
+            }
+        }
+
+        private static void ProcessEventsCore()
+        {
             if (m_InitReportPending)
             {
                 m_InitReportPending = false;
@@ -431,19 +446,29 @@ namespace Wrapper
             ShowProgress(text, button, maximum, false);
         }
 
-        /// <summary>Shows the progress window: text and button are text keys, busy shows a running bar.</summary>
+        /// <summary>
+        /// Shows the progress window: text and button are text keys, busy shows a running bar. A
+        /// progress with a button that is not shown yet is a dialog: the call returns when the
+        /// progress ends (Result OK or HideProgress), as DbMain.Save expects. In the event loop and
+        /// while the offline save log runs, the work goes on after the call, so it returns at once.
+        /// </summary>
         public static void ShowProgress(string text, string button, int maximum, bool busy)
+        {
+            ShowProgress(text, button, maximum, busy, button != null && m_EventDepth == 0 && (s_DbSaveForm == null || !s_DbSaveForm.Visible));
+        }
+
+        private static void ShowProgress(string text, string button, int maximum, bool busy, bool dialog)
         {
             m_Progress.Start(National.GetText(text), button == null ? null : National.GetText(button), maximum, busy);
             if (MainForm != null)
-                ShowProgressWindow();
+                ShowProgressWindow(dialog);
         }
 
         // The members of MainForm are used only in methods of their own that run when a main form
         // exists (its class needs the UI libraries loaded).
-        private static void ShowProgressWindow()
+        private static void ShowProgressWindow(bool dialog = false)
         {
-            m_Progress.Show(MainForm);
+            m_Progress.Show(MainForm, dialog);
         }
 
         private static void EnableMainForm(bool enabled, bool focus)
@@ -456,6 +481,12 @@ namespace Wrapper
         private static DialogResult ShowMessage(string text, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
             return MessageBox.Show(MainForm, text, National.GetText("COMMON_APP_NAME"), buttons, icon);
+        }
+
+        /// <summary>Connecting goes on after the call (Connect opens the link after it).</summary>
+        internal static void ShowConnectingProgress()
+        {
+            ShowProgress("WRAPPER_CONNECTING", "COMMON_CANCEL", 0, true, false);
         }
 
         public static void HideProgress()
@@ -561,7 +592,7 @@ namespace Wrapper
         public void ShowDialog()
         {
             m_Shown = true;
-            WrapperMain.ShowProgress("WRAPPER_CONNECTING", "COMMON_CANCEL", 0, true);
+            WrapperMain.ShowConnectingProgress();
         }
 
         public void CancelDialog()

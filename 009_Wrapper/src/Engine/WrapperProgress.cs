@@ -8,7 +8,8 @@ namespace Wrapper
     /// <summary>
     /// Progress of a long wrapper operation (loading, saving, connecting): text, bar, an optional
     /// button (Cancel/OK) whose press sets Result. It is shown in a small window over the main form
-    /// while a main form exists; without one only the values are kept.
+    /// while a main form exists; without one only the values are kept. Shown as a dialog, Show
+    /// returns when the progress ends (Result set to OK, or Hide).
     /// </summary>
     public class WrapperProgress
     {
@@ -96,18 +97,31 @@ namespace Wrapper
 
         public void Show(CommonForm owner)
         {
+            Show(owner, false);
+        }
+
+        public void Show(CommonForm owner, bool dialog)
+        {
             if (owner == null || owner.m_Form == null)
                 return;
             if (m_Form == null || m_Form.IsDisposed)
                 CreateForm();
             UpdateForm();
-            if (!m_Form.Visible)
+            if (m_Form.Visible)
+                return;
+            if (dialog)
+                m_Form.ShowDialog(owner.m_Form);
+            else
                 m_Form.Show(owner.m_Form);
         }
 
         public void Hide()
         {
-            if (m_Form != null && !m_Form.IsDisposed)
+            if (m_Form == null || m_Form.IsDisposed)
+                return;
+            if (m_Form.Modal)
+                m_Form.DialogResult = DialogResult.OK;
+            else
                 m_Form.Hide();
         }
 

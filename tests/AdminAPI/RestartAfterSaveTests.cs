@@ -1,0 +1,49 @@
+using System.Windows.Forms;
+using AdminAPI;
+using CommonUtils;
+using NetSpkDevice;
+using Tests.Wrapper;
+using Wrapper;
+using Xunit;
+
+namespace Tests.AdminAPI
+{
+    [Collection("Wrapper")]
+    public class RestartAfterSaveTests
+    {
+        [Fact]
+        public void RestartQuestionFollowsTheSaveOfChanges()
+        {
+            // The device takes logins again at once, for the tests after this one.
+            DeviceCti.RebootMilliseconds = 0;
+            TestDevice.LogIn();
+            CommonForm previous = WrapperMain.MainForm;
+            Form main = new Form();
+            main.Show();
+            WrapperMain.MainForm = new CommonForm(main);
+            Timer events = TestDevice.EventLoop();
+            try
+            {
+                DbAccessor acc = new DbAccessor();
+                acc.Begin(delegate { acc.Insert("ELLELIX_SEST_SESSIONS", "", new DbColFill("pName", "Before restart")); });
+                acc.ReadRows("ELLELIX_SEST_SESSIONS", "");
+                acc.End();
+                TestDevice.Until(() => DbMain.HasChanges(false));
+                // Administration › Restart device: "Save the changes?" Yes, then the restart question Yes.
+                TestUI.Answer(typeof(DbSaveChanges), DialogResult.Yes);
+                Timer yes = TestUI.Answer(typeof(DbYesNoForm), DialogResult.Yes);
+                AdminMain.RestartPbxDialog("RESET_PBX_CAPTION_QUERY", "RESET_PBX_TEXT_QUERY");
+                yes.Dispose();
+                // The device restarts: the panel is back on the login page.
+                TestDevice.Until(() => WrapperMain.Mode == DbMode.Login);
+            }
+            finally
+            {
+                events.Dispose();
+                WrapperMain.MainForm = previous;
+                main.Close();
+                WrapperMain.LogoutWithoutPrompts();
+            }
+        }
+    }
+}
