@@ -18,14 +18,14 @@ namespace Tests.ZaldeDex
 	[Collection("Wrapper")]
 	public class SchedulerTests
 	{
-		static void Login(int port)
+		internal static void Login(int port)
 		{
 			WrapperTestLogin.Use(false, port);
 			WrapperMain.Login();
 			SchedulerScripts.Register();
 		}
 
-		static DataRow CreateTask(string name, DateTime start)
+		internal static DataRow CreateTask(string name, DateTime start)
 		{
 			DbXmlTask result = null;
 			Scheduler.CreateScheduler(name, start, t => result = t);
@@ -138,7 +138,7 @@ namespace Tests.ZaldeDex
 
 		/// <summary>The action timeline of the WinForms scheduler (SchedulerActions) under a view that provides the
 		/// chosen task, as SchedulerList does in SchedulerMain.</summary>
-		class TimelineView : DbBasicView
+		internal class TimelineView : DbBasicView
 		{
 			public SchedulerActions m_Actions = new SchedulerActions();
 

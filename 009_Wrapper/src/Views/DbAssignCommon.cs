@@ -98,18 +98,12 @@ namespace Wrapper
 
         public override void Fill()
         {
-            bool accessible = true, loaded = true;
+            bool accessible = true;
             for (int i = 0; i < m_Pars.Count; i++)
-            {
                 if (m_Pars[i].m_Needed && GetPar(i) == null)
                     accessible = false;
-                if (GetNeededPar(m_Pars[i].m_Par) == null)
-                    loaded = false;
-            }
             Accessible = accessible;
-            // A binder reads its parameters without checking them, so it gets no data until all
-            // of them are loaded (one whose provided parameter is not set yet is not).
-            if (accessible && loaded)
+            if (accessible && AllParsLoaded())
                 SetData(null);
             else
                 ClearData();
@@ -119,9 +113,23 @@ namespace Wrapper
 
         internal override void DataChanged(DbNeededPar par, SetDataEvent e)
         {
+            if (!AllParsLoaded())
+                return;
             SetData(e);
             if (Child != null)
                 Child.Fill();
+        }
+
+        /// <summary>
+        /// A binder reads its parameters without checking them, so it gets no data until all of
+        /// them are loaded (one whose provided parameter is not set yet is not).
+        /// </summary>
+        bool AllParsLoaded()
+        {
+            foreach (Par p in m_Pars)
+                if (GetNeededPar(p.m_Par) == null)
+                    return false;
+            return true;
         }
 
         /// <summary>

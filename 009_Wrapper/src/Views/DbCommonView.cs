@@ -323,6 +323,8 @@ namespace Wrapper
 
         public void AddProvidedParFromParent(params string[] parent_par_names)
         {
+            // One string may name several parameters, comma-separated ("ActionId,Action,SessionId").
+            parent_par_names = string.Join(",", parent_par_names).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string name in parent_par_names)
                 if (!m_FromParent.Contains(name))
                     m_FromParent.Add(name);
