@@ -1192,6 +1192,10 @@ namespace Wrapper
                else
                {
                   WrapperMain.ShowProgress(message, "COMMON_OK", 0);
+                  if (m_SaveDoneDel != null)
+                  {
+                     m_SaveDoneDel(false);
+                  }
                }
             }
             else

@@ -24,11 +24,7 @@ namespace Tests.AdminAPI
             Timer events = TestDevice.EventLoop();
             try
             {
-                DbAccessor acc = new DbAccessor();
-                acc.Begin(delegate { acc.Insert("ELLELIX_SEST_SESSIONS", "", new DbColFill("pName", "Before restart")); });
-                acc.ReadRows("ELLELIX_SEST_SESSIONS", "");
-                acc.End();
-                TestDevice.Until(() => DbMain.HasChanges(false));
+                TestDevice.AddUnsavedSession("Before restart");
                 // Administration › Restart device: "Save the changes?" Yes, then the restart question Yes.
                 TestUI.Answer(typeof(DbSaveChanges), DialogResult.Yes);
                 Timer yes = TestUI.Answer(typeof(DbYesNoForm), DialogResult.Yes);

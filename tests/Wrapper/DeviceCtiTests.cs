@@ -84,6 +84,16 @@ namespace Tests.Wrapper
             return timer;
         }
 
+        /// <summary>Adds a session online, as the sessions screen does, and leaves it unsaved.</summary>
+        public static void AddUnsavedSession(string name)
+        {
+            DbAccessor acc = new DbAccessor();
+            acc.Begin(delegate { acc.Insert("ELLELIX_SEST_SESSIONS", "", new DbColFill("pName", name)); });
+            acc.ReadRows("ELLELIX_SEST_SESSIONS", "");
+            acc.End();
+            Until(() => DbMain.HasChanges(false));
+        }
+
         /// <summary>Sends a CTI request as the screens do; the answer's result.</summary>
         public static string Request(CtiMessage msg)
         {
