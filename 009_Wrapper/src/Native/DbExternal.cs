@@ -148,6 +148,7 @@ namespace Wrapper
         {
             public int UserRef;
             public DbOp Op;
+            public int Tran = -1;
         }
 
         /// <summary>Device requests sent and not yet answered, by reference.</summary>
@@ -214,8 +215,8 @@ namespace Wrapper
             }
         }
 
-        /// <summary>Sends a device request; without a link it fails at once as a dropped link does.</summary>
-        private static int DeviceRequest(int userRef, DbOp op, Action<BinaryWriter> args)
+        /// <summary>Sends a device request (a command of transaction tran); without a link it fails at once as a dropped link does.</summary>
+        private static int DeviceRequest(int userRef, DbOp op, Action<BinaryWriter> args, int tran = -1)
         {
             int r = ++s_LastRef;
             MemoryStream ms = new MemoryStream();
@@ -228,8 +229,21 @@ namespace Wrapper
                 s_Replies.Enqueue(new Reply { Event = EDbEvent.Command, UserRef = userRef, Ref = r, Tran = -1, Error = ErrNotConnected });
                 return r;
             }
-            s_Pending[r] = new Pending { UserRef = userRef, Op = op };
+            s_Pending[r] = new Pending { UserRef = userRef, Op = op, Tran = tran };
             return r;
+        }
+
+        /// <summary>
+        /// Ending a transaction cancels its commands not yet answered: their replies are dropped (DbSave ends the
+        /// transaction at the first failed command, with the other commands in flight, and takes no later reply).
+        /// </summary>
+        private static void CancelCommands(bool local, int tran)
+        {
+            foreach (int r in s_Pending.Where(p => p.Value.Tran == tran).Select(p => p.Key).ToList())
+                s_Pending.Remove(r);
+            List<Reply> left = s_Replies.Where(e => e.Event != EDbEvent.Command || e.LocalDb != local || e.Tran != tran).ToList();
+            s_Replies.Clear();
+            left.ForEach(s_Replies.Enqueue);
         }
 
         private static int Post(bool local, int userRef, int tran, string error, List<byte[]> bytes)

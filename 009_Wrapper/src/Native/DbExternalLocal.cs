@@ -495,14 +495,14 @@ namespace Wrapper
         public static int Insert(bool local, int userRef, int tran, int tableId, byte[] rec)
         {
             if (!local)
-                return DeviceRequest(userRef, DbOp.Insert, w => { w.Write(tran); w.Write(tableId); WriteBytes(w, rec); });
+                return DeviceRequest(userRef, DbOp.Insert, w => { w.Write(tran); w.Write(tableId); WriteBytes(w, rec); }, tran);
             return Post(true, userRef, tran, s_Local.Insert(tran, tableId, rec), null);
         }
 
         public static int Delete(bool local, int userRef, int tran, int tableId, int timecond, byte[] key)
         {
             if (!local)
-                return DeviceRequest(userRef, DbOp.Delete, w => { w.Write(tran); w.Write(tableId); WriteBytes(w, key); });
+                return DeviceRequest(userRef, DbOp.Delete, w => { w.Write(tran); w.Write(tableId); WriteBytes(w, key); }, tran);
             return Post(true, userRef, tran, s_Local.Delete(tran, tableId, key), null);
         }
 
@@ -510,13 +510,14 @@ namespace Wrapper
         public static int Update(bool local, int userRef, int tran, int tableId, int timecond, byte[] key, int[] orders, byte[] rec)
         {
             if (!local)
-                return DeviceRequest(userRef, DbOp.Update, w => { w.Write(tran); w.Write(tableId); WriteBytes(w, key); WriteInts(w, orders); WriteBytes(w, rec); });
+                return DeviceRequest(userRef, DbOp.Update, w => { w.Write(tran); w.Write(tableId); WriteBytes(w, key); WriteInts(w, orders); WriteBytes(w, rec); }, tran);
             return Post(true, userRef, tran, s_Local.Update(tran, tableId, key, orders, rec), null);
         }
 
         /// <summary>Ends a transaction: its changes are applied, or dropped when rollback is set.</summary>
         public static int EndTran(bool local, int userRef, int tran, bool rollback)
         {
+            CancelCommands(local, tran);
             if (!local)
                 return DeviceRequest(userRef, DbOp.EndTran, w => { w.Write(tran); w.Write(rollback); });
             List<LocalChange> applied;
