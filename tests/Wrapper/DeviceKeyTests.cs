@@ -31,8 +31,9 @@ namespace Tests.Wrapper
                 // Another panel saves its new session under the same key first.
                 Assert.Null(DeviceDb.Commit("ELLELIX_SEST_SESSIONS", DeviceDb.Op.Insert, new Dictionary<string, object> { { "SessionId", (int)id }, { "pName", "other" } }));
                 DbMain.SaveWithoutDialogProgress(false, null);
-                TestDevice.Until(() => DbMain.m_Save.m_Error != null);
-                Assert.Equal("Command failed: " + DbExternal.ErrKeyExists, DbMain.m_Save.m_Error);
+                DbSave save = DbMain.m_Save;
+                TestDevice.Until(() => save.m_Error != null);
+                Assert.Equal("Command failed: " + DbExternal.ErrKeyExists, save.m_Error);
 
                 // The failed save has ended: after Undo the next insert takes the next key and saves.
                 DbMain.Undo(false);
