@@ -246,6 +246,7 @@ namespace Wrapper
 
         public void DisposeView()
         {
+            CommonNavigator.DropPendingValidation(this);
             Dispose();
         }
 

@@ -132,11 +132,11 @@ namespace Wrapper
             m_Form.ControlBox = false;
             m_Form.ShowInTaskbar = false;
             m_Form.StartPosition = FormStartPosition.CenterParent;
-            m_Form.ClientSize = new Size(360, 110);
+            m_Form.ClientSize = new Size(360, 134);
             m_Form.Text = National.GetText("COMMON_APP_NAME");
-            m_Label = new Label { Location = new Point(12, 10), Size = new Size(336, 36) };
-            m_Bar = new ProgressBar { Location = new Point(12, 48), Size = new Size(336, 18) };
-            m_ButtonCtrl = new Button { Location = new Point(273, 74), Size = new Size(75, 26) };
+            m_Label = new Label { Location = new Point(12, 10), Size = new Size(336, 60) };
+            m_Bar = new ProgressBar { Location = new Point(12, 72), Size = new Size(336, 18) };
+            m_ButtonCtrl = new Button { Location = new Point(273, 98), Size = new Size(75, 26) };
             m_ButtonCtrl.Click += delegate
             {
                 Result = m_Button == National.GetText("COMMON_OK") ? DialogResult.OK : DialogResult.Cancel;
