@@ -540,6 +540,8 @@ namespace NetSpkUtils {
 			Wrapper.DbXmlExecutor.AddResource("SessionsDbUtils", Resources.SessionsDbUtils);
 			Wrapper.DbXmlExecutor.AddResource("PlaylistDbUtils", Resources.PlaylistDbUtils);
 			Wrapper.DbXmlExecutor.AddResource("DestinationsDbUtils", Resources.DestinationsDbUtils);
+			// Their scripts call the session and playlist functions of NetSpkSharedResources.
+			NetSpkSharedResources.XmlFunctionsManager.Initialize();
 		}
 
 		public delegate void GetActualAuthorizedUserDoneDel(string userName, decimal userId);

@@ -7,7 +7,9 @@ namespace ZaldeDex.Sources
     /// source of each kind (the Out variable is the id the list selects afterwards) and the
     /// deletion of selected sources (an array of ids per kind). Deleting a source also takes it
     /// out of the sessions that play it (ELLELIX_SEST_SESSIONS_SOURCES rows of its type and id, with
-    /// their state rows: DeleteSessionSourceRows of 006 Sessions.xml).
+    /// their state rows: DeleteSessionSourceRows of 006 Sessions.xml). The playlist's scripts
+    /// (InsertPlayList, DeletePlaylistsArray) and DeleteSourceRows, which the deletes here call, are
+    /// in 006 Sources.xml (XmlFunctionsManager.Initialize), where a caller of 006 alone finds them.
     /// A bridge is a speaker used as a source: it is not deleted, only its AUDIO_SOURCE flag is
     /// cleared.
     /// </summary>
@@ -27,10 +29,6 @@ namespace ZaldeDex.Sources
         }
 
         private const string Scripts = @"<Scripts>
-  <function Name=""InsertPlayList"" In=""name,isLocalDb"" Out=""InsertPlayListRet_Id"">
-    <insert Table=""'ELLELIX_SEST_PLAY_LISTS'"" Var=""row""><col pName=""name""/></insert>
-    <set Var=""InsertPlayListRet_Id"" Exp=""row.PlayListId""/>
-  </function>
   <function Name=""InsertGenView"" In=""name"" Out=""InsertGenView_RetID"">
     <insert Table=""'ELLELIX_SEST_GEN_VIEWS'"" Var=""row""><col pName=""name"" GenTag_Type=""'MANUAL'""/></insert>
     <set Var=""InsertGenView_RetID"" Exp=""row.GenViewId""/>
@@ -52,21 +50,6 @@ namespace ZaldeDex.Sources
     <set Var=""InsertCommonRet_Id"" Exp=""row.CommonSrcId""/>
   </function>
 
-  <!-- Deletes the rows of table whose column idCol is id, and the session sources of that type and id. -->
-  <function Name=""DeleteSourceRows"" In=""table,idCol,id,type"">
-    <select Table=""'ELLELIX_SEST_SESSIONS_SOURCES'"" Where=""Type=Exp(type) AND Id=Exp(id)"" Var=""srcs""/>
-    <DeleteSessionSourceRows srcs=""srcs""/>
-    <select Table=""table"" WhereAsExp=""idCol + '=' + id"" Var=""rows""/>
-    <delete Var=""rows""/>
-  </function>
-
-  <function Name=""DeletePlaylistsArray"" In=""ids"">
-    <for_each Var=""i"" In=""ids"">
-      <select Table=""'ELLELIX_SEST_PLAY_LISTS_FILES'"" Where=""PlayListId=Exp(i)"" Var=""files""/>
-      <delete Var=""files""/>
-      <DeleteSourceRows table=""'ELLELIX_SEST_PLAY_LISTS'"" idCol=""'PlayListId'"" id=""i"" type=""'PLAY_LIST'""/>
-    </for_each>
-  </function>
   <function Name=""DeleteGenViewArray"" In=""ids"">
     <for_each Var=""i"" In=""ids"">
       <DeleteSourceRows table=""'ELLELIX_SEST_GEN_VIEWS'"" idCol=""'GenViewId'"" id=""i"" type=""'GEN_VIEW'""/>
