@@ -3494,11 +3494,12 @@ namespace Wrapper
          }
       }
 
-      public static bool LoadDataSet (String FileName, ref DbScheme Scheme, ref DbDataSet Db)
+      public static bool LoadDataSet (String FileName, ref DbScheme Scheme, ref DbDataSet Db, out string message)
       {
          Stream stream = null;
          XmlReader reader = null;
          bool ok = true;
+         message = "";
          try
          {
             XPathDocument doc;
@@ -3513,7 +3514,7 @@ namespace Wrapper
 
 
             // Cteni schematu
-            if (!nav.MoveToNext("Scheme", ""))
+            if (!nav.MoveToChild("Scheme", ""))
             {
                throw new SystemException("Cannot find 'Scheme' keyword");
             }
@@ -3525,10 +3526,22 @@ namespace Wrapper
             }
             LoadDbData(nav, Scheme, Db);
 
+            // The offline changes the file keeps beside its data belong to the database it holds.
+            DbDataSet changes = Scheme.CreateDataSet(DbDataSetType.Changes);
+            if (!nav.MoveToNext("Changes", ""))
+            {
+               throw new SystemException("Cannot find 'Changes' keyword");
+            }
+            LoadDbChanges(nav, changes);
+            if (!ApplyChanges(Db, changes))
+            {
+               throw new SystemException("Cannot apply changes");
+            }
          }
-         catch
+         catch (Exception e)
          {
             ok = false;
+            message = e.Message;
          }
          finally
          {

@@ -102,13 +102,14 @@ namespace AdminAPI.CC.Wizards
 		/// <summary>
 		/// Replaces the rows of each listed table of db by the rows the file holds; only the
 		/// columns both schemes have are copied, and tables either side lacks are skipped.
-		/// Returns the number of tables copied, -1 when the file cannot be read.
+		/// Returns the number of tables copied, -1 when the file cannot be read (message: why).
 		/// </summary>
-		public static int CopyDb(string file, DbDataSet db, DbScheme scheme, string[] tables)
+		public static int CopyDb(string file, DbDataSet db, DbScheme scheme, string[] tables, out string message)
 		{
 			DbScheme source_scheme = null;
 			DbDataSet source = null;
-			if (db == null || !DbMain.LoadDataSet(file, ref source_scheme, ref source) || source == null)
+			message = "";
+			if (db == null || !DbMain.LoadDataSet(file, ref source_scheme, ref source, out message) || source == null)
 			{
 				return -1;
 			}
