@@ -345,7 +345,11 @@ namespace AdminAPI
                 string copyFile = dg.FileName;
                 if (File.Exists(copyFile))
                 {
-                    DbCopy.CopyDb(copyFile, DbMain.m_ActDb, DbMain.m_ActScheme, dg.Rules);
+                    string message;
+                    if (DbCopy.CopyDb(copyFile, DbMain.m_ActDb, DbMain.m_ActScheme, dg.Rules, out message) < 0)
+                    {
+                        MessageBox.Show(String.Format(National.GetText("WRAPPER_CANNOT_READ_DB"), copyFile, message), National.GetText("COMMON_APP_NAME"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    }
                 }
             }
         }

@@ -1,0 +1,87 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AdminAPI;
+using AdminAPI.CC.Wizards;
+using CommonUtils;
+using Tests.Wrapper;
+using Wrapper;
+using Xunit;
+
+namespace Tests.AdminAPI
+{
+    /// <summary>Administration › Export database… and Import database… as the menu runs them, on an offline database.</summary>
+    [Collection("Wrapper")]
+    public class AdminImportTests
+    {
+        static readonly Type MessageBoxForm = typeof(MessageBox).GetNestedType("MessageBoxForm", System.Reflection.BindingFlags.NonPublic);
+
+        [Fact]
+        public void ExportedDatabaseIsImportedWithTheChosenRules()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "db_" + Guid.NewGuid().ToString("N") + ".xml");
+            // The panel's texts: the export sets its dialog's filter from them.
+            National.LoadLanguages(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lang.ini"));
+            WrapperTestLogin.Use(false, 6994);
+            WrapperMain.Login();
+            Form host = new Form();
+            host.Show();
+            try
+            {
+                AdminMain.SetAdminApiResources();
+                DbAccessor accessor = new DbAccessor();
+                accessor.Insert("CCT_GROUPS", "", new DbColFill("Name", "Sales"), new DbColFill("GroupId", -1m));
+                DbMain.Save(false);
+                DataRow group = DbMain.GetTable("CCT_GROUPS").Select().Single();
+
+                // Yes to the question, the file typed into the save dialog, OK to the message.
+                TestUI.Answer(typeof(DbYesNoForm), DialogResult.Yes);
+                Timer save = new Timer { Interval = 50 };
+                save.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f.GetType().DeclaringType == typeof(CommonDialog))
+                        {
+                            save.Dispose();
+                            TestUI.AllControls(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                            TestUI.AllControls(f).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+                            TestUI.Answer(MessageBoxForm, DialogResult.OK);
+                            return;
+                        }
+                };
+                save.Start();
+                AdminMain.ExportDb(new SaveFileDialog());
+                Assert.True(File.Exists(file));
+
+                group["Name"] = "Support";
+                Timer import = new Timer { Interval = 50 };
+                import.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f is DbCopyDialog)
+                        {
+                            import.Dispose();
+                            TestUI.Find<TextBox>(f).Text = file;
+                            ((Button)f.AcceptButton).PerformClick();
+                            return;
+                        }
+                };
+                import.Start();
+                AdminMain.ImportDb();
+                Assert.Equal("Sales", DbMain.GetTable("CCT_GROUPS").Select().Single()["Name"]);
+                DbMain.Save(false);
+                WrapperMain.LogoutWithoutPrompts();
+                WrapperMain.Login();
+                Assert.Equal("Sales", DbMain.GetTable("CCT_GROUPS").Select().Single()["Name"]);
+            }
+            finally
+            {
+                host.Close();
+                WrapperMain.LogoutWithoutPrompts();
+                File.Delete(file);
+            }
+        }
+    }
+}
