@@ -247,7 +247,7 @@ namespace ZaldeDex.Users
 				{
 					// Login names are compared against all logins except the ones that belong to
 					// this user. A clash keeps the old name.
-					var filter = string.Format("{0} <> {1}", Constants.SEC_LOGINS.ParentSid_Id.ColumnName, newNode.Rows[0][Constants.ELLELIX_SRVT_USERS.UserId.ColumnName]);
+					var filter = string.Format("ParentSid_Type <> '{2}' OR {0} <> {1}", Constants.SEC_LOGINS.ParentSid_Id.ColumnName, newNode.Rows[0][Constants.ELLELIX_SRVT_USERS.UserId.ColumnName], AdminAPI.Misc.Security.UserRightsList.UserLogin.Type.SPK_USER);
 					var secLogins = Accessor.GetTable("SEC_LOGINS");
 					if (Common.Utils.NameExists(newName, secLogins, "UserName_Login", filter))
 						newName = prevName;

@@ -5,8 +5,9 @@ namespace ZaldeDex.Users
 	/// <summary>
 	/// Database scripts of the users screen (SummaryTree, run through DbXmlExecutor): users, user
 	/// groups (ParentUserGroupId -1 = a root group) and the login of a user (SEC_LOGINS row of type
-	/// USER). Group deletion comes through AdminAPI's CCDeleteDb.DeleteGroup, which calls
-	/// SpkMoveUser for each user it keeps and SpkDeleteGroup for each group, deepest first.
+	/// SPK_USER; type USER is a call-control user's, CCT_USERS). Group deletion comes through
+	/// AdminAPI's CCDeleteDb.DeleteGroup, which calls SpkMoveUser for each user it keeps and
+	/// SpkDeleteGroup for each group, deepest first.
 	/// </summary>
 	public static class UsersScripts
 	{
@@ -32,7 +33,7 @@ namespace ZaldeDex.Users
     </insert>
     <if Exp=""login"">
       <insert Table=""'SEC_LOGINS'"" Var=""lgn"">
-        <col UserName_Login=""name"" ParentSid_Type=""'USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'""/>
+        <col UserName_Login=""name"" ParentSid_Type=""'SPK_USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'""/>
       </insert>
     </if>
   </function>
@@ -46,7 +47,7 @@ namespace ZaldeDex.Users
       <col pName=""userName"" ParentUserGroupId=""group.UserGroupId""/>
     </insert>
     <insert Table=""'SEC_LOGINS'"" Var=""lgn"">
-      <col UserName_Login=""userName"" ParentSid_Type=""'USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'""/>
+      <col UserName_Login=""userName"" ParentSid_Type=""'SPK_USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'""/>
     </insert>
   </function>
 
@@ -59,7 +60,7 @@ namespace ZaldeDex.Users
 
   <!-- Removes a user with its login and its use as a source of sessions. -->
   <function Name=""SpkDeleteUser"" In=""user"">
-    <select Table=""'SEC_LOGINS'"" Where=""ParentSid_Type='USER' AND ParentSid_Id=Exp(user)"" Var=""lgns""/>
+    <select Table=""'SEC_LOGINS'"" Where=""ParentSid_Type='SPK_USER' AND ParentSid_Id=Exp(user)"" Var=""lgns""/>
     <delete Var=""lgns""/>
     <select Table=""'ELLELIX_SEST_SESSIONS_SOURCES'"" Where=""Type='USER' AND Id=Exp(user)"" Var=""srcs""/>
     <DeleteSessionSourceRows srcs=""srcs""/>
@@ -69,7 +70,7 @@ namespace ZaldeDex.Users
 
   <!-- The user was renamed from oldName to name: with login, its login follows the name. -->
   <function Name=""SpkRenameUser"" In=""user,name,oldName,login"">
-    <select Table=""'SEC_LOGINS'"" Where=""ParentSid_Type='USER' AND ParentSid_Id=Exp(user) AND UserName_Login=Exp(oldName)"" Var=""lgns""/>
+    <select Table=""'SEC_LOGINS'"" Where=""ParentSid_Type='SPK_USER' AND ParentSid_Id=Exp(user) AND UserName_Login=Exp(oldName)"" Var=""lgns""/>
     <for_each Var=""l"" In=""lgns"">
       <set Var=""l.UserName_Login"" Exp=""name""/>
     </for_each>

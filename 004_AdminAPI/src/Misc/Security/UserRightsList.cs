@@ -471,10 +471,13 @@ namespace AdminAPI.Misc.Security
         /// </summary>
         public class UserLogin : IDbXmlArray
         {
+            /// <summary>Parent types of a login (SEC_LOGINS.ParentSid_Type): USER a CCT_USERS row, GROUP a
+            /// CCT_GROUPS row, SPK_USER a user of the Users view (ELLELIX_SRVT_USERS).</summary>
             public enum Type
             {
                 USER,
                 GROUP,
+                SPK_USER,
             };
 
             #region UserLoginItem
