@@ -345,11 +345,22 @@ namespace AdminAPI
                 string copyFile = dg.FileName;
                 if (File.Exists(copyFile))
                 {
-                    string message;
-                    if (DbCopy.CopyDb(copyFile, DbMain.m_ActDb, DbMain.m_ActScheme, dg.Rules, out message) < 0)
+                    // The tables are replaced whole, so all their rows are read first (online a
+                    // table holds only the rows read so far).
+                    DbAccessor accessor = new DbAccessor();
+                    accessor.Begin(delegate
                     {
-                        MessageBox.Show(String.Format(National.GetText("WRAPPER_CANNOT_READ_DB"), copyFile, message), National.GetText("COMMON_APP_NAME"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        string message;
+                        if (DbCopy.CopyDb(copyFile, DbMain.m_ActDb, DbMain.m_ActScheme, dg.Rules, out message) < 0)
+                        {
+                            MessageBox.Show(String.Format(National.GetText("WRAPPER_CANNOT_READ_DB"), copyFile, message), National.GetText("COMMON_APP_NAME"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        }
+                    });
+                    foreach (string table in dg.Rules)
+                    {
+                        accessor.ReadRows(table);
                     }
+                    accessor.End();
                 }
             }
         }

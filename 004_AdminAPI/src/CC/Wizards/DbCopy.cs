@@ -100,7 +100,7 @@ namespace AdminAPI.CC.Wizards
 	public static class DbCopy
 	{
 		/// <summary>
-		/// Replaces the rows of each listed table of db by the rows the file holds; only the
+		/// Makes the rows of each listed table of db those the file holds; only the
 		/// columns both schemes have are copied, and tables either side lacks are skipped.
 		/// Returns the number of tables copied, -1 when the file cannot be read (message: why).
 		/// </summary>
@@ -122,21 +122,29 @@ namespace AdminAPI.CC.Wizards
 				{
 					continue;
 				}
+				// A row whose key both hold is updated, not deleted and inserted again: the device
+				// refuses an insert of a key that the same transaction deletes.
 				foreach (DataRow row in to.Select())
 				{
-					row.Delete();
+					if (DbPrimaryKey.FindRow((DbDataTable)from, row, false) == null)
+					{
+						row.Delete();
+					}
 				}
 				foreach (DataRow row in from.Select())
 				{
-					DataRow copy = to.NewRow();
+					DataRow copy = DbPrimaryKey.FindRow((DbDataTable)to, row, false) ?? to.NewRow();
 					foreach (DataColumn column in from.Columns)
 					{
-						if (to.Columns.Contains(column.ColumnName))
+						if (to.Columns.Contains(column.ColumnName) && !copy[column.ColumnName].Equals(row[column]))
 						{
 							copy[column.ColumnName] = row[column];
 						}
 					}
-					to.Rows.Add(copy);
+					if (copy.RowState == DataRowState.Detached)
+					{
+						to.Rows.Add(copy);
+					}
 				}
 				copied++;
 			}
