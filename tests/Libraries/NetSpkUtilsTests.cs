@@ -32,7 +32,7 @@ namespace Tests.Libraries
                 acc.Begin();
                 acc.Insert("ELLELIX_SRVT_USERS", new DbColFill("pName", "Alice"));
                 decimal alice = (decimal)acc.m_LastInserted["UserId"];
-                acc.Insert("SEC_LOGINS", new DbColFill("UserName_Login", "alice"), new DbColFill("ParentSid_Type", "USER"),
+                acc.Insert("SEC_LOGINS", new DbColFill("UserName_Login", "alice"), new DbColFill("ParentSid_Type", "SPK_USER"),
                     new DbColFill("ParentSid_Id", alice), new DbColFill("Role", "USER"));
                 acc.End();
 
