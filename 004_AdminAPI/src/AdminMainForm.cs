@@ -159,9 +159,47 @@ namespace AdminAPI
 				{
 					init.Invoke(control, null);
 				}
+				National.SetTexts(control);
 			}
 			m_Actual = control;
 			return control;
+		}
+
+		/// <summary>
+		/// In a host that shows the general settings (MainSettings) itself, e.g. the panel's
+		/// TREE_ADMIN page, their entry is left out, as the host's own tree leaves it out.
+		/// </summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			Control host = this;
+			while (host.Parent != null)
+			{
+				host = host.Parent;
+			}
+			if (host != this && Shows(host, typeof(MainSettings)))
+			{
+				foreach (TreeNode node in m_Tree.Nodes)
+				{
+					if (((CommonControlDef)node.Tag).m_Type == typeof(MainSettings))
+					{
+						m_Tree.Nodes.Remove(node);
+						break;
+					}
+				}
+			}
+		}
+
+		private static bool Shows(Control parent, Type type)
+		{
+			foreach (Control control in parent.Controls)
+			{
+				if (type.IsInstanceOfType(control) || Shows(control, type))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>Unsaved changes are asked about, as the panel asks; Cancel keeps the window.</summary>

@@ -134,12 +134,13 @@ namespace Tests.AdminAPI
         }
 
         /// <summary>
-        /// Runs job on the admin host form over an offline database, started as the control panel
-        /// starts AdminAPI (preferences, view settings, scripts); restores the view settings.
+        /// Runs job on the admin host form over an offline database (or the one login opens and
+        /// gives a form for the end to close), started as the control panel starts AdminAPI
+        /// (preferences, view settings, scripts); restores the view settings.
         /// </summary>
-        static void WithAdmin(Action<AdminMainForm> job)
+        internal static void WithAdmin(Action<AdminMainForm> job, Func<Form> login = null)
         {
-            Form host = Login();
+            Form host = (login ?? Login)();
             AdminMainForm admin = null;
             System.Collections.Generic.List<DbSerializableConfig> configs = DbBasicViewConfigs.m_AllConfigs;
             try

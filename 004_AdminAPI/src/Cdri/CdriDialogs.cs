@@ -573,34 +573,94 @@ namespace AdminAPI.Cdri
 	/// </summary>
 	public class CdriPlayer : System.ComponentModel.Component
 	{
-		public Stream Stream;
+		public CdriStream Stream;
 		public WaveCompression Compression = WaveCompression.tWAVE_FORMAT_PCM_A_LAW;
 		public int StreamOffset;
+		/// <summary>The player of the last sound played.</summary>
+		public System.Media.SoundPlayer Sound;
+
+		private MemoryStream m_Data;
+		private long m_Skip;
 
 		public CdriPlayer(System.ComponentModel.IContainer container)
 		{
 			container.Add(this);
 		}
 
+		/// <summary>
+		/// Opens the stream and reads it whole with its asynchronous reads (as CdriFile downloads
+		/// a file); the sound is played when the last byte has come. A failed open or read plays
+		/// nothing.
+		/// </summary>
 		public void Play()
 		{
 			if (Stream == null)
 			{
 				return;
 			}
-			MemoryStream data = new MemoryStream();
-			byte[] buffer = new byte[8192];
-			int read;
-			long skip = StreamOffset;
-			while ((read = Stream.Read(buffer, 0, buffer.Length)) > 0)
+			m_Data = new MemoryStream();
+			m_Skip = StreamOffset;
+			Stream.StateEvent += new CdriStream.CdriStreamStateDelegate(Stream_StateEvent);
+			Stream.Open();
+		}
+
+		private void Stream_StateEvent(CdriStream stream)
+		{
+			if (stream != Stream)
 			{
-				int from = (int)Math.Min(skip, read);
-				skip -= from;
-				data.Write(buffer, from, read - from);
+				return;
 			}
-			Stream.Close();
-			bool alaw = Compression == WaveCompression.tWAVE_FORMAT_PCM_A_LAW;
-			new System.Media.SoundPlayer(BuildWave(data.ToArray(), alaw)).Play();
+			if (stream.State == CdriState.Active)
+			{
+				ReadNext();
+			}
+			else if (stream.State == CdriState.Error)
+			{
+				Finish(false);
+			}
+		}
+
+		/// <summary>Asks for the next part of the file, or plays when all of it has been read.</summary>
+		private void ReadNext()
+		{
+			int size = (int)Math.Min(Stream.DataGrid, Stream.Length - Stream.Position);
+			if (size <= 0)
+			{
+				Finish(true);
+				return;
+			}
+			Stream.BeginRead(new byte[size], 0, size, new AsyncCallback(StreamRead), null);
+		}
+
+		private void StreamRead(IAsyncResult r)
+		{
+			CdriAsyncResult result = (CdriAsyncResult)r;
+			int read = Stream.EndRead(result);
+			int from = (int)Math.Min(m_Skip, read);
+			m_Skip -= from;
+			m_Data.Write(result.Buffer, result.Offset + from, read - from);
+			if (result.IsSuccesful())
+			{
+				ReadNext();
+			}
+			else
+			{
+				Finish(false);
+			}
+		}
+
+		private void Finish(bool play)
+		{
+			CdriStream stream = Stream;
+			Stream = null;
+			stream.StateEvent -= new CdriStream.CdriStreamStateDelegate(Stream_StateEvent);
+			stream.Close();
+			if (play)
+			{
+				bool alaw = Compression == WaveCompression.tWAVE_FORMAT_PCM_A_LAW;
+				Sound = new System.Media.SoundPlayer(BuildWave(m_Data.ToArray(), alaw));
+				Sound.Play();
+			}
 		}
 
 		public static MemoryStream BuildWave(byte[] samples, bool alaw)

@@ -770,6 +770,10 @@ namespace CommonUtils
                 case Keys.Enter:
                     BeginEditCell(m_SelectedRow, m_SelectedColumn);
                     break;
+                case Keys.Space:
+                    if (IsCheck(m_SelectedColumn))
+                        BeginEditCell(m_SelectedRow, m_SelectedColumn);
+                    break;
             }
             base.OnKeyDown(e);
         }
@@ -806,11 +810,17 @@ namespace CommonUtils
                     SetSelectedRow(row);
                     if (column != -1)
                         SelectedColumn = column;
-                    if (same_cell && e.Button == MouseButtons.Left && e.Clicks == 1)
+                    // A check box toggles at the first click; other cells edit at a click on the selected cell.
+                    if ((same_cell || IsCheck(column)) && e.Button == MouseButtons.Left && e.Clicks == 1)
                         BeginEditCell(row, column);
                 }
             }
             base.OnMouseDown(e);
+        }
+
+        private bool IsCheck(int column)
+        {
+            return column >= 0 && column < m_Items.Count && m_Items[column] is FastDataGridCheck;
         }
 
         protected override void OnMouseMove(MouseEventArgs e)

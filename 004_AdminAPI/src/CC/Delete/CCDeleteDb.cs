@@ -69,16 +69,16 @@ namespace AdminAPI.CC.Delete
 			m_Accessor.End();
 		}
 
-		/// <summary>Deletes the port with the given Id and reports when done.</summary>
+		/// <summary>Deletes the port with the given Id (with its protocol rows) and reports when done.</summary>
 		public static void DeletePort(DbAccessor accessor, decimal virt_id, DeleteDoneDel done)
 		{
-			new RowsDelete(accessor, done).Run("CCT_PORTS", "Id=" + virt_id, null, null);
+			new RowsDelete(accessor, done).Run("Id=" + virt_id, null, null);
 		}
 
-		/// <summary>Deletes the ports of the port type first, then the type itself.</summary>
+		/// <summary>Deletes the ports of the port type (with their protocol rows) first, then the type itself.</summary>
 		public static void DeletePortType(DbAccessor accessor, DataRow port_type, DeleteDoneDel done)
 		{
-			new RowsDelete(accessor, done).Run("CCT_PORTS", "PortTypeId=" + port_type["Id"], "CCT_PORT_TYPES", "Id=" + port_type["Id"]);
+			new RowsDelete(accessor, done).Run("PortTypeId=" + port_type["Id"], "CCT_PORT_TYPES", "Id=" + port_type["Id"]);
 		}
 
 		/// <summary>
@@ -153,12 +153,17 @@ namespace AdminAPI.CC.Delete
 			}
 		}
 
-		/// <summary>Reads the rows of up to two filters, then deletes them in one batch.</summary>
+		/// <summary>
+		/// Reads the ports of a filter, the protocol rows CcAddPort made for them (table and key
+		/// column, the key being the port's Id) and the rows of a second filter, then deletes them
+		/// in one batch.
+		/// </summary>
 		private class RowsDelete
 		{
+			private static readonly string[,] m_PortRows = { { "DSS1T_CFG", "Id" }, { "SIP_USER_AGENTS", "VirtAddr" } };
 			private DbAccessor m_Accessor;
 			private DeleteDoneDel m_Done;
-			private string m_Table1, m_Filter1, m_Table2, m_Filter2;
+			private string m_Filter1, m_Table2, m_Filter2;
 			private bool m_Deleted;
 
 			public RowsDelete(DbAccessor accessor, DeleteDoneDel done)
@@ -167,14 +172,17 @@ namespace AdminAPI.CC.Delete
 				m_Done = done;
 			}
 
-			public void Run(string table1, string filter1, string table2, string filter2)
+			public void Run(string ports_filter, string table2, string filter2)
 			{
-				m_Table1 = table1;
-				m_Filter1 = filter1;
+				m_Filter1 = ports_filter;
 				m_Table2 = table2;
 				m_Filter2 = filter2;
 				m_Accessor.Begin(new WrapperVoidDel(ReadDone));
-				m_Accessor.ReadRows(table1, filter1);
+				m_Accessor.ReadRows("CCT_PORTS", ports_filter);
+				for (int i = 0; i < m_PortRows.GetLength(0); i++)
+				{
+					m_Accessor.ReadRows(m_PortRows[i, 0], "");
+				}
 				if (table2 != null)
 				{
 					m_Accessor.ReadRows(table2, filter2);
@@ -185,7 +193,15 @@ namespace AdminAPI.CC.Delete
 			private void ReadDone()
 			{
 				List<DataRow> rows = new List<DataRow>();
-				Collect(m_Table1, m_Filter1, rows);
+				DbDataTable ports = m_Accessor.GetTable("CCT_PORTS");
+				foreach (DataRow port in ports == null ? new DataRow[0] : ports.Select(m_Filter1))
+				{
+					for (int i = 0; i < m_PortRows.GetLength(0); i++)
+					{
+						Collect(m_PortRows[i, 0], m_PortRows[i, 1] + "=" + port["Id"], rows);
+					}
+					rows.Add(port);
+				}
 				if (m_Table2 != null)
 				{
 					Collect(m_Table2, m_Filter2, rows);
