@@ -161,8 +161,10 @@ namespace Wrapper
             {
                 m_Dirty.Add(idx);
                 load.Add(m_NeededPars[idx]);
+                // A parameter still loading is counted once: its new load replaces the pending one.
+                if (!m_NeededPars[idx].m_Loading)
+                    m_Pending++;
             }
-            m_Pending += load.Count;
             foreach (DbNeededPar par in load)
                 par.Load();
             if (load.Count == 0)
