@@ -32,11 +32,9 @@ namespace Tests.AdminAPI
                 decimal port = -1;
                 new CCAddDbPort(new DbAccessor()).InsertPort("ISDN 1", "Trunks", StackType.Bri, null, id => port = id);
                 TestDevice.Until(() => port != -1);
-                DbAccessor accessor = new DbAccessor();
-                accessor.Begin();
-                accessor.Insert("FS_FILE", "", new DbColFill("Key_Service", "VOICEMAIL"), new DbColFill("Key_FullName", "rec.pcm"),
-                    new DbColFill("Key_Owner_Type", "PORT"), new DbColFill("Key_Owner_Id", port), new DbColFill("Size", 70000m));
-                accessor.End();
+                // The device lists the file (FS_FILE) as the port's.
+                Assert.Null(NetSpkDevice.DeviceDb.Commit("FS_FILE", NetSpkDevice.DeviceDb.Op.Insert, new System.Collections.Generic.Dictionary<string, object> {
+                    { "Id", 1 }, { "Key_Service", "VOICEMAIL" }, { "Key_FullName", "rec.pcm" }, { "Key_Owner_Type", "PORT" }, { "Key_Owner_Id", port }, { "Size", 70000 } }));
 
                 Control ports = admin.Open(typeof(global::AdminAPI.CC.Ports.PortsMain), null);
                 TreeView tree = (TreeView)ports.Controls.Find("treeView1", true)[0];
@@ -44,8 +42,8 @@ namespace Tests.AdminAPI
                 tree.SelectedNode = tree.Nodes[0];
                 tree.SelectedNode = tree.Nodes[0].Nodes[0];
                 OwnFiles files = null;
-                TestDevice.Until(() => (files = TestUI.Find<OwnFiles>(ports)) != null && TestUI.Find<FastDataGrid>(files).DataView.Count == 1);
-                FastDataGrid grid = TestUI.Find<FastDataGrid>(files);
+                FastDataGrid grid = null;
+                TestDevice.Until(() => (files = TestUI.Find<OwnFiles>(ports)) != null && (grid = TestUI.Find<FastDataGrid>(files)).DataView != null && grid.DataView.Count == 1);
                 grid.SelectedRow = 0;
                 grid.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => (string)i.Tag == "PROP_MON_10").PerformClick();
 
