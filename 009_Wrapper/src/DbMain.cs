@@ -2078,10 +2078,14 @@ namespace Wrapper
          if (DbExternal.m_Bytes != null)
          {
             int pp_ind = table.Columns.IndexOf("__pp");
+            // Rows inserted before the first read are in the table already: they are not added twice.
+            bool held = table.Rows.Count != 0;
             foreach (var rec in DbExternal.m_Bytes)
             {
                DataRow row = table.NewRow();
                Deserialize(row, rec, map);
+               if (held && DbPrimaryKey.FindRow(row, true) != null)
+                  continue;
                row[pp_ind] = pp;
                table.Rows.Add(row);
                row.AcceptChanges();

@@ -203,7 +203,9 @@ namespace Wrapper
                 if (t == null)
                     return ErrNoSuchTable;
                 string k = KeyOf(key, 0, t.PkSize);
-                return Change(tran, new LocalChange { TableId = tableId, Key = k }, t.Rows.ContainsKey(k) ? null : ErrNoSuchKey);
+                // A key this transaction deleted already is missing too (its insert would have failed: the key exists).
+                bool deleted = m_Trans.ContainsKey(tran) && m_Trans[tran].Exists(c => c.TableId == tableId && c.Key == k && c.Rec == null);
+                return Change(tran, new LocalChange { TableId = tableId, Key = k }, t.Rows.ContainsKey(k) && !deleted ? null : ErrNoSuchKey);
             }
 
             /// <summary>Writes the mapped fields of rec (columns by orders) into the stored record of key.</summary>
