@@ -16,10 +16,7 @@ namespace Tests.Libraries
     [Collection("Wrapper")]
     public class SharedResourcesTests
     {
-        /// <summary>
-        /// Reads the tables as the screens do before they run scripts (a script's select reads a table that is not
-        /// read yet; read after rows of it were saved, it holds them twice).
-        /// </summary>
+        /// <summary>Reads the tables as the screens do before they run scripts.</summary>
         internal static void Read(params string[] tables)
         {
             bool read = false;
