@@ -57,11 +57,15 @@ namespace Wrapper
         protected abstract void SetDataView();
 
         /// <summary>
-        /// Reads the data the parameter needs and calls CacheDataDone when it is there.
+        /// Reads the data the parameter needs (the base: the columns of the tables added with
+        /// AddTab) and calls CacheDataDone when it is there.
         /// </summary>
         protected virtual void CacheData()
         {
-            CacheDataDone();
+            Begin(new WrapperVoidDel(CacheDataDone));
+            foreach (KeyValuePair<string, string[]> tab in m_Tabs)
+                ReadColumns(tab.Key, string.Join(",", tab.Value));
+            End();
         }
 
         /// <summary>
