@@ -32,6 +32,10 @@ namespace Tests.AdminAPI
                 yes.Dispose();
                 // The device restarts: the panel is back on the login page.
                 TestDevice.Until(() => WrapperMain.Mode == DbMode.Login);
+                // The device restarts 200 ms after its answer: the tests after this one log in after the restart.
+                bool restarted = false;
+                DeviceServer.After(400, () => restarted = true);
+                TestDevice.Until(() => restarted);
             }
             finally
             {
