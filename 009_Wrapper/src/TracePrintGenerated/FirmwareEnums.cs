@@ -107,6 +107,7 @@ namespace TracePrintGenerated
         LOGVFS = 9,
         FS_C_SVC_LL_CLM = 10,
         TFTP = 11,
+        VOICEREC = 12,
     }
 
     public enum ELLELIX_SRV_E_GROUP_TYPE
