@@ -137,7 +137,7 @@ namespace Tests.AdminAPI
         /// Runs job on the admin host form over an offline database, started as the control panel
         /// starts AdminAPI (preferences, view settings, scripts); restores the view settings.
         /// </summary>
-        static void WithAdmin(Action<AdminMainForm> job)
+        internal static void WithAdmin(Action<AdminMainForm> job)
         {
             Form host = Login();
             AdminMainForm admin = null;
@@ -180,7 +180,7 @@ namespace Tests.AdminAPI
             });
         }
 
-        static Control OpenEntry(AdminMainForm admin, string text)
+        internal static Control OpenEntry(AdminMainForm admin, string text)
         {
             DbBasicViewDef def = (DbBasicViewDef)AdminMainForm.LogicStructure(0).First(d => d.m_Text == text);
             Control screen = admin.Open(def.m_Type, def.m_Parameter);

@@ -152,11 +152,12 @@ namespace AdminAPI.CC.ComplexRouters
 			m_ComboPhoneBook.AddConstFiller(-1m, "COMMON_DISABLED", true);
 			m_ComboPhoneBook.AddParFiller(m_Groups, "Id", "Name");
 			m_ComboPhoneBook.ValueChanged += new WrapperObjectDel(m_ComboPhoneBook_ValueChanged);
-			AddAssign(m_ComboPhoneBook);
 			
 			m_ComboPhoneBookType = new DbAssignComboBox(this, comboBox1, label1, m_Routers, "PhoneBookType");
 			m_ComboPhoneBookType.AddEnumFiller(null, "COMPLEX_ROUTER_PB_TYPE_");
 			AddAssign(m_ComboPhoneBookType);
+			// The group is filled after the type combo exists, which its ValueChanged enables.
+			AddAssign(m_ComboPhoneBook);
 			
 			Assign(checkBox2, label19, m_Routers, "Flags_INSERT_STATION_NAME");
 			Assign(checkBox3, null, m_Routers, "Flags_SHOW_COMMENTS");
@@ -577,7 +578,7 @@ namespace AdminAPI.CC.ComplexRouters
 		
 		void addToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			m_Grid.AddChild("CCT_COMPLEX_ROUTERS_RECORDS", "0", "ComplexRouterId", "Par(RouterId)", "Priority", -1);
+			m_Grid.AddChild("CCT_COMPLEX_ROUTERS_RECORDS", "", "ComplexRouterId", "Par(RouterId)", "Priority", -1);
 		}
 
 		void removeToolStripMenuItem_Click(object sender, EventArgs e)

@@ -257,7 +257,8 @@ namespace AdminAPI.CC.Wizards
 
 	/// <summary>
 	/// Voicemail records of the routers: for the chosen users, a router record that sends
-	/// unanswered calls to their voice mailbox is created by the CCInsertVoicemailRecords script.
+	/// unanswered calls to their voice mailbox. No router table names a column for the timeout
+	/// and the mailbox of such a record, so nothing is written and the user is told so.
 	/// </summary>
 	public class CCRoutersVoicemailWizard : WizardForm
 	{
@@ -302,10 +303,7 @@ namespace AdminAPI.CC.Wizards
 
 		protected override bool Finish()
 		{
-			foreach (int index in m_Users.CheckedIndices)
-			{
-				DbXmlExecutor.Execute("CCInsertVoicemailRecords", null, m_Rows[index]["Id"], m_Timeout.Value);
-			}
+			DbMessageBox.Show("VM_WIZARD_NOT_WRITTEN", "MAIN_MENU_VOICEMAIL_ROUTERS", true);
 			return true;
 		}
 	}
