@@ -181,7 +181,7 @@ namespace Tests.AdminAPI
             });
         }
 
-        static Control OpenEntry(AdminMainForm admin, string text)
+        internal static Control OpenEntry(AdminMainForm admin, string text)
         {
             DbBasicViewDef def = (DbBasicViewDef)AdminMainForm.LogicStructure(0).First(d => d.m_Text == text);
             Control screen = admin.Open(def.m_Type, def.m_Parameter);
