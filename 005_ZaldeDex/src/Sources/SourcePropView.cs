@@ -1,3 +1,4 @@
+using System.Data;
 using System.Windows.Forms;
 using Wrapper;
 
@@ -50,9 +51,22 @@ namespace ZaldeDex.Sources
                     TextBox text = new TextBox();
                     text.Width = 300;
                     m_Table.Controls.Add(text);
-                    Assign(text, caption, par, column);
+                    DbAssignControl assign = Assign(text, caption, par, column);
+                    if (column == m_Columns[0])
+                        text.Validating += delegate { CheckName(text, assign); };
                 }
             }
+        }
+
+        /// <summary>
+        /// The first column is the source's name. A name the list's rename refuses (SourcesList.NameRefused) is
+        /// refused here with the same message before the field writes it, and the field shows the record's name again.
+        /// </summary>
+        private void CheckName(TextBox text, DbAssignControl assign)
+        {
+            DataView record = assign.GetPar(0);
+            if (record != null && record.Count > 0 && SourcesList.NameRefused(text.Text, record[0].Row, m_TableName, m_Columns[0]))
+                text.Text = assign.Value.ToString();
         }
     }
 }

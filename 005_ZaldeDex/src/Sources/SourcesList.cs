@@ -673,10 +673,6 @@ namespace ZaldeDex.Sources
             sli.ListView.EnsureVisible(sli.Index);
 
             Rectangle bounds = sli.GetBounds(ItemBoundsPortion.Label);
-            // The row's first column serves as the id, so the duplicate check skips the row being
-            // renamed, e.g. "Id <> 12".
-            string idColumn = sli.Data.Row.Table.Columns[0].ColumnName;
-            string idClause = string.Format("{0} <> {1}", idColumn, sli.Data[0]);
             string oldName = (string)sli.Data[nameCol];
             string newName = oldName;
             bool confirmed = TextEditDlg.GetTextFromUser(ref newName, sli.ListView.PointToScreen(bounds.Location), bounds.Size);
@@ -684,17 +680,28 @@ namespace ZaldeDex.Sources
             if (!confirmed || newName == null)
                 return;
 
-            string table = sli.TableName;
             // Repeats while another row already uses the name. Cancelling a retry restores the old
             // name, and that ends the loop because it equals oldName.
-            while (Common.Utils.NameExists(newName, table, nameCol, idClause) && newName != oldName)
+            while (NameRefused(newName, sli.Data.Row, sli.TableName, nameCol))
             {
-                MessageBox.Show(string.Format(National.GetText("DLG_NAME_ALREADY_EXISTS"), newName));
-
                 confirmed = TextEditDlg.GetTextFromUser(ref newName, sli.ListView.PointToScreen(bounds.Location), bounds.Size);
                 newName = confirmed ? newName : oldName;
             }
             sli.Data[nameCol] = (object)newName;            
+        }
+
+        /// <summary>
+        /// The rule of a source's new name (the list's rename and the name field of SourcePropView): true, after
+        /// the message, when another row of the table has the name and it is not the row's own. The row's first
+        /// column serves as the id, so the duplicate check skips the row being renamed, e.g. "Id <> 12".
+        /// </summary>
+        internal static bool NameRefused(string newName, DataRow row, string table, string nameCol)
+        {
+            string idClause = string.Format("{0} <> {1}", row.Table.Columns[0].ColumnName, row[0]);
+            if (!Common.Utils.NameExists(newName, table, nameCol, idClause) || newName.Equals(row[nameCol]))
+                return false;
+            MessageBox.Show(string.Format(National.GetText("DLG_NAME_ALREADY_EXISTS"), newName));
+            return true;
         }
 
         public void RenameSelected()

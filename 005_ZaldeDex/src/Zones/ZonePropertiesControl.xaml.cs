@@ -112,8 +112,9 @@ namespace ZaldeDex.Zones
 
         private void SetZonesVolume()
         {
-            // The slider works in percent. The backend command takes the absolute volume.
-            decimal actualVolume = VolumeConverter.PercentageToAbsolute(m_context.Volume);
+            // The slider works in percent. The backend command takes the absolute volume. The slider's own
+            // value: ValueChanged is raised before the binding passes it to the context.
+            decimal actualVolume = VolumeConverter.PercentageToAbsolute((decimal)VolumeSlider.Value);
             Wrapper.DbXmlExecutor.Execute("SetZonesVolume", null, SelectedZoneId, actualVolume);
         }
 
