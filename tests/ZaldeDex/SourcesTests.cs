@@ -22,6 +22,90 @@ namespace Tests.ZaldeDex
 		[Fact]
 		public void SourcesScreenCreatesRenamesAndDeletesASourceOfEachKind()
 		{
+			global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = true;
+			try
+			{
+				WithSourcesScreen((main, sources) =>
+				{
+					ListView list = sources.View;
+					// Not a playlist: its properties view (selected with it) is WPF, which Mono does not have.
+					var kinds = new[]
+					{
+						Tuple.Create<Action, string, SourceType>(sources.CreatePort, "ELLELIX_SRVT_PORTS", SourceType.Port),
+						Tuple.Create<Action, string, SourceType>(sources.CreateRadio, "MEDIA_NET_SOURCE", SourceType.Radio),
+						Tuple.Create<Action, string, SourceType>(sources.CreateCommon, "ELLELIX_SRVT_COMMON_SRCS", SourceType.Common),
+						Tuple.Create<Action, string, SourceType>(sources.CreateGenView, "ELLELIX_SEST_GEN_VIEWS", SourceType.GenView),
+					};
+					foreach (var kind in kinds)
+					{
+						kind.Item1();
+						// The list selects the new source 100 ms after the insert (a timer).
+						Pump();
+						Pump();
+						DataTable table = DbMain.GetTable(kind.Item2);
+						DataRow row = Assert.Single(table.Select());
+						// The new source shows in the list, selected.
+						SourcesListItem item = Assert.Single(list.SelectedItems.Cast<SourcesListItem>());
+						Assert.Equal(kind.Item3, item.SrcType);
+
+						string nameCol = kind.Item3 == SourceType.Radio ? "Key_Name" : "pName";
+						Answer("Renamed " + kind.Item3);
+						sources.RenameSelected();
+						Pump();
+						Assert.Equal("Renamed " + kind.Item3, row[nameCol]);
+						// The properties view of its type shows the record and edits it (a name typed and left, a flag ticked).
+						SourcePropView props = Find<SourcePropView>(main);
+						TextBox name = Find<TextBox>(props);
+						Assert.Equal("Renamed " + kind.Item3, name.Text);
+						name.Text = "Edited " + kind.Item3;
+						name.Focus();
+						list.Focus();
+						Assert.Equal("Edited " + kind.Item3, row[nameCol]);
+						if (kind.Item3 == SourceType.Common) { Find<CheckBox>(props).Checked = true; Assert.True((bool)row["Flags_MULTICAST"]); }
+
+						sources.DeleteSelectedSources();
+						Pump();
+						Assert.Empty(table.Select());
+						Assert.Empty(list.Items);
+					}
+				});
+			}
+			finally
+			{
+				global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = false;
+			}
+		}
+
+		[Fact]
+		public void PropertiesViewRefusesANameAnotherSourceHas()
+		{
+			WithSourcesScreen((main, sources) =>
+			{
+				sources.CreatePort();
+				Pump();
+				Pump();
+				Answer("Paging SIP");
+				sources.RenameSelected();
+				sources.CreatePort();
+				Pump();
+				Pump();
+				// The second port, selected: its name typed into its properties view and left.
+				DataRow second = DbMain.GetTable("ELLELIX_SRVT_PORTS").Select("pName <> 'Paging SIP'")[0];
+				string name = (string)second["pName"];
+				TextBox field = Find<TextBox>(Find<SourcePropView>(main));
+				Assert.Equal(name, field.Text);
+				Answer(typeof(MessageBox).GetNestedType("MessageBoxForm", System.Reflection.BindingFlags.NonPublic), DialogResult.OK);
+				field.Text = "Paging SIP";
+				field.Focus();
+				sources.View.Focus();
+				Assert.Equal(name, second["pName"]);
+				Assert.Equal(name, field.Text);
+			});
+		}
+
+		/// <summary>Opens the sources screen on an empty offline database and runs the job on it.</summary>
+		static void WithSourcesScreen(Action<SourcesMain, SourcesList> job)
+		{
 			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
 			WrapperTestLogin.Use(false, 6995);
 			WrapperMain.Login();
@@ -32,7 +116,6 @@ namespace Tests.ZaldeDex
 			// Genres already read: the screen does not ask the internet radio directory for them.
 			var oldGenres = SourcesMain.Genres;
 			SourcesMain.Genres = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>();
-			global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = true;
 			Form form = new Form { Size = new System.Drawing.Size(900, 700) };
 			SourcesMain main = new SourcesMain { Dock = DockStyle.Fill };
 			try
@@ -41,48 +124,7 @@ namespace Tests.ZaldeDex
 				form.Show();
 				DbBasicView.InitView(main, null);
 				Pump();
-				SourcesList sources = Find<SourcesList>(main);
-				ListView list = sources.View;
-				// Not a playlist: its properties view (selected with it) is WPF, which Mono does not have.
-				var kinds = new[]
-				{
-					Tuple.Create<Action, string, SourceType>(sources.CreatePort, "ELLELIX_SRVT_PORTS", SourceType.Port),
-					Tuple.Create<Action, string, SourceType>(sources.CreateRadio, "MEDIA_NET_SOURCE", SourceType.Radio),
-					Tuple.Create<Action, string, SourceType>(sources.CreateCommon, "ELLELIX_SRVT_COMMON_SRCS", SourceType.Common),
-					Tuple.Create<Action, string, SourceType>(sources.CreateGenView, "ELLELIX_SEST_GEN_VIEWS", SourceType.GenView),
-				};
-				foreach (var kind in kinds)
-				{
-					kind.Item1();
-					// The list selects the new source 100 ms after the insert (a timer).
-					Pump();
-					Pump();
-					DataTable table = DbMain.GetTable(kind.Item2);
-					DataRow row = Assert.Single(table.Select());
-					// The new source shows in the list, selected.
-					SourcesListItem item = Assert.Single(list.SelectedItems.Cast<SourcesListItem>());
-					Assert.Equal(kind.Item3, item.SrcType);
-
-					string nameCol = kind.Item3 == SourceType.Radio ? "Key_Name" : "pName";
-					Answer("Renamed " + kind.Item3);
-					sources.RenameSelected();
-					Pump();
-					Assert.Equal("Renamed " + kind.Item3, row[nameCol]);
-					// The properties view of its type shows the record and edits it (a name typed and left, a flag ticked).
-					SourcePropView props = Find<SourcePropView>(main);
-					TextBox name = Find<TextBox>(props);
-					Assert.Equal("Renamed " + kind.Item3, name.Text);
-					name.Text = "Edited " + kind.Item3;
-					name.Focus();
-					list.Focus();
-					Assert.Equal("Edited " + kind.Item3, row[nameCol]);
-					if (kind.Item3 == SourceType.Common) { Find<CheckBox>(props).Checked = true; Assert.True((bool)row["Flags_MULTICAST"]); }
-
-					sources.DeleteSelectedSources();
-					Pump();
-					Assert.Empty(table.Select());
-					Assert.Empty(list.Items);
-				}
+				job(main, Find<SourcesList>(main));
 			}
 			finally
 			{
@@ -90,7 +132,6 @@ namespace Tests.ZaldeDex
 				form.Dispose();
 				global::ZaldeDex.AdminMain.m_ConfigStorage = oldStorage;
 				SourcesMain.Genres = oldGenres;
-				global::ZaldeDex.AdminMain.m_localSettings.m_generatedPlaylistsEnabled = false;
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}
