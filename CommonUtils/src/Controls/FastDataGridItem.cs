@@ -150,7 +150,7 @@ namespace CommonUtils
 
         internal string GetHeaderCaption()
         {
-            if (m_HeaderText == null)
+            if (string.IsNullOrEmpty(m_HeaderText))
                 return "";
             return m_IsTextNational ? National.GetText(m_HeaderText) : m_HeaderText;
         }
