@@ -101,14 +101,6 @@ namespace AdminAPI.CC.Common
             return row;
         }
                 
-        /// <summary>The files are read from the database (online the device's) before the view is built.</summary>
-        protected override void CacheData()
-        {
-            Begin(new WrapperVoidDel(CacheDataDone));
-            ReadRows(m_NameOfFileTable, "");
-            End();
-        }
-
         /// <summary>
         /// Rebuilds the merged table from FS_FILE, taking only files owned by the current owner. A
         /// null view means no file table or no owner.
