@@ -10,6 +10,9 @@ namespace Tests
 	/// <summary>Driving WinForms views in the tests as a user would.</summary>
 	static class TestUI
 	{
+		/// <summary>The window of MessageBox.Show (Mono's), for Answer.</summary>
+		public static readonly Type MessageBoxForm = typeof(MessageBox).GetNestedType("MessageBoxForm", System.Reflection.BindingFlags.NonPublic);
+
 		/// <summary>Lets the views handle what is pending: messages, Idle and the wrapper's events.</summary>
 		public static void Pump()
 		{

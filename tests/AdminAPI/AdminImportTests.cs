@@ -16,8 +16,6 @@ namespace Tests.AdminAPI
     [Collection("Wrapper")]
     public class AdminImportTests
     {
-        static readonly Type MessageBoxForm = typeof(MessageBox).GetNestedType("MessageBoxForm", System.Reflection.BindingFlags.NonPublic);
-
         [Fact]
         public void ExportedDatabaseIsImportedWithTheChosenRules()
         {
@@ -47,7 +45,7 @@ namespace Tests.AdminAPI
                             save.Dispose();
                             TestUI.AllControls(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
                             TestUI.AllControls(f).OfType<Button>().First(b => b.Text == "Save").PerformClick();
-                            TestUI.Answer(MessageBoxForm, DialogResult.OK);
+                            TestUI.Answer(TestUI.MessageBoxForm, DialogResult.OK);
                             return;
                         }
                 };

@@ -94,7 +94,7 @@ namespace Tests.ZaldeDex
 				string name = (string)second["pName"];
 				TextBox field = Find<TextBox>(Find<SourcePropView>(main));
 				Assert.Equal(name, field.Text);
-				Answer(typeof(MessageBox).GetNestedType("MessageBoxForm", System.Reflection.BindingFlags.NonPublic), DialogResult.OK);
+				Answer(MessageBoxForm, DialogResult.OK);
 				field.Text = "Paging SIP";
 				field.Focus();
 				sources.View.Focus();
