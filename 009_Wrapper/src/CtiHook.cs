@@ -44,7 +44,9 @@ namespace Wrapper
         }
         private void Decache()
         {            
-            m_Hooks.Remove(Obj);
+            CtiHook inst;
+            if (m_Hooks.TryGetValue(Obj, out inst) && inst == this)
+                m_Hooks.Remove(Obj);
         }
 
         private void OnSubscribeObject()
