@@ -350,7 +350,7 @@ namespace Wrapper
                 SetMode(DbMode.Login);
         }
 
-        /// <summary>The link to the device could not be opened or broke: login fails as for an unreachable device.</summary>
+        /// <summary>The link to the device could not be opened or broke: login fails as for an unreachable device; with the offline database open (no login page shown) the reason is shown in a message.</summary>
         private static void LinkFailed(string error)
         {
             OutDebug(WrapperOutputType.Error, error);
@@ -361,6 +361,8 @@ namespace Wrapper
             LoginInfoEvent(LoginState.UnsuccesfullTryToLog, error);
             if (!offlineDb)
                 SetMode(DbMode.Login);
+            else if (MainForm != null)
+                ShowMessage(error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
 
         #endregion

@@ -183,9 +183,12 @@ namespace Wrapper.TracePrint
         {
             TraceStreamReader R = Reader as TraceStreamReader ?? new TraceStreamReader(this);
             bool Online = R == m_OnlineReader;
+            int Count = m_OnlineReader.Count;
+            bool Read = false;
             try
             {
                 R.ReadFile(FileName, Handler, Online);
+                Read = true;
             }
             finally
             {
@@ -199,8 +202,12 @@ namespace Wrapper.TracePrint
                     {
                         WrapperMain.TraceRecordsChanged();
                     }
-                    // Also after a partial read: the status shows the records now held.
-                    InfoEvent(ITraceMainInfoEventType.FileLoaded, FileName);
+                    // Also after a partial read: the status shows the records now held; a file
+                    // refused before any record of it was read is not named as loaded.
+                    if (Read || m_OnlineReader.Count > Count)
+                    {
+                        InfoEvent(ITraceMainInfoEventType.FileLoaded, FileName);
+                    }
                 }
             }
             if (Online)
