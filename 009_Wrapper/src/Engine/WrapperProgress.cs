@@ -104,7 +104,8 @@ namespace Wrapper
         {
             if (owner == null || owner.m_Form == null)
                 return;
-            if (m_Form == null || m_Form.IsDisposed)
+            // A dialog gets a fresh form: under Mono a form shown modeless before comes up disabled as a dialog.
+            if (m_Form == null || m_Form.IsDisposed || dialog && !m_Form.Visible)
                 CreateForm();
             UpdateForm();
             if (m_Form.Visible)
@@ -127,13 +128,16 @@ namespace Wrapper
 
         private void CreateForm()
         {
+            if (m_Form != null)
+                m_Form.Dispose();
             m_Form = new Form();
             m_Form.FormBorderStyle = FormBorderStyle.FixedDialog;
             m_Form.ControlBox = false;
             m_Form.ShowInTaskbar = false;
             m_Form.StartPosition = FormStartPosition.CenterParent;
-            m_Form.ClientSize = new Size(360, 134);
+            // The title first: set after the size, it takes its caption from the client area under Mono.
             m_Form.Text = National.GetText("COMMON_APP_NAME");
+            m_Form.ClientSize = new Size(360, 134);
             m_Label = new Label { Location = new Point(12, 10), Size = new Size(336, 60) };
             m_Bar = new ProgressBar { Location = new Point(12, 72), Size = new Size(336, 18) };
             m_ButtonCtrl = new Button { Location = new Point(273, 98), Size = new Size(75, 26) };
