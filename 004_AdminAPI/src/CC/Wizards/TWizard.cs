@@ -256,14 +256,15 @@ namespace AdminAPI.CC.Wizards
 	}
 
 	/// <summary>
-	/// Voicemail records of the routers: for the chosen users, a router record that sends
-	/// unanswered calls to their voice mailbox. No router table names a column for the timeout
-	/// and the mailbox of such a record, so nothing is written and the user is told so.
+	/// Voicemail records of the routers: for each chosen user, a record of the router that
+	/// Administration › Complex routers edits (the first by Id, added as that screen adds it while
+	/// there is none) that compares the calling user (CmpUser) and sends the call to the user's
+	/// voice mailbox (Dest_Type VOICEMAIL, Dest_Id the user), after the router's records. The
+	/// router then routes by the user as well (USER in CmpOrder).
 	/// </summary>
 	public class CCRoutersVoicemailWizard : WizardForm
 	{
 		private CheckedListBox m_Users;
-		private NumericUpDown m_Timeout;
 		private DataRow[] m_Rows = new DataRow[0];
 
 		public CCRoutersVoicemailWizard()
@@ -276,24 +277,24 @@ namespace AdminAPI.CC.Wizards
 			m_Users.SetBounds(16, 50, 440, 210);
 			users.Controls.Add(m_Users);
 			m_Pages.Add(users);
-			DataTable table = new DbAccessor().GetTable("CCT_USERS");
-			if (table != null)
+			// The router and its records are read with the users, so Finish finds them online.
+			DbAccessor accessor = new DbAccessor();
+			accessor.Begin(delegate
 			{
-				m_Rows = table.Select("", "Name");
-				foreach (DataRow row in m_Rows)
+				DataTable table = accessor.GetTable("CCT_USERS");
+				if (table != null)
 				{
-					m_Users.Items.Add(row["Name"].ToString(), true);
+					m_Rows = table.Select("", "Name");
+					foreach (DataRow row in m_Rows)
+					{
+						m_Users.Items.Add(row["Name"].ToString(), true);
+					}
 				}
-			}
-			UserControl timeout = new UserControl();
-			AddText(timeout, "VM_WIZARD_TIMEOUT", 10);
-			m_Timeout = new NumericUpDown();
-			m_Timeout.Minimum = 1;
-			m_Timeout.Maximum = 300;
-			m_Timeout.Value = 20;
-			m_Timeout.SetBounds(16, 50, 80, 20);
-			timeout.Controls.Add(m_Timeout);
-			m_Pages.Add(timeout);
+			});
+			accessor.ReadRows("CCT_USERS");
+			accessor.ReadRows("CCT_COMPLEX_ROUTERS");
+			accessor.ReadRows("CCT_COMPLEX_ROUTERS_RECORDS");
+			accessor.End();
 		}
 
 		protected override bool PageDone(int page)
@@ -303,7 +304,33 @@ namespace AdminAPI.CC.Wizards
 
 		protected override bool Finish()
 		{
-			DbMessageBox.Show("VM_WIZARD_NOT_WRITTEN", "MAIN_MENU_VOICEMAIL_ROUTERS", true);
+			DbAccessor accessor = new DbAccessor();
+			accessor.Begin();
+			DataRow[] routers = accessor.GetTable("CCT_COMPLEX_ROUTERS").Select("", "Id");
+			if (routers.Length == 0)
+			{
+				accessor.Insert("CCT_COMPLEX_ROUTERS", "");
+				routers = new DataRow[] { accessor.m_LastInserted };
+			}
+			DataRow router = routers[0];
+			decimal priority = 0;
+			foreach (DataRow row in accessor.GetTable("CCT_COMPLEX_ROUTERS_RECORDS").Select("ComplexRouterId=" + router["Id"]))
+			{
+				priority = Math.Max(priority, (decimal)row["Priority"] + 1);
+			}
+			foreach (int index in m_Users.CheckedIndices)
+			{
+				accessor.Insert("CCT_COMPLEX_ROUTERS_RECORDS", "", new DbColFill("ComplexRouterId", router["Id"]),
+					new DbColFill("Priority", priority++), new DbColFill("CmpUser", m_Rows[index]["Id"]),
+					new DbColFill("Dest_Type", "VOICEMAIL"), new DbColFill("Dest_Id", m_Rows[index]["Id"]));
+			}
+			string order = router["CmpOrder"].ToString();
+			if (Array.IndexOf(order.Split(','), "USER") < 0)
+			{
+				router["CmpOrder"] = order.Length == 0 ? "USER" : order + ",USER";
+				router.EndEdit();
+			}
+			accessor.End();
 			return true;
 		}
 	}
