@@ -290,6 +290,8 @@ namespace AdminAPI.CC.Wizards
 						m_Users.Items.Add(row["Name"].ToString(), true);
 					}
 				}
+				// Online the users arrive after the list is shown; Mono does not repaint the last check.
+				m_Users.Invalidate();
 			});
 			accessor.ReadRows("CCT_USERS");
 			accessor.ReadRows("CCT_COMPLEX_ROUTERS");
