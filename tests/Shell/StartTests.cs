@@ -63,8 +63,7 @@ namespace Tests.Shell
             public bool WizardSaveAndFinishWritesDb()
             {
                 new DbAccessor().Insert("CCT_USERS", "", new DbColFill("Name", "Wizard user"));
-                TestUI.Answer(typeof(global::AdminAPI.CC.Wizards.WizardForm), "COMMON_NEXT", "COMMON_NEXT");
-                TestUI.Answer(typeof(DbMessageBox), DialogResult.OK);
+                TestUI.Answer(typeof(global::AdminAPI.CC.Wizards.WizardForm), "COMMON_NEXT");
                 Item(m_Form.MainMenuStrip.Items, "MAIN_MENU_VOICEMAIL_ROUTERS").PerformClick();
                 return File.ReadAllText(DbMain.m_StoredFilename).Contains("Wizard user");
             }
