@@ -981,6 +981,23 @@ namespace Wrapper
 
       public static void Save (bool local_db, bool showDialogProgress, WrapperBoolDel saveDone)
       {
+         // A field writes its edit when it is validated: the focused one is validated first, so
+         // the value typed in it is in the save. Validate does it under .NET; Mono has none, there
+         // selecting the field's container does it (.NET leaves the focus in the field).
+         foreach (Form form in Application.OpenForms)
+         {
+            ContainerControl container = form;
+            while (container.ActiveControl is ContainerControl)
+            {
+               container = (ContainerControl)container.ActiveControl;
+            }
+            if (container.ContainsFocus)
+            {
+               form.Validate();
+               container.Select();
+               break;
+            }
+         }
          m_ShowSaveProgress = showDialogProgress;
          m_SaveDoneDel = saveDone;
          if (!m_SaveEnabled)

@@ -8,8 +8,10 @@ namespace Wrapper
 {
     /// <summary>
     /// Shows a column as the Text of a control (text box, label ...). An edit is written back when
-    /// the control loses focus, or at every change with instantChangeValue; text that does not
-    /// convert to the column's type is replaced by the stored value again.
+    /// the control loses focus (or a save validates it), or at every change with instantChangeValue;
+    /// text that code sets into the control without focus is written with the next change of its
+    /// row (e.g. a bound combo's pick that set it). Text that does not convert to the column's type
+    /// is replaced by the stored value again; unchanged text writes nothing.
     /// </summary>
     public class DbAssignControl : DbAssignSingle
     {
@@ -17,6 +19,7 @@ namespace Wrapper
         bool m_ReadOnly;
         bool m_Instant;
         bool m_Filling;
+        DataRow m_SetRow;
 
         public event WrapperStringDel Filled;
         public event WrapperVoidDel Cleared;
@@ -77,6 +80,18 @@ namespace Wrapper
         {
             if (m_Instant && !m_Filling)
                 WriteBack(false);
+            else
+                m_SetRow = m_Filling || m_Control.Focused ? null : GetRow();
+        }
+
+        public override void SetData(SetDataEvent e)
+        {
+            DataRow row = m_SetRow;
+            m_SetRow = null;
+            if (row != null && e != null && e.m_Row == row && e.m_Type == SetDataEventType.Update)
+                WriteBack(false);
+            else
+                base.SetData(e);
         }
 
         void Control_Validated(object sender, EventArgs e)
@@ -87,7 +102,7 @@ namespace Wrapper
 
         void WriteBack(bool restore)
         {
-            if (m_ReadOnly || GetRow() == null)
+            if (m_ReadOnly || GetRow() == null || m_Control.Text == Format(Value))
                 return;
             Type type = GetRow().Table.Columns[m_Column].DataType;
             object val;

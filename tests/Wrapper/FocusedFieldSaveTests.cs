@@ -1,0 +1,40 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Tests.ZaldeDex;
+using Wrapper;
+using Xunit;
+using static Tests.TestUI;
+using ZaldeDex.Sources;
+
+namespace Tests.Wrapper
+{
+    [Collection("Wrapper")]
+    public class FocusedFieldSaveTests
+    {
+        [Fact]
+        public void SaveTakesTheValueTypedInTheFocusedField()
+        {
+            // The sources screen of SourcesTests, on an empty offline database.
+            Action<SourcesMain, SourcesList> job = (main, sources) =>
+            {
+                sources.CreateCommon();
+                Pump();
+                Pump();
+                DataRow row = DbMain.GetTable("ELLELIX_SRVT_COMMON_SRCS").Select().Single();
+                // The multicast address typed into the properties view; the cursor stays in the field.
+                TextBox address = Find<SourcePropView>(main).Controls.Find("m_Table", true)[0].Controls.OfType<TextBox>().ElementAt(1);
+                address.Focus();
+                address.Text = "239.1.2.3";
+                Assert.True(address.Focused);
+                // File › Save offline.
+                DbMain.Save(false, true, null);
+                Assert.Equal("239.1.2.3", row["pMulticastAddress"]);
+                Assert.False(DbMain.HasChanges(false));
+            };
+            typeof(SourcesTests).GetMethod("WithSourcesScreen", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { job });
+        }
+    }
+}
