@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -982,21 +983,30 @@ namespace Wrapper
       public static void Save (bool local_db, bool showDialogProgress, WrapperBoolDel saveDone)
       {
          // A field writes its edit when it is validated: the focused one is validated first, so
-         // the value typed in it is in the save. Validate does it under .NET; Mono has none, there
-         // selecting the field's container does it (.NET leaves the focus in the field).
+         // the value typed in it is in the save. Validate does it under .NET. Mono has none: there
+         // a field whose validation a tool strip or menu strip that took the focus left pending
+         // gets the focus back, and selecting the field's container validates it (.NET leaves the
+         // focus in the field).
+         FieldInfo pending = typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance);
          foreach (Form form in Application.OpenForms)
          {
+            if (!form.ContainsFocus)
+            {
+               continue;
+            }
+            ArrayList chain = pending != null ? (ArrayList)pending.GetValue(form) : null;
+            if (chain != null && chain.Count > 0)
+            {
+               ((Control)chain[0]).Focus();
+            }
             ContainerControl container = form;
             while (container.ActiveControl is ContainerControl)
             {
                container = (ContainerControl)container.ActiveControl;
             }
-            if (container.ContainsFocus)
-            {
-               form.Validate();
-               container.Select();
-               break;
-            }
+            form.Validate();
+            container.Select();
+            break;
          }
          m_ShowSaveProgress = showDialogProgress;
          m_SaveDoneDel = saveDone;
