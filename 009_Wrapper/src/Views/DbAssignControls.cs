@@ -90,8 +90,7 @@ namespace Wrapper
             m_SetRow = null;
             if (row != null && e != null && e.m_Row == row && e.m_Type == SetDataEventType.Update)
                 WriteBack(false);
-            else
-                base.SetData(e);
+            base.SetData(e);
         }
 
         void Control_Validated(object sender, EventArgs e)
