@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Tests.ZaldeDex;
 using Wrapper;
@@ -18,7 +17,7 @@ namespace Tests.Wrapper
         public void SaveTakesTheValueTypedInTheFocusedField()
         {
             // The sources screen of SourcesTests, on an empty offline database.
-            Action<SourcesMain, SourcesList> job = (main, sources) =>
+            SourcesTests.WithSourcesScreen((main, sources) =>
             {
                 sources.CreateCommon();
                 Pump();
@@ -33,8 +32,7 @@ namespace Tests.Wrapper
                 DbMain.Save(false, true, null);
                 Assert.Equal("239.1.2.3", row["pMulticastAddress"]);
                 Assert.False(DbMain.HasChanges(false));
-            };
-            typeof(SourcesTests).GetMethod("WithSourcesScreen", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { job });
+            });
         }
     }
 }

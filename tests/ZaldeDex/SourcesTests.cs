@@ -104,7 +104,7 @@ namespace Tests.ZaldeDex
 		}
 
 		/// <summary>Opens the sources screen on an empty offline database and runs the job on it.</summary>
-		static void WithSourcesScreen(Action<SourcesMain, SourcesList> job)
+		internal static void WithSourcesScreen(Action<SourcesMain, SourcesList> job)
 		{
 			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
 			WrapperTestLogin.Use(false, 6995);
