@@ -14,7 +14,7 @@ namespace Tests.ZaldeDex
 	/// <summary>
 	/// The users job of the users screen (TREE_USERS, SummaryTree) through its own commands on an offline database:
 	/// a group and a user in it are added, the user renamed (an empty name is refused) and deleted, the group deleted
-	/// (through AdminAPI's CCDeleteDb).
+	/// (through AdminAPI's CCDeleteDb); a user takes a free name beside another user's login, but not that login's name.
 	/// </summary>
 	[Collection("Wrapper")]
 	public class UsersTests
@@ -22,22 +22,8 @@ namespace Tests.ZaldeDex
 		[Fact]
 		public void UsersScreenAddsRenamesAndDeletesAGroupAndAUser()
 		{
-			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
-			WrapperTestLogin.Use(false, 6994);
-			WrapperMain.Login();
-			NetSpkSharedResources.XmlFunctionsManager.Initialize();
-			UsersScripts.Register();
-			// The tree keeps its expanded groups in the view's custom configuration, which needs the view configurations.
-			var oldConfigs = DbBasicViewConfigs.m_AllConfigs;
-			DbBasicViewConfigs.m_AllConfigs = new System.Collections.Generic.List<DbSerializableConfig>();
-			Form form = new Form { Size = new System.Drawing.Size(900, 700) };
-			SummaryTree tree = new SummaryTree { Dock = DockStyle.Fill };
-			try
+			WithUsersScreen(tree =>
 			{
-				form.Controls.Add(tree);
-				form.Show();
-				DbBasicView.InitView(tree, null);
-				Pump();
 				Link(tree, "USERS_ADD_GROUP_ROOT").Click();
 				Pump();
 				Pump();
@@ -71,6 +57,61 @@ namespace Tests.ZaldeDex
 				Link(tree, "USERS_DELETE_GROUP").Click();
 				Pump();
 				Assert.Empty(DbMain.GetTable("ELLELIX_SRVT_USERS_GROUPS").Select());
+			});
+		}
+
+		[Fact]
+		public void UserIsRenamedBesideAnotherUsersLoginButNotToItsName()
+		{
+			WithUsersScreen(tree =>
+			{
+				Link(tree, "USERS_ADD_GROUP_ROOT").Click();
+				Pump();
+				Pump();
+				Link(tree, "USERS_ADD_USER").Click();
+				Pump();
+				Pump();
+				Link(tree, "USERS_ADD_USER").Click();
+				Pump();
+				Pump();
+				// The second user, selected, takes a free name although the first user has a login.
+				DataTable users = DbMain.GetTable("ELLELIX_SRVT_USERS");
+				Answer("Alice");
+				Link(tree, "USERS_RENAME_USER").Click();
+				Pump();
+				Assert.Single(users.Select("pName='Alice'"));
+				// A third user can't take the name the second user's login has.
+				Link(tree, "USERS_ADD_USER").Click();
+				Pump();
+				Pump();
+				Answer("Alice");
+				Link(tree, "USERS_RENAME_USER").Click();
+				Pump();
+				Assert.Single(users.Select("pName='Alice'"));
+				Assert.Single(DbMain.GetTable("SEC_LOGINS").Select("UserName_Login='Alice'"));
+			});
+		}
+
+		/// <summary>Opens the users screen on an empty offline database and runs the job on it.</summary>
+		static void WithUsersScreen(Action<SummaryTree> job)
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6994);
+			WrapperMain.Login();
+			NetSpkSharedResources.XmlFunctionsManager.Initialize();
+			UsersScripts.Register();
+			// The tree keeps its expanded groups in the view's custom configuration, which needs the view configurations.
+			var oldConfigs = DbBasicViewConfigs.m_AllConfigs;
+			DbBasicViewConfigs.m_AllConfigs = new System.Collections.Generic.List<DbSerializableConfig>();
+			Form form = new Form { Size = new System.Drawing.Size(900, 700) };
+			SummaryTree tree = new SummaryTree { Dock = DockStyle.Fill };
+			try
+			{
+				form.Controls.Add(tree);
+				form.Show();
+				DbBasicView.InitView(tree, null);
+				Pump();
+				job(tree);
 			}
 			finally
 			{

@@ -259,7 +259,7 @@ namespace ZaldeDex.Common
 
         /// <summary>
         /// Quotes are doubled for the filter literal. Example: "O'Neil" with column Name and filter
-        /// "Id&lt;&gt;5" gives "Name='O''Neil' AND Id&lt;&gt;5".
+        /// "Id&lt;&gt;5" gives "Name='O''Neil' AND (Id&lt;&gt;5)".
         /// </summary>
         public static bool NameExists(string name, DataTable table, string columnName, string filter)
         {
@@ -270,7 +270,7 @@ namespace ZaldeDex.Common
                 new CommonUtils.Utils.ParamDef("columnName", columnName),
                 new CommonUtils.Utils.ParamDef("table", table));
 
-            string filter2 = filter == null ? "" : (" AND " + filter);
+            string filter2 = filter == null ? "" : (" AND (" + filter + ")");
             return table.Select(columnName += "='" + name + "'" + filter2).Length > 0;
         }
 
