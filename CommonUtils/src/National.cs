@@ -301,7 +301,7 @@ namespace CommonUtils
             return m_ToolTip;
         }
 
-        /// <summary>Translates the control and all controls, strip items and menus inside it.</summary>
+        /// <summary>Translates the control and all controls, strip items, menus and list column headers inside it.</summary>
         public static void SetTexts(Control control)
         {
             TranslateTree(control, false);
@@ -344,6 +344,17 @@ namespace CommonUtils
             if (control.ContextMenuStrip != null)
             {
                 TranslateItems(control.ContextMenuStrip.Items);
+            }
+            ListView list = control as ListView;
+            if (list != null)
+            {
+                foreach (ColumnHeader column in list.Columns)
+                {
+                    if (TextExists(column.Tag as string))
+                    {
+                        column.Text = GetText((string)column.Tag);
+                    }
+                }
             }
             if (items)
             {
