@@ -1,4 +1,6 @@
+using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using AdminAPI;
@@ -68,6 +70,26 @@ namespace Tests.AdminAPI
                 DataRow[] items = DbMain.GetTable("CPT_CAUSE_MAP_ITEM").Select("CauseMapId=" + map, "I_Priority");
                 Assert.Equal(new[] { 0m, 1m }, items.Select(r => (decimal)r["I_Priority"]).ToArray());
                 Assert.Equal("NORMAL_CALL_CLEARING", items[0]["I_CpCause"]);
+            });
+        }
+
+        [Fact]
+        public void CauseMapItemKeepsAChosenQ850Cause()
+        {
+            // The panel's texts: the cause combo shows them.
+            National.LoadLanguages(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lang.ini"));
+            AdminScreensTests.WithAdmin(admin =>
+            {
+                AddTwice<global::AdminAPI.CC.Causes.CausesMapProp>(admin, "ADMIN_CAUSES_MAP");
+                FastDataGrid grid = TestUI.Find<FastDataGrid>(TestUI.Find<global::AdminAPI.CC.Causes.CausesMapProp>(admin));
+                FastDataGridItem cause = grid.Items.OfType<global::AdminAPI.CC.Common.DbFastDataGridCause>().Single();
+                DataRow row = grid.GetRow(1);
+                Assert.True(cause.BeginEdit(row));
+                ComboBox combo = grid.GetComboBox();
+                combo.SelectedItem = combo.Items.Cast<object>().Single(i => i.ToString() == "User busy");
+                cause.EndEdit(row);
+                Assert.Equal("USER_BUSY", DbMain.GetTable("CPT_CAUSE_MAP_ITEM").Select("Id=" + row["Id"]).Single()["I_CpCause"]);
+                Assert.Equal("User busy", cause.Get(row, false));
             });
         }
     }
