@@ -234,15 +234,24 @@ namespace AdminAPI.CC.Wizards
 			m_Devices.SetBounds(16, 50, 440, 210);
 			page.Controls.Add(m_Devices);
 			m_Pages.Add(page);
-			DataTable devices = new DbAccessor().GetTable("ONVIF_DEVICES");
-			if (devices != null)
+			// Online the devices (and the stations the script compares them with) are read from the PBX
+			// first; the list is filled when they have arrived.
+			DbAccessor accessor = new DbAccessor();
+			accessor.Begin(delegate
 			{
-				m_Rows = devices.Select("", "Name");
-				foreach (DataRow row in m_Rows)
+				DataTable devices = accessor.GetTable("ONVIF_DEVICES");
+				if (devices != null)
 				{
-					m_Devices.Items.Add(row["Name"] + " (" + row["Address"] + ")");
+					m_Rows = devices.Select("", "Name");
+					foreach (DataRow row in m_Rows)
+					{
+						m_Devices.Items.Add(row["Name"] + " (" + row["Address"] + ")");
+					}
 				}
-			}
+			});
+			accessor.ReadRows("ONVIF_DEVICES");
+			accessor.ReadRows("CCT_STATIONS");
+			accessor.End();
 		}
 
 		protected override bool Finish()
