@@ -30,8 +30,9 @@ namespace AdminAPI.CC.Wizards
 			ClientSize = new Size(480, 320);
 			m_Host = new Panel();
 			m_Host.SetBounds(0, 0, 480, 276);
-			m_Back = NewButton("COMMON_BACK", 210);
-			m_Next = NewButton("COMMON_NEXT", 300);
+			m_Back = NewButton("COMMON_BACK", 170);
+			m_Next = NewButton("COMMON_NEXT", 260);
+			m_Next.Width = 120; // wide enough for "Save and finish"
 			m_Cancel = NewButton("COMMON_CANCEL", 390);
 			m_Cancel.DialogResult = DialogResult.Cancel;
 			m_Back.Click += delegate { ShowPage(m_Page - 1); };
