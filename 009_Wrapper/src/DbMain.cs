@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -987,14 +986,13 @@ namespace Wrapper
          // a field whose validation a tool strip or menu strip that took the focus left pending
          // gets the focus back, and selecting the field's container validates it (.NET leaves the
          // focus in the field).
-         FieldInfo pending = typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance);
          foreach (Form form in Application.OpenForms)
          {
             if (!form.ContainsFocus)
             {
                continue;
             }
-            ArrayList chain = pending != null ? (ArrayList)pending.GetValue(form) : null;
+            ArrayList chain = CommonUtils.Navigator.CommonNavigator.PendingValidation(form);
             if (chain != null && chain.Count > 0)
             {
                ((Control)chain[0]).Focus();

@@ -141,9 +141,7 @@ namespace CommonUtils.Navigator
         /// </summary>
         public static void DropPendingValidation(Control control)
         {
-            Form form = control.FindForm();
-            FieldInfo field = typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance);
-            ArrayList pending = form != null && field != null ? (ArrayList)field.GetValue(form) : null;
+            ArrayList pending = PendingValidation(control.FindForm());
             for (int i = pending == null ? -1 : pending.Count - 1; i >= 0; i--)
             {
                 if (pending[i] == control || control.Contains((Control)pending[i]))
@@ -151,6 +149,14 @@ namespace CommonUtils.Navigator
                     pending.RemoveAt(i);
                 }
             }
+        }
+
+        /// <summary>The controls whose validation Mono's WinForms keeps pending in the form (see
+        /// DropPendingValidation); null on .NET, which has no such list.</summary>
+        public static ArrayList PendingValidation(Form form)
+        {
+            FieldInfo field = typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance);
+            return form != null && field != null ? (ArrayList)field.GetValue(form) : null;
         }
 
         /// <summary>Opens the previous history entry again; null at the start of the history.</summary>
