@@ -979,13 +979,13 @@ namespace Wrapper
          Save(local_db, false, saveDone);
       }
 
-      public static void Save (bool local_db, bool showDialogProgress, WrapperBoolDel saveDone)
+      private static void ValidateFocusedField ()
       {
          // A field writes its edit when it is validated: the focused one is validated first, so
-         // the value typed in it is in the save. Validate does it under .NET. Mono has none: there
-         // a field whose validation a tool strip or menu strip that took the focus left pending
-         // gets the focus back, and selecting the field's container validates it (.NET leaves the
-         // focus in the field).
+         // the value typed in it is in the save and in CheckSaved's look for changes. Validate does
+         // it under .NET. Mono has none: there a field whose validation a tool strip or menu strip
+         // that took the focus left pending gets the focus back, and selecting the field's
+         // container validates it (.NET leaves the focus in the field).
          foreach (Form form in Application.OpenForms)
          {
             if (!form.ContainsFocus)
@@ -1006,6 +1006,11 @@ namespace Wrapper
             container.Select();
             break;
          }
+      }
+
+      public static void Save (bool local_db, bool showDialogProgress, WrapperBoolDel saveDone)
+      {
+         ValidateFocusedField();
          m_ShowSaveProgress = showDialogProgress;
          m_SaveDoneDel = saveDone;
          if (!m_SaveEnabled)
@@ -1374,6 +1379,7 @@ namespace Wrapper
             return true;
          }
 
+         ValidateFocusedField();
          bool actDbHasChanges = m_ActDb.HasChanges();
          if (WrapperMain.Mode == DbMode.OfflineConnected && !actDbHasChanges && m_StoredChanges != null)
          {

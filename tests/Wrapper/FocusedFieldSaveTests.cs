@@ -34,5 +34,26 @@ namespace Tests.Wrapper
                 Assert.False(DbMain.HasChanges(false));
             });
         }
+
+        [Fact]
+        public void CheckSavedTakesTheValueTypedInTheFocusedField()
+        {
+            SourcesTests.WithSourcesScreen((main, sources) =>
+            {
+                sources.CreateCommon();
+                Pump();
+                Pump();
+                DbMain.Save(false, true, null);
+                DataRow row = DbMain.GetTable("ELLELIX_SRVT_COMMON_SRCS").Select().Single();
+                // A new name typed into the properties view, the only change; the cursor stays in the field.
+                TextBox name = Find<TextBox>(Find<SourcePropView>(main));
+                name.Focus();
+                name.Text = "Typed name";
+                // A command's "save first?" (Restart device, Database backup), answered Yes.
+                Assert.True(DbMain.CheckSaved(false, false, null));
+                Assert.Equal("Typed name", row["pName"]);
+                Assert.False(DbMain.HasChanges(false));
+            });
+        }
     }
 }
