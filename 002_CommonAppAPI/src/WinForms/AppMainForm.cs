@@ -1265,6 +1265,9 @@ namespace CommonAppAPI.WinForms
                     {
                         m_SeparateForms.CloseAll(!m_UserLogout);
                     }
+                    // The database is stopped and its views are hidden: under Mono, a field of theirs left
+                    // pending validation would be validated when the login page takes the focus.
+                    CommonNavigator.DropPendingValidation(this);
                     CloseView();
                     m_WizardCheckerEnabled = true;
                     // Reset here so the next drop to this mode that Logout did not start passes
