@@ -979,13 +979,13 @@ namespace Wrapper
          Save(local_db, false, saveDone);
       }
 
-      private static void ValidateFocusedField ()
+      internal static void ValidateFocusedField ()
       {
          // A field writes its edit when it is validated: the focused one is validated first, so
-         // the value typed in it is in the save and in CheckSaved's look for changes. Validate does
-         // it under .NET. Mono has none: there a field whose validation a tool strip or menu strip
-         // that took the focus left pending gets the focus back, and selecting the field's
-         // container validates it (.NET leaves the focus in the field).
+         // the value typed in it is in the save and in the look for changes before a save question
+         // (CheckSaved, Log out). Validate does it under .NET. Mono has none: there a field whose
+         // validation a tool strip or menu strip that took the focus left pending gets the focus
+         // back, and selecting the field's container validates it (.NET leaves the focus in the field).
          foreach (Form form in Application.OpenForms)
          {
             if (!form.ContainsFocus)

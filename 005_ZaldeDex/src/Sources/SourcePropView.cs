@@ -61,11 +61,13 @@ namespace ZaldeDex.Sources
         /// <summary>
         /// The first column is the source's name. A name the list's rename refuses (SourcesList.NameRefused) is
         /// refused here with the same message before the field writes it, and the field shows the record's name again.
+        /// After a log out (the field may still hold the focus when the login page takes it) the database is
+        /// stopped and there is nothing to check against.
         /// </summary>
         private void CheckName(TextBox text, DbAssignControl assign)
         {
             DataView record = assign.GetPar(0);
-            if (record != null && record.Count > 0 && SourcesList.NameRefused(text.Text, record[0].Row, m_TableName, m_Columns[0]))
+            if (WrapperMain.Mode != DbMode.Login && record != null && record.Count > 0 && SourcesList.NameRefused(text.Text, record[0].Row, m_TableName, m_Columns[0]))
                 text.Text = assign.Value.ToString();
         }
     }

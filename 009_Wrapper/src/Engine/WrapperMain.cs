@@ -268,6 +268,7 @@ namespace Wrapper
         /// <summary>Back to the login page (the user is asked to save changes first).</summary>
         public static void Logout()
         {
+            DbMain.ValidateFocusedField();
             if (m_Mode == DbMode.Offline && DbMain.HasChanges(false))
             {
                 DialogResult r = ShowMessage(National.GetText("WRAPPER_SAVE_CHANGES"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
