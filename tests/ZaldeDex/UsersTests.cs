@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using CommonUtils;
 using Tests.Wrapper;
@@ -92,12 +93,68 @@ namespace Tests.ZaldeDex
 			});
 		}
 
-		/// <summary>Opens the users screen on an empty offline database and runs the job on it.</summary>
-		static void WithUsersScreen(Action<SummaryTree> job)
+		[Fact]
+		public void OnlineFirstRenameIsRefusedAnotherUsersLogin()
+		{
+			// Two users in a group, saved on the device.
+			string first = null, second = null;
+			WithUsersScreen(tree =>
+			{
+				DataTable users = DbMain.GetTable("ELLELIX_SRVT_USERS");
+				int count = users.Select().Length;
+				Link(tree, "USERS_ADD_GROUP_ROOT").Click();
+				TestDevice.Until(() => Find<TreeView>(tree).SelectedNode != null);
+				Pump();
+				Link(tree, "USERS_ADD_USER").Click();
+				TestDevice.Until(() => users.Select().Length == count + 1);
+				Pump();
+				Link(tree, "USERS_ADD_USER").Click();
+				TestDevice.Until(() => users.Select().Length == count + 2);
+				Pump();
+				first = (string)users.Select()[count]["pName"];
+				second = (string)users.Select()[count + 1]["pName"];
+				bool? saved = null;
+				DbMain.SaveWithoutDialogProgress(false, ok => saved = ok);
+				TestDevice.Until(() => saved != null);
+				Assert.True(saved);
+			}, true);
+
+			// After a new login the first rename of the second user to the first user's login is refused.
+			WithUsersScreen(tree =>
+			{
+				TreeView view = Find<TreeView>(tree);
+				TreeNode node = null;
+				TestDevice.Until(() => (node = view.Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).FirstOrDefault(n => n.Text == second)) != null);
+				view.SelectedNode = node;
+				Pump();
+				Answer(first);
+				Link(tree, "USERS_RENAME_USER").Click();
+				Pump();
+				Assert.Single(DbMain.GetTable("ELLELIX_SRVT_USERS").Select("pName='" + second + "'"));
+				Assert.Single(DbMain.GetTable("SEC_LOGINS").Select("UserName_Login='" + first + "'"));
+			}, true);
+		}
+
+		/// <summary>Opens the users screen on an empty offline database (or online on the device stand-in) and runs the job on it.</summary>
+		static void WithUsersScreen(Action<SummaryTree> job, bool online = false)
 		{
 			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
-			WrapperTestLogin.Use(false, 6994);
-			WrapperMain.Login();
+			if (online)
+			{
+				TestDevice.LogIn();
+				// The panel's main form reads the logins' names and roles at login.
+				bool roles = false;
+				DbAccessor acc = new DbAccessor();
+				acc.Begin(delegate { roles = true; });
+				acc.ReadColumns("SEC_LOGINS", "UserName_Login,Role");
+				acc.End();
+				TestDevice.Until(() => roles);
+			}
+			else
+			{
+				WrapperTestLogin.Use(false, 6994);
+				WrapperMain.Login();
+			}
 			NetSpkSharedResources.XmlFunctionsManager.Initialize();
 			UsersScripts.Register();
 			// The tree keeps its expanded groups in the view's custom configuration, which needs the view configurations.

@@ -81,6 +81,8 @@ namespace ZaldeDex.Users
 				Wrapper.DbAssignTreeView<ExtendedTreeView>.SelectionMode.FirstNode);
 			m_AssignUsersTree.AfterSetData += new Wrapper.DbAssignTreeView<ExtendedTreeView>.SetDataEventHandler(m_AssignUsersTree_AfterSetData);
 			AddAssign(m_AssignUsersTree);
+			// Rename checks a user's new name against the logins.
+			AddNeededPar("SEC_LOGINS", "", "");
 		}
 
 		void SortASCAplhanum()
