@@ -1,4 +1,5 @@
 using System.Data;
+using System.Windows.Forms;
 using Wrapper;
 using Xunit;
 
@@ -46,6 +47,36 @@ namespace Tests.Wrapper
             }
             finally
             {
+                WrapperMain.LogoutWithoutPrompts();
+            }
+        }
+
+        [Fact]
+        public void LogOutOnlineSavesWhenAnsweredYes()
+        {
+            TestDevice.LogIn();
+            // The save's progress returns when the save has ended over a main form, as in the control panel.
+            global::CommonUtils.CommonForm previous = WrapperMain.MainForm;
+            Form main = new Form();
+            main.Show();
+            WrapperMain.MainForm = new global::CommonUtils.CommonForm(main);
+            Timer events = TestDevice.EventLoop();
+            // File › Log out with an unsaved session: "Save the changes to the database?" Yes.
+            Timer yes = TestUI.Answer(typeof(DbSaveChanges), DialogResult.Yes);
+            try
+            {
+                string name = "S" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+                TestDevice.AddUnsavedSession(name);
+                WrapperMain.Logout();
+                Assert.Equal(DbMode.Login, WrapperMain.Mode);
+                Assert.Contains(NetSpkDevice.DeviceDb.Rows("ELLELIX_SEST_SESSIONS"), r => (string)r["pName"] == name);
+            }
+            finally
+            {
+                yes.Dispose();
+                events.Dispose();
+                WrapperMain.MainForm = previous;
+                main.Close();
                 WrapperMain.LogoutWithoutPrompts();
             }
         }

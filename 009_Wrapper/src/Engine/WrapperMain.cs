@@ -265,18 +265,12 @@ namespace Wrapper
             StopCommunication();
         }
 
-        /// <summary>Back to the login page (the user is asked to save changes first).</summary>
+        /// <summary>Back to the login page; with unsaved changes the user is asked to save them first, as at Exit
+        /// (Cancel, or a failed save, stays logged in).</summary>
         public static void Logout()
         {
-            DbMain.ValidateFocusedField();
-            if (m_Mode == DbMode.Offline && DbMain.HasChanges(false))
-            {
-                DialogResult r = ShowMessage(National.GetText("WRAPPER_SAVE_CHANGES"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-                if (r == DialogResult.Cancel)
-                    return;
-                if (r == DialogResult.Yes && !DbMain.StoreAndSave())
-                    return;
-            }
+            if (!DbMain.CheckSaved(true))
+                return;
             LogoutWithoutPrompts();
         }
 
