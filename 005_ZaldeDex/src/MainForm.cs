@@ -189,8 +189,9 @@ namespace ZaldeDex
         }
 
         /// <summary>
-        /// Opens the events list and reads the user's role when a database is opened; closes the
-        /// list when the application returns to the login page.
+        /// Opens the events list and reads the user's role when a database is opened; reads the role
+        /// again when the mode changes to a connected one (File › Connect of an offline database);
+        /// closes the list when the application returns to the login page.
         /// </summary>
         private void AppMainForm_AppModeChanged(int mode)
         {
@@ -203,6 +204,10 @@ namespace ZaldeDex
                 DbBasicView.InitView(m_EventsView, null);
                 ReadUserRole();
                 Sessions.SessionsCmdsManager.Init(new DbAccessor(), false);
+            }
+            else if ((mode & AppMode.Connected) != 0 && m_EventsView != null)
+            {
+                ReadUserRole();
             }
             else if (mode == AppMode.Login && m_EventsView != null)
             {
