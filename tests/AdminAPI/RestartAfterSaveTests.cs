@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using AdminAPI;
-using CommonUtils;
 using NetSpkDevice;
 using Tests.Wrapper;
 using Wrapper;
@@ -16,13 +15,7 @@ namespace Tests.AdminAPI
         {
             // The device takes logins again at once, for the tests after this one.
             DeviceCti.RebootMilliseconds = 0;
-            TestDevice.LogIn();
-            CommonForm previous = WrapperMain.MainForm;
-            Form main = new Form();
-            main.Show();
-            WrapperMain.MainForm = new CommonForm(main);
-            Timer events = TestDevice.EventLoop();
-            try
+            TestDevice.OverMainForm(delegate
             {
                 TestDevice.AddUnsavedSession("Before restart");
                 // Administration › Restart device: "Save the changes?" Yes, then the restart question Yes.
@@ -36,14 +29,7 @@ namespace Tests.AdminAPI
                 bool restarted = false;
                 DeviceServer.After(400, () => restarted = true);
                 TestDevice.Until(() => restarted);
-            }
-            finally
-            {
-                events.Dispose();
-                WrapperMain.MainForm = previous;
-                main.Close();
-                WrapperMain.LogoutWithoutPrompts();
-            }
+            });
         }
     }
 }

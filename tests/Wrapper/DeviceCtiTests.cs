@@ -84,6 +84,29 @@ namespace Tests.Wrapper
             return timer;
         }
 
+        /// <summary>Logs in online and runs the job over a main form with the event loop, as in the control panel (a save's
+        /// progress returns when the save has ended over a main form); logs out after it.</summary>
+        public static void OverMainForm(Action job)
+        {
+            LogIn();
+            global::CommonUtils.CommonForm previous = WrapperMain.MainForm;
+            System.Windows.Forms.Form main = new System.Windows.Forms.Form();
+            main.Show();
+            WrapperMain.MainForm = new global::CommonUtils.CommonForm(main);
+            System.Windows.Forms.Timer events = EventLoop();
+            try
+            {
+                job();
+            }
+            finally
+            {
+                events.Dispose();
+                WrapperMain.MainForm = previous;
+                main.Close();
+                WrapperMain.LogoutWithoutPrompts();
+            }
+        }
+
         /// <summary>Adds a session online, as the sessions screen does, and leaves it unsaved.</summary>
         public static void AddUnsavedSession(string name)
         {

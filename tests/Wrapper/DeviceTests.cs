@@ -54,31 +54,17 @@ namespace Tests.Wrapper
         [Fact]
         public void LogOutOnlineSavesWhenAnsweredYes()
         {
-            TestDevice.LogIn();
-            // The save's progress returns when the save has ended over a main form, as in the control panel.
-            global::CommonUtils.CommonForm previous = WrapperMain.MainForm;
-            Form main = new Form();
-            main.Show();
-            WrapperMain.MainForm = new global::CommonUtils.CommonForm(main);
-            Timer events = TestDevice.EventLoop();
-            // File › Log out with an unsaved session: "Save the changes to the database?" Yes.
-            Timer yes = TestUI.Answer(typeof(DbSaveChanges), DialogResult.Yes);
-            try
+            TestDevice.OverMainForm(delegate
             {
+                // File › Log out with an unsaved session: "Save the changes to the database?" Yes.
+                Timer yes = TestUI.Answer(typeof(DbSaveChanges), DialogResult.Yes);
                 string name = "S" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
                 TestDevice.AddUnsavedSession(name);
                 WrapperMain.Logout();
+                yes.Dispose();
                 Assert.Equal(DbMode.Login, WrapperMain.Mode);
                 Assert.Contains(NetSpkDevice.DeviceDb.Rows("ELLELIX_SEST_SESSIONS"), r => (string)r["pName"] == name);
-            }
-            finally
-            {
-                yes.Dispose();
-                events.Dispose();
-                WrapperMain.MainForm = previous;
-                main.Close();
-                WrapperMain.LogoutWithoutPrompts();
-            }
+            });
         }
     }
 }
