@@ -231,6 +231,25 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
+        public void NtpServerIsKeptAndTheStatusShowsNothingWithoutOne()
+        {
+            WithAdmin(admin =>
+            {
+                Control ntp = admin.Open(typeof(global::AdminAPI.Net.NetSvcNtp), null);
+                TestUI.Pump();
+                Assert.All(TestUI.Find<GroupBox>(ntp).Controls.Cast<Control>(), label => Assert.Equal("", label.Text));
+                TestUI.Find<CheckBox>(ntp).Checked = true;
+                TestUI.Find<TextBox>(ntp).Text = "ntp82.campus.example";
+                admin.Open(typeof(global::AdminAPI.Net.NetSvcMsgb), null);
+                ntp = admin.Open(typeof(global::AdminAPI.Net.NetSvcNtp), null);
+                TestUI.Pump();
+                Assert.True(TestUI.Find<CheckBox>(ntp).Checked);
+                Assert.Equal("ntp82.campus.example", TestUI.Find<TextBox>(ntp).Text);
+                Assert.Equal("NOT_USED_YET", DbMain.GetTable("NET_NTP_SOURCES").Select().Single()["Status"]);
+            });
+        }
+
+        [Fact]
         public void EveryRootScreenOpensOnAnOfflineDatabase()
         {
             WithAdmin(admin =>

@@ -96,7 +96,9 @@ namespace AdminAPI.Net
 		public override void SetData(SetDataEvent e)
 		{
 			DataView par = base.GetPar(0);
-			if (par == null || par.Count == 0)
+			// A (re)load without rows clears the controls below; a row change that leaves none (the
+			// text being retyped) keeps them.
+			if (par == null || (par.Count == 0 && e != null))
 			{
 				return;
 			}
