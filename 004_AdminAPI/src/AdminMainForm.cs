@@ -44,7 +44,7 @@ namespace AdminAPI
 			new object[] { "ADMIN_NET_TFTPC", 1, typeof(Net.NetTftpc) },
 			new object[] { "ADMIN_NET_TCP_ALLOC", 1, typeof(Net.NetTcpAllocMain) },
 			new object[] { "ADMIN_SYSTEM", 0, null },
-			new object[] { "ADMIN_BACKUP", 1, new ChildViewsHost.Def(typeof(Misc.DbBackup)) { m_Key = "SchedTaskId", m_Table = "SCHED_TASKS", m_Filter = "Type='BACKUP_DB'", m_Row = new DbColFill[] { new DbColFill("Type", "BACKUP_DB"), new DbColFill("Sched", "NONE") } } },
+			new object[] { "ADMIN_BACKUP", 1, new ChildViewsHost.Def(typeof(Misc.DbBackup)) { m_Key = "SchedTaskId", m_Table = "SCHED_TASKS", m_Filter = "Type='BACKUP_DB'", m_Row = new DbColFill[] { new DbColFill("Type", "BACKUP_DB"), new DbColFill("Sched", "NONE"), new DbColFill("Weeks", 1m) } } },
 			new object[] { "ADMIN_DATETIME", 1, typeof(Misc.PbxDateTime.GetDateTime) },
 			new object[] { "ADMIN_USER_RIGHTS", 1, typeof(Misc.Security.UserRightsList), "CCUsers" },
 			new object[] { "ADMIN_TIME_CONDITIONS", 1, new ChildViewsHost.Def(typeof(Misc.TimeConditions.TcList), typeof(Misc.TimeConditions.TcProp)) },
