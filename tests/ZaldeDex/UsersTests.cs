@@ -135,6 +135,29 @@ namespace Tests.ZaldeDex
 			}, true);
 		}
 
+		[Fact]
+		public void UserTheUsersViewAddsLogsInWithAnEmptyPassword()
+		{
+			string name = "U" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			WithUsersScreen(tree =>
+			{
+				Scripts.Run("SpkAddDefaultUser", "Group", name, false);
+				bool? saved = null;
+				DbMain.SaveWithoutDialogProgress(false, ok => saved = ok);
+				TestDevice.Until(() => saved != null);
+				Assert.True(saved);
+			}, true);
+
+			WrapperTestLogin login = WrapperTestLogin.Use(true, TestDevice.Port);
+			login.ChosenDeviceConnection.m_Username = name;
+			login.ChosenDeviceConnection.m_Password = DeviceStorage.EncryptString("");
+			WrapperMain.SetMode(DbMode.Login);
+			WrapperMain.Login();
+			TestDevice.Until(() => login.m_Last != null);
+			WrapperMain.LogoutWithoutPrompts();
+			Assert.Equal(LoginState.Logged, login.m_Last);
+		}
+
 		/// <summary>Opens the users screen on an empty offline database (or online on the device stand-in) and runs the job on it.</summary>
 		static void WithUsersScreen(Action<SummaryTree> job, bool online = false)
 		{

@@ -33,7 +33,7 @@ namespace ZaldeDex.Users
     </insert>
     <if Exp=""login"">
       <insert Table=""'SEC_LOGINS'"" Var=""lgn"">
-        <col UserName_Login=""name"" ParentSid_Type=""'SPK_USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'""/>
+        <col UserName_Login=""name"" ParentSid_Type=""'SPK_USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'"" PasswId=""-1""/>
       </insert>
     </if>
   </function>
@@ -47,7 +47,7 @@ namespace ZaldeDex.Users
       <col pName=""userName"" ParentUserGroupId=""group.UserGroupId""/>
     </insert>
     <insert Table=""'SEC_LOGINS'"" Var=""lgn"">
-      <col UserName_Login=""userName"" ParentSid_Type=""'SPK_USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'""/>
+      <col UserName_Login=""userName"" ParentSid_Type=""'SPK_USER'"" ParentSid_Id=""newUsr.UserId"" Role=""'USER'"" PasswId=""-1""/>
     </insert>
   </function>
 
