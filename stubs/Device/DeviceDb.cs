@@ -52,7 +52,7 @@ namespace NetSpkDevice
         /// <summary>Synchronisation transactions (put) that were committed.</summary>
         private static readonly List<int> s_Committed = new List<int>();
 
-        /// <summary>Loads (or creates) the database of the data folder; the admin login is added when given. Returns an error or null.</summary>
+        /// <summary>Loads (or creates) the database of the data folder; the configuration rows are added, and the admin login when given. Returns an error or null.</summary>
         public static string Open(string folder, string adminUser, string adminPassword)
         {
             if (!DbExternal.ReadLocalScheme(false))
@@ -82,9 +82,10 @@ namespace NetSpkDevice
                 }
                 s_States.Remove(s);
             };
-            if (adminUser != null)
+            string error = AddConfig();
+            if (error == null && adminUser != null)
                 return AddAdmin(adminUser, adminPassword);
-            return null;
+            return error;
         }
 
         #region File
@@ -272,6 +273,31 @@ namespace NetSpkDevice
             byte[] src = v as byte[] ?? (v == null ? new byte[0] : BitConverter.GetBytes(Convert.ToInt64(v)));
             Array.Copy(src, res, Math.Min(src.Length, size));
             return res;
+        }
+
+        #endregion
+
+        #region Configuration
+
+        /// <summary>
+        /// The device's own configuration rows, with the scheme's empty values: NET_SNMP's one row, SYS_SERVICES
+        /// HTTP / TELNET / SSH and KERT_TRACE_LEVEL 1, each added unless a row of that key exists.
+        /// </summary>
+        private static string AddConfig()
+        {
+            string error = AddRow("NET_SNMP", "Id", 1);
+            foreach (string service in new[] { "HTTP", "TELNET", "SSH" })
+                if (error == null)
+                    error = AddRow("SYS_SERVICES", "Service", service);
+            return error ?? AddRow("KERT_TRACE_LEVEL", "Id", 1);
+        }
+
+        private static string AddRow(string table, string key, object value)
+        {
+            foreach (Dictionary<string, object> r in Rows(table))
+                if (r[key].Equals(value))
+                    return null;
+            return Commit(table, Op.Insert, new Dictionary<string, object> { { key, value } });
         }
 
         #endregion
