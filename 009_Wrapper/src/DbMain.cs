@@ -986,6 +986,9 @@ namespace Wrapper
          // (CheckSaved, Log out). Validate does it under .NET. Mono has none: there a field whose
          // validation a tool strip or menu strip that took the focus left pending gets the focus
          // back, and selecting the field's container validates it (.NET leaves the focus in the field).
+         // Below a form shown inside the main form (the admin screens) that validation runs in the
+         // inner form and leaves the main form's pending fields as they were: they are dropped here,
+         // so the next save gives the focus to the field edited then, not to this one again.
          foreach (Form form in Application.OpenForms)
          {
             if (!form.ContainsFocus)
@@ -1004,6 +1007,10 @@ namespace Wrapper
             }
             form.Validate();
             container.Select();
+            if (chain != null)
+            {
+               chain.Clear();
+            }
             break;
          }
       }

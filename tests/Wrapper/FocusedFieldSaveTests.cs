@@ -55,5 +55,37 @@ namespace Tests.Wrapper
                 Assert.False(DbMain.HasChanges(false));
             });
         }
+
+        [Fact]
+        public void EachSaveInAnAdminScreenTakesTheFieldTypedLast()
+        {
+            Tests.AdminAPI.AdminScreensTests.WithAdmin(admin =>
+            {
+                // As in the control panel: the admin form inside the main window, whose tool strip
+                // takes the focus when Save is clicked.
+                Form window = new Form();
+                ToolStrip bar = new ToolStrip();
+                admin.TopLevel = false;
+                window.Controls.Add(admin);
+                window.Controls.Add(bar);
+                window.Show();
+                admin.Visible = true;
+                new DbAccessor().Insert("NET_SNMP", "1");
+                foreach (string address in new[] { "127.0.0.5", "127.0.0.6" })
+                {
+                    // The SNMP tab opened again (after another screen), the trap address typed last.
+                    TextBox trap = admin.Open(typeof(global::AdminAPI.Net.Snmp.NetSnmpTab), null).Controls.OfType<TextBox>().Last();
+                    Pump();
+                    trap.Focus();
+                    trap.Text = address;
+                    bar.Focus();
+                    DbMain.Save(false, true, null);
+                    Assert.Equal(address, DbMain.GetTable("NET_SNMP").Select().Single()["TrapAddr"]);
+                    admin.Open(typeof(global::AdminAPI.Net.NetSvcMsgb), null);
+                }
+                window.Controls.Remove(admin);
+                window.Dispose();
+            });
+        }
     }
 }
