@@ -43,15 +43,23 @@ namespace Tests.Wrapper
         /// <summary>Logs in to the device online, as the login page does.</summary>
         public static void LogIn()
         {
-            Start();
-            WrapperTestLogin login = WrapperTestLogin.Use(true, Port);
-            login.ChosenDeviceConnection.m_Username = User;
-            login.ChosenDeviceConnection.m_Password = DeviceStorage.EncryptString(Password);
             if (CtiWrapper.Trans == null)
                 CtiWrapper.Init();
+            TryLogIn(User, Password);
+            Until(() => WrapperMain.Mode == DbMode.Online);
+        }
+
+        /// <summary>Tries a login to the device online with the user and password, as the login page does; gives the login's answer.</summary>
+        public static LoginState? TryLogIn(string user, string password)
+        {
+            Start();
+            WrapperTestLogin login = WrapperTestLogin.Use(true, Port);
+            login.ChosenDeviceConnection.m_Username = user;
+            login.ChosenDeviceConnection.m_Password = DeviceStorage.EncryptString(password);
             WrapperMain.SetMode(DbMode.Login);
             WrapperMain.Login();
-            Until(() => WrapperMain.Mode == DbMode.Online);
+            Until(() => login.m_Last != null);
+            return login.m_Last;
         }
 
         /// <summary>Runs the event loop until the condition holds (at most 15 s).</summary>

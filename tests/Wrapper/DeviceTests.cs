@@ -11,14 +11,7 @@ namespace Tests.Wrapper
         [Fact]
         public void OnlineLoginAndSaveReachTheDevice()
         {
-            TestDevice.Start();
-            WrapperTestLogin wrong = WrapperTestLogin.Use(true, TestDevice.Port);
-            wrong.ChosenDeviceConnection.m_Username = TestDevice.User;
-            wrong.ChosenDeviceConnection.m_Password = DeviceStorage.EncryptString("wrong");
-            WrapperMain.SetMode(DbMode.Login);
-            WrapperMain.Login();
-            TestDevice.Until(() => wrong.m_Last != null);
-            Assert.Equal(LoginState.UnsuccesfullTryToLog, wrong.m_Last);
+            Assert.Equal(LoginState.UnsuccesfullTryToLog, TestDevice.TryLogIn(TestDevice.User, "wrong"));
 
             TestDevice.LogIn();
             try

@@ -148,14 +148,9 @@ namespace Tests.ZaldeDex
 				Assert.True(saved);
 			}, true);
 
-			WrapperTestLogin login = WrapperTestLogin.Use(true, TestDevice.Port);
-			login.ChosenDeviceConnection.m_Username = name;
-			login.ChosenDeviceConnection.m_Password = DeviceStorage.EncryptString("");
-			WrapperMain.SetMode(DbMode.Login);
-			WrapperMain.Login();
-			TestDevice.Until(() => login.m_Last != null);
+			LoginState? state = TestDevice.TryLogIn(name, "");
 			WrapperMain.LogoutWithoutPrompts();
-			Assert.Equal(LoginState.Logged, login.m_Last);
+			Assert.Equal(LoginState.Logged, state);
 		}
 
 		/// <summary>Opens the users screen on an empty offline database (or online on the device stand-in) and runs the job on it.</summary>
