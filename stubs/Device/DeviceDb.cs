@@ -285,11 +285,8 @@ namespace NetSpkDevice
         /// </summary>
         private static string AddConfig()
         {
-            string error = AddRow("NET_SNMP", "Id", 1);
-            foreach (string service in new[] { "HTTP", "TELNET", "SSH" })
-                if (error == null)
-                    error = AddRow("SYS_SERVICES", "Service", service);
-            return error ?? AddRow("KERT_TRACE_LEVEL", "Id", 1);
+            return AddRow("NET_SNMP", "Id", 1) ?? AddRow("SYS_SERVICES", "Service", "HTTP") ?? AddRow("SYS_SERVICES", "Service", "TELNET")
+                ?? AddRow("SYS_SERVICES", "Service", "SSH") ?? AddRow("KERT_TRACE_LEVEL", "Id", 1);
         }
 
         private static string AddRow(string table, string key, object value)
