@@ -193,7 +193,9 @@ namespace Wrapper
                 if (t == null)
                     return ErrNoSuchTable;
                 string key = KeyOf(rec, t.PkOffset, t.PkSize);
-                string error = t.Rows.ContainsKey(key) ? ErrKeyExists : null;
+                // A key this transaction deleted (and has not inserted again since) is free.
+                LocalChange last = m_Trans.ContainsKey(tran) ? m_Trans[tran].FindLast(c => c.TableId == tableId && c.Key == key) : null;
+                string error = t.Rows.ContainsKey(key) && (last == null || last.Rec != null) ? ErrKeyExists : null;
                 return Change(tran, new LocalChange { TableId = tableId, Key = key, Rec = rec }, error);
             }
 
@@ -203,9 +205,9 @@ namespace Wrapper
                 if (t == null)
                     return ErrNoSuchTable;
                 string k = KeyOf(key, 0, t.PkSize);
-                // A key this transaction deleted already is missing too (its insert would have failed: the key exists).
-                bool deleted = m_Trans.ContainsKey(tran) && m_Trans[tran].Exists(c => c.TableId == tableId && c.Key == k && c.Rec == null);
-                return Change(tran, new LocalChange { TableId = tableId, Key = k }, t.Rows.ContainsKey(k) && !deleted ? null : ErrNoSuchKey);
+                // A key this transaction deleted (and has not inserted again since) is missing too.
+                LocalChange last = m_Trans.ContainsKey(tran) ? m_Trans[tran].FindLast(c => c.TableId == tableId && c.Key == k) : null;
+                return Change(tran, new LocalChange { TableId = tableId, Key = k }, t.Rows.ContainsKey(k) && (last == null || last.Rec != null) ? null : ErrNoSuchKey);
             }
 
             /// <summary>Writes the mapped fields of rec (columns by orders) into the stored record of key.</summary>
