@@ -50,8 +50,8 @@ namespace AdminAPI.CC.Common
          DbYesNoForm dbCsForm = new DbYesNoForm("COMMON_DEFAULT", "COMMON_DEFAULT_CONTINUE_QUESTION");
          dbCsForm.ShowDialog();
 
-         // Only an explicit No returns true; Yes or any other choice returns false.
-         if (dbCsForm.m_ChosenOption == DbYesNoForm.DbYesNoFormResult.No)
+         // Only an explicit Yes returns true; No or closing the form (Cancel) returns false.
+         if (dbCsForm.m_ChosenOption == DbYesNoForm.DbYesNoFormResult.Yes)
             return true;
 
          return false;
