@@ -1007,10 +1007,7 @@ namespace Wrapper
             }
             form.Validate();
             container.Select();
-            if (chain != null)
-            {
-               chain.Clear();
-            }
+            CommonUtils.Navigator.CommonNavigator.DropPendingValidation(form);
             break;
          }
       }

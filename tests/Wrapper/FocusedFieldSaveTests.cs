@@ -62,12 +62,14 @@ namespace Tests.Wrapper
             Tests.AdminAPI.AdminScreensTests.WithAdmin(admin =>
             {
                 // As in the control panel: the admin form inside the main window, whose tool strip
-                // takes the focus when Save is clicked.
+                // takes the focus when Save is clicked, and a main menu button.
                 Form window = new Form();
                 ToolStrip bar = new ToolStrip();
+                Button users = new Button();
                 admin.TopLevel = false;
                 window.Controls.Add(admin);
                 window.Controls.Add(bar);
+                window.Controls.Add(users);
                 window.Show();
                 admin.Visible = true;
                 new DbAccessor().Insert("NET_SNMP", "1");
@@ -83,6 +85,9 @@ namespace Tests.Wrapper
                     Assert.Equal(address, DbMain.GetTable("NET_SNMP").Select().Single()["TrapAddr"]);
                     admin.Open(typeof(global::AdminAPI.Net.NetSvcMsgb), null);
                 }
+                // The main menu button clicked after the saves.
+                users.Select();
+                Assert.Same(users, window.ActiveControl);
                 window.Controls.Remove(admin);
                 window.Dispose();
             });

@@ -136,18 +136,25 @@ namespace CommonUtils.Navigator
         /// the form when the focus moves to a control that causes none (a tool strip or menu strip).
         /// Mono's ContainerControl.ChildControlRemoved looks a removed control up in the form's list
         /// but removes it from the list of the nearest container, which is null below a nested
-        /// container: removing the control would end in a NullReferenceException. .NET has no such
-        /// list (the field is not found) and is left as it is.
+        /// container: removing the control would end in a NullReferenceException. A list left empty
+        /// is set to null, as Mono does when it takes the list: Mono validates the list's first control
+        /// whenever the list is not null, so an empty one would end in an ArgumentOutOfRangeException.
+        /// .NET has no such list (the field is not found) and is left as it is.
         /// </summary>
         public static void DropPendingValidation(Control control)
         {
-            ArrayList pending = PendingValidation(control.FindForm());
+            Form form = control.FindForm();
+            ArrayList pending = PendingValidation(form);
             for (int i = pending == null ? -1 : pending.Count - 1; i >= 0; i--)
             {
                 if (pending[i] == control || control.Contains((Control)pending[i]))
                 {
                     pending.RemoveAt(i);
                 }
+            }
+            if (pending != null && pending.Count == 0)
+            {
+                typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, null);
             }
         }
 
