@@ -194,8 +194,7 @@ namespace Wrapper
                     return ErrNoSuchTable;
                 string key = KeyOf(rec, t.PkOffset, t.PkSize);
                 // A key this transaction deleted (and has not inserted again since) is free.
-                LocalChange last = m_Trans.ContainsKey(tran) ? m_Trans[tran].FindLast(c => c.TableId == tableId && c.Key == key) : null;
-                string error = t.Rows.ContainsKey(key) && (last == null || last.Rec != null) ? ErrKeyExists : null;
+                string error = t.Rows.ContainsKey(key) && !DeletedIn(tran, tableId, key) ? ErrKeyExists : null;
                 return Change(tran, new LocalChange { TableId = tableId, Key = key, Rec = rec }, error);
             }
 
@@ -206,8 +205,15 @@ namespace Wrapper
                     return ErrNoSuchTable;
                 string k = KeyOf(key, 0, t.PkSize);
                 // A key this transaction deleted (and has not inserted again since) is missing too.
-                LocalChange last = m_Trans.ContainsKey(tran) ? m_Trans[tran].FindLast(c => c.TableId == tableId && c.Key == k) : null;
-                return Change(tran, new LocalChange { TableId = tableId, Key = k }, t.Rows.ContainsKey(k) && (last == null || last.Rec != null) ? null : ErrNoSuchKey);
+                return Change(tran, new LocalChange { TableId = tableId, Key = k }, t.Rows.ContainsKey(k) && !DeletedIn(tran, tableId, k) ? null : ErrNoSuchKey);
+            }
+
+            /// <summary>Whether the last change the transaction made to the key is a delete.</summary>
+            private bool DeletedIn(int tran, int tableId, string key)
+            {
+                List<LocalChange> list;
+                LocalChange last = m_Trans.TryGetValue(tran, out list) ? list.FindLast(c => c.TableId == tableId && c.Key == key) : null;
+                return last != null && last.Rec == null;
             }
 
             /// <summary>Writes the mapped fields of rec (columns by orders) into the stored record of key.</summary>
