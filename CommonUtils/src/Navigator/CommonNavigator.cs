@@ -154,7 +154,7 @@ namespace CommonUtils.Navigator
             }
             if (pending != null && pending.Count == 0)
             {
-                typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, null);
+                s_PendingValidationField.SetValue(form, null);
             }
         }
 
@@ -162,9 +162,11 @@ namespace CommonUtils.Navigator
         /// DropPendingValidation); null on .NET, which has no such list.</summary>
         public static ArrayList PendingValidation(Form form)
         {
-            FieldInfo field = typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance);
-            return form != null && field != null ? (ArrayList)field.GetValue(form) : null;
+            return form != null && s_PendingValidationField != null ? (ArrayList)s_PendingValidationField.GetValue(form) : null;
         }
+
+        /// <summary>Mono's field of that list; null on .NET.</summary>
+        private static readonly FieldInfo s_PendingValidationField = typeof(ContainerControl).GetField("pending_validation_chain", BindingFlags.NonPublic | BindingFlags.Instance);
 
         /// <summary>Opens the previous history entry again; null at the start of the history.</summary>
         public CommonStateItem Prev()
