@@ -572,6 +572,10 @@ namespace CommonAppAPI.WinForms
         /// Shared by all instances; it holds the last serializer built with extra item types.
         /// </summary>
         private static XmlSerializer s_customConfigSerializer = null;
+        /// <summary>
+        /// Set when an existing custom configs file could not be read, so Exit does not overwrite it.
+        /// </summary>
+        private static bool s_customConfigsLoadFailed = false;
         #endregion
 
         [Browsable(false)]
@@ -793,7 +797,7 @@ namespace CommonAppAPI.WinForms
             {
                 SaveSerializableSettings(m_AppStorage.GetConfigFilePath(m_ViewsFileName));
             }
-            if (!string.IsNullOrEmpty(CustomConfigsFileName))
+            if (!string.IsNullOrEmpty(CustomConfigsFileName) && !s_customConfigsLoadFailed)
             {
                 SaveCustomConfigsSettings(m_AppStorage.GetConfigFilePath(CustomConfigsFileName));
             }
@@ -1587,6 +1591,10 @@ namespace CommonAppAPI.WinForms
             }
             catch
             {
+                if (File.Exists(file_name))
+                {
+                    s_customConfigsLoadFailed = true;
+                }
             }
         }
 
