@@ -51,9 +51,11 @@ namespace AdminAPI
 
             try
             {
-                Stream readStream = new FileStream(m_AdminPrefFileName, FileMode.Open, FileAccess.Read);
-                m_UserPref = (AdminPref)deserialize.Deserialize(readStream);
-                readStream.Close();
+                using (Stream readStream = new FileStream(m_AdminPrefFileName, FileMode.Open, FileAccess.Read))
+                {
+                    m_UserPref = (AdminPref)deserialize.Deserialize(readStream);
+                    readStream.Close();
+                }
             }
             catch
             {
