@@ -148,8 +148,8 @@ namespace AdminAPI
                 {
                     foreach (DataRowView row in time)
                     {
-                        if (!IsInCombo((decimal)row["Id"], row["Owner_Type"].ToString(), (decimal)row["Owner_Id"]))
-                            m_Combo.Items.Add(new TimeCond((decimal)row["Id"], row["Owner_Type"].ToString(), (decimal)row["Owner_Id"], row["Name"].ToString(), GetOwner((string)row["Owner_Type"], (decimal)row["Owner_Id"]), row.Row));
+                        if (!IsInCombo((decimal)row["Id"], row["Owner_Type"].ToString(), OwnerIdOf(row["Owner_Id"])))
+                            m_Combo.Items.Add(new TimeCond((decimal)row["Id"], row["Owner_Type"].ToString(), OwnerIdOf(row["Owner_Id"]), row["Name"].ToString(), GetOwner(row["Owner_Type"].ToString(), OwnerIdOf(row["Owner_Id"])), row.Row));
                     }
                     DeleteObsolete(time);
                     m_Combo.Sorted = true;
@@ -212,10 +212,15 @@ namespace AdminAPI
             {
                 foreach (DataRowView row in time)
                 {
-                    if ((decimal)row["Id"] == id && row["Owner_Type"].ToString() == ownerType && (decimal)row["Owner_Id"] == ownerId)
+                    if ((decimal)row["Id"] == id && row["Owner_Type"].ToString() == ownerType && OwnerIdOf(row["Owner_Id"]) == ownerId)
                         return true;
                 }
                 return false;
+            }
+
+            private static decimal OwnerIdOf(object value)
+            {
+                return value is decimal ? (decimal)value : -1;
             }
 
             /// <summary>
@@ -368,7 +373,7 @@ namespace AdminAPI
             /// </summary>
             public override void EndEdit(DataRow row)
             {
-                if (row == null || Grid == null || (this.ColumnPos == -1))
+                if (row == null || m_Row == null || Grid == null || (this.ColumnPos == -1))
                     return;
                 System.Windows.Forms.ComboBox comboBox = Grid.GetComboBox();
                 if (comboBox.SelectedItem != null)
@@ -437,6 +442,7 @@ namespace AdminAPI
                 if (owner != null)
                 {
                     DataView owner_data = m_Grid.GetNeededPar(owner.m_Par);
+                    if (owner_data != null)
                     foreach (DataRowView row in owner_data)
                     {
                         if ((decimal)row[owner.m_IdCol] == id)
