@@ -43,6 +43,7 @@ namespace AdminAPI
       m_Rows = rows;
       m_StartDelete = System.DateTime.Now;
       m_ProgressShowed = false;
+      m_Canceled = false;
       m_Progress.SetMax(m_Rows.Length);
       DeleteBatch();
     }
