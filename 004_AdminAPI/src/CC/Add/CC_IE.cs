@@ -776,6 +776,10 @@ namespace AdminAPI.CC.Add
                             {
                                 recs += TAB + "#b" + Convert.ToString(dr[dtc.ColumnName]) + "#";
                             }
+                            else
+                            {
+                                recs += TAB;
+                            }
                         }
                         if (recs.Length > 0)
                         {
