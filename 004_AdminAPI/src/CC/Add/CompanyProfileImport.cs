@@ -468,10 +468,9 @@ public class CompanyProfileImport
 
 		if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
 		{
-			// Replace finds ".csv" only in that exact lower case, so a name like "A.CSV" is not
-			// renamed to .xml. The converter would then write its output over the source file
-			// itself.
-			m_TemporalFile = fileinfo.Name.Replace(".csv", ".xml");
+			// The extension is swapped whatever its case, so a name like "A.CSV" becomes "A.xml"
+			// and the converter never writes over the source file itself.
+			m_TemporalFile = Path.ChangeExtension(fileinfo.Name, ".xml");
 
 			try
 			{
@@ -966,7 +965,7 @@ public class CompanyProfileImport
 				case Format.CSV:
 					if (i > 0)
 					{
-						sb.Append(";");
+						sb.Append(CultureInfo.CurrentCulture.TextInfo.ListSeparator);
 					}
 					if (names)
 					{
@@ -980,8 +979,8 @@ public class CompanyProfileImport
 
 	protected string WriteRecord(Hashtable values)
 	{
-		// CSV records use the list separator while the header uses ";", so the two agree only
-		// where ";" is the list separator. XML values are quoted but not escaped.
+		// CSV records and the header both use the list separator. XML values are quoted but not
+		// escaped.
 		string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
 
 		StringBuilder sb = new StringBuilder();
