@@ -175,7 +175,7 @@ namespace AdminAPI.CC.Causes
             box.Width = 170;
             box.Sorted = false;
             box.AddConstFillersFromEnum("SIP_RESPONSE", false, "");
-            this.m_Grid.m_Grid.Items.Insert(10, box);
+            this.m_Grid.m_Grid.Items.Insert(this.m_Grid.m_Grid.Items.Count - 1, box);
             // Colouring starts after the cause and Msk columns. With all columns present, Q.850 is
             // at 2–6, GSM at 7–9, and the SIP value and SIP Valid columns at 10–11.
             int index = 2;
