@@ -517,10 +517,10 @@ namespace AdminAPI.CC.Common
                 if (str != null)
                 {
                     DataRow[] rows = null;
-                    if (this.m_States)
+                    if (this.m_States && !this.m_Virt)
                     {
-                        // With states on, a row also depends on ports it is actively attached to,
-                        // so matches on ActVirtId are refreshed as well.
+                        // With states on in physical mode, a row also depends on ports it is
+                        // actively attached to, so matches on ActVirtId are refreshed as well.
                         rows = this.m_Table.Select("VirtId=" + str + " OR ActVirtId=" + str);
                     }
                     else
@@ -602,7 +602,7 @@ namespace AdminAPI.CC.Common
                     DataRow row3 = this.m_Table.Rows.Find(new object[] { ch_event.Row["PhysKey_Type", DataRowVersion.Original], ch_event.Row["PhysKey_Id", DataRowVersion.Original] });
                     if (row3 != null)
                     {
-                        this.FillInfo(row3, ch_event.Row);
+                        this.FillInfo(row3, (ch_event.Row.RowState == DataRowState.Deleted) ? null : ch_event.Row);
                     }
                 }
                 else if (ch_event.Row.HasVersion(DataRowVersion.Current))
