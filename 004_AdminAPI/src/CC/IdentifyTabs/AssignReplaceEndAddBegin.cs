@@ -95,14 +95,15 @@ namespace AdminAPI.CC.IdentifyTabs
          }
 
          m_Row = row[0];       // keep reference to row to do not find it again during edit
-         bool defAddr = ((string)row[0]["DefaultAddr_Attr_Scheme"] == "DEFAULT");
+         bool defAddr = ((row[0]["DefaultAddr_Attr_Scheme"] as string) == "DEFAULT");
 
          // Enabled state is set before the values are loaded, so a default-scheme row shows its
          // values read-only.
          SetEnabled(!defAddr);
          // Convert.ToInt32 rounds to the nearest integer; a value outside the spinner's
          // Minimum..Maximum makes the assignment throw.
-         m_Box.Value = Convert.ToInt32((decimal)row[0]["ReplaceLast"]);
+         if (!row[0].IsNull("ReplaceLast"))
+            m_Box.Value = Convert.ToInt32((decimal)row[0]["ReplaceLast"]);
          m_AddBeginBox.Text =  row[0]["pAddBegin"].ToString();;
       }
 
