@@ -242,6 +242,7 @@ namespace AdminAPI.CC.Ports
             AddAssign(m_Tree);
             m_Stack = stack;
             CCActualTab.Init();
+            m_Tree.SetUndoHandler();
         }
 
         #region Context menu handlers
@@ -352,7 +353,10 @@ namespace AdminAPI.CC.Ports
 
         public decimal GetSelectedPortId()
         {
-            DataRow rowPort = m_Tree.GetSelectedRow().m_Row;
+            PortTreeItem item = m_Tree.GetSelectedRow();
+            if (item == null || item.m_Type != PortTreeType.Port)
+                return uint.MaxValue;
+            DataRow rowPort = item.m_Row;
             if (rowPort == null)
                 return uint.MaxValue;
             return (decimal)rowPort["VirtId"];
@@ -546,6 +550,8 @@ namespace AdminAPI.CC.Ports
 
         public void Rename(EnabledPortMenu Enabled)
         {
+            if (m_Tree.GetSelectedRow() == null)
+                return;
             DataRow row = m_Tree.GetSelectedRow().m_Row;
             if (m_Tree.GetSelectedRow().m_Type == PortTreeType.Port)
             {
