@@ -299,7 +299,7 @@ public class AssignPortTree : DbAssignCommon
 			{
 				foreach (DataRow port_row in ports_rows)
 				{
-					if ((decimal)port_row["PortTypeId"] == (decimal)pt_row["Id"])
+					if (!(port_row["PortTypeId"] is DBNull) && (decimal)port_row["PortTypeId"] == (decimal)pt_row["Id"])
 					{
 						PortTreeItem port_type = new PortTreeItem(	pt_row, 
 																	m_TreeView, 
@@ -320,9 +320,8 @@ public class AssignPortTree : DbAssignCommon
 			{
 				foreach (PortTreeItem key in ports_cache.Keys)
 				{
-					// Here PortTypeId is cast without a DBNull check, so this branch assumes every
-					// filtered port has a type.
-					if ((decimal)key.m_Row["Id"] == (decimal)row["PortTypeId"])
+					// Ports with a null PortTypeId are skipped here as well; they fit under no type.
+					if (!(row["PortTypeId"] is DBNull) && (decimal)key.m_Row["Id"] == (decimal)row["PortTypeId"])
 					{
 						StackType st = (StackType)row["Stack"];
 						Color color = StackTypeDef.GetColor(st);
