@@ -62,12 +62,12 @@ public class PortTreeItem : TreeNode, INational
 
 	#region " INational "
 	/// <summary>
-	/// Reloads the icon for the current UI language. m_ImageDef must not be null here, because,
-	/// unlike the constructor, this method has no check for it.
+	/// Reloads the icon for the current UI language. With no image definition or image list,
+	/// the icon is left as it is.
 	/// </summary>
 	public void ChangeLanguage()
 	{
-		if (m_Tree.ImageList == null)
+		if ((m_ImageDef == null) || (m_Tree.ImageList == null))
 		{
 			return;
 		}
