@@ -34,10 +34,9 @@ namespace AdminAPI.CC.RingTabs
 				case "WAIT":
 				case "WAIT_ALWAYS":
 				case "WAIT_QUEUE":
-					// Par1 is held in milliseconds and shown in whole seconds; the int cast
-					// truncates, so 2500 shows as 2 and a value past int range throws instead of
-					// displaying.
-					return ((int)(decimal)row["Par1"] / 1000).ToString();
+					// Par1 is held in milliseconds and shown in seconds; decimal division keeps
+					// fractions, so 2500 shows as 2.5.
+					return ((decimal)row["Par1"] / 1000).ToString();
 				default:
 					return CommonUtils.National.GetText("COMMON_NONE");
 			}//switch
