@@ -9,7 +9,7 @@ namespace AdminAPI.CC.Stations
 {
 	#region Class StationProfilesList
 
-	public class StationProfilesList : DbBasicView
+	public partial class StationProfilesList : DbBasicView
 	{
 		#region Constructors
 
