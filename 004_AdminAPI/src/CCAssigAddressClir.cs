@@ -84,17 +84,17 @@ namespace AdminAPI
 		}
 
         /// <summary>
-        /// This dereferences all three combo boxes and captions, so it needs every optional control
-        /// passed in. With a null combo box or caption it throws once the check box fires it.
+        /// This enables or disables the combo boxes and captions that were passed in. Any combo box
+        /// or caption left null is skipped.
         /// </summary>
         public void checkBox_CheckedChagned(object sender, EventArgs e)
         {
-            m_ComboBoxScreen.Enabled = m_CheckAdvanced.Checked;
-            m_ComboBoxPres.Enabled = m_CheckAdvanced.Checked;
-            m_ComboBoxPlan.Enabled = m_CheckAdvanced.Checked;
-            m_CaptionPres.Enabled = m_CheckAdvanced.Checked;
-            m_CaptionScreen.Enabled = m_CheckAdvanced.Checked;
-            m_CaptionPlan.Enabled = m_CheckAdvanced.Checked;
+            if (m_ComboBoxScreen != null) m_ComboBoxScreen.Enabled = m_CheckAdvanced.Checked;
+            if (m_ComboBoxPres != null) m_ComboBoxPres.Enabled = m_CheckAdvanced.Checked;
+            if (m_ComboBoxPlan != null) m_ComboBoxPlan.Enabled = m_CheckAdvanced.Checked;
+            if (m_CaptionPres != null) m_CaptionPres.Enabled = m_CheckAdvanced.Checked;
+            if (m_CaptionScreen != null) m_CaptionScreen.Enabled = m_CheckAdvanced.Checked;
+            if (m_CaptionPlan != null) m_CaptionPlan.Enabled = m_CheckAdvanced.Checked;
 
             // Unchecking writes "DEFAULT" back to all three columns of the bound row. Otherwise
             // hidden non-default values would stay in the row while their controls are disabled.
@@ -117,6 +117,8 @@ namespace AdminAPI
             // The old row is dropped first so that unchecking during this load cannot overwrite
             // the previous record with defaults.
             m_Row = null;
+            if (m_CheckAdvanced == null)
+                return;
 
             DataView parDataView = GetPar(m_Par);
             string commIdParameter = m_View.Accessor.FormatParam(m_Key);
