@@ -411,9 +411,8 @@ namespace AdminAPI
         public override string Get(DataRow row, bool edit)
         {
             CCDestDef def;
-            // The kind cell is cast to string, so this expects the kind column to hold a string in
-            // every row.
-            if (ColumnPos != -1 && m_Dests.TryGetValue((string)row[m_DestType], out def))
+            // A kind cell that is not a string, such as DBNull, is shown as an empty cell.
+            if (ColumnPos != -1 && (row[m_DestType] is string) && m_Dests.TryGetValue((string)row[m_DestType], out def))
             {
                 if (!(row[ColumnPos] is decimal))
                     return "";
@@ -488,7 +487,9 @@ namespace AdminAPI
 
             ComboBox c = Grid.GetComboBox();
             object sel = null;
-            // The id cell is cast to decimal, so a DBNull id would throw here.
+            // Rows whose id cell is not a decimal or whose kind cell is not a string cannot be edited.
+            if (!(row[ColumnPos] is decimal) || !(row[m_DestType] is string))
+                return false;
             decimal valId = (decimal)row[ColumnPos];
 
             c.Items.Clear();
@@ -516,15 +517,15 @@ namespace AdminAPI
                             try
                             {
                                 if (def.Text == "DEST_STATION")
-                                    item = new Item(String.Format("{0} ({1})", (string)i.Row["Name"], (string)i.Row["Contact_pInfo"]), (decimal)i.Row[def.IdName], false);
+                                    item = new Item(String.Format("{0} ({1})", (string)i.Row["Name"], i.Row["Contact_pInfo"] == System.DBNull.Value ? "" : (string)i.Row["Contact_pInfo"]), (decimal)i.Row[def.IdName], false);
                                 else if (def.Text == "DEST_USER")
-                                    item = new Item(String.Format("{0} ({1})", (string)i.Row["Name"], (string)i.Row["InternalNumber"]), (decimal)i.Row[def.IdName], false);
+                                    item = new Item(String.Format("{0} ({1})", (string)i.Row["Name"], i.Row["InternalNumber"] == System.DBNull.Value ? "" : (string)i.Row["InternalNumber"]), (decimal)i.Row[def.IdName], false);
                                 else
                                     item = new Item((string)i.Row["Name"], (decimal)i.Row[def.IdName], false);
                             }
                             catch
                             {
-                                // One row with a null name, contact or id aborts the whole edit
+                                // One row with a null name or id aborts the whole edit
                                 // rather than showing a partial list.
                                 return false;
                             }
