@@ -88,6 +88,9 @@ namespace AdminAPI
 					break;
 				}
 			}
+
+			if (ValueChanged != null)
+				ValueChanged(m_DataRow);
 		}
 
 
