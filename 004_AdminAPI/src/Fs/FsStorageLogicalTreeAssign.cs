@@ -66,8 +66,6 @@ namespace AdminAPI.Fs
         /// </summary>
         public override void SetData(SetDataEvent e)
         {
-            m_TreeView.BeginUpdate();
-
             DataView vLogicalStorages = GetPar(m_LogicalStoragePar);
             if (vLogicalStorages == null) return;
 
@@ -76,6 +74,8 @@ namespace AdminAPI.Fs
 
             DataView vLogicalStorageMaps = GetPar(m_LogicalStorageMapPar);
             if (vLogicalStorageMaps == null) return;
+
+            m_TreeView.BeginUpdate();
 
             DataView vDetectedStorages = null;
             if (m_DetectedStoragePar != -1) vDetectedStorages = GetPar(m_DetectedStoragePar);
@@ -343,6 +343,16 @@ namespace AdminAPI.Fs
             int orderIndex = vLogicalStorageMaps.Table.Columns.IndexOf(orderColumn);
             if (orderIndex < 0) return;
 
+            // When the source belongs to another service, a copy is inserted before the target in
+            // the target service and the source is then removed through RemoveMap, which also
+            // closes the gap it leaves in its own service.
+            if ((decimal)rowFrom[storageColumn] != (decimal)rowTo[storageColumn])
+            {
+                CopyMap(MapIdFrom, MapIdTo);
+                RemoveMap(MapIdFrom);
+                return;
+            }
+
             //refresh order
             decimal order = (decimal)0;
             bool from = false;
@@ -383,13 +393,6 @@ namespace AdminAPI.Fs
                 }
             }
 
-            // When the source belonged to another service, its row was given an order in the
-            // target service but keeps its own service key; that row is then removed through
-            // RemoveMap, which also closes the gap it leaves in its own service.
-            if ((decimal)rowFrom[storageColumn] != (decimal)rowTo[storageColumn])
-            {
-                RemoveMap(MapIdFrom);
-            }
         }
 
         /// <summary>
