@@ -82,6 +82,7 @@ namespace AdminAPI.Global.Localisation
 
             // The handler is attached after all values are bound, so loading the stored
             // destination does not run it.
+            lastSelected = cmbDestinace.Text;
             cmbDestinace.SelectedIndexChanged += m_SelectedIndexChangedHandler;
 
             AddAssign(new AdminAPI.Global.GlobalParameters.AssignCCGlobalError(this,label1,button1,m_GlobalPrefs));
@@ -128,9 +129,9 @@ namespace AdminAPI.Global.Localisation
 
         private void cmbDestinace_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // The first selection only records the text. After that, picking a different
-            // destination replaces the international number and prefixes, and the national fields
-            // are left unchanged.
+            // Picking a destination other than the last one, at first the loaded one, replaces the
+            // international number and prefixes, and the national fields are left unchanged. With
+            // none loaded, the first selection only records the text.
             if (!lastSelected.Equals("") && !lastSelected.Equals(cmbDestinace.Text))
             {
                 loadFormData(((CmbDestinaceItem)cmbDestinace.SelectedItem).Name);
