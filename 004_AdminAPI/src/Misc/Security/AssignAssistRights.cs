@@ -146,10 +146,10 @@ namespace AdminAPI.Misc.Security
 				"' AND AccessKey_Oid_Id=" + selectedRow.Cells["W_OidId"].Value.ToString();
 			DataRow[] rows2 = rightsPar.Table.Select(sel2);
 
-			// Reaching here needs both the read and the write lookups to miss a single match; if
-			// only one of them misses, the code below still indexes rows1[0] and rows2[0].
-			if (rows2.Length != 1 && rows1.Length != 1) 
-			{	// create both entries
+			// Reaching here needs the lookup of the toggled entry (read or write) to miss a single
+			// match; InsertRights keeps the other entry where it exists.
+			if ((m_Table.Columns[m_Grid.dataGridView2.CurrentCell.ColumnIndex].Caption.EndsWith("_READ") ? rows1 : rows2).Length != 1) 
+			{	// create the missing entries
 				DataGridViewCell cell = m_Grid.dataGridView2.CurrentCell;
 				int ind = cell.ColumnIndex;
 				// EditedFormattedValue gives the pending checkbox state; the cell's Value still
