@@ -65,7 +65,7 @@ namespace AdminAPI.Misc.Security
                 }
                 m_Logins = AddNeededPar("SEC_LOGINS", "", 
                     "UserName_Login,Role,ParentSid_Type,ParentSid_Id,Flags_DISABLED,Flags_MUST_CHANGE_PASSWORD",
-                    "ParentSid_Type='USER' AND ParentSid_Type='DEFAULT'"
+                    "ParentSid_Type='USER' OR ParentSid_Type='DEFAULT'"
                     , "UserName_Login");
 
                 // LoginIdLogin is the parameter this view provides to dependent views. It is set
@@ -430,6 +430,12 @@ namespace AdminAPI.Misc.Security
                     Accessible = true;
                     return;
                 }
+                if (!(row.Cells["CAccessMask_Allowed"].Value is decimal))
+                {
+                    m_Editing = false;
+                    Accessible = true;
+                    return;
+                }
                 // The rights row is found by the four key values that SetData copied into the
                 // hidden C* columns. AccessKey_Sid_Id is compared as a quoted value and
                 // AccessKey_Oid_Id as a bare number.
@@ -493,12 +499,6 @@ namespace AdminAPI.Misc.Security
                 if (parUser == null) return;
                 string groupId = m_View.Accessor.FormatParam("Par(GroupId)");
                 if (groupId == null || groupId=="") return;
-
-                // The handlers are detached while the table is rebuilt and rebound, so rebinding
-                // and clearing the selection do not trigger edits or selection publishing. They
-                // are attached again at the end of this method.
-                m_Grid.dataGridView2.CurrentCellDirtyStateChanged -= new EventHandler(dataGridView2_CurrentCellDirtyStateChanged);
-                m_Grid.dataGridView2.CurrentCellChanged -= new EventHandler(dataGridView2_CurrentCellChanged);
 
                 m_Table = new System.Data.DataTable();
                 m_DataSet = new DbDataSet();
@@ -632,7 +632,7 @@ namespace AdminAPI.Misc.Security
                     // Users of the group are listed in the order of the user name column. groupId
                     // is placed into the filter unquoted, so it has to be numeric text.
                     resultrowsPar = parUser.Table.Select(m_UserColGroupName + "=" + groupId, m_UserColName);
-                    if (resultrowsPar != null && resultrowsPar.Length < 1) return;
+                    if (resultrowsPar == null) return;
                     foreach (DataRow rowPar in resultrowsPar)
                     {
                         DataView parl = GetPar(m_Logins);
@@ -731,6 +731,11 @@ namespace AdminAPI.Misc.Security
                         }
                     }
                 }
+                // The handlers are detached while the table is rebound, so rebinding
+                // and clearing the selection do not trigger edits or selection publishing. They
+                // are attached again at the end of this method.
+                m_Grid.dataGridView2.CurrentCellDirtyStateChanged -= new EventHandler(dataGridView2_CurrentCellDirtyStateChanged);
+                m_Grid.dataGridView2.CurrentCellChanged -= new EventHandler(dataGridView2_CurrentCellChanged);
                 if (m_DataSet.Tables.Count == 0)
                 {
                     m_DataSet.Tables.Add(m_Table);
