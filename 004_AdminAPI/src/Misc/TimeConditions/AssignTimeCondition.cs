@@ -562,10 +562,13 @@ namespace AdminAPI.Misc.TimeConditions
                         };
                     else
                     {
-                        // Assigning the pickers here fires this handler again for the end pickers;
-                        // by then end equals begin, so that nested call only rewrites the same end
-                        // values.
+                        // The end pickers' handler is detached while they are assigned, so no
+                        // nested call runs with a partly updated end.
+                        pickEndDate.ValueChanged -= new EventHandler(pickBeginEnd_ValueChanged);
+                        pickEndTime.ValueChanged -= new EventHandler(pickBeginEnd_ValueChanged);
                         pickEndTime.Value = pickEndDate.Value = pickBeginDate.Value.Date.Add(pickBeginTime.Value.TimeOfDay);
+                        pickEndDate.ValueChanged += new EventHandler(pickBeginEnd_ValueChanged);
+                        pickEndTime.ValueChanged += new EventHandler(pickBeginEnd_ValueChanged);
                         end = pickEndDate.Value;
 
                         pairs = new Pair[] {
@@ -597,7 +600,11 @@ namespace AdminAPI.Misc.TimeConditions
                         };
                     else
                     {
+                        pickBeginDate.ValueChanged -= new EventHandler(pickBeginEnd_ValueChanged);
+                        pickBeginTime.ValueChanged -= new EventHandler(pickBeginEnd_ValueChanged);
                         pickBeginTime.Value = pickBeginDate.Value = pickEndDate.Value.Date.Add(pickEndTime.Value.TimeOfDay);
+                        pickBeginDate.ValueChanged += new EventHandler(pickBeginEnd_ValueChanged);
+                        pickBeginTime.ValueChanged += new EventHandler(pickBeginEnd_ValueChanged);
                         begin = pickBeginDate.Value;
 
                         pairs = new Pair[] {
