@@ -300,7 +300,7 @@ namespace AdminAPI.Net
         {
             get
             {
-                byte[] valueBin = (byte[])Row[5];
+                byte[] valueBin = Row[5] as byte[];
                 // The list in column 5 is used only when it holds at least one whole address;
                 // otherwise column 3 has the address.
                 if (valueBin == null || valueBin.Length < 4)
@@ -329,7 +329,7 @@ namespace AdminAPI.Net
         {
             NetDhcpOptionDlgIpAddrList dlg = new NetDhcpOptionDlgIpAddrList();
 
-            byte[] valueBin = (byte[])Row[5];
+            byte[] valueBin = Row[5] as byte[];
             if (valueBin == null || valueBin.Length < 4)
                 dlg.Value = (decimal)Row[3];
             else
