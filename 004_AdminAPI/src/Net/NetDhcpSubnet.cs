@@ -137,6 +137,7 @@ namespace AdminAPI.Net
 
     private void cbDns1_CheckedChanged(object sender, System.EventArgs e)
     {
+      cbDns2.Enabled = cbDns1.Checked;
       if (cbDns1.Checked)
         ipAddrDns1.Enabled = true;
       else
