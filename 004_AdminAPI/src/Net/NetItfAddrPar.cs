@@ -298,13 +298,14 @@ namespace AdminAPI.Net
 
             DataRow newRow = e.Row;
 
-            // Rows are matched by id alone; if no source row is found, that half of the write-back
+            // Rows are matched by their keys; if no source row is found, that half of the write-back
             // is skipped without error.
             DataRow[] itf  = m_ItfTable.Select(
                 "Id=" + newRow[m_ItfIdColumn]);
 
             DataRow[] addr = m_ItfAddrTable.Select(
-                "Key_Id=" + newRow[m_AddrIdColumn]);
+                "Key_ItfId=" + newRow[m_ItfIdColumn] +
+                " AND Key_Id=" + newRow[m_AddrIdColumn]);
 
             // Every path reaches the SetEvents call at the end, so events are always switched back
             // on.
