@@ -168,9 +168,11 @@ namespace AdminAPI.Net
     public override void SetData(SetDataEvent e)
     {
       System.Data.DataView table = GetPar(0);
-      // With no rows the labels keep their current text and RefreshEnabled is not called.
+      // With no rows the labels are cleared.
       if (table == null || table.Count == 0)
       {
+        ClearData();
+        RefreshEnabled();
         return;
       }
       //
