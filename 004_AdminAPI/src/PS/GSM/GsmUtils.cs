@@ -22,9 +22,9 @@ namespace AdminAPI.PS.GSM
             try
             {
                 decimal num = Convert.ToDecimal(NetCode);
-                // Math.Round uses banker's rounding, not truncation: 12345/100 = 123.45 gives
-                // prefix 123, but 12350 gives 124 and 12250 gives 122.
-                string rowFilter = "GsmNetPref = " + Math.Round((decimal) (num / 100M)).ToString();
+                // Math.Truncate drops the fraction: 12345/100 = 123.45 gives
+                // prefix 123, and 12350 gives 123 and 12250 gives 122.
+                string rowFilter = "GsmNetPref = " + Math.Truncate((decimal) (num / 100M)).ToString();
                 // OriginalRows only sees rows as loaded or last accepted; rows added or edited
                 // since then are not matched.
                 DataView view = new DataView(Table, rowFilter, null, DataViewRowState.OriginalRows);
