@@ -193,9 +193,10 @@ namespace AdminAPI.SP
 				case SPAllowedExtenders.Yealink:
 					FillYealinkExtenderCombos(row);
 					SetYealinkExtenders();
-					// Only T46G and T48G keep stored modules. Every other id passed with this
+					// Only T46G, T48G, T29G and T27P keep stored modules. Every other id passed with this
 					// family has all four slots reset.
-					if (((string)row["TerminalId"]) == "STARPOINT_IP_T46G" || ((string)row["TerminalId"]) == "STARPOINT_IP_T48G")
+					if (((string)row["TerminalId"]) == "STARPOINT_IP_T46G" || ((string)row["TerminalId"]) == "STARPOINT_IP_T48G" ||
+						((string)row["TerminalId"]) == "STARPOINT_IP_T29G" || ((string)row["TerminalId"]) == "STARPOINT_IP_T27P")
 					{
 						NullYealinkExtenders(row);
 					}
