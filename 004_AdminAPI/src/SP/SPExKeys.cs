@@ -168,6 +168,12 @@ namespace AdminAPI.SP
 						m_Keys[i].PictureBoxSize(20);
 					}
 
+					//Alle inaktiv setzen die in der Zeichnung nicht vorkommen
+					for (i = 38; i < Count; i++)
+					{
+						m_Keys[i].Visible(false);
+					}
+
 					int x;
 					Color c;
 					int n_x;
