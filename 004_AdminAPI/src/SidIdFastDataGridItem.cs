@@ -135,8 +135,8 @@ namespace AdminAPI
       {
         return null;
       }
-      // The type column must hold a string; a DBNull value throws here.
-      switch ((string)row[m_SidTypePos])
+      // A type column value that is not a string, such as DBNull, matches no type.
+      switch (row[m_SidTypePos] as string)
       {
         case "USER":
           return m_Users;
