@@ -102,7 +102,7 @@ namespace ZaldeDex.Common
         private bool CmpFnEqual(TKey x, BinaryTreeNode<TKey, TValue> node, out BinaryTreeNode<TKey, TValue> next)
         {
             int cmp = comparer.Compare(x, node.Key);
-            switch (cmp)
+            switch (Math.Sign(cmp))
             {
                 case 0:
                     next = null;
@@ -310,6 +310,10 @@ namespace ZaldeDex.Common
                 }
                 node.Parent = null;
             }
+            else
+            {
+                Root = null;
+            }
             return hiddenParent;
         }
 
@@ -501,6 +505,7 @@ namespace ZaldeDex.Common
                 }
                 Root = null;
             }
+            count = 0;
         }
 
         public bool Contains(TKey item)
