@@ -281,9 +281,8 @@ namespace ZaldeDex.Common
 
         public void Deselect(SelectionFlags selectionType, SelectionId id)
         {
-            // XOR toggles bits, so pass only flags currently selected under this id; an unset flag
-            // would become set.
-            selectionFlags ^= ((ulong)selectionType) << (4 * (byte)id);
+            // Clears the given flags under this id; flags not currently set stay unset.
+            selectionFlags &= ~(((ulong)selectionType) << (4 * (byte)id));
         }
 
         public SelectionFlags GetSelection(SelectionId id)
