@@ -19,8 +19,11 @@ namespace ZaldeDex.Common
             timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
             // The timer fires once, and its entry is removed after the task runs.
             timer.AutoReset = false;
+            lock (tasks)
+            {
+                tasks.Add(timer, task);
+            }
             timer.Enabled = true;
-            tasks.Add(timer, task);
             timer.Start();
         }
 
@@ -29,7 +32,12 @@ namespace ZaldeDex.Common
         {
             System.Timers.Timer timer = sender as System.Timers.Timer;
             DelayedTask task;
-            if (tasks.TryGetValue(timer, out task))
+            bool found;
+            lock (tasks)
+            {
+                found = tasks.TryGetValue(timer, out task);
+            }
+            if (found)
             {
                 if (task.m_handler != null)
                 {
@@ -58,7 +66,10 @@ namespace ZaldeDex.Common
                     }
                 }
                 timer.Stop();
-                tasks.Remove(timer);
+                lock (tasks)
+                {
+                    tasks.Remove(timer);
+                }
             }
             else throw new NullReferenceException("Couldn't find DelayedTask!");
         }
