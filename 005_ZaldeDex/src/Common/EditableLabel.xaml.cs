@@ -53,7 +53,10 @@ namespace ZaldeDex.Common
                 // snapshot taken when editing began.
                 while (txtText.Text != m_initialText)
                 {
-                    txtText.Undo();
+                    if (!txtText.Undo())
+                    {
+                        txtText.Text = m_initialText;
+                    }
                 }
 
                 Edit(false);
