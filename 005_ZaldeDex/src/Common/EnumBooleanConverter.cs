@@ -33,8 +33,10 @@ namespace ZaldeDex.Common
             if (parameterString == null)
                 return DependencyProperty.UnsetValue;
 
-            // The incoming value is not examined; the result is always the member named by the
+            // Only a true value writes back; the result is then the member named by the
             // parameter.
+            if (!true.Equals(value))
+                return Binding.DoNothing;
             return Enum.Parse(targetType, parameterString);
         }
     }
