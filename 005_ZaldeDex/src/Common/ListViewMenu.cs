@@ -86,7 +86,7 @@ namespace ZaldeDex.Common
                 imageList1 = value;
                 // Images are assigned only when the list holds at least four, and all four buttons
                 // must be set before this. With fewer images the buttons keep their current ones.
-                if (imageList1.Images.Count >= 4)
+                if (imageList1 != null && imageList1.Images.Count >= 4)
                 {
                     toolStripButton1.Image = imageList1.Images[0];
                     toolStripButton2.Image = imageList1.Images[1];
