@@ -319,6 +319,9 @@ namespace ZaldeDex.Common
             }
             else
             {
+                // Detached from the overlaid control, so it no longer shows again with it; it stays
+                // parented, so it is disposed with its view.
+                UnHook(true);
                 Hide();
                 // A hidden panel is forgotten, so the next Create for this control builds a new
                 // one.
@@ -326,7 +329,7 @@ namespace ZaldeDex.Common
             }
         }
 
-        private void UnHook()
+        private void UnHook(bool keepParent = false)
         {
             if (m_overlaidControl == null) return;
 
@@ -334,7 +337,7 @@ namespace ZaldeDex.Common
             m_overlaidControl.SizeChanged -= m_overlaidControl_SizeChanged;
             m_overlaidControl.LocationChanged -= m_overlaidControl_LocationChanged;
 
-            if (m_overlaidControl.Parent != null)
+            if (!keepParent && m_overlaidControl.Parent != null)
             {
                 m_overlaidControl.Parent.Controls.Remove(this);
             }
