@@ -371,11 +371,12 @@ namespace ZaldeDex.Common
 			// The origin keeps its relative place in the range. Example: start 0, end 10, origin
 			// 4, scale 1.5 gives start -2 and period 15, so the origin stays at 40 percent.
 			decimal newStart = origin - ((origin - start) * scale);
+			decimal newPeriod = Period * scale;
 			BeginValuesEdit();
 			// Start must be set before Period, because the Period setter computes end from the
 			// current start.
 			Start = newStart;
-			Period *= scale;
+			Period = newPeriod;
 			EndValuesEdit();
 		}
 
@@ -559,11 +560,11 @@ namespace ZaldeDex.Common
 		{
 			if (!fixedRuler)
 			{
-				int clicks = e.Delta / -120;
+				double clicks = e.Delta / -120.0;
 				// One notch is 120. Wheel down gives positive clicks, with scale 1.5 per click,
 				// which widens the period. One notch up gives clicks -1 and scale 0.6667, which
 				// narrows it.
-				decimal scale = clicks > 0 ? (decimal)clicks * 1.5M : -0.6666666666666666666666666667M * (decimal)clicks;
+				decimal scale = (decimal)Math.Pow(1.5, clicks);
 				decimal origin = PixelsToValueFromStart(e.X);
 				ScaleFromOrigin(origin, scale);
 			}
@@ -713,8 +714,8 @@ namespace ZaldeDex.Common
 			int newSubdivision = ticksMoveOffset > ticksOffset ? GetSubdivision(ticksMoveOffset, ticksOffset) : 1;
 			int tickCount = displayTickCount*newSubdivision;
 			decimal tickOffset = ticksMoveOffset/ newSubdivision;
-			// When a label is wider than the tick gap, only every other tick gets a label.
-			int step = (decimal)textOffset > tickOffset ? 2 : 1;
+			// When a label is wider than the tick gap, ticks are skipped so each label has room.
+			int step = tickOffset > 0 && (decimal)textOffset > tickOffset ? (int)Math.Ceiling((decimal)textOffset / tickOffset) : 1;
 
 			if (tickOffset == 0)
 				return;
@@ -797,10 +798,11 @@ namespace ZaldeDex.Common
 			if (suspendRefresh)
 				return;
 				
+			CleanGuideLine();
 			RefreshRulerGfx(g);
-			RefreshGudeLine();			
 			needRecompute = false;
 			Refresh();
+			RefreshGudeLine();
 		}
 		#endregion
 	  
