@@ -40,6 +40,7 @@ namespace ZaldeDex.Common
             if (radius <= 0)
             {
                 path.AddRectangle(r);
+                return path;
             }
             else
                 if ((corners & Corners.TopLeft) == Corners.TopLeft)
