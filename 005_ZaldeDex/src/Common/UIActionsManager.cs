@@ -96,10 +96,9 @@ namespace ZaldeDex.Common
         public UIActionsMapping GetMapping(Type type)
         {
             UIActionsMapping map;
-            // If a base type already has a mapping, that mapping is returned, so actions added for
-            // a subclass land in the base class's map. Otherwise a new empty map is created for
-            // the exact type.
-            if (!GetMappingCrawlingThruInheritanceTree(type, out map)) m_maps[type] = map = new UIActionsMapping();
+            // Returns the map for the exact type. If none exists yet, a new empty map is created
+            // for it.
+            if (!m_maps.TryGetValue(type, out map)) m_maps[type] = map = new UIActionsMapping();
             return map;
         }
 
@@ -177,7 +176,13 @@ namespace ZaldeDex.Common
         /// </summary>
         public bool InvokeAction(int code, object target, UIActionDelegateArgs arg = null)
         {
-            return GetMapping(target.GetType()).InvokeAction(code, target, arg);
+            Type type = target.GetType();
+            UIActionsMapping map;
+            for (Type t = type; t != null; t = t.BaseType)
+                if (m_maps.TryGetValue(t, out map) && map.m_mapping.Any(p => p.Key == code))
+                    return map.InvokeAction(code, target, arg);
+            if (!GetMappingCrawlingThruInheritanceTree(type, out map)) map = GetMapping(type);
+            return map.InvokeAction(code, target, arg);
         }
     }
 }
