@@ -459,7 +459,7 @@ namespace ZaldeDex.Common
                     }
                     else
                     {
-                        temp.Add(1);
+                        if (used.IndexOf(1) == -1) temp.Add(1);
                     }
                 }
             }
