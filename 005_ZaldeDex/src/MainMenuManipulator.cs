@@ -513,7 +513,7 @@ namespace ZaldeDex
                         {
                             if (!useParameter)
                                 return new SubNode(def);
-                            else if (def is DbBasicViewDef && ((DbBasicViewDef)def).m_Parameter != parameter)
+                            else if (def is DbBasicViewDef && !object.Equals(((DbBasicViewDef)def).m_Parameter, parameter))
                                 continue;
                             else
                                 return new SubNode(def);
