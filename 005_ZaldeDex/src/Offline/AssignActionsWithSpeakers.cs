@@ -273,6 +273,8 @@ namespace ZaldeDex.Offline
                 
                 foreach (DataRowView virtualInput in inputs)
                 {
+                    if ((decimal)virtualInput[ElleLix.ELLELIX_SRVT_OFFLINE_ACTIONS_SPKS.ActionId] != actionId)
+                        continue;
                     dicSpeakerId_RecordId[(int)(decimal)virtualInput[indSpeakerId]] =
                         (decimal)virtualInput[indRecordId];
                 }
