@@ -37,6 +37,7 @@ namespace ZaldeDex.Offline
                         switch (item.m_Value.ToString())
                         {
                             case "PAUSE":
+                            default:
                                 row[ElleLix.ELLELIX_SRVT_OFFLINE_ACTIONS.Par1] = 0;
                                 break;
 
