@@ -54,9 +54,9 @@ namespace ZaldeDex.Offline
         {
             // Details follow only a single selection. Several selected items (Extended mode) are
             // treated like none.
-            if (e.AddedItems.Count == 1)
+            if (lvEvents.SelectedItems.Count == 1)
             {
-                OfflineListEventItemSourceData item = e.AddedItems[0] as OfflineListEventItemSourceData;
+                OfflineListEventItemSourceData item = lvEvents.SelectedItems[0] as OfflineListEventItemSourceData;
                 if (item != null)
                 {
                     ProvidedUpdateBegin();
