@@ -533,7 +533,7 @@ namespace ZaldeDex.Offline.Source
             // A schedule with frequency NONE yields null and is not shown on the calendar.
             var app = CreateAppointment( actionTime );
 
-            if ( app != null )
+            if ( app != null && action != null )
             {
                app.Subject = action.Name;
                m_data.Appointments.Add( app );
