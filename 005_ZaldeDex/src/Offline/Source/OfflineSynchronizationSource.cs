@@ -283,8 +283,11 @@ namespace ZaldeDex.Offline.Source
                     Assigned = actionsSpeakers.FirstOrDefault(a => a.SpeakerId == speaker.SpeakerId) != null
                 };
                 ELLELIX_SRVT_SPEAKERS_INFO_Entity speakerInfo = speakersInfos.FirstOrDefault(si => si.SpeakerId == speaker.SpeakerId);
-                item.SynchronizationStatus = GetLocalizedSynchronizationStatus(speakerInfo);
-                item.SynchronizationProgress = speakerInfo.SynchronizationProgress;
+                if (speakerInfo != null)
+                {
+                    item.SynchronizationStatus = GetLocalizedSynchronizationStatus(speakerInfo);
+                    item.SynchronizationProgress = speakerInfo.SynchronizationProgress;
+                }
 
                 m_data.Speakers.Add(item);
             }
