@@ -199,6 +199,7 @@ namespace ZaldeDex.Scheduler
                     cMinuteDelta.Value = newDelta.Minutes;
                     cSecondDelta.Value = newDelta.Seconds;
                 }
+                cAbsoluteTime.Value = schedulerStart + newDelta;
             }
             
             if(m_action != null)
