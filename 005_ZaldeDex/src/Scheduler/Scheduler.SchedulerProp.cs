@@ -43,7 +43,7 @@ namespace ZaldeDex.Scheduler
             AddProvidedParFromParent("SchedulerId");
 
             int cTaskPar = AddNeededPar("SCHED_TASKS", "Par(TaskId)", "", "Id=Par(TaskId)", "");
-            int cSequencePar = AddNeededPar("ELLELIX_SRVT_SEQUENCES", "Par(SequenceId)", "", "SchedulerId=(SchedulerId)", "");
+            int cSequencePar = AddNeededPar("ELLELIX_SRVT_SEQUENCES", "Par(SequenceId)", "", "SchedulerId=Par(SchedulerId)", "");
             int cTaskInfoPar = AddNeededPar("SCHED_TASKS_INFO", "Par(TaskId)", "", "Id=Par(TaskId)", "");
 
             m_comboAssign = new DbAssignComboBox(this, comboBox1, label1, cTaskPar, "Sched");
