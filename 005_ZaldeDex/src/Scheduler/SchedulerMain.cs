@@ -269,7 +269,7 @@ namespace ZaldeDex.Scheduler
                     p.ActiveControl = null;
                 }
             }
-            if (fe.focused != null)
+            if (fe.focused is SchedulerContainer)
             {
                 SchedulerContainer p = fe.focused as SchedulerContainer;
                 if (p.Parent != null)
