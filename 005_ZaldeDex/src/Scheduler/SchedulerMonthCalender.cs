@@ -209,6 +209,7 @@ namespace ZaldeDex.Scheduler
 
         private DateTime _oldSelectedDate;
         private decimal[] oldtaskIds;
+        private DateTime oldPublishedDate;
 
         Dictionary<DateTime, LinkedList<SchedDay>> scheduledTimes;
         Dictionary<DateTime, LinkedList<SchedDay>> scheduledEventReferences;
@@ -339,9 +340,9 @@ namespace ZaldeDex.Scheduler
 
         void SetPars(DateTime selectedDate, params decimal[] taskIds)
         {
-            // Only the id list is compared, element by element and in order, so a new date with
-            // the same ids pushes nothing. The first call always pushes because oldtaskIds starts
-            // null.
+            // The id list is compared element by element and in order, together with the date, so
+            // only the same date with the same ids pushes nothing. The first call always pushes
+            // because oldtaskIds starts null.
             if (oldtaskIds != null && taskIds != null)
             {
                 bool equal = false;
@@ -357,7 +358,7 @@ namespace ZaldeDex.Scheduler
                         }
                     }
                 }
-                if (equal)
+                if (equal && selectedDate == oldPublishedDate)
                 {
                     return;
                 }
@@ -367,6 +368,7 @@ namespace ZaldeDex.Scheduler
             m_View.SetProvidedPar("SelectedDate", selectedDate);
             m_View.ProvidedUpdateEnd();
             oldtaskIds = taskIds;
+            oldPublishedDate = selectedDate;
         }
 
         public override void SetData(SetDataEvent e)
@@ -603,7 +605,7 @@ namespace ZaldeDex.Scheduler
         }
 
         /// <summary>
-        /// Picks the first DAILY run to mark. If LastRun is valid and more than EveryNDays whole
+        /// Picks the first DAILY run to mark. If LastRun is invalid or more than EveryNDays whole
         /// days ago, the walk restarts today at the task time, or tomorrow once that time has
         /// passed. Otherwise it is anchored on LastRun's date at the task time, so that day is
         /// marked too. Example: every 3 days with the last run 5 days ago restarts today; with the
@@ -611,21 +613,19 @@ namespace ZaldeDex.Scheduler
         /// </summary>
         private static void SetDailyStart(SchedDay schedEvent, ref SchedDay schedEventRef)
         {
-            if (Utils.IsDateTimeValid(schedEventRef.LastRun))
+            bool lastRunValid = Utils.IsDateTimeValid(schedEventRef.LastRun);
+            var diff = DateTime.Now - schedEventRef.LastRun;
+            if (!lastRunValid || diff.Days > schedEvent.EveryNDays)
             {
-                var diff = DateTime.Now - schedEventRef.LastRun;
-                if (diff.Days > schedEvent.EveryNDays)
+                schedEventRef.StartDate = schedEventRef.StartTime = DateTime.Now.Date;
+                schedEventRef.StartTime = schedEventRef.StartTime.AddHours((int)schedEvent.StartTime.Hour);
+                schedEventRef.StartTime = schedEventRef.StartTime.AddMinutes((int)schedEvent.StartTime.Minute);
+                if (schedEventRef.StartTime < DateTime.Now)
                 {
-                    schedEventRef.StartDate = schedEventRef.StartTime = DateTime.Now.Date;
-                    schedEventRef.StartTime = schedEventRef.StartTime.AddHours((int)schedEvent.StartTime.Hour);
-                    schedEventRef.StartTime = schedEventRef.StartTime.AddMinutes((int)schedEvent.StartTime.Minute);
-                    if (schedEventRef.StartTime < DateTime.Now)
-                    {
-                        schedEventRef.StartTime = schedEventRef.StartTime.AddDays(1);
-                        schedEventRef.StartDate = schedEventRef.StartDate.AddDays(1);
-                    }
-                    return;
+                    schedEventRef.StartTime = schedEventRef.StartTime.AddDays(1);
+                    schedEventRef.StartDate = schedEventRef.StartDate.AddDays(1);
                 }
+                return;
             }
 
             schedEventRef.StartDate = schedEventRef.StartTime = schedEventRef.LastRun.Date;
