@@ -72,7 +72,10 @@ namespace ZaldeDex.SchedulerWPF.Commands
         /// </summary>
         public void StartFromBeginning()
         {
-            m_data.SelectedFile = m_data.Files[0];
+            if (m_data.Files.Count > 0)
+            {
+                m_data.SelectedFile = m_data.Files[0];
+            }
         }
 
         /// <summary>
@@ -80,7 +83,10 @@ namespace ZaldeDex.SchedulerWPF.Commands
         /// </summary>
         public void SelectFile()
         {
-            m_sequenceAction.SelectedFileId = m_data.SelectedFile.FileId;
+            if (m_sequenceAction != null && m_data.SelectedFile != null)
+            {
+                m_sequenceAction.SelectedFileId = m_data.SelectedFile.FileId;
+            }
         }
 
         #region IWpfDataView
