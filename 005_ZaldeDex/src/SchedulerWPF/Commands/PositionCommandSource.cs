@@ -53,6 +53,8 @@ namespace ZaldeDex.SchedulerWPF.Commands
 
         public void SetPosition()
         {
+            if (m_sequenceAction == null)
+                return;
             // Seconds back to milliseconds, e.g. 2.5 becomes 2500.
             m_sequenceAction.Position = (decimal)(m_data.Position * 1000d);
         }
