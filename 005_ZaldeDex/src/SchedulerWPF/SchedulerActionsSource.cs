@@ -305,7 +305,7 @@ namespace ZaldeDex.SchedulerWPF
 
                 ELLELIX_SEST_GEN_VIEWS_Entity.GetAll(GenViewDV);
 
-                Dictionary<decimal, List<ELLELIX_SEST_GEN_VIEW_FILES_Entity>> genViewFiles = ELLELIX_SEST_GEN_VIEW_FILES_Entity.GetAllGroupedBy(null);
+                Dictionary<decimal, List<ELLELIX_SEST_GEN_VIEW_FILES_Entity>> genViewFiles = ELLELIX_SEST_GEN_VIEW_FILES_Entity.GetAllGroupedBy(GenViewFilesDV);
 
                 Dictionary<decimal, Actions.Playlist> playLists = new Dictionary<decimal, Actions.Playlist>();
                 Dictionary<decimal, List<ELLELIX_SEST_PLAY_LISTS_FILES_Entity>> playlistsFiles = ELLELIX_SEST_PLAY_LISTS_FILES_Entity.GetAllGroupedBy(PlaylistsFilesDV);
@@ -474,7 +474,7 @@ namespace ZaldeDex.SchedulerWPF
                 m_actions.SourcePlaylist = playLists;
                 m_actions.SiteDeviceSourcelist = sourcelist;
                 // This reads m_selectedSessions, so the selection must be set before DbDataChanged
-                // runs. Otherwise every session gets no list, and the lookup further down throws.
+                // runs. Otherwise every session gets no list, and is skipped further down.
                 m_actions.SchedActions = GetSchedulerActions();
 
                 // Build actions data for scheduler view (overkill, could just be a list but we separate these methods for now)
@@ -483,10 +483,13 @@ namespace ZaldeDex.SchedulerWPF
                 foreach (decimal sessionId in sessionNames.Keys)
                 {
                     var sessionName = sessionNames[sessionId];
-                    // Every session named here needs a key in SchedActions, which
-                    // GetSchedulerActions creates only for selected sessions. The indexer throws
-                    // KeyNotFoundException for any other session.
-                    List<DbAssignSchedulerContainer.SchedAction> actionsForScheduler = m_actions.SchedActions[(int)sessionId];
+                    // GetSchedulerActions creates a key in SchedActions only for selected
+                    // sessions. Any other session is skipped.
+                    List<DbAssignSchedulerContainer.SchedAction> actionsForScheduler;
+                    if (!m_actions.SchedActions.TryGetValue((int)sessionId, out actionsForScheduler))
+                    {
+                        continue;
+                    }
                     // session
                     SchedulerActionsSessionData sessionData = new SchedulerActionsSessionData();
                     sessionData.Id = sessionId;
@@ -494,9 +497,14 @@ namespace ZaldeDex.SchedulerWPF
                     m_actionsData.Sessions.Add(sessionData);
 
                     
-                    // Each session also needs at least one session-source row. m_sourcesIds only
-                    // gets keys from those rows, so a session without sources throws here.
-                    foreach (decimal sourceId in m_sourcesIds[sessionId])
+                    // m_sourcesIds only gets keys from session-source rows, so a session
+                    // without sources gets an empty source list here.
+                    LinkedList<decimal> sessionSources;
+                    if (!m_sourcesIds.TryGetValue(sessionId, out sessionSources))
+                    {
+                        sessionSources = new LinkedList<decimal>();
+                    }
+                    foreach (decimal sourceId in sessionSources)
                     {
                         // source
                         SchedulerActionsSourceData sourceData = new SchedulerActionsSourceData();
