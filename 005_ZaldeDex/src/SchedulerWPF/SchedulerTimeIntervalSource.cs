@@ -106,7 +106,7 @@ namespace ZaldeDex.SchedulerWPF {
             get { if (!UseEntity) return false; return m_entity.Time_Validity_MONTH_RANGE; }
             set { 
                 m_entity.Time_Validity_MONTH_RANGE = value; 
-                this.OnPropertyChanged(StartMonthPropertyName); }
+                this.OnPropertyChanged(MonthRangeEnabledPropertyName); }
         }
 
         public int StartMonth {
@@ -148,7 +148,7 @@ namespace ZaldeDex.SchedulerWPF {
             get { if (!UseEntity) return false; return m_entity.Time_Validity_TIME_RANGE; }
             set { 
                 m_entity.Time_Validity_TIME_RANGE = value; 
-                OnPropertyChanged(StartDateTimePropertyName);
+                OnPropertyChanged(TimeRangeEnabledPropertyName);
             }
         }
 
