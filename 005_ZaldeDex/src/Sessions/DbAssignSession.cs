@@ -685,10 +685,12 @@ namespace ZaldeDex.Sessions
 
                 decimal sessId = (decimal)drSess[SIndices.SessionId];
 
-                if (drSessInfo == null)
-                    return;
+                if (drSessInfo != null)
+                    sessInfoRows[(decimal)drSessInfo[SIndices.SessionId]] = drSessInfo;
 
-                if (sessId != (decimal)drSessInfo[SIndices.SessionId])
+                if (drSessInfo == null)
+                    sessInfoRows.TryGetValue(sessId, out drSessInfo);
+                else if (sessId != (decimal)drSessInfo[SIndices.SessionId])
                     drSessInfo = FindAndFill(sessInfoDv, sessInfoRows, i, drSessInfo, sessId, SIndices.SessionId);
 
                 // On a mismatch, this session's LOCAL_HW row is looked up instead.
