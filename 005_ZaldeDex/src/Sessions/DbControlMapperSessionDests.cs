@@ -66,7 +66,7 @@ namespace ZaldeDex.Sessions
             // listening-in checkbox.
             if ((string)dr[SDIndices.Type, drv] == "LOCAL_HW")
             {
-                m_masterPot.listeningIn.Checked = (bool)Row[SDIndices.Flags_ACTIVE];
+                m_masterPot.listeningIn.Checked = (bool)dr[SDIndices.Flags_ACTIVE, drv];
                 return;
             }
 
