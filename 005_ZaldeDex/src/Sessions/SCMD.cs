@@ -92,9 +92,14 @@ namespace ZaldeDex.Sessions
                 Deinit();
             }
 
+            if (accessor == null)
+            {
+                return;
+            }
+
             initialized = true;
 
-            String tabName = m_localDb ? "loc_" : "ELLELIX_SEST_CMDS";
+            String tabName = m_localDb ? "loc_ELLELIX_SEST_CMDS" : "ELLELIX_SEST_CMDS";
 
             m_table = m_accessor.GetTable(tabName);
             if (m_table == null)
