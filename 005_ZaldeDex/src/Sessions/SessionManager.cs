@@ -40,7 +40,7 @@ namespace ZaldeDex.Sessions {
             if (m_ignoreAction) {
                 return;
             }
-            m_ignoreAction = true;
+            m_ignoreAction = accessor != null;
             if (accessor != null) {                
                 // Picks the first counted variant of the localized "NEW_SESSION" text that is not
                 // already used in the pName column of ELLELIX_SEST_SESSIONS, so default names stay
