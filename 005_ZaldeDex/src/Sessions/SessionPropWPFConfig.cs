@@ -43,7 +43,7 @@ namespace ZaldeDex.Sessions
             this.name = name;
             this.potOrder = potOrder;
             this.order = order;
-            this.minimized = expanded;
+            this.minimized = !expanded;
             this.expandedPotsFlag = expandedPotsFlag;
         }
         public void SetFlag(int flagIndex)
