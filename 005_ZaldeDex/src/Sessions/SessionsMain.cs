@@ -156,7 +156,7 @@ namespace ZaldeDex.Sessions
 
         ~SessionsMain()
         {
-            Clean();
+            // Cleanup runs on suspend and dispose; the finalizer thread must not touch UI or shared state.
         }
 
         private void Clean()
@@ -177,7 +177,8 @@ namespace ZaldeDex.Sessions
             if(mf != null)
                 mf.PreFilterMessageOccured -= mf_PreFilterMessageOccured;
 
-            m_Cfg.selectedSession = selectedSessionId;
+            if(m_Cfg != null)
+                m_Cfg.selectedSession = selectedSessionId;
         }
 
         #endregion Destructor
@@ -511,8 +512,8 @@ namespace ZaldeDex.Sessions
         {
             bool keyUp = false;
 
-            int wParam = m.WParam.ToInt32();
-            int lParam = m.LParam.ToInt32();
+            int wParam = unchecked((int)m.WParam.ToInt64());
+            int lParam = unchecked((int)m.LParam.ToInt64());
 
             // The assignment inside the condition runs only when the message is not WM_KEYDOWN.
             // keyUp therefore stays false for key down and becomes true only for WM_KEYUP.
@@ -563,7 +564,7 @@ namespace ZaldeDex.Sessions
                     {
                         // lParam holds the click position relative to the window that received it,
                         // so it is converted through clickTarget, not through this control.
-                        Point wrapperScreenPos = clickTarget.PointToScreen(new Point(Utils.GET_X_LPARAM((int)m.LParam), Utils.GET_Y_LPARAM((int)m.LParam)));
+                        Point wrapperScreenPos = clickTarget.PointToScreen(new Point(Utils.GET_X_LPARAM(lParam), Utils.GET_Y_LPARAM(lParam)));
                         Point clickTargetScreenPos = clickTarget.PointToScreen(clickTarget.ClientRectangle.Location);
 
                         SessionProp sessionProp;
