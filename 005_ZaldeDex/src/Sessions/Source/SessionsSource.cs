@@ -740,7 +740,7 @@ namespace ZaldeDex.Sessions.Source
             // Used only as a set of hidden freeride session ids.
             Dictionary<decimal, decimal> freerideSessions = new Dictionary<decimal, decimal>();
 
-            /// row info indices must be the same as session rows indices
+            /// info rows met so far, by session id
             Dictionary<decimal, System.Data.DataRow> rowsInfo = new Dictionary<decimal, System.Data.DataRow>(sessInfoDv.Count);
             Dictionary<decimal, System.Data.DataRow> rowsDests = new Dictionary<decimal, System.Data.DataRow>(sessDestsDv.Count);
 
@@ -751,16 +751,16 @@ namespace ZaldeDex.Sessions.Source
                 System.Data.DataRow session = sessDv[i].Row;
                 ELLELIX_SEST_SESSIONS_Entity sessionEntity = new ELLELIX_SEST_SESSIONS_Entity(session);
 
-                /// row info indices must be the same as session rows indices
+                /// row info is tried at the session row's index first
                 System.Data.DataRow rowInfo = (i < sessInfoDv.Count) ? sessInfoDv[i].Row : null;
 
                 decimal id = (decimal)session[SIndices.SessionId];
 
-                if (rowInfo == null)
+                if (rowInfo != null)
                 {
-                    return;
+                    rowsInfo[(decimal)rowInfo[SIndices.SessionId]] = rowInfo;
                 }
-                if (id != (decimal)rowInfo[SIndices.SessionId])
+                if (rowInfo == null || id != (decimal)rowInfo[SIndices.SessionId])
                 {
                     rowInfo = FindAndFill(sessInfoDv, rowsInfo, i, rowInfo, id, SIndices.SessionId);
                 }
@@ -833,7 +833,7 @@ namespace ZaldeDex.Sessions.Source
         private static System.Data.DataRow FindAndFill(System.Data.DataView dv, Dictionary<decimal, System.Data.DataRow> rows, int i, System.Data.DataRow dr, decimal id, int columnIndex, FilterColumn<string> filter)
         {
             /// max 2 searches O(1), O(n)
-            if ((dr != null && id != (decimal)dr[columnIndex]) || (filter != null && !filter.Test(dr)))
+            if ((dr == null || id != (decimal)dr[columnIndex]) || (filter != null && !filter.Test(dr)))
             {
                 dr = null;
                 if (!rows.TryGetValue(id, out dr))
