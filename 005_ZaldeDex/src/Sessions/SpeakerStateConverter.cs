@@ -61,6 +61,8 @@ namespace ZaldeDex.Sessions
             }
             // Builds a pack URI into this assembly's Resources folder; the "_hligh" suffix marks
             // the selected variant.
+            if (String.IsNullOrEmpty(fileName))
+                return null;
             fileName = String.Format("/ZaldeDex;component/Resources/{0}.png", fileName);
             return new BitmapImage(new Uri(fileName, UriKind.RelativeOrAbsolute)); 
         }
