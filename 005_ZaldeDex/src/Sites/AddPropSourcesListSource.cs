@@ -39,7 +39,8 @@ namespace ZaldeDex.Sites
         {
             base.Init();
             AddDataView(devicesPar, "DEVICES", true,
-                new DbAssignColumn("SiteId", typeof(decimal))
+                new DbAssignColumn("SiteId", typeof(decimal)),
+                new DbAssignColumn("Name", typeof(string))
             );
             AddDataView(sourcesPar, "SOURCES", true,
                 new DbAssignColumn("DevId", typeof(decimal)),
