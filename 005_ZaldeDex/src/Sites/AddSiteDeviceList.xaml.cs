@@ -327,11 +327,10 @@ namespace ZaldeDex.Sites
                 {
                     // Existing items are updated in place rather than recreated.
                     DeviceItem di = _data.FirstOrDefault(x => x.Id == (decimal)partRow["Id"]);
-                    if (di == null)
                     {
                         //remove if devs already contain this device
                         bool inDevsTable = false;
-                        // A new part is skipped when any device name contains its serial as a
+                        // A part is skipped, and removed if listed, when any device name contains its serial as a
                         // substring. For example, serial ABC123 matches the name "Lobby ABC123".
                         foreach (DataRowView devRow in devs)
                         {
@@ -349,8 +348,11 @@ namespace ZaldeDex.Sites
                             continue;
                         }
 
-                        di = new DeviceItem() { Id = (decimal)partRow["Id"] };
-                        _data.Add(di);
+                        if (di == null)
+                        {
+                            di = new DeviceItem() { Id = (decimal)partRow["Id"] };
+                            _data.Add(di);
+                        }
                     }
                     di.IpAddr = NetIpAddress.ToString(partRow["IpAddr"]);
                     di.HwRevision = partRow["HwRevision"].ToString();
@@ -364,6 +366,9 @@ namespace ZaldeDex.Sites
                 }
             }
             
+            if (parts == null)
+                return;
+
             // FindRows below searches by Id.
             parts.Sort = "Id";
             
