@@ -116,7 +116,7 @@ namespace ZaldeDex.Sites
                                                 if (value != _row["LatencyProfile"].ToString())
                                                         _row["LatencyProfile"] = value;
 
-                                                OnPropertyChanged("LatencyProfile");
+                                                OnPropertyChanged("Profile");
                                         }
                                 }
                         }
@@ -143,7 +143,7 @@ namespace ZaldeDex.Sites
                         // Methods
                         public void Update()
                         {
-                                OnPropertyChanged("LatencyProfile");
+                                OnPropertyChanged("Profile");
                                 OnPropertyChanged("Enabled");
                         }
 
