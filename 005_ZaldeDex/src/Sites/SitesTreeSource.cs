@@ -199,8 +199,8 @@ namespace ZaldeDex.Sites
                     // Dropping the handled head and recursing from the callback adds the devices
                     // strictly one at a time, in list order.
                     items.RemoveAt(0);
-                    decimal devId = (decimal)x.GetVar("devId");
-                    deviceIds.Add(devId);
+                    if (x != null)
+                        deviceIds.Add((decimal)x.GetVar("devId"));
                     AddDevices(items, user, pwd, done, true);
                 }, items[0].SiteId, items[0].StringId, items[0].IpAddr, user, pwd);
             }
@@ -299,6 +299,7 @@ namespace ZaldeDex.Sites
                 // End.
                 acc.ReadRows("ELLELIX_AXIS_DEV_SOURCES");
                 acc.ReadRows("ELLELIX_AXIS_PROP_SOURCES");
+                acc.ReadRows("ELLELIX_AXIS_PROPS");
                 acc.End();
             }
         }
