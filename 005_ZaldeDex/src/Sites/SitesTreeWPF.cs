@@ -168,7 +168,11 @@ namespace ZaldeDex.Sites
             {
                 _source.AddSite(wnd.SiteName, wnd.LeaderIpAddress, wnd.LoginUser, wnd.LoginPwd, wnd.IsInFactoryReset, 
                     delegate(SiteData site) {
-                        (treeView.ItemContainerGenerator.ContainerFromItem(site) as TreeViewItem).IsSelected = true;
+                        TreeViewItem siteItem = treeView.ItemContainerGenerator.ContainerFromItem(site) as TreeViewItem;
+                        if (siteItem != null)
+                        {
+                            siteItem.IsSelected = true;
+                        }
                         DbMain.CheckSaved(false, false, null);
                     });
             }
