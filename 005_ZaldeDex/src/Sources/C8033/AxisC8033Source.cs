@@ -412,13 +412,13 @@ namespace ZaldeDex.Sources.C8033
             {
                 // Choosing line in also switches microphone power off. Values other than 0 and 1
                 // change no flags but still raise the notifications.
-                if (value == 0)
+                if (HasNetSpeaker && value == 0)
                 {
                     m_speaker.Inputs_LineIn_Flags_ACTIVE = true;
                     m_speaker.Inputs_ExtMic_Flags_ACTIVE = false;
                     m_speaker.Inputs_ExtMic_Flags_POWER = false;
                 }
-                else if (value == 1)
+                else if (HasNetSpeaker && value == 1)
                 {
                     m_speaker.Inputs_LineIn_Flags_ACTIVE = false;
                     m_speaker.Inputs_ExtMic_Flags_ACTIVE = true;
