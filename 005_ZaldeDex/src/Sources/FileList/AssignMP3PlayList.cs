@@ -54,7 +54,7 @@ namespace ZaldeDex.Sources.FileList
             }
 
             // Add events are ignored, so the list is rebuilt only by other events or by Update.
-            if (e != null && e.m_Type == SetDataEventType.Add)
+            if (e != null && e.m_Type == SetDataEventType.Added)
             {
                 return;
             }
