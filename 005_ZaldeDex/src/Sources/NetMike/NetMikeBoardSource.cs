@@ -66,7 +66,7 @@ namespace ZaldeDex.Sources.NetMike
             {
                 ELLELIX_SRVT_KEYS_Entity labelKey = new ELLELIX_SRVT_KEYS_Entity(e.m_Row);
                 // Matched by primary key; if no label matches, the board stays unchanged.
-                NetMikeLabelData label = Data.ButtonLabels.FirstOrDefault(label1 => label1.Key.Pk == labelKey.Pk);
+                NetMikeLabelData label = Data.ButtonLabels.FirstOrDefault(label1 => label1.Key != null && label1.Key.Pk == labelKey.Pk);
 
                 if (label != null)
                     label.Key = labelKey;
