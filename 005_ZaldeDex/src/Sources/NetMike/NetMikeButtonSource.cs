@@ -191,6 +191,8 @@ namespace ZaldeDex.Sources.NetMike
                     m_data.Volume = m_key.Parameter2;
                 }
 
+                m_data.SelectedDestinations.Clear();
+
                 if (m_key.Action == ELLELIX_SRV_E_KEY_ACTION.ELLELIX_SRV_E_KEY_ACTION_PLAYLIST
                  || m_key.Action == ELLELIX_SRV_E_KEY_ACTION.ELLELIX_SRV_E_KEY_ACTION_SET_VOLUME)
                 {
