@@ -66,7 +66,7 @@ namespace ZaldeDex.Speakers
       DataView chansInfo = GetPar(m_chansInfo);
       DataView llCliens = GetPar(m_chanLLs);
 
-      if (channels == null || llCliens == null)
+      if (channels == null || chansInfo == null || llCliens == null)
         return;
 
       if (indicesNotFilled)
@@ -96,11 +96,11 @@ namespace ZaldeDex.Speakers
 
             string text = lvi.Text;
             // Clearing drops the item's own text, which is the first subitem, so it is saved and
-            // set again after address and port.
+            // set again before address and port.
             lvi.SubItems.Clear();
+            lvi.Text = text;
             lvi.SubItems.Add(addr);
             lvi.SubItems.Add(port);
-            lvi.Text = text;
           }
           break;
         case "MSGBT_CHAN":
