@@ -236,6 +236,7 @@ namespace ZaldeDex.Speakers
             if(!Changing){
                 if ((decimal)spkDV[0].Row["EqualizerId"] == -1)
                 {
+                    m_EquRow = null;
                     foreach(TrackBar j in m_TrackBars){
                         j.Enabled = (equDV != null);
                         j.Value = 0;
