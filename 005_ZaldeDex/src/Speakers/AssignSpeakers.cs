@@ -464,7 +464,7 @@ namespace ZaldeDex.Speakers
                     viewRecs = (DataView)GetPar(m_recs);
                 }
 
-                if (viewDetectedSpks == null && viewSpks == null && doFiltered && viewRecs == null)
+                if (viewDetectedSpks == null || viewSpks == null || (doFiltered && viewRecs == null))
                 {
                     Speaker.m_dbUpdating = false;
                     return;
