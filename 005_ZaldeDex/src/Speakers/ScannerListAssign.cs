@@ -297,8 +297,8 @@ namespace ZaldeDex.Speakers
         // enumerating it breaks the enumeration.
         foreach (ScannerListItem i in m_listView.Items)
         {
-          if (dv.Table.Select(ELLELIX_SRVT_SCANNER_PARTS.Serial.ColumnName + "='" + EscapeFilter(i.Serial) + "'").Length == 0 &&
-              dvLink.Table.Select(ELLELIX_SRVT_SCANNER_BONJOUR_PARTS.Serial.ColumnName + "='" + EscapeFilter(i.Serial) + "'").Length == 0)
+          if ((dv == null || dv.Table.Select(ELLELIX_SRVT_SCANNER_PARTS.Serial.ColumnName + "='" + EscapeFilter(i.Serial) + "'").Length == 0) &&
+              (dvLink == null || dvLink.Table.Select(ELLELIX_SRVT_SCANNER_BONJOUR_PARTS.Serial.ColumnName + "='" + EscapeFilter(i.Serial) + "'").Length == 0))
           {
             m_RemoveItems.Add(i);
           }
