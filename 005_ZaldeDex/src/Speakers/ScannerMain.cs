@@ -36,7 +36,7 @@ namespace ZaldeDex.Speakers
             // Keeps Panel2 visible when the view shrinks below the fixed Panel1. For example, a
             // container 800 wide with Panel1 at 1000 sets the splitter to 700, leaving 100 pixels
             // for Panel2.
-            if (splitContainer1.Panel1.Width > splitContainer1.Width)
+            if (splitContainer1.Panel1.Width > splitContainer1.Width && splitContainer1.Width >= splitContainer1.Panel1MinSize + splitContainer1.Panel2MinSize + splitContainer1.SplitterWidth)
                 splitContainer1.SplitterDistance = splitContainer1.Width - 100;
         }
 
