@@ -39,7 +39,7 @@ namespace ZaldeDex.Speakers.Source
 			AddDataView(spksRecsPar, ParameterGroupsRecs, true, new DbAssignColumn("RecId", typeof(decimal)), new DbAssignColumn("GroupId", typeof(decimal)), new DbAssignColumn("Type", typeof(string)), new DbAssignColumn("Id", typeof(decimal)));
 			AddDataView(destPar, ParameterDestinations, true, new DbAssignColumn("CommonDstId", typeof(decimal)), new DbAssignColumn("pName", typeof(string)));
             AddDataView(httpPar, ParameterHttps, true, new DbAssignColumn("HttpDestId", typeof(decimal)), new DbAssignColumn("pName", typeof(string)));
-			AddDataView( destInfoPar, ParameterDestinationsInfo, true, new DbAssignColumn("State", typeof(string)));
+			AddDataView( destInfoPar, ParameterDestinationsInfo, true, new DbAssignColumn("CommonDstId", typeof(decimal)), new DbAssignColumn("State", typeof(string)));
             rtvSpeakers.DataContext = m_rootGroup;
 		}
 
