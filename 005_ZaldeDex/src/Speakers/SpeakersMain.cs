@@ -301,8 +301,12 @@ namespace ZaldeDex.Speakers
                     id += 1M;
                 }
             }
-            this.carryDel(id);
+            ReturnDelegate del = this.carryDel;
             this.carryDel = null;
+            if (del != null)
+            {
+                del(id);
+            }
         }
 
         private void UpdateOverlayPanels()
