@@ -981,7 +981,7 @@ namespace ZaldeDex.Speakers
         {
             if (focusDetector1.Focused == treeView1 && treeView1.SelectedNode != null)
             {
-                return (treeView1.SelectedNode as DbAssignTreeView<TreeView>.DbAssignTreeNode).Rows[2]["pName"] as String;
+                return (treeView1.SelectedNode as DbAssignTreeView<TreeView>.DbAssignTreeNode).Rows[0]["pName"] as String;
             }
             else if (focusDetector1.Focused == speakersList1.View && speakersList1.View.SelectedIndices.Count == 1)
             {
@@ -1109,6 +1109,7 @@ namespace ZaldeDex.Speakers
             {
                 if (arg.source == speakersList1.View)
                 {
+                    treeView1.SelectedNode = dest;
                     AssignSelectedSpeakersToGroup();
                 }
                 else
