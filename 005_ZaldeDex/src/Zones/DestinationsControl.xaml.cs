@@ -218,10 +218,10 @@ namespace ZaldeDex.Zones
             bool commonAndHttp = commonCount > 0 && httpCount > 0;
             bool httpAndSpeaker = speakersCount > 0 && httpCount > 0;
 
-            // An empty selection, more than one common destination, or any mix of two types gives
-            // None. One common destination alone gives Common and one web stream alone gives Http;
-            // the remaining cases reach Speakers.
-            if (totalCount == 0 || commonCount > 1 || commonAndSpeaker || commonAndHttp || httpAndSpeaker)
+            // An empty selection, more than one common destination, more than one web stream, or
+            // any mix of two types gives None. One common destination alone gives Common and one
+            // web stream alone gives Http; the remaining cases reach Speakers.
+            if (totalCount == 0 || commonCount > 1 || httpCount > 1 || commonAndSpeaker || commonAndHttp || httpAndSpeaker)
             {
                 propertyType = DestinationsPropertiesType.None;
             }
