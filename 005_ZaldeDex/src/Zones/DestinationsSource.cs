@@ -435,12 +435,19 @@ namespace ZaldeDex.Zones
 					}
 					break;
 				case SetDataEventType.SDT_DELETE:
-					// A deleted row holds only its Original version, so SpeakerId is read from it.
-					speaker.RowVersion = DataRowVersion.Original;
-					Destination destinationToRemove = GetSpeakerDestination(speaker.SpeakerId);
-					if (destinationToRemove != null)
+					if (speaker.Row.RowState == DataRowState.Detached)
 					{
-						DestinationsDataContext.Destinations.Remove(destinationToRemove);
+						RemoveDetachedDestination(speaker);
+					}
+					else
+					{
+						// A deleted row holds only its Original version, so SpeakerId is read from it.
+						speaker.RowVersion = DataRowVersion.Original;
+						Destination destinationToRemove = GetSpeakerDestination(speaker.SpeakerId);
+						if (destinationToRemove != null)
+						{
+							DestinationsDataContext.Destinations.Remove(destinationToRemove);
+						}
 					}
 					break;
 			}

@@ -1079,8 +1079,8 @@ namespace NetSpkUtils.Destinations
         }
 
 		/// <summary>
-		/// The destState argument is not used. The result depends only on the speaker or common
-		/// state string.
+		/// The destState argument is not used. With globalState false the result is Error;
+		/// otherwise it depends only on the speaker or common state string.
 		/// </summary>
 		private void SetDestState(DestinationItem item, bool globalState, string speakerState, string destState)
 		{
