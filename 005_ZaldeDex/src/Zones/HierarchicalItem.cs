@@ -34,8 +34,8 @@ namespace ZaldeDex.Zones
         }
 
         /// <summary>
-        /// Shared by all items. DbRecursiveRemove fills it, DeleteZombies reads it, and Clear
-        /// empties it.
+        /// Shared by all items. DbRecursiveRemove fills it, DeleteZombies reads and empties it,
+        /// and Clear empties it.
         /// </summary>
         private static Queue<ZombieItem> _zombies = new Queue<ZombieItem>();
 
@@ -447,6 +447,8 @@ namespace ZaldeDex.Zones
             }
 
             DbSource.EndDbChange();
+
+            _zombies.Clear();
         }
 
         protected abstract void Initialize();
