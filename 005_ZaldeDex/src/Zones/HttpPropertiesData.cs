@@ -125,9 +125,13 @@ namespace ZaldeDex.Zones
 
                 if (_drvDest[ELLELIX_SRVT_HTTP_DESTS.Stop_pUrl.ColumnName] != DBNull.Value)
                     _stopUrl = (string)_drvDest[ELLELIX_SRVT_HTTP_DESTS.Stop_pUrl.ColumnName];
+                else
+                    _stopUrl = string.Empty;
 
                 if (_drvDest[ELLELIX_SRVT_HTTP_DESTS.Start_pUrl.ColumnName] != DBNull.Value)
                     _startUrl = (string)_drvDest[ELLELIX_SRVT_HTTP_DESTS.Start_pUrl.ColumnName];
+                else
+                    _startUrl = string.Empty;
 
             }
             UpdateUI();
