@@ -1521,10 +1521,18 @@ namespace ZaldeDex.Zones
                     {
                         speakerEntity.AudioSource = value;
                     }
-                    // Runs in both modes, only when the flag is switched off, using
-                    // speakerEntity's id.
+                    // Runs in both modes, only when the flag is switched off, using the ids of
+                    // the selected speakers in multi-select mode and speakerEntity's id otherwise.
                     if (!value)
-                        DbXmlExecutor.Execute("RemoveBridgeSpeakerFromSessions", (DbXmlTaskDone)null, speakerEntity.SpeakerId);
+                    {
+                        if (_multiSelectMode)
+                        {
+                            foreach (ELLELIX_SRVT_SPEAKERS_Entity speakerEntry in _selectedSpeakerRows.Values)
+                                DbXmlExecutor.Execute("RemoveBridgeSpeakerFromSessions", (DbXmlTaskDone)null, speakerEntry.SpeakerId);
+                        }
+                        else
+                            DbXmlExecutor.Execute("RemoveBridgeSpeakerFromSessions", (DbXmlTaskDone)null, speakerEntity.SpeakerId);
+                    }
                     NotifyPropertyChanged("IsAudioSource");
                 }
             }
@@ -1698,7 +1706,7 @@ namespace ZaldeDex.Zones
                         {
                             speakerEntity.SdOfflineEnable = true;
                             speakerEntity.SdOfflinePriority = value;
-                            speakerEntity.SdOfflinePlaylist = "OFFLINE";
+                            speakerEntity.SdOfflinePlaylist = "USER_0";
                         }
                         else
                         {
