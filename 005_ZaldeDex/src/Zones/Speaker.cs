@@ -196,6 +196,8 @@ namespace ZaldeDex.Zones
             lngSyncState.Add(SpeakerSyncState.Changed, "ZONES_TOOLTIP_STATESYNC_CHANGED");
             lngSyncState.Add(SpeakerSyncState.Pending, "ZONES_TOOLTIP_STATESYNC_PENDING");
             lngSyncState.Add(SpeakerSyncState.Processing, "ZONES_TOOLTIP_STATESYNC_PROCESS");
+            lngSyncState.Add(SpeakerSyncState.Collecting, "ZONES_TOOLTIP_STATESYNC_PROCESS");
+            lngSyncState.Add(SpeakerSyncState.Busy, "ZONES_TOOLTIP_STATESYNC_PROCESS");
             lngSyncState.Add(SpeakerSyncState.Waiting, "ZONES_TOOLTIP_STATESYNC_WAITING");
             lngSyncState.Add(SpeakerSyncState.Error, "ZONES_TOOLTIP_STATESYNC_ERROR");
         }
