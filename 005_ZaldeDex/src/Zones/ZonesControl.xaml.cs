@@ -1324,8 +1324,10 @@ namespace ZaldeDex.Zones
             {
                 if (m_speakersIds.Contains(spk.Id))
                 {
-                    ListViewItem item = (ListViewItem)AllSpeakersPanel.ItemContainerGenerator.ContainerFromItem(spk);
-                    item.IsSelected = true;
+                    if (!AllSpeakersPanel.SelectedItems.Contains(spk))
+                    {
+                        AllSpeakersPanel.SelectedItems.Add(spk);
+                    }
                 }
             }
         }
