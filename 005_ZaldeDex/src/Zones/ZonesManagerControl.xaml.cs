@@ -456,9 +456,13 @@ namespace ZaldeDex.Zones
             // The move is written to the database with MoveZone, using the first dragged item
             // only.
             e.Handled = true;
-            ZoneItem target = (e.TargetDropItem as RadTreeViewItem).DataContext as ZoneItem;
+            RadTreeViewItem targetItem = e.TargetDropItem as RadTreeViewItem;
+            ZoneItem target = targetItem == null ? null : targetItem.DataContext as ZoneItem;
             ZoneItem source = e.DraggedItems.First() as ZoneItem;
-            DbXmlExecutor.Execute("MoveZone", null, source.Id, target.Id);
+            if (target != null && source != null && CanZoneBeNewChildOfZone(source, target))
+            {
+                DbXmlExecutor.Execute("MoveZone", null, source.Id, target.Id);
+            }
         }
 
         private void rtvZones_Edited(object sender, RadTreeViewItemEditedEventArgs e)
