@@ -104,6 +104,7 @@ namespace NetSpkSharedResources
         public static event DbXmlTaskDoneDelegate SessionActivated;
         public static event DbXmlTaskDoneDelegate PlaylistSourceAdded;
         public static event DbXmlTaskDoneDelegate Mp3FileAdded;
+        public static event DbXmlTaskDoneDelegate Mp3FileDeleted;
 
         public static void Initialize()
         {
@@ -237,9 +238,9 @@ namespace NetSpkSharedResources
 
         private static void OnMp3FileDeleted(DbXmlTaskEventArgs e)
         {
-            if (Mp3FileAdded != null)
+            if (Mp3FileDeleted != null)
             {
-                Mp3FileAdded(e);
+                Mp3FileDeleted(e);
             }
         }
     }
