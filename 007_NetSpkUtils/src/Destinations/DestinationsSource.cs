@@ -336,12 +336,16 @@ namespace NetSpkUtils.Destinations
 			{
 				parent = m_Groups[parentId];
 			}
-			// A speaker without a parent group is not added to m_Items here. AddNewCommon, in
-			// contrast, puts parentless common destinations at the root.
+			// A speaker without a parent group is added to m_Items here, the same way AddNewCommon
+			// puts parentless common destinations at the root.
 			DestinationItem item = new DestinationItem(this, DestinationItem.Type.SPEAKER, (decimal)speakerRow["SpeakerId"], (string)speakerRow["pName"],  hash, Convert.ToInt16(speakerRow["Volume"]), (bool)speakerRow["Flags_MUTE"], parent == null ? decimal.MinusOne : (decimal)parent.Value, DestinationItemChanged);
 			if (parent != null)
 			{
 				parent.AddChild(item);
+			}
+			else
+			{
+				m_Items.Add(item);
 			}
 			return item;
 		}
@@ -479,12 +483,12 @@ namespace NetSpkUtils.Destinations
 		bool ass = true;
 		private void AssemblyDests()
 		{
-			ass = false;
 			DataView locDests = GetDataView("LOC_DESTS");
 			DataView locDestsInfo = GetDataView("LOC_DESTS_INFO");
 			DataView dests = GetDataView("DESTS");
 			DataView destsInfo = GetDataView("DESTS_INFO");
 			if (locDests == null) return;
+			ass = false;
 			foreach (DataRowView locDestRow in locDests)
 			{
 				List<DestinationItem> items = FindItem(locDestRow["Type"].ToString(), (decimal)locDestRow["Id"]);
@@ -1121,7 +1125,8 @@ namespace NetSpkUtils.Destinations
                     state = infoRow == null ? null : infoRow["State"].ToString();
                 }
 				// Checked items go through SetDestState, while unchecked items use the
-				// type-specific mapping. The two mappings differ only for IDLE common
+				// type-specific mapping. Checked items also show an error while the server
+				// session is not active; otherwise the mappings differ only for IDLE common
 				// destinations.
 				if (item.IsChecked == true)
 				{
@@ -1129,13 +1134,13 @@ namespace NetSpkUtils.Destinations
 					{
 						DataRow serverInfoRow = FindDestInfoRow(serverDestsInfo, "SPEAKER", item.DestId);
 						String serverState = serverInfoRow == null ? null : serverInfoRow["State"].ToString();
-						SetDestState(item as DestinationItem, true, state, serverState);
+						SetDestState(item as DestinationItem, serverSessionActive, state, serverState);
 					}
 					else if (item.DestType == DestinationItem.Type.COMMON_DST)
 					{
 						DataRow serverInfoRow = FindDestInfoRow(serverDestsInfo, "COMMON_DST", item.DestId);
 						String serverState = serverInfoRow == null ? null : serverInfoRow["State"].ToString();
-						SetDestState(item as DestinationItem, true, state, serverState);
+						SetDestState(item as DestinationItem, serverSessionActive, state, serverState);
 					}
 				}
 				else if (item.DestType == DestinationItem.Type.SPEAKER)
