@@ -176,9 +176,10 @@ namespace NetSpkUtils {
 
 		public void LoginInfoEvent(LoginState state, object value)
 		{
-			// This throws if no handler is subscribed to LoginInfoEventChanged, because the event
-			// is not checked for null.
-			LoginInfoEventChanged(state);
+			// Nothing is raised if no handler is subscribed to LoginInfoEventChanged, because the
+			// event is checked for null.
+			if(LoginInfoEventChanged != null)
+				LoginInfoEventChanged(state);
 		}
 
 		public DevicePref ChosenDevice { get; set; }
