@@ -35,8 +35,7 @@ namespace Wrapper
 
 		/// <summary>
 		/// Lookup is case-insensitive because keys are upper case and the argument is upper-cased;
-		/// an unknown name leaves c at black, since TryGetValue writes default(Color), whose colour
-		/// components are black.
+		/// an unknown name yields black, since c is set back to black when TryGetValue finds no entry.
 		/// </summary>
 		public static SolidBrush GetAddressBrush(string Address)
 		{
@@ -47,7 +46,8 @@ namespace Wrapper
 			}
 
 			Color c = Color.Black;
-			m_BrushDefs.TryGetValue(Address.ToUpper(), out c);
+			if (!m_BrushDefs.TryGetValue(Address.ToUpper(), out c))
+				c = Color.Black;
 			return new SolidBrush(c);
 		}
 
@@ -59,7 +59,8 @@ namespace Wrapper
 			}
 
 			Color c = Color.Black;
-			m_BrushDefs.TryGetValue(Address.ToUpper(), out c);
+			if (!m_BrushDefs.TryGetValue(Address.ToUpper(), out c))
+				c = Color.Black;
 			return c;
 		}
 	}
