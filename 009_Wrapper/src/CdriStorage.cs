@@ -59,12 +59,13 @@ namespace Wrapper
                 // Raises Close while Stream is still set, so the event args still carry the
                 // address.
                 SetState(CdriStorageState.Close, null, null);
-                Stream.Close();
-                // Handlers are detached after the native close, so no event reaches this object
-                // once Stream is null.
-                Stream.StateEvent -= StorageOperationStarted;
-                Stream.NotifyEvent -= StorageNotify;
+                // Stream is null before the native close, so the pending operations it cancels
+                // find the storage closed.
+                CdriStorageStream stream = Stream;
                 Stream = null;
+                stream.Close();
+                stream.StateEvent -= StorageOperationStarted;
+                stream.NotifyEvent -= StorageNotify;
             }
             m_State = CdriStorageState.Close;
         }
@@ -73,7 +74,10 @@ namespace Wrapper
         {
             CdriStorageAsyncResult Result = (CdriStorageAsyncResult)r;
             // Stream is null here if the storage was closed before the operation completed.
-            Stream.EndOperation(r);
+            CdriStorageStream stream = Stream;
+            if (stream == null)
+                return;
+            stream.EndOperation(r);
             if (Result.IsSuccesful())
             {
                 SetState(CdriStorageState.Result, null, Result);
