@@ -63,15 +63,14 @@ namespace Wrapper
     }
 
     /// <summary>
-    /// The handle is created lazily; a handle requested after completion starts unset, so waiting
-    /// on it would block.
+    /// The handle is created lazily; a handle requested after completion starts set.
     /// </summary>
     public WaitHandle AsyncWaitHandle
     {
       get
       {
         if (Handle == null)
-          Handle = new EventWaitHandle(false, EventResetMode.ManualReset);
+          Handle = new EventWaitHandle(Completed, EventResetMode.ManualReset);
         return Handle;
       }
     }
