@@ -381,13 +381,13 @@ namespace Wrapper
     }
 
     /// <summary>
-    /// Discards pending operations and flushes the stream.
+    /// Cancels pending operations and flushes the stream.
     /// </summary>
     public override void Flush()
     {
-      // Pending operations are discarded here; later completion events for them are dropped
+      // Pending operations are cancelled here; later completion events for them are dropped
       // because the queue no longer matches.
-      CleanResults(Operations);
+      CompleteResults(CleanResults(Operations), CdriResult.Cancel);
       base.Flush();
     }
 
