@@ -163,8 +163,11 @@ namespace Wrapper
       public override void Flush()
       {
          FlushResource();
-         CleanResults(RxResults);
-         CleanResults(TxResults);
+         CdriAsyncResult[] rxresults = CleanResults(RxResults);
+         CdriAsyncResult[] txresults = CleanResults(TxResults);
+
+         CompleteResults(rxresults, CdriResult.Cancel);
+         CompleteResults(txresults, CdriResult.Cancel);
       }
       protected override void Dispose(Boolean disposing)
       {
@@ -531,6 +534,20 @@ namespace Wrapper
             foreach (CdriAsyncResult r in RxResults)
             {
                ReadRequest(r.Position, r.Count);
+            }
+
+            // Every pending write is split into segments again so that it is sent whole.
+            foreach (CdriAsyncResult r in TxResults)
+            {
+               for (Int32 total = 0; total < r.Count; )
+               {
+                  Int32 txgrid = r.Count - total;
+                  if (txgrid > DataGrid) txgrid = DataGrid;
+
+                  TxCache.AddLast(new CdriAsyncBuffer(r.Buffer, r.Offset + total, txgrid));
+
+                  total += txgrid;
+               }
             }
 
             m_Result = CdriResult.Ok;
