@@ -18,8 +18,11 @@ namespace Wrapper
         {
             CtiObject obj = new CtiObject(objType, objId);
             CtiHook inst;
-            if (m_Hooks.TryGetValue(obj, out inst))
-                return inst;
+            lock (m_Hooks)
+            {
+                if (m_Hooks.TryGetValue(obj, out inst))
+                    return inst;
+            }
             return null;
         }
         public CtiObject Obj { get; private set; }
@@ -32,7 +35,7 @@ namespace Wrapper
         }
 
         /// <summary>
-        /// Runs on the finalizer thread and changes the shared static dictionary without a lock.
+        /// Runs on the finalizer thread and changes the shared static dictionary under its lock.
         /// </summary>
         ~CtiHook()
         {
@@ -40,13 +43,19 @@ namespace Wrapper
         }
         private void Cache()
         {           
-            m_Hooks[Obj] = this;
+            lock (m_Hooks)
+            {
+                m_Hooks[Obj] = this;
+            }
         }
         private void Decache()
         {            
-            CtiHook inst;
-            if (m_Hooks.TryGetValue(Obj, out inst) && inst == this)
-                m_Hooks.Remove(Obj);
+            lock (m_Hooks)
+            {
+                CtiHook inst;
+                if (m_Hooks.TryGetValue(Obj, out inst) && inst == this)
+                    m_Hooks.Remove(Obj);
+            }
         }
 
         private void OnSubscribeObject()
