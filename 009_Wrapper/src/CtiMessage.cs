@@ -53,9 +53,9 @@ namespace Wrapper
                 m_Doc = new XmlDocument();
                 m_Doc.XmlResolver = null;
                 m_Doc.Load(reader);
-                if (m_Doc.FirstChild != null && m_Doc.FirstChild is XmlElement)
+                if (m_Doc.DocumentElement != null)
                 {
-                    m_Root = (XmlElement)m_Doc.FirstChild;
+                    m_Root = m_Doc.DocumentElement;
                 }
             } catch {}
         }      
