@@ -34,6 +34,7 @@ namespace Wrapper
         private string m_Order;
         private DataRow m_MoveRow;
         private bool m_Moving;
+        private Cursor m_DragCursor;
 
         public DbAssignFastDataGrid(DbBasicView view, FastDataGrid grid, Label caption, int par)
             : base(view)
@@ -121,7 +122,7 @@ namespace Wrapper
         {
             // A null value column gives the new row position -1; ReadDone returns early without
             // inserting if the selected row's value is not a decimal.
-            if (m_ValCol != null)
+            if (!string.IsNullOrEmpty(m_ValCol))
             {
                 if (!(m_SelRow[m_ValCol] is Decimal))
                 {
@@ -145,7 +146,7 @@ namespace Wrapper
                 // example, selected value 3 turns rows 3,4,5 into 4,5,6, and the new row takes 3.
                 foreach (DataRow row in i_rows)
                 {
-                    if ((Decimal)row[m_ValCol] >= m_Val)
+                    if (m_ValCol != null && (Decimal)row[m_ValCol] >= m_Val)
                     {
                         row[m_ValCol] = (Decimal)row[m_ValCol] + (Decimal)1;
                         row.EndEdit();
@@ -170,7 +171,8 @@ namespace Wrapper
                 }
                 // The position is written after the defaults, so a default for the same column is
                 // overwritten.
-                m_View.Accessor.m_LastInserted[m_ValCol] = m_Val;
+                if (!string.IsNullOrEmpty(m_ValCol))
+                    m_View.Accessor.m_LastInserted[m_ValCol] = m_Val;
                 m_View.Accessor.m_LastInserted.EndEdit();
 
                 // Sorting by the sort column puts the new row in its numbered place.
@@ -193,6 +195,7 @@ namespace Wrapper
             m_InsertKey = insert_key;
             m_KeyCol = key_col;
             m_Done = done;
+            m_Defs = null;
 
             m_View.Accessor.Begin(new WrapperVoidDel(AddReadDone));
             m_View.Accessor.ReadRows(table, key);
@@ -682,8 +685,11 @@ namespace Wrapper
             if (e.Button == System.Windows.Forms.MouseButtons.Left
                 && m_MoveRow != null)
             {
-                // A new cursor is built on every mouse move while dragging.
-                Cursor cur = new System.Windows.Forms.Cursor(Resources.drag.ToBitmap().GetHicon());
+                // The drag cursor is built once and reused while dragging.
+                if (m_DragCursor == null)
+                    using (var bmp = Resources.drag.ToBitmap())
+                        m_DragCursor = new System.Windows.Forms.Cursor(bmp.GetHicon());
+                Cursor cur = m_DragCursor;
                 m_Grid.Cursor = cur;
                 m_Moving = true;
             }
