@@ -160,6 +160,7 @@ namespace Wrapper
         {
             // A collapsed node is recorded as false rather than removed. Application_Idle still
             // calls EnsureVisible on it, but does not expand it.
+            if (m_expanded == null || !(e.Node is DbAssignTreeNode) || ((DbAssignTreeNode)e.Node).m_associatedDataNode == null) return;
             m_expanded[((DbAssignTreeNode)e.Node).m_associatedDataNode.m_hash] = false;
         }
 
@@ -179,6 +180,7 @@ namespace Wrapper
         {
             // A node can only be dropped on a node of its parent table
             if ((aDrag == null) || (aDrop == null)) return false;
+            if ((aDrag.m_associatedDataNode == null) || (aDrop.m_associatedDataNode == null)) return false;
 
             return (aDrag.m_associatedDataNode.m_relatedRelation.m_tableName4ParentNodes == aDrop.m_associatedDataNode.m_relatedRelation.m_tableName4Nodes);
         }
@@ -506,11 +508,10 @@ namespace Wrapper
                 if (m_treeView.Nodes.Count > 0) {
                     if (m_treeView.Nodes[0].Nodes.Count > 0) {
                         // FirstNode prefers the first child of the first root over the root
-                        // itself. The cast assumes that node carries a data row, so a non-related
-                        // node in first position would fail here.
-                        Selected = ((DbAssignTreeNode)(m_treeView.Nodes[0].Nodes[0])).m_associatedDataNode.m_hash;
+                        // itself. A node without a data row clears the selection instead.
+                        Selected = GetFirstNodeHash(m_treeView.Nodes[0].Nodes[0]);
                     } else {
-                        Selected = ((DbAssignTreeNode)(m_treeView.Nodes[0])).m_associatedDataNode.m_hash;
+                        Selected = GetFirstNodeHash(m_treeView.Nodes[0]);
                     }
                 }
                 m_selectionMode = SelectionMode.None;
@@ -526,6 +527,12 @@ namespace Wrapper
 
             evA = new SetDataEventArgs(e, false);
             if (AfterSetData != null) AfterSetData(this, ref evA);
+        }
+
+        private ulong GetFirstNodeHash(TreeNode node)
+        {
+            DbAssignTreeNode n = node as DbAssignTreeNode;
+            return (n == null || n.m_associatedDataNode == null) ? ulong.MaxValue : n.m_associatedDataNode.m_hash;
         }
 
         /// <summary>
@@ -933,7 +940,7 @@ namespace Wrapper
                 if (propagateData != null) {
                     foreach (ProvidedParTemplate template in propagateData) {
                         if (template != null) {
-                            m_relations[counter - 1].m_ppStart = providedParsCounter;
+                            if (m_relations[counter - 1].m_ppStart == -1) m_relations[counter - 1].m_ppStart = providedParsCounter;
                             m_providedParsTemplates.AddLast(template);
                             providedParsCounter++;
                             m_relations[counter - 1].m_ppEnd = providedParsCounter;
