@@ -1160,6 +1160,7 @@ namespace Wrapper
 
                 foreach (DbAssignItem item in view.m_CommonView.m_Items)
                     item.DisposeEvents();
+                view.m_Suspended = true;
             }
 
             foreach (var child in view.m_CommonView.m_Childs)
@@ -1178,6 +1179,7 @@ namespace Wrapper
 
                 foreach (DbAssignItem item in view.m_CommonView.m_Items)
                     item.SetEvents();
+                view.m_Suspended = false;
             }
 
             foreach (var child in view.m_CommonView.m_Childs)
@@ -1189,24 +1191,25 @@ namespace Wrapper
         }
 
         /// <summary>
-        /// Order matters. m_Suspended is cleared only at the end, because ResumeEvents(this)
-        /// reattaches this view's events only while the flag is still true.
+        /// Order matters. ResumeEvents(this) reattaches this view's events only while the flag is
+        /// still true, so the earlier value is kept for Refresh.
         /// </summary>
         public void Resume()
         {
+            bool wasSuspended = m_Suspended;
             ResumeEvents(this);
             // Views found in the control tree are resumed after this one. Refresh then runs on
             // this view only if it was suspended.
             SearchViews(Controls, view => ResumeEvents(view));
-            if (m_Suspended)
+            if (wasSuspended)
                 Refresh(this);
             SearchViews(Controls, view => Refresh(view));
             m_Suspended = false;
         }
 
         /// <summary>
-        /// The flag is set after SuspendEvents(this), because SuspendEvents detaches this view only
-        /// while the flag is false. Calling Suspend twice detaches this view's own events once.
+        /// SuspendEvents detaches a view only while its flag is false and then sets it, so calling
+        /// Suspend twice detaches this view's own events once.
         /// </summary>
         public void Suspend()
         {
