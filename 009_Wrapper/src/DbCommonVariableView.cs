@@ -71,7 +71,7 @@ namespace Wrapper
             {
                 if( item.m_Value == null )
                 {
-                    if( val != null ) break;
+                    if( val != null ) continue;
                     new_type = item.m_View;
                     new_param = item.m_Param;
                     break;
