@@ -227,7 +227,7 @@ namespace Wrapper
                     }
                     else
                     {
-                        if (it.m_Value.Equals(val))
+                        if (Equals(it.m_Value, val))
                         {
                             if (it.m_Localize)
                                 return National.GetText(it.m_Texts[0]);
@@ -294,7 +294,7 @@ namespace Wrapper
                 {
                     it = new Item(bit.m_Texts[0],bit.m_Value, bit.m_Localize);
                     cb.Items.Add(it);
-                    if (bit.m_Value.Equals(val))
+                    if (Equals(bit.m_Value, val))
                         selItem = it;
                 }
             }
@@ -326,7 +326,7 @@ namespace Wrapper
                 m_Row[ColumnPos] = it.m_Value;
                 m_Row.EndEdit();
 
-                EditDone(row[ColumnPos], row);
+                EditDone(m_Row[ColumnPos], m_Row);
             }
             m_Row = null;
         }
