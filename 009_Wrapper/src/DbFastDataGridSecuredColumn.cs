@@ -48,8 +48,7 @@ namespace Wrapper
             if (Grid == null)
                 return false;
 
-            // Editing starts from the mask text, so committing without retyping stores the mask
-            // characters as the new value.
+            // Editing starts from the mask text; EndEdit keeps the stored value if it is left as is.
             Grid.SetTextBox(Get(row, true));
             Grid.GetTextBox().PasswordChar = m_Passw;
 
@@ -58,7 +57,7 @@ namespace Wrapper
 
         public override void EndEdit(DataRow row)
         {
-            if (ColumnPos != -1 && Grid != null)
+            if (ColumnPos != -1 && Grid != null && Grid.GetTextBox().Text != m_Str)
             {
                 // The typed text is stored through the DbSecuredColumn conversion.
                 row[ColumnPos] = (DbSecuredColumn)Grid.GetTextBox().Text;
