@@ -153,18 +153,19 @@ namespace Wrapper
 
         public static void CloseAll()
         {
-            List<DbModalForm> list = new List<DbModalForm>();
+            List<Form> list = new List<Form>();
             // A copy is iterated because Close raises FormClosed, which removes the form from
             // m_Forms. Looping over m_Forms itself would change it mid-loop.
-            foreach (DbModalForm form in m_Forms)
+            foreach (Form form in m_Forms)
             {
                 list.Add(form);
             }
-            foreach (DbModalForm form in list)
+            foreach (Form form in list)
             {
-                if (form != null)
+                DbModalForm dbForm = form as DbModalForm;
+                if (dbForm != null)
                 {
-                    form.m_ForceClose = true;
+                    dbForm.m_ForceClose = true;
                 }
                 form.Close();
             }
