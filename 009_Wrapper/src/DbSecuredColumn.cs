@@ -97,14 +97,14 @@ namespace Wrapper
       byte[] s = null;
       // A string only matches a string column and a byte array only matches a binary one; any
       // other pairing falls back to reference equality.
-      if (IsString && obj.GetType() == typeof(string))
+      if (IsString && obj != null && obj.GetType() == typeof(string))
       {
         var b = Encoding.UTF8.GetBytes(obj.ToString());
         s = new byte[b.Length + 1];
         b.CopyTo(s, 0);
         s[s.Length - 1] = 0;
       }
-      else if(!IsString && obj.GetType() == typeof(byte[]))
+      else if(!IsString && obj != null && obj.GetType() == typeof(byte[]))
       {
         s = (byte[])obj;
       }
