@@ -23,7 +23,7 @@ namespace Wrapper
         reader.BaseStream.Position = m_DbColumn.Offset + offset;
       bool v = false;
       for (int i = 0; i < m_DbColumn.Size; i++)
-        v = v || reader.ReadByte() != 0;
+        v = reader.ReadByte() != 0 || v;
       row[m_StartIndex] = v;
     }
 
