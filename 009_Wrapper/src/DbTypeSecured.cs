@@ -77,7 +77,7 @@ namespace Wrapper
       // end of the stream, and that end is the offset written.
       writer.BaseStream.Position = m_DbColumn.Offset + offset;
       if(!m_IsString)
-        writer.Write(sc.Value.Length);
+        writer.Write(sc.Value == null ? 0 : sc.Value.Length);
       writer.Write((int)writer.BaseStream.Length);
       writer.BaseStream.Position = writer.BaseStream.Length;
       writer.Write(sc_encoded);
