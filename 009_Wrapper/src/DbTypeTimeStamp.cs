@@ -91,6 +91,8 @@ namespace Wrapper
     public override string ToString(DataRow row)
     {
       DateTime dt = (DateTime)row[m_StartIndex];
+      if (dt.Kind == DateTimeKind.Local)
+        dt = dt.ToUniversalTime();
       // The fraction is the 100-ns ticks within the second, for example 1234567.
       long fraction = dt.ToFileTimeUtc() % 10000000;
       return dt.ToString("s") + "." + fraction.ToString("D7");
