@@ -318,8 +318,8 @@ namespace Wrapper
 						string strDefaults = "";
 						foreach (string s in columns)
 						{
-							// Columns named "__pp" are left out of Fields and Default but still
-							// written into every rec. Any type not listed above writes an empty
+							// Columns named "__pp" are left out of Fields, Default and every
+							// rec. Any type not listed above writes an empty
 							// default and no value.
 							if (s == "__pp")
 							{
@@ -374,6 +374,10 @@ namespace Wrapper
 							{
 								foreach (string s in columns)
 								{
+									if (s == "__pp")
+									{
+										continue;
+									}
 									if (dataRow.Table.Columns[s].DataType == typeof(Decimal))
 									{
 										value = value + "," + Convert.ToString(dataRow[s]);
