@@ -65,6 +65,9 @@ namespace Wrapper
                                     if (m_Task.m_Debug)
                                         m_Task.OutputText(WrapperOutputType.Warning, String.Format("Differnt types in column '{0}'. Column is '{1}' and value is '{2}'",
                                             attr.Key, tab.Columns[ord].DataType, obj.GetType()));
+                                    if (obj.GetType() != typeof (DBNull))
+                                        DbXmlExc.Throw(m_Task, "Different types in field '{0}' definition. Field is '{1}' and value '{2}'",
+                                            attr.Key, tab.Columns[ord].DataType, obj.GetType());
                                 }
                                 else
                                 {
