@@ -56,10 +56,10 @@ namespace Wrapper
                 DbXmlExc.Throw("Index out of bounds");
             }
 
-            if (m_Cache==null)
+            if (m_Cache==null || m_Cache.Length!=Rows.Count)
             {
-                // The cache is sized from the row count at first use; later row additions or
-                // deletions do not resize it.
+                // The cache is sized from the current row count and is rebuilt whenever row
+                // additions or deletions change that count.
                 m_Cache = new DbXmlDataRow[Rows.Count];
             }
 
