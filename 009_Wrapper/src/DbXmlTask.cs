@@ -188,6 +188,7 @@ namespace Wrapper
                 case EOperator.Less:
                 case EOperator.EGreater:
                 case EOperator.ELess:
+                case EOperator.Has:
                     return 2;
                 case EOperator.Plus:
                 case EOperator.Minus:
@@ -928,6 +929,15 @@ namespace Wrapper
             return ParseExpression(exp, false);
         }
 
+        private void ExecuteUnary(Stack<EOperator> oper_stack, Stack<ExpObj> res_stack)
+        {
+            SkipWhite();
+            if (m_Text.Length > m_Pos && (m_Text[m_Pos] == '.' || m_Text[m_Pos] == '['))
+                return;
+            while (oper_stack.Count > 0 && IsUnary(oper_stack.Peek()))
+                Execute(res_stack, oper_stack.Pop());
+        }
+
         private ExpObj ParseExpression(String exp, Boolean escape)
         {
             Stack<EOperator> oper_stack = new Stack<EOperator>();
@@ -976,12 +986,7 @@ namespace Wrapper
                         // Unary operators bind to the operand that just arrived, so NOT, LEN and
                         // unary minus apply before any binary operator to their right: "-2 * 3"
                         // becomes (-2) * 3.
-                        while (oper_stack.Count > 0)
-                        {
-                            if (!IsUnary(oper_stack.Peek()))
-                                break;
-                            Execute(res_stack, oper_stack.Pop());
-                        }
+                        ExecuteUnary(oper_stack, res_stack);
                         break;
 
                     case EOperator.LBracket:
@@ -1043,6 +1048,7 @@ namespace Wrapper
                         ret.m_Val = sobj;
                         ret.m_Index = s;
                         res_stack.Push(ret);
+                        ExecuteUnary(oper_stack, res_stack);
                         break;
 
                     case EOperator.Array:
@@ -1061,6 +1067,7 @@ namespace Wrapper
                         obj.m_Index = obj.m_Val;
                         obj.m_Val = vobj;
                         res_stack.Push(obj);
+                        ExecuteUnary(oper_stack, res_stack);
                         break;
 
                     default:
@@ -1416,8 +1423,17 @@ namespace Wrapper
                 catch (DbXmlExc e)
                 {
                     WrapperMain.OutDebug(WrapperOutputType.Error, e.Message);
-                    if (m_TaskDone != null)
-                        m_TaskDone(this);
+                    if (!DbXmlExecutor.m_PostponeCleanup)
+                        DbMain.XMLCleanup();
+                    if (DbXmlExecutor.m_NoControlsHide)
+                        DbXmlExecutor.m_NoControlsHide = false;
+                    else
+                        WrapperMain.Activate(false);
+                    DbXmlTask t = this;
+                    while (t.m_ParentTask != null)
+                        t = t.m_ParentTask;
+                    if (t.m_TaskDone != null)
+                        t.m_TaskDone(null);
                 }
             else
                 ProcessNextCmd();

@@ -319,6 +319,10 @@ namespace AdminAPI.CC.Add
 
 		private void InsertStationDone(DbXmlTask task)
 		{
+			if (task == null)
+			{
+				return;
+			}
 			object o = task.GetVar("stat", false);
 			if (o != null)
 			{
@@ -561,6 +565,10 @@ namespace AdminAPI.CC.Add
 		private SelectType m_GroupType;
 		private void InsertGroupDone(DbXmlTask task)
 		{
+			if (task == null)
+			{
+				return;
+			}
 			object o = task.GetVar("group", false);
 			if (o != null)
 			{

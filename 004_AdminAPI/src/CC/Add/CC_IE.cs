@@ -161,7 +161,7 @@ namespace AdminAPI.CC.Add
         /// </summary>
         public virtual void ExecuteDone(DbXmlTask taskDone)
         {
-            m_ControlTransferParam = taskDone.GetVar("controldata", false);
+            m_ControlTransferParam = taskDone == null ? null : taskDone.GetVar("controldata", false);
             m_Finished = true;
             if (m_Action != null)
             {
