@@ -75,7 +75,7 @@ namespace Wrapper.Trace.Viewer
                 // index of its own.
                 if (address.ToString().ToLower() == IPAddressName.ToLower())
                 {
-                    if (symbol.Subnames.Count > 2)
+                    if (symbol.Subnames.Count != 2)
                     {
                         Value = new UnknownType();
                         UnknownSymbolsAvailable = true;
