@@ -601,7 +601,7 @@ namespace Wrapper
                             }
                             // Recursion continues through non-matching addresses too, so the
                             // filter on values does not cut off the chain.
-                            Addrs = Linked(m_Tm.m_AllAddress[Id], AddressType, Addrs, Address.Id);
+                            Addrs = Linked(m_Tm.m_AllAddress[Id], AddressType, Addrs, Address.Id, Values);
                         }
             }
             return Addrs;
