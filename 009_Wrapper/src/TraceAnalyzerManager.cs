@@ -669,7 +669,7 @@ namespace Wrapper
                     string build_columns = columns[index];
                     foreach (string column in def.m_Columns.Split(new char[] { ',' }))
                     {
-                        if (!build_columns.Contains(column))
+                        if (!build_columns.Split(new char[] { ',' }).Contains(column))
                             build_columns = build_columns + "," + column;
                     }
                     columns[index] = build_columns;
@@ -772,6 +772,7 @@ namespace Wrapper
             // This forces FromFile mode after Initialize, overriding the loaded mode without
             // saving it.
             m_Preferences.m_Mode = TraceAnalyzerMode.FromFile;
+            InitReader();
         }
 
         private void Initialize(TraceMain trace_main)
