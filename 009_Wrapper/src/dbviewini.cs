@@ -82,7 +82,7 @@ namespace Wrapper
 
     public void SetTableVisibilityAllNone()
     {
-      m_ActTables = null;
+      m_ActTables = new List<string>();
     }
   }
 }
