@@ -252,7 +252,7 @@ namespace AdminAPI
                 {
                     if (timeCond.m_Row != null)
                         timeCond.m_Owner = GetOwner(timeCond.m_Row["Owner_Type"].ToString(), 
-                            (decimal)timeCond.m_Row["Owner_Id"]);
+                            OwnerIdOf(timeCond.m_Row["Owner_Id"]));
                 }
                 m_Combo.Refresh();
             }
@@ -416,7 +416,7 @@ namespace AdminAPI
                             if ((decimal)tc["Id"] == (decimal)val)
                             {
                                 string tc_name = tc["Name"].ToString();
-                                if (tc["Owner_Type"].ToString() != "DEFAULT")
+                                if (tc["Owner_Type"].ToString() != "DEFAULT" && tc["Owner_Id"] is decimal)
                                 {
                                     string owner_name = GetOwner(tc["Owner_Type"].ToString(), (decimal)tc["Owner_Id"]);
                                     if (owner_name != null)
