@@ -135,6 +135,30 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
+        public void RightsOfAUserWithOnlyTheReadEntryGetTheWriteEntry()
+        {
+            Form host = Login();
+            try
+            {
+                DbXmlExecutor.Execute("InsertRights", null, 5m, 3m, 3m, 0m, 0m);
+                DbAccessor accessor = new DbAccessor();
+                accessor.Begin();
+                accessor.Delete(Rows("SEC_RIGHTS", "AccessKey_Oid_Id=1").Single());
+                accessor.End();
+
+                DbXmlExecutor.Execute("InsertRights", null, 5m, 0m, 2m, 0m, 0m);
+                Assert.True(Errors() == "", Errors());
+                // The read entry that exists is kept, the missing write entry is made.
+                Assert.Equal(3m, Rows("SEC_RIGHTS", "AccessKey_Oid_Id=0").Single()["AccessMask_Allowed"]);
+                Assert.Equal(2m, Rows("SEC_RIGHTS", "AccessKey_Oid_Id=1").Single()["AccessMask_Allowed"]);
+            }
+            finally
+            {
+                Logout(host);
+            }
+        }
+
+        [Fact]
         public void LoginWithPasswordIsDeletedWithItsPassword()
         {
             Form host = Login();
