@@ -753,9 +753,8 @@ namespace ZaldeDex.Sessions
 
         private static DataRow FindAndFill(DataView dv, Dictionary<decimal, DataRow> rows, int i, DataRow dr, decimal id, int columnIndex, FilterColumn<string> filter)
         {
-            // A search happens only when dr belongs to another id or fails the filter. With dr
-            // null and no filter, null is returned and nothing is searched.
-            if ((dr != null && id != (decimal)dr[columnIndex]) || (filter != null && !filter.Test(dr)))
+            // A search happens when dr is null, belongs to another id or fails the filter.
+            if ((dr == null || id != (decimal)dr[columnIndex]) || (filter != null && !filter.Test(dr)))
             {
                 dr = null;
 
