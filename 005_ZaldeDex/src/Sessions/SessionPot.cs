@@ -61,7 +61,7 @@ namespace ZaldeDex.Sessions
 
         ~SessionPot()
         {
-            Selected = false;
+            // The finalizer thread must not touch UI state or raise SelectionChanged.
         }
 
         /// <summary>
