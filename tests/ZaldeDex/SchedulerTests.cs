@@ -325,5 +325,31 @@ namespace Tests.ZaldeDex
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}
+
+		[Fact]
+		public void CalendarStartsANeverRunDailyTaskToday()
+		{
+			Login(6999);
+			try
+			{
+				CalendarView view = new CalendarView();
+				DbBasicView.InitView(view, null);
+				// Never run, every seventh day at 23:59: today and a week on are marked, no day before today.
+				DataRow daily = CreateTask("Daily", DateTime.Today.AddHours(23).AddMinutes(59));
+				daily.BeginEdit();
+				daily["Sched"] = "DAILY";
+				daily["Days"] = 7m;
+				daily.EndEdit();
+				for (int day = -7; day <= 7; day++)
+				{
+					view.m_Calendar.SelectDate(DateTime.Today.AddDays(day));
+					Assert.Equal(day == 0 || day == 7, ((decimal[])view.GetProvidedPar("TaskIds")).Contains((decimal)daily["Id"]));
+				}
+			}
+			finally
+			{
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
 	}
 }

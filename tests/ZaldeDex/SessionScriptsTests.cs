@@ -162,5 +162,26 @@ namespace Tests.ZaldeDex
 				WrapperMain.LogoutWithoutPrompts();
 			}
 		}
+
+		[Fact]
+		public void SessionIsCreatedAfterACallWithoutAnAccessor()
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6996);
+			WrapperMain.Login();
+			NetSpkSharedResources.XmlFunctionsManager.Initialize();
+			try
+			{
+				// A screen not yet initialised calls with no accessor; the next call still makes the session.
+				SessionManager.Instance.CreateSession(null);
+				SessionManager.Instance.CreateSession(new DbAccessor());
+				Pump();
+				Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS").Select());
+			}
+			finally
+			{
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
 	}
 }
