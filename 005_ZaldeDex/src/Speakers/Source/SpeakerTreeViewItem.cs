@@ -35,7 +35,7 @@ namespace ZaldeDex.Speakers.Source
         protected override void UpdateText()
         {
             var dr = m_dr[2];
-            m_text = dr != null ? dr.GetString((int)SIndices.pName) : ErrorText;
+            m_text = dr != null && dr.RowState != DataRowState.Detached ? dr.GetString((int)SIndices.pName) : ErrorText;
         }
     }
 }
