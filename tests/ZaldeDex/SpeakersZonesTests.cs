@@ -10,6 +10,7 @@ using Wrapper;
 using Xunit;
 using static Tests.TestUI;
 using ZaldeDex.Speakers;
+using ZaldeDex.Speakers.Source;
 
 namespace Tests.ZaldeDex
 {
@@ -296,6 +297,33 @@ namespace Tests.ZaldeDex
 				DbBasicView.m_AllCustomConfigs.Clear();
 				DbBasicView.m_AllCustomConfigs.AddRange(customConfigs);
 				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		[Fact]
+		public void TreeItemsOfARemovedRowShowTheErrorText()
+		{
+			int group = SGIndices.pName, speaker = SIndices.pName;
+			SGIndices.pName = SIndices.pName = 0;
+			try
+			{
+				DataTable table = new DataTable();
+				table.Columns.Add("pName", typeof(string));
+				DataRow zone = table.Rows.Add("Zone 1"), horn = table.Rows.Add("Horn");
+				GroupTreeViewItem zoneItem = new GroupTreeViewItem(zone, null, null);
+				SpeakerTreeViewItem hornItem = new SpeakerTreeViewItem(null, null, horn);
+				Assert.Equal(new[] { "Zone 1", "Horn" }, new[] { zoneItem.Text, hornItem.Text });
+				table.Rows.Remove(zone);
+				table.Rows.Remove(horn);
+				// Setting null refreshes the text of the rows held.
+				zoneItem.Rows = null;
+				hornItem.Rows = null;
+				Assert.Equal(new[] { "<ERROR>", "<ERROR>" }, new[] { zoneItem.Text, hornItem.Text });
+			}
+			finally
+			{
+				SGIndices.pName = group;
+				SIndices.pName = speaker;
 			}
 		}
 
