@@ -45,6 +45,7 @@ namespace Tests.Libraries
             XmlFunctionsManager.SessionAdded += got;
             XmlFunctionsManager.PlaylistSourceAdded += got;
             XmlFunctionsManager.Mp3FileAdded += got;
+            XmlFunctionsManager.Mp3FileDeleted += got;
             try
             {
                 XmlFunctionsManager.Initialize();
@@ -83,6 +84,7 @@ namespace Tests.Libraries
                 XmlFunctionsManager.SessionAdded -= got;
                 XmlFunctionsManager.PlaylistSourceAdded -= got;
                 XmlFunctionsManager.Mp3FileAdded -= got;
+                XmlFunctionsManager.Mp3FileDeleted -= got;
                 WrapperMain.LogoutWithoutPrompts();
             }
         }
