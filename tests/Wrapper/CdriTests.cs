@@ -69,5 +69,28 @@ namespace Tests.Wrapper
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void StorageClosesWhileAListIsPending()
+        {
+            TestDevice.LogIn();
+            try
+            {
+                CdriAddr va = new CdriAddr("VA");
+                va.SetLogStorageAddr(FS_E_LOG_STORAGE_SERVICE.VA);
+                CdriStorage storage = new CdriStorage();
+                var states = new System.Collections.Generic.List<CdriStorageState>();
+                storage.StateChanged += (s, e) => states.Add(e.State);
+                storage.Open(va);
+                storage.List("", null);
+                storage.Close();
+                // The pending list is cancelled with the close; it is no error.
+                Assert.Equal(new[] { CdriStorageState.Close }, states.ToArray());
+            }
+            finally
+            {
+                WrapperMain.LogoutWithoutPrompts();
+            }
+        }
     }
 }
