@@ -32,6 +32,7 @@ namespace Tests.Shell
                 Directory.CreateDirectory(m_Storage.GetConfigPath());
                 File.WriteAllText(m_Storage.GetConfigFilePath("App.xml"),
                     "<AppPref><m_StartView>" + startView + "</m_StartView></AppPref>");
+                File.WriteAllText(m_Storage.GetConfigFilePath("CustomConfigs.xml"), "<unreadable");
                 Program.Init(m_Storage);
                 m_Form = new MainForm(m_Storage, new TraceMain(), null);
                 m_Form.Show();
@@ -77,9 +78,17 @@ namespace Tests.Shell
                 return !m_Form.IsDisposed && m_Form.Visible && DbMain.HasChanges(false);
             }
 
+            /// <summary>Exit answered No: whether the custom configs file it could not read is left as it was.</summary>
+            public bool ExitKeepsUnreadableCustomConfigs()
+            {
+                TestUI.Answer(typeof(DbSaveChanges), DialogResult.No);
+                Item(m_Form.MainMenuStrip.Items, "MENU_EXIT").PerformClick();
+                return File.ReadAllText(m_Storage.GetConfigFilePath("CustomConfigs.xml")) == "<unreadable";
+            }
+
             public void Close()
             {
-                if (m_Form != null)
+                if (m_Form != null && !m_Form.IsDisposed)
                 {
                     WrapperMain.LogoutWithoutPrompts();
                     m_Form.Close();
@@ -135,7 +144,7 @@ namespace Tests.Shell
 
         /// <summary>
         /// One test for the panel's jobs (start, work offline, a wizard's save, the save question of
-        /// Exit): Mono shares a class's load state between AppDomains, and once the first start has
+        /// Exit, the settings Exit writes): Mono shares a class's load state between AppDomains, and once the first start has
         /// gone offline, the WPF host named by the main menu has failed to load.
         /// </summary>
         [Fact]
@@ -148,6 +157,7 @@ namespace Tests.Shell
                 Assert.Equal("ZaldeDex.Users.SummaryTree", panel.WorkOffline());
                 Assert.True(panel.WizardSaveAndFinishWritesDb());
                 Assert.True(panel.ExitCancelKeepsWindowAndChange());
+                Assert.True(panel.ExitKeepsUnreadableCustomConfigs());
             });
         }
     }
