@@ -67,7 +67,7 @@ namespace CommonAppAPI.WinForms
         private bool m_WizardCheckerEnabled = false;
 
         private List<CommonCreator.Def> m_CreatorDefs = null;
-        private bool m_MrdejJezky = false;
+        private bool m_FocusTraceViewer = false;
         private AppSeparateForms m_SeparateForms = null;
 
         public AppSeparateForms SeparateForms
@@ -1323,7 +1323,7 @@ namespace CommonAppAPI.WinForms
 
                     // timer1_Tick reads this flag and clears it, so the trace viewer gets focus
                     // once after each mode change that reaches this branch.
-                    m_MrdejJezky = true;
+                    m_FocusTraceViewer = true;
                     break;
             }
             if (mode != DbMode.Uninitialized)
@@ -1534,10 +1534,10 @@ namespace CommonAppAPI.WinForms
                 // Compares the raw SelectedIndex with the enum value, not with the page object.
                 if (index == (int)eTabPages.TabTrace)
                 {
-                    if (m_MrdejJezky)
+                    if (m_FocusTraceViewer)
                     {
                         traceTab.traceViewer1.Focus();
-                        m_MrdejJezky = false;
+                        m_FocusTraceViewer = false;
                     }
                 }
             }
