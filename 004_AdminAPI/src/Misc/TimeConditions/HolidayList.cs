@@ -137,46 +137,46 @@ namespace AdminAPI.Misc.TimeConditions
             switch ((string)m_Rows[this.m_Counter]["Ext"])
             {
                 case "S.E":
-                    DateTime tmp = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
-                    month = tmp.Month;
-                    day = tmp.Day;
+                    DateTime easterSunday = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
+                    month = easterSunday.Month;
+                    day = easterSunday.Day;
                     break;
                 case "M.E":
-                    DateTime tmp2 = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
-                    tmp2 = tmp2.AddDays(1);
-                    month = tmp2.Month;
-                    day = tmp2.Day;
+                    DateTime easterMonday = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
+                    easterMonday = easterMonday.AddDays(1);
+                    month = easterMonday.Month;
+                    day = easterMonday.Day;
                     break;
                 case "F.E":
-                    DateTime tmp3 = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
-                    decimal fake = tmp3.Day - 2;
+                    DateTime easterForGoodFriday = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
+                    decimal goodFridayDay = easterForGoodFriday.Day - 2;
                     // A day of 0 or less falls in the previous month, which is taken to have 31
                     // days. Easter on 1 April gives -1, so the date is 30 March.
-                    if (fake <= 0)
+                    if (goodFridayDay <= 0)
                     {
-                        month = tmp3.Month - 1;
-                        day = fake + 31;
+                        month = easterForGoodFriday.Month - 1;
+                        day = goodFridayDay + 31;
                     }
                     else
                     {
-                        day = fake;
-                        month = tmp3.Month;
+                        day = goodFridayDay;
+                        month = easterForGoodFriday.Month;
                     } // if-else
                     break;
                 case "T.E":
-                    DateTime tmp4 = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
-                    decimal fake2 = tmp4.Day - 3;
+                    DateTime easterForMaundyThursday = CommonUtils.Utils.ComputeEasterDate(DateTime.Now.Year);
+                    decimal maundyThursdayDay = easterForMaundyThursday.Day - 3;
                     // As above with three days: Easter on 2 April gives -1, so the date is 30
                     // March.
-                    if (fake2 <= 0)
+                    if (maundyThursdayDay <= 0)
                     {
-                        month = tmp4.Month - 1;
-                        day = fake2 + 31;
+                        month = easterForMaundyThursday.Month - 1;
+                        day = maundyThursdayDay + 31;
                     }
                     else
                     {
-                        day = fake2;
-                        month = tmp4.Month;
+                        day = maundyThursdayDay;
+                        month = easterForMaundyThursday.Month;
                     } // if-else
                     break;
                 default:
