@@ -163,7 +163,7 @@ namespace AdminAPI.CC.Delete
 			private static readonly string[,] m_PortRows = { { "DSS1T_CFG", "Id" }, { "SIP_USER_AGENTS", "VirtAddr" } };
 			private DbAccessor m_Accessor;
 			private DeleteDoneDel m_Done;
-			private string m_Filter1, m_Table2, m_Filter2;
+			private string m_PortsFilter, m_OtherTable, m_OtherFilter;
 			private bool m_Deleted;
 
 			public RowsDelete(DbAccessor accessor, DeleteDoneDel done)
@@ -172,20 +172,20 @@ namespace AdminAPI.CC.Delete
 				m_Done = done;
 			}
 
-			public void Run(string ports_filter, string table2, string filter2)
+			public void Run(string ports_filter, string otherTable, string otherFilter)
 			{
-				m_Filter1 = ports_filter;
-				m_Table2 = table2;
-				m_Filter2 = filter2;
+				m_PortsFilter = ports_filter;
+				m_OtherTable = otherTable;
+				m_OtherFilter = otherFilter;
 				m_Accessor.Begin(new WrapperVoidDel(ReadDone));
 				m_Accessor.ReadRows("CCT_PORTS", ports_filter);
 				for (int i = 0; i < m_PortRows.GetLength(0); i++)
 				{
 					m_Accessor.ReadRows(m_PortRows[i, 0], "");
 				}
-				if (table2 != null)
+				if (otherTable != null)
 				{
-					m_Accessor.ReadRows(table2, filter2);
+					m_Accessor.ReadRows(otherTable, otherFilter);
 				}
 				m_Accessor.End();
 			}
@@ -194,7 +194,7 @@ namespace AdminAPI.CC.Delete
 			{
 				List<DataRow> rows = new List<DataRow>();
 				DbDataTable ports = m_Accessor.GetTable("CCT_PORTS");
-				foreach (DataRow port in ports == null ? new DataRow[0] : ports.Select(m_Filter1))
+				foreach (DataRow port in ports == null ? new DataRow[0] : ports.Select(m_PortsFilter))
 				{
 					for (int i = 0; i < m_PortRows.GetLength(0); i++)
 					{
@@ -202,9 +202,9 @@ namespace AdminAPI.CC.Delete
 					}
 					rows.Add(port);
 				}
-				if (m_Table2 != null)
+				if (m_OtherTable != null)
 				{
-					Collect(m_Table2, m_Filter2, rows);
+					Collect(m_OtherTable, m_OtherFilter, rows);
 				}
 				m_Deleted = rows.Count != 0;
 				m_Accessor.Begin(new WrapperVoidDel(DeleteDone));
