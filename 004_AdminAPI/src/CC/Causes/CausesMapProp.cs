@@ -48,14 +48,14 @@ namespace AdminAPI.CC.Causes
                 // The new row goes after the last one, because the view is sorted by I_Priority. A
                 // last value of 4 gives 5. An empty list, or a last value that is not a decimal,
                 // gives 0.
-                decimal num = 0M;
+                decimal priority = 0M;
                 if (neededPar.Count > 0)
                 {
-                    object obj2 = neededPar[neededPar.Count - 1].Row["I_Priority"];
-                    if ((obj2 != null) && (obj2 is decimal))
+                    object lastPriority = neededPar[neededPar.Count - 1].Row["I_Priority"];
+                    if ((lastPriority != null) && (lastPriority is decimal))
                     {
-                        num = (decimal)obj2;
-                        num += 1M;
+                        priority = (decimal)lastPriority;
+                        priority += 1M;
                     }
                 }
                 // InsertRowDone is passed to Begin as the callback for this insert.
@@ -63,7 +63,7 @@ namespace AdminAPI.CC.Causes
                 // The new row belongs to the current map and starts with the NORMAL_CALL_CLEARING
                 // cause.
                 base.Accessor.Insert(neededPar.Table.TableName, "", new DbColFill[] { 
-                    new DbColFill("CauseMapId", base.Accessor.FormatParam("Par(CauseMapId)")), new DbColFill("I_Priority", num), new DbColFill("I_CpCause", "NORMAL_CALL_CLEARING")
+                    new DbColFill("CauseMapId", base.Accessor.FormatParam("Par(CauseMapId)")), new DbColFill("I_Priority", priority), new DbColFill("I_CpCause", "NORMAL_CALL_CLEARING")
                  });
                 base.Accessor.End();
             }
@@ -99,14 +99,14 @@ namespace AdminAPI.CC.Causes
                     DataRow selectedRow = this.m_Grid.m_Grid.GetSelectedRow();
                     if (selectedRow != null)
                     {
-                        DataRow row2 = this.m_Grid.m_Grid.GetRow(selectedRowIndex - 1);
-                        if (row2 != null)
+                        DataRow rowAbove = this.m_Grid.m_Grid.GetRow(selectedRowIndex - 1);
+                        if (rowAbove != null)
                         {
-                            decimal num2 = (decimal)row2["I_Priority"];
-                            row2["I_Priority"] = selectedRow["I_Priority"];
-                            selectedRow["I_Priority"] = num2;
+                            decimal abovePriority = (decimal)rowAbove["I_Priority"];
+                            rowAbove["I_Priority"] = selectedRow["I_Priority"];
+                            selectedRow["I_Priority"] = abovePriority;
                             selectedRow.EndEdit();
-                            row2.EndEdit();
+                            rowAbove.EndEdit();
                             this.m_Grid.m_Grid.SetSelectedRow(selectedRowIndex - 1);
                         }
                     }
@@ -127,14 +127,14 @@ namespace AdminAPI.CC.Causes
                     DataRow selectedRow = this.m_Grid.m_Grid.GetSelectedRow();
                     if (selectedRow != null)
                     {
-                        DataRow row2 = this.m_Grid.m_Grid.GetRow(selectedRowIndex + 1);
-                        if (row2 != null)
+                        DataRow rowBelow = this.m_Grid.m_Grid.GetRow(selectedRowIndex + 1);
+                        if (rowBelow != null)
                         {
-                            decimal num2 = (decimal)row2["I_Priority"];
-                            row2["I_Priority"] = selectedRow["I_Priority"];
-                            selectedRow["I_Priority"] = num2;
+                            decimal belowPriority = (decimal)rowBelow["I_Priority"];
+                            rowBelow["I_Priority"] = selectedRow["I_Priority"];
+                            selectedRow["I_Priority"] = belowPriority;
                             selectedRow.EndEdit();
-                            row2.EndEdit();
+                            rowBelow.EndEdit();
                             this.m_Grid.m_Grid.SetSelectedRow(selectedRowIndex + 1);
                         }
                     }
