@@ -76,9 +76,9 @@ namespace AdminAPI
       Begin(new WrapperVoidDel(DeleteBatchDone));
 
       System.Data.DataRow tmpRow;
-      int Idx1 = m_Idx;
+      int batchStart = m_Idx;
       //Delete batch
-      while (m_Idx < Idx1 + m_DelCount
+      while (m_Idx < batchStart + m_DelCount
               && m_Idx < m_Rows.Length)
       {
         tmpRow = m_Rows[m_Idx];
