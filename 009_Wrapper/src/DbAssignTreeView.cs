@@ -1068,20 +1068,20 @@ namespace Wrapper
 
             internal NodeDbRelation(ref Dictionary<string, TableDictionaryValue> relationDictionary, string type, string tableName4Nodes, DbAssignColumn idColumn, DbAssignColumn parentIdColumn, NodeNameFormat nodeNameDataFormatString, ProvidedParTemplate[] propagateData, int imageIndex)
             {
-                FeedTheBeast(ref relationDictionary, type, tableName4Nodes, idColumn, parentIdColumn, null, null, null, null, null, nodeNameDataFormatString, propagateData, imageIndex, null, null);
+                InitRelation(ref relationDictionary, type, tableName4Nodes, idColumn, parentIdColumn, null, null, null, null, null, nodeNameDataFormatString, propagateData, imageIndex, null, null);
             }
 
             internal NodeDbRelation(ref Dictionary<string, TableDictionaryValue> relationDictionary, string type, string tableName4Nodes, DbAssignColumn idColumn, DbAssignColumn parentIdColumn, string tableName4ParentNodes, DbAssignColumn idColumnParentTable, string tableName4Data, DbAssignColumn dataTableFKColumn, NodeNameFormat nodeNameDataFormatString, ProvidedParTemplate[] propagateData, int imageIndex, string uniqueConstraint, string unparentedNodesParentName)
             {
-                FeedTheBeast(ref relationDictionary, type, tableName4Nodes, idColumn, parentIdColumn, tableName4ParentNodes, idColumnParentTable, null, tableName4Data, dataTableFKColumn, nodeNameDataFormatString, propagateData, imageIndex, uniqueConstraint, unparentedNodesParentName);
+                InitRelation(ref relationDictionary, type, tableName4Nodes, idColumn, parentIdColumn, tableName4ParentNodes, idColumnParentTable, null, tableName4Data, dataTableFKColumn, nodeNameDataFormatString, propagateData, imageIndex, uniqueConstraint, unparentedNodesParentName);
             }
 
             internal NodeDbRelation(ref Dictionary<string, TableDictionaryValue> relationDictionary, string type, string tableName4Nodes, DbAssignColumn idColumn, DbAssignColumn parentIdColumn, FetchParentIdTableName fetchParentTableNameHandler, string tableName4Data, DbAssignColumn dataTableFKColumn, NodeNameFormat nodeNameDataFormatString, ProvidedParTemplate[] propagateData, int imageIndex)
             {
-                FeedTheBeast(ref relationDictionary, type, tableName4Nodes, idColumn, parentIdColumn, null, null, fetchParentTableNameHandler, tableName4Data, dataTableFKColumn, nodeNameDataFormatString, propagateData, imageIndex, null, null);
+                InitRelation(ref relationDictionary, type, tableName4Nodes, idColumn, parentIdColumn, null, null, fetchParentTableNameHandler, tableName4Data, dataTableFKColumn, nodeNameDataFormatString, propagateData, imageIndex, null, null);
             }
 
-            private void FeedTheBeast(ref Dictionary<string, TableDictionaryValue> tableDictionary, string type, string tableName4Nodes, DbAssignColumn idColumn, DbAssignColumn parentIdColumn, string tableName4ParentNodes, DbAssignColumn idColumnParentTable, FetchParentIdTableName fetchParentTableNameHandler, string tableName4Data, DbAssignColumn dataTableFKColumn, NodeNameFormat nodeNameDataFormatString, ProvidedParTemplate[] propagateData, int imageIndex, string uniqueConstraint, string unparentedNodesParentName)
+            private void InitRelation(ref Dictionary<string, TableDictionaryValue> tableDictionary, string type, string tableName4Nodes, DbAssignColumn idColumn, DbAssignColumn parentIdColumn, string tableName4ParentNodes, DbAssignColumn idColumnParentTable, FetchParentIdTableName fetchParentTableNameHandler, string tableName4Data, DbAssignColumn dataTableFKColumn, NodeNameFormat nodeNameDataFormatString, ProvidedParTemplate[] propagateData, int imageIndex, string uniqueConstraint, string unparentedNodesParentName)
             {
                 m_ppStart = -1;
                 m_ppEnd = -1;
