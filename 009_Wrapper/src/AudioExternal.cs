@@ -32,12 +32,12 @@ namespace Wrapper
         }
 
         /// <summary>
-        /// Polls the native side for one audio event, but only when bit 64 of the event mask is
-        /// set. Events for handles that are no longer registered are dropped.
+        /// Polls the native side for one audio event, but only when bit WrapperMain.EventAudio of the
+        /// event mask is set. Events for handles that are no longer registered are dropped.
         /// </summary>
         public static void GetResult(int ev)
         {
-            if ((ev & 64) == 0)
+            if ((ev & WrapperMain.EventAudio) == 0)
                 return;
             IntPtr Ptr = ExternalEntryPoints.WAudioGetResult();
             if (Ptr == IntPtr.Zero)

@@ -52,11 +52,11 @@ namespace Wrapper
             ExternalEntryPoints.WXmlSend(xmlStr, tid);
         }
         /// <summary>
-        /// Does nothing unless bit value 32 is set in ev.
+        /// Does nothing unless bit WrapperMain.EventCti is set in ev.
         /// </summary>
         public static void GetResult(int ev)
         {
-            if ((ev & 32) == 0)
+            if ((ev & WrapperMain.EventCti) == 0)
                 return;
             Result result = (Result)Marshal.PtrToStructure(ExternalEntryPoints.WXmlGetResult(), typeof(Result));
             Event rcvd_event = (Event)(result.Event);
