@@ -270,8 +270,8 @@ namespace Wrapper
             }
         }
 
-        private static IntPtr s_Lock1 = IntPtr.Zero;
-        private static IntPtr s_Lock2 = IntPtr.Zero;
+        private static IntPtr s_LockedSpan1 = IntPtr.Zero;
+        private static IntPtr s_LockedSpan2 = IntPtr.Zero;
 
         /// <summary>
         /// Gives room for size bytes after the buffered PCM, in one span up to the end of the ring
@@ -289,12 +289,12 @@ namespace Wrapper
                 int write = (s.Read + s.Fill) % s.Buffer.Length;
                 s1 = Math.Min(size, s.Buffer.Length - write);
                 s2 = size - s1;
-                if (s_Lock1 != IntPtr.Zero)
-                    Marshal.FreeHGlobal(s_Lock1);
-                if (s_Lock2 != IntPtr.Zero)
-                    Marshal.FreeHGlobal(s_Lock2);
-                s_Lock1 = p1 = Marshal.AllocHGlobal(Math.Max(s1, 1));
-                s_Lock2 = p2 = Marshal.AllocHGlobal(Math.Max(s2, 1));
+                if (s_LockedSpan1 != IntPtr.Zero)
+                    Marshal.FreeHGlobal(s_LockedSpan1);
+                if (s_LockedSpan2 != IntPtr.Zero)
+                    Marshal.FreeHGlobal(s_LockedSpan2);
+                s_LockedSpan1 = p1 = Marshal.AllocHGlobal(Math.Max(s1, 1));
+                s_LockedSpan2 = p2 = Marshal.AllocHGlobal(Math.Max(s2, 1));
                 return 0;
             }
         }
@@ -305,7 +305,7 @@ namespace Wrapper
             lock (s_Lock)
             {
                 Sound s = GetSound(h);
-                if (s == null || p1 != s_Lock1 || p2 != s_Lock2)
+                if (s == null || p1 != s_LockedSpan1 || p2 != s_LockedSpan2)
                     return -1;
                 int write = (s.Read + s.Fill) % s.Buffer.Length;
                 if (s1 > 0)
@@ -314,9 +314,9 @@ namespace Wrapper
                     Marshal.Copy(p2, s.Buffer, 0, s2);
                 s.Fill += s1 + s2;
                 s.Requested = Math.Max(0, s.Requested - s1 - s2);
-                Marshal.FreeHGlobal(s_Lock1);
-                Marshal.FreeHGlobal(s_Lock2);
-                s_Lock1 = s_Lock2 = IntPtr.Zero;
+                Marshal.FreeHGlobal(s_LockedSpan1);
+                Marshal.FreeHGlobal(s_LockedSpan2);
+                s_LockedSpan1 = s_LockedSpan2 = IntPtr.Zero;
                 return 0;
             }
         }
