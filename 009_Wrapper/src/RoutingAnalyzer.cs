@@ -419,7 +419,7 @@ namespace Wrapper
                                 list.Add(s1[i]);
                             }
                         }
-                        RoutingNode lucky = null;
+                        RoutingNode parentNode = null;
                         foreach (RoutingNode rn in allNodes)
                         {
                             // The child call is attached under the destination node whose m_NextCr
@@ -427,15 +427,15 @@ namespace Wrapper
                             // searched first, and then the whole tree.
                             if (rn.m_NextCr == (int)s.Value[0])
                             {
-                                lucky = rn;
+                                parentNode = rn;
                                 break;
                             }
                         }
-                        if (lucky == null)
+                        if (parentNode == null)
                         {
-                            lucky = FindAnyNodeWithNextCr(Tree.Nodes, (int)s.Value[0]);
+                            parentNode = FindAnyNodeWithNextCr(Tree.Nodes, (int)s.Value[0]);
                         }
-                        Ids = CreateWholeTree(Owner, Tree, list.ToArray(), lucky, Ids, SelNode, allNodes);
+                        Ids = CreateWholeTree(Owner, Tree, list.ToArray(), parentNode, Ids, SelNode, allNodes);
                     }
                     else if (s.Status == "SETUP_IND")
                     {
