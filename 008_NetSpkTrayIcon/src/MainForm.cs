@@ -52,7 +52,7 @@ namespace NetSpkTrayIcon
             m_Stop = AddItem("TRAY_SERVICE_STOP", delegate { m_Service.Stop(); });
             m_Install = AddItem("TRAY_SERVICE_INSTALL", delegate { m_Service.Install(); });
             m_Uninstall = AddItem("TRAY_SERVICE_UNINSTALL", delegate { m_Service.Uninstall(); });
-            m_AutoStart = AddItem("TRAY_SERVICE_AUTOSTART", delegate { m_Service.SetAutoStart2(!m_AutoStart.Checked); });
+            m_AutoStart = AddItem("TRAY_SERVICE_AUTOSTART", delegate { m_Service.SetAutoStartThroughTrayIconActions(!m_AutoStart.Checked); });
             m_Menu.Items.Add(new ToolStripSeparator());
             m_About = AddItem("TRAY_ABOUT", delegate { ShowAbout(); });
             m_Exit = AddItem("TRAY_EXIT", delegate { m_NotifyIcon.Visible = false; Application.Exit(); });
@@ -107,7 +107,7 @@ namespace NetSpkTrayIcon
                 m_Install.Enabled = !installed && canInstall;
                 m_Uninstall.Enabled = installed && canInstall;
                 m_AutoStart.Enabled = installed;
-                m_AutoStart.Checked = installed && m_Service.GetAutoStart2();
+                m_AutoStart.Checked = installed && m_Service.GetAutoStartFromWmi();
             }
             catch (Exception ex) when (ex is NotImplementedException || ex is InvalidOperationException || ex is System.ComponentModel.Win32Exception)
             {

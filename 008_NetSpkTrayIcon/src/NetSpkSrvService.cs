@@ -134,7 +134,7 @@ namespace NetSpkTrayIcon
             }
         }
 
-        public void SetAutoStart2(bool autoStart)
+        public void SetAutoStartThroughTrayIconActions(bool autoStart)
         {
             string mode = autoStart ? "Automatic" : "Manual";
             // Unlike RunServerExe, this joins m_path with a backslash, so m_path is expected
@@ -159,7 +159,7 @@ namespace NetSpkTrayIcon
                 MessageBox.Show("ChangeServiceConfig() failed", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
-        public bool GetAutoStart2()
+        public bool GetAutoStartFromWmi()
         {
             ServiceStartMode mode;
             return TryToGetServiceStartMode(_serviceName, out mode) && mode == ServiceStartMode.Automatic;
