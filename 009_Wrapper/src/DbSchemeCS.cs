@@ -615,7 +615,7 @@ namespace Wrapper
 				{
 					DbTable stable = new DbTable();
 
-					#region Brane Copy
+					#region Copy of the table definition
 					stable.Columns = dbt.Columns;
 					stable.ColumnsNames = dbt.ColumnsNames;
 					stable.Id = dbt.Id;
