@@ -1903,7 +1903,7 @@ namespace Wrapper
          {
             // A NO_SUCH_KEY reply for a single-key read is remembered in m_EmptyKeys, so the same
             // empty key is not requested again while the table stays in Some state.
-            if (DbExternal.m_Error == "NO_SUCH_KEY" &&
+            if (DbExternal.m_Error == DbExternal.ErrNoSuchKey &&
                 table.m_LoadState == EDbLoadState.Some &&
                 table.m_Con != null &&
                 table.m_Con.m_Cmd != null &&
