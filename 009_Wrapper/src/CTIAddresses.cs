@@ -224,8 +224,7 @@ namespace Wrapper
 			if (Value[2] == null)
 				return null;
 
-			string destType = (string)Value[2];
-			return destType;
+			return (string)Value[2];
 		}
 
 		public string PrintText()
