@@ -84,8 +84,7 @@ namespace Wrapper.TracePrint
         }
         internal TraceCoreInfo CoreSearch(long Index)
         {
-            TraceCoreInfo Core = CoreSearchValid(Index);
-            return Core;
+            return CoreSearchValid(Index);
         }
         /// <summary>
         /// Closing a period sets its stop to this index, so later lookups beyond it find nothing or
