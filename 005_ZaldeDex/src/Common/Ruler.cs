@@ -624,10 +624,10 @@ namespace ZaldeDex.Common
 
 			decimal rxLimit = PixelsToValue(1);
 
-			decimal lol = (decimal)(this.oldPeriod - TimePeriod).TotalMilliseconds;
+			decimal periodChangeMs = (decimal)(this.oldPeriod - TimePeriod).TotalMilliseconds;
 		
 			// Check do we need re-create our path
-			if (-rxLimit > lol && lol < rxLimit && drawTimeStart < TimeStart && drawTimeEnd > TimeEnd )
+			if (-rxLimit > periodChangeMs && periodChangeMs < rxLimit && drawTimeStart < TimeStart && drawTimeEnd > TimeEnd )
 			{
 				drawOffset = ValueToPixelsF((decimal)((new DateTime(0) + (TimeStart - drawTimeStart)).ToOADate()));
 				return;
