@@ -113,10 +113,10 @@ namespace ZaldeDex.Sessions.Pots
         private void FillPlaylist()
         {
             // Cleared first so that a repeated Init does not duplicate entries. The cast throws if
-            // the source is not a SessionPlayListSources2.
+            // the source is not a SessionPlaylistsSourcesWPF.
             m_context.Files.Clear();
 
-            foreach (var file in ((SessionPlayListSources2)Cfg.source).Files.Values)
+            foreach (var file in ((SessionPlaylistsSourcesWPF)Cfg.source).Files.Values)
             {
                 m_context.Files.Add(file.Clone());
             }

@@ -878,11 +878,11 @@ namespace ZaldeDex.Sessions.Source
                 {
                     switch (i)
                     {
-                        // Playlists and generated views need SessionPlayListSources2 so files can
+                        // Playlists and generated views need SessionPlaylistsSourcesWPF so files can
                         // be attached to them afterwards.
                         case 1:
                         case 6:
-                            FillSourceDictionary<SessionPlayListSources2>(m_sourceDictionary[i], sourceDvs[i]);
+                            FillSourceDictionary<SessionPlaylistsSourcesWPF>(m_sourceDictionary[i], sourceDvs[i]);
                             break;
                         default:
                             FillSourceDictionary<DbAssignSession.SessionSource>(m_sourceDictionary[i], sourceDvs[i]);
@@ -920,7 +920,7 @@ namespace ZaldeDex.Sessions.Source
                 IPlaylistFile mp3File = new MP3File(((System.Data.DataRowView)fileRow).Row);
                 // The indexer throws KeyNotFoundException if a file's PlayListId has no row in the
                 // playlist view.
-                var source = (dict[mp3File.PlayListId] as SessionPlayListSources2);
+                var source = (dict[mp3File.PlayListId] as SessionPlaylistsSourcesWPF);
 
                 source.Files[mp3File.FileId] = mp3File;
             }
@@ -935,7 +935,7 @@ namespace ZaldeDex.Sessions.Source
                 IPlaylistFile genFile = new GeneratedFile(((System.Data.DataRowView)fileRow).Row);
                 // The indexer throws KeyNotFoundException if a generated file's PlayListId has no
                 // row in the generated-view source list.
-                var source = (dict[genFile.PlayListId] as SessionPlayListSources2);
+                var source = (dict[genFile.PlayListId] as SessionPlaylistsSourcesWPF);
 
                 source.Files[genFile.FileId] = genFile;
             }

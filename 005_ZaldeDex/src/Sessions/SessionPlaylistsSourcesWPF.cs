@@ -5,13 +5,13 @@ using ZaldeDex.Sessions.Pots;
 
 namespace ZaldeDex.Sessions
 {
-  public class SessionPlayListSources2 : SessionSource
+  public class SessionPlaylistsSourcesWPF : SessionSource
   {
-    public SessionPlayListSources2()
+    public SessionPlaylistsSourcesWPF()
     {
       Initialize();
     }
-    internal SessionPlayListSources2(DataRow row)
+    internal SessionPlaylistsSourcesWPF(DataRow row)
       : base(row)
     {
       Initialize();
