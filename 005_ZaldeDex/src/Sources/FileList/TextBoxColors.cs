@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace ZaldeDex.Sources.FileList
 {
-    public class __
+    public class TextBoxColors
     {
         public static readonly Color textBoxBgColor = Color.White;
         /// <summary>
