@@ -34,7 +34,7 @@ namespace ZaldeDex.SchedulerWPF.Commands
         {
             get
             {
-                return ((double)m_volume / (double)(double)MaximumVolume) * 100d;
+                return ((double)m_volume / (double)MaximumVolume) * 100d;
             }
         }
 
