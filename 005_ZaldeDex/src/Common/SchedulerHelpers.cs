@@ -82,8 +82,7 @@ namespace ZaldeDex.Common
             int R = colorIn.R - (int)((colorIn.R / 100f) * (float)percent);
             int G = colorIn.G - (int)((colorIn.G / 100f) * (float)percent);
             int B = colorIn.B - (int)((colorIn.B / 100f) * (float)percent);
-            Color color = Color.FromArgb(A, R, G, B);
-            return color;
+            return Color.FromArgb(A, R, G, B);
         }
         /// <summary>
         /// Moves each channel toward 255 by percent of the remaining gap. Example: R 100 at 50
@@ -98,8 +97,7 @@ namespace ZaldeDex.Common
             int R = colorIn.R + (int)(((float)(nMax - colorIn.R) / 100f) * (float)percent);
             int G = colorIn.G + (int)(((float)(nMax - colorIn.G) / 100f) * (float)percent);
             int B = colorIn.B + (int)(((float)(nMax - colorIn.B) / 100f) * (float)percent);
-            Color color = Color.FromArgb(A, R, G, B);
-            return color;
+            return Color.FromArgb(A, R, G, B);
         }
 
 
