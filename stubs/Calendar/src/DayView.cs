@@ -1,5 +1,5 @@
 // Stand-in for Calendar.DayView (a third-party WinForms day view that cannot be had here).
-// Written from its callers in 005_ZaldeDex (Scheduler/SchedulerMain, SchedulerMonthCalender): one day in half-hour
+// Written from its callers in ZaldeDex (Scheduler/SchedulerMain, SchedulerMonthCalender): one day in half-hour
 // rows, the appointments handed in through ResolveAppointments, selection of a time range or of an appointment
 // (SelectionChanged), and a replaceable renderer (AbstractRenderer) for the colours.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the Pabo.Calendar MonthCalendar (a third-party WinForms month calendar that cannot be had here).
-// Written from its callers in 005_ZaldeDex (Scheduler/SchedulerMonthCalender*): a month grid with marked dates
+// Written from its callers in ZaldeDex (Scheduler/SchedulerMonthCalender*): a month grid with marked dates
 // (DateItem), single-day selection, the style objects the designer sets, and the DaySelected/MonthChanged events.
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 // Stand-in for Telerik's ScheduleView (RadScheduleView, appointments, occurrences, recurrence rules, special slots;
-// the library cannot be had here). Written from the callers in 005_ZaldeDex (Common/EventsCalendarControl,
+// the library cannot be had here). Written from the callers in ZaldeDex (Common/EventsCalendarControl,
 // EventSelectionBehavior, Offline/CalendarEvent, Offline/Source/OfflineListSource, SchedulerWPF). RadScheduleView is a
 // list of the appointments of its AppointmentsSource that fall into the month shown (VisibleRange), each listed with
 // the dates it occurs on (its recurrence rule expanded); it edits/removes appointments of the source and reports

@@ -1,5 +1,5 @@
 // Stand-in for the Extended WPF Toolkit's IntegerUpDown (third-party, cannot be had here).
-// Its only caller (005_ZaldeDex Common/EventDateTimeSelectorControl.xaml) places three of them in a Grid; the
+// Its only caller (ZaldeDex Common/EventDateTimeSelectorControl.xaml) places three of them in a Grid; the
 // control is a text box holding a whole number with up/down buttons (and the Up/Down keys) that step it.
 using System;
 using System.Globalization;
