@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests.Libraries
 {
     /// <summary>
-    /// 007's public calls as a program that has only this library calls them (Main.Init), online against the device
+    /// NetSpkUtils' public calls as a program that has only this library calls them (Main.Init), online against the device
     /// stand-in: the user of a login (none for an unknown login), the user's playlist of a session (made once; none
     /// for a session that does not exist), its deletion.
     /// </summary>

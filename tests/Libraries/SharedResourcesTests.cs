@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests.Libraries
 {
     /// <summary>
-    /// 006's public calls as a program that has only this library calls them, online against the device stand-in:
+    /// NetSpkSharedResources' public calls as a program that has only this library calls them, online against the device stand-in:
     /// a session, a playlist with files (one for a playlist that does not exist is not added), a file removed, the
     /// session activated through the device (an unknown session is refused by it).
     /// </summary>

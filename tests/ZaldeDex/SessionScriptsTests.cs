@@ -14,7 +14,7 @@ using ZaldeDex.Sessions;
 namespace Tests.ZaldeDex
 {
 	/// <summary>
-	/// The session and playlist script calls (006 Sessions.xml, 007 PlaylistDbUtils) on an offline database: the
+	/// The session and playlist script calls (NetSpkSharedResources' Sessions.xml, NetSpkUtils' PlaylistDbUtils) on an offline database: the
 	/// sources screen makes a session of its selected sources, the sessions screen takes a source out and deletes
 	/// the session, the session pots' commands go to the device (SessionsCmdsManager), the playlist view adds files and
 	/// a stream address and removes a file (the callers' arguments).

@@ -91,7 +91,7 @@ namespace TracePrintGenerated
 
     /// <summary>
     /// Logical storage services. The values index the service icons (one per service, VA == 3 as a
-    /// 004 comment notes).
+    /// comment in AdminAPI notes).
     /// </summary>
     public enum FS_E_LOG_STORAGE_SERVICE
     {
