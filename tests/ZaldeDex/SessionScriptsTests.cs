@@ -14,7 +14,7 @@ using ZaldeDex.Sessions;
 namespace Tests.ZaldeDex
 {
 	/// <summary>
-	/// The session and playlist script calls (006 Sessions.xml, 007 PlaylistDbUtils) on an offline database: the
+	/// The session and playlist script calls (NetSpkSharedResources' Sessions.xml, NetSpkUtils' PlaylistDbUtils) on an offline database: the
 	/// sources screen makes a session of its selected sources, the sessions screen takes a source out and deletes
 	/// the session, the session pots' commands go to the device (SessionsCmdsManager), the playlist view adds files and
 	/// a stream address and removes a file (the callers' arguments).
@@ -156,6 +156,27 @@ namespace Tests.ZaldeDex
 				ids.Add(rows[1]["FileId"]);
 				Run("DeleteMP3Array", playlist, ids, false);
 				Assert.Equal(2, DbMain.GetTable("ELLELIX_SEST_PLAY_LISTS_FILES").Select("PlayListId=" + playlist).Length);
+			}
+			finally
+			{
+				WrapperMain.LogoutWithoutPrompts();
+			}
+		}
+
+		[Fact]
+		public void SessionIsCreatedAfterACallWithoutAnAccessor()
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6996);
+			WrapperMain.Login();
+			NetSpkSharedResources.XmlFunctionsManager.Initialize();
+			try
+			{
+				// A screen not yet initialised calls with no accessor; the next call still makes the session.
+				SessionManager.Instance.CreateSession(null);
+				SessionManager.Instance.CreateSession(new DbAccessor());
+				Pump();
+				Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS").Select());
 			}
 			finally
 			{
