@@ -539,15 +539,7 @@ namespace Wrapper
             // Every pending write is split into segments again so that it is sent whole.
             foreach (CdriAsyncResult r in TxResults)
             {
-               for (Int32 total = 0; total < r.Count; )
-               {
-                  Int32 txgrid = r.Count - total;
-                  if (txgrid > DataGrid) txgrid = DataGrid;
-
-                  TxCache.AddLast(new CdriAsyncBuffer(r.Buffer, r.Offset + total, txgrid));
-
-                  total += txgrid;
-               }
+               AddTxSegments(r.Buffer, r.Offset, r.Count);
             }
 
             m_Result = CdriResult.Ok;
@@ -827,6 +819,26 @@ namespace Wrapper
                break;
          }
       }
+      /// <summary>
+      /// Adds a write to the Tx cache in segments of at most DataGrid bytes. Example: count 70000
+      /// with grid 32768 gives segments of 32768, 32768 and 4464.
+      /// </summary>
+      private void AddTxSegments(Byte[] Buffer, Int32 offset, Int32 count)
+      {
+         Int32 txgrid;
+
+         for (Int32 total = 0; total < count; )
+         {
+            txgrid = count - total;
+            if (txgrid > DataGrid) txgrid = DataGrid;
+
+            // Segments refer to the caller's array without copying, so it must not change until
+            // the write completes.
+            TxCache.AddLast(new CdriAsyncBuffer(Buffer, offset + total, txgrid));
+
+            total += txgrid;
+         }
+      }
       public override IAsyncResult BeginWrite(Byte[] Buffer, Int32 offset, Int32 count, System.AsyncCallback callback, Object state)
       {
          if (Buffer == null) throw new ArgumentNullException("Buffer");
@@ -850,23 +862,7 @@ namespace Wrapper
          TxResults.AddLast(result);
 
          //   Add segments to cache
-         CdriAsyncBuffer cache;
-         Int32 txgrid;
-
-         // Example: count 70000 with grid 32768 gives segments of 32768, 32768 and 4464.
-         for (Int32 total = 0; total < count; )
-         {
-            txgrid = count - total;
-            if (txgrid > DataGrid) txgrid = DataGrid;
-
-            // Segments refer to the caller's array without copying, so it must not change until
-            // the write completes.
-            cache = new CdriAsyncBuffer(Buffer, offset + total, txgrid);
-
-            TxCache.AddLast(cache);
-
-            total += txgrid;
-         }
+         AddTxSegments(Buffer, offset, count);
 
          //   Write requests
          switch (m_State)
