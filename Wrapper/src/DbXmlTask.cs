@@ -1343,12 +1343,7 @@ namespace Wrapper
                 }
                 else
                 {
-                    if (!DbXmlExecutor.m_PostponeCleanup)
-                        DbMain.XMLCleanup();
-                    if (DbXmlExecutor.m_NoControlsHide)
-                        DbXmlExecutor.m_NoControlsHide = false;
-                    else
-                        WrapperMain.Activate(false);
+                    EndScript();
                     if (m_Debug)
                         OutputText(WrapperOutputType.Text, "Done. Totally processed commands " + m_CommandsCount);
                 }
@@ -1359,16 +1354,37 @@ namespace Wrapper
             catch (DbXmlExc e)
             {
                 WrapperMain.OutDebug(WrapperOutputType.Error, e.Message);
-                // An error in any nested task is reported once, to the root task's done callback
-                // with null, which signals failure; the paused parent chain is not resumed.
-                DbXmlTask t = this;
-                while (t.m_ParentTask != null)
-                {
-                    t = t.m_ParentTask;
-                }
-                if (t.m_TaskDone != null)
-                    t.m_TaskDone(null);
+                FailToRoot();
             }
+        }
+
+        /// <summary>
+        /// The end of a root task's script: cleanup (unless postponed), then hiding (unless turned
+        /// off once).
+        /// </summary>
+        private static void EndScript()
+        {
+            if (!DbXmlExecutor.m_PostponeCleanup)
+                DbMain.XMLCleanup();
+            if (DbXmlExecutor.m_NoControlsHide)
+                DbXmlExecutor.m_NoControlsHide = false;
+            else
+                WrapperMain.Activate(false);
+        }
+
+        /// <summary>
+        /// An error in any nested task is reported once, to the root task's done callback with
+        /// null, which signals failure; the paused parent chain is not resumed.
+        /// </summary>
+        private void FailToRoot()
+        {
+            DbXmlTask t = this;
+            while (t.m_ParentTask != null)
+            {
+                t = t.m_ParentTask;
+            }
+            if (t.m_TaskDone != null)
+                t.m_TaskDone(null);
         }
 
         /// <summary>
@@ -1423,17 +1439,8 @@ namespace Wrapper
                 catch (DbXmlExc e)
                 {
                     WrapperMain.OutDebug(WrapperOutputType.Error, e.Message);
-                    if (!DbXmlExecutor.m_PostponeCleanup)
-                        DbMain.XMLCleanup();
-                    if (DbXmlExecutor.m_NoControlsHide)
-                        DbXmlExecutor.m_NoControlsHide = false;
-                    else
-                        WrapperMain.Activate(false);
-                    DbXmlTask t = this;
-                    while (t.m_ParentTask != null)
-                        t = t.m_ParentTask;
-                    if (t.m_TaskDone != null)
-                        t.m_TaskDone(null);
+                    EndScript();
+                    FailToRoot();
                 }
             else
                 ProcessNextCmd();
