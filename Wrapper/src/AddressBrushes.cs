@@ -35,20 +35,12 @@ namespace Wrapper
 
 		/// <summary>
 		/// Lookup is case-insensitive because keys are upper case and the argument is upper-cased;
-		/// an unknown name yields black, since c is set back to black when TryGetValue finds no entry.
+		/// an unknown name yields black, which GetAddressColor gives when TryGetValue finds no entry.
 		/// </summary>
 		public static SolidBrush GetAddressBrush(string Address)
 		{
-			if (Address==null)
-			{
-				// A new SolidBrush is returned on every call, and the caller owns it.
-				return new SolidBrush(Color.Black);
-			}
-
-			Color c = Color.Black;
-			if (!m_BrushDefs.TryGetValue(Address.ToUpper(), out c))
-				c = Color.Black;
-			return new SolidBrush(c);
+			// A new SolidBrush is returned on every call, and the caller owns it.
+			return new SolidBrush(GetAddressColor(Address));
 		}
 
 		public static System.Drawing.Color GetAddressColor(string Address)
@@ -58,7 +50,7 @@ namespace Wrapper
 				return Color.Black;
 			}
 
-			Color c = Color.Black;
+			Color c;
 			if (!m_BrushDefs.TryGetValue(Address.ToUpper(), out c))
 				c = Color.Black;
 			return c;
