@@ -179,7 +179,7 @@ namespace ZaldeDex.Common
             Type type = target.GetType();
             UIActionsMapping map;
             for (Type t = type; t != null; t = t.BaseType)
-                if (m_maps.TryGetValue(t, out map) && map.m_mapping.Any(p => p.Key == code))
+                if (m_maps.TryGetValue(t, out map) && map.m_mapping.ContainsKey(code))
                     return map.InvokeAction(code, target, arg);
             if (!GetMappingCrawlingThruInheritanceTree(type, out map)) map = GetMapping(type);
             return map.InvokeAction(code, target, arg);
