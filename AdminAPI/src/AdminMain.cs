@@ -54,7 +54,6 @@ namespace AdminAPI
                 using (Stream readStream = new FileStream(m_AdminPrefFileName, FileMode.Open, FileAccess.Read))
                 {
                     m_UserPref = (AdminPref)deserialize.Deserialize(readStream);
-                    readStream.Close();
                 }
             }
             catch
