@@ -103,6 +103,40 @@ namespace Tests.ZaldeDex
 			});
 		}
 
+		[Fact]
+		public void ConnectionPropertiesOfferOnlyTheUsableFormats()
+		{
+			WithSourcesScreen((main, sources) =>
+			{
+				// A net speaker (whose channels the view leaves unlisted) and a virtual input, each at 44.1 kHz, 64 kbit/s.
+				foreach (var kind in new[] { Tuple.Create(ConnectionProp.ConnectionPreset.NetSpeaker, "ELLELIX_SRVT_SPEAKERS", "SpeakerId"),
+					Tuple.Create(ConnectionProp.ConnectionPreset.VirtualInput, "ELLELIX_SRVT_VIRTUAL_INPUTS", "VirtualInputId") })
+				{
+					DataTable table = DbMain.GetTable(kind.Item2);
+					DataRow row = table.NewRow();
+					row[kind.Item3] = 5m;
+					row["ConParams_Format_SamplesPerSec"] = "FREQ_44100";
+					row["ConParams_Format_BitsPerSample"] = "BITS_16";
+					row["ConParams_Format_Channels"] = "MONO";
+					row["ConParams_BitRate"] = "BITRATE_64";
+					table.Rows.Add(row);
+					DbBasicView host = new DbBasicView();
+					ConnectionProp props = new ConnectionProp { m_Parameter = kind.Item1 };
+					host.Controls.Add(props);
+					host.AddChildView(props);
+					host.SetProvidedPar(kind.Item3, 5m);
+					main.FindForm().Controls.Add(host);
+					DbBasicView.InitView(host, null);
+					Pump();
+					var values = AllControls(props).OfType<ComboBox>().SelectMany(c => c.Items.OfType<DbAssignEnumItem>()).Select(i => (string)i.m_Value).ToList();
+					Assert.Equal(new[] { "FREQ_44100" }, values.Where(v => v.StartsWith("FREQ_")));
+					Assert.Contains("BITRATE_64", values);
+					Assert.DoesNotContain("BITRATE_24", values);
+					host.DisposeView();
+				}
+			});
+		}
+
 		/// <summary>Opens the sources screen on an empty offline database and runs the job on it.</summary>
 		internal static void WithSourcesScreen(Action<SourcesMain, SourcesList> job)
 		{

@@ -241,7 +241,7 @@ namespace ZaldeDex.Sources
 	        if (!CheckComboSelection())
 	        {
 		        // Try again on the next idle. This repeats until the bindings have selected a
-		        // value in all four combos.
+		        // value in each combo that the preset fills.
 		        RequestDelayedFilter();
 		        return;
 	        }
@@ -308,12 +308,14 @@ namespace ZaldeDex.Sources
         /// metoda zkontroluje, ze mame vsechny 4 comba vyplnene - znamena to, ze v nich mame vybrano - tedy muzu filtrovat dalsi data
         /// </summary>
         /// <returns>false pokud nemame provest filtraci</returns>
+        /// <remarks>Without a preset no combo is bound, and the NetSpeaker preset leaves the channels
+        /// combo empty (AssignComboChannels.SetCombo): a combo that is never filled is not waited for.</remarks>
         bool CheckComboSelection()
         {
-	        if (comboBox1.SelectedIndex < 0 ||
+	        if (m_Parameter is ConnectionPreset && (comboBox1.SelectedIndex < 0 ||
 		        comboBox2.SelectedIndex < 0 ||
-		        comboBox3.SelectedIndex < 0 ||
-		        comboBox4.SelectedIndex < 0)
+		        (comboBox3.SelectedIndex < 0 && (ConnectionPreset)m_Parameter != ConnectionPreset.NetSpeaker) ||
+		        comboBox4.SelectedIndex < 0))
 	        {
 		        return false;
 	        }
