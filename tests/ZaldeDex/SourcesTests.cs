@@ -9,6 +9,7 @@ using Wrapper;
 using Xunit;
 using static Tests.TestUI;
 using ZaldeDex.Sources;
+using ZaldeDex.Sessions;
 
 namespace Tests.ZaldeDex
 {
@@ -100,6 +101,25 @@ namespace Tests.ZaldeDex
 				sources.View.Focus();
 				Assert.Equal(name, second["pName"]);
 				Assert.Equal(name, field.Text);
+			});
+		}
+
+		[Fact]
+		public void SourcesGoToTheSessionPickedInTheContextMenu()
+		{
+			WithSourcesScreen((main, sources) =>
+			{
+				SessionManager.Instance.CreateSession(new DbAccessor());
+				sources.CreatePort();
+				Pump();
+				Pump();
+				DataRow session = Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS").Select());
+				// The screen itself gives no session (-1): the combo of "add to session..." picks it.
+				ToolStripComboBox sessions = sources.contextMenuStrip1.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripComboBox>()).Single();
+				sessions.Items.Add(new ContextMenuSessionItem(session));
+				sessions.SelectedIndex = 0;
+				Pump();
+				Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS_SOURCES").Select("Type='PORT' AND SessionId=" + session["SessionId"]));
 			});
 		}
 

@@ -921,7 +921,10 @@ namespace ZaldeDex.Sources
         }
         private void toolStripComboBox2_SelectedIndexChanged(object sender, EventArgs e)
         {
-            InsertSelectedToSession();
+            // The sources go to the session picked in the combo; clearing the combo picks none.
+            ContextMenuSessionItem csi = toolStripComboBox2.SelectedItem as ContextMenuSessionItem;
+            if (csi != null)
+                InsertSelectedToSession((decimal)csi.Dr[Constants.ELLELIX_SEST_SESSIONS.SessionId.ColumnName]);
         }
 
         private void contextMenuStrip1_Closed(object sender, ToolStripDropDownClosedEventArgs e)
