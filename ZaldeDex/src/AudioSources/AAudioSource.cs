@@ -22,7 +22,7 @@ namespace ZaldeDex.AudioSources
             Type = type;
         }
 
-        public decimal Id { get; private set; }
+        public decimal Id { get; protected set; }
 
         /// <summary>
         /// The base returns an empty string. Every concrete source overrides this to read the name

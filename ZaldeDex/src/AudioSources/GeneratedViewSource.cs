@@ -14,6 +14,7 @@ namespace ZaldeDex.AudioSources
                 : base(ELLELIX_SEST_SESSIONS_SOURCES.Type.ValueType.GEN_VIEW)
         {
             this.Source = new ELLELIX_SEST_GEN_VIEWS_Entity(row);
+            this.Id = Source.GenViewId;
         }
 
         public ELLELIX_SEST_GEN_VIEWS_Entity Source { get; private set; }

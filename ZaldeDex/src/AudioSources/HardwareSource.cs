@@ -13,6 +13,7 @@ namespace ZaldeDex.AudioSources
                 : base(ELLELIX_SEST_SESSIONS_SOURCES.Type.ValueType.HW)
         {
             this.Source = new ELLELIX_SEST_HW_SOURCES_Entity(row);
+            this.Id = Source.HwSourceId;
         }
 
         public ELLELIX_SEST_HW_SOURCES_Entity Source { get; private set; }

@@ -13,6 +13,7 @@ namespace ZaldeDex.AudioSources
                 : base(ELLELIX_SEST_SESSIONS_SOURCES.Type.ValueType.PLAY_LIST)
         {
             this.Source = new ELLELIX_SEST_PLAY_LISTS_Entity(row);
+            this.Id = Source.PlaylistId;
         }
 
         public ELLELIX_SEST_PLAY_LISTS_Entity Source { get; private set; }

@@ -13,6 +13,7 @@ namespace ZaldeDex.AudioSources
                 : base(ELLELIX_SEST_SESSIONS_SOURCES.Type.ValueType.PORT)
         {
             this.Source = new ELLELIX_SRVT_PORTS_Entity(row);
+            this.Id = Source.PortId;
         }
 
         public ELLELIX_SRVT_PORTS_Entity Source { get; private set; }

@@ -13,6 +13,7 @@ namespace ZaldeDex.AudioSources
                 : base(ELLELIX_SEST_SESSIONS_SOURCES.Type.ValueType.RADIO)
         {
             this.Source = new NET_MEDIA_RADIO_Entity(row);
+            this.Id = Source.Id;
         }
 
         public NET_MEDIA_RADIO_Entity Source { get; private set; }

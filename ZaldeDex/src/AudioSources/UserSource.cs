@@ -13,6 +13,7 @@ namespace ZaldeDex.AudioSources
                 : base(ELLELIX_SEST_SESSIONS_SOURCES.Type.ValueType.USER)
         {
             this.Source = new ELLELIX_SRVT_USERS_Entity(row);
+            this.Id = Source.UserId;
         }
 
         public ELLELIX_SRVT_USERS_Entity Source { get; private set; }

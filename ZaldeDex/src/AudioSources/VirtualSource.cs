@@ -13,6 +13,7 @@ namespace ZaldeDex.AudioSources
                 : base(ELLELIX_SEST_SESSIONS_SOURCES.Type.ValueType.VIRTUAL_INPUT)
         {
             this.Source = new ELLELIX_SRVT_VIRTUAL_INPUTS_Entity(row);
+            this.Id = Source.VirtualInputId;
         }
 
         public ELLELIX_SRVT_VIRTUAL_INPUTS_Entity Source { get; private set; }
