@@ -426,11 +426,8 @@ namespace ZaldeDex.Sources
 
     private void lvSources_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-      // Provided parameters are only refreshed when exactly one item is selected.
-      if (lvSources.SelectedItems.Count == 1)
-      {
-        SetProvidedPars();
-      }
+      // Every change is published: one item, several items or none (SetProvidedPars).
+      SetProvidedPars();
       m_oldSourceListItem = lvSources.SelectedItem as SourcesListItemWPF;
     }
 
