@@ -138,7 +138,7 @@ namespace Tests.ZaldeDex
 					row["ConParams_Format_SamplesPerSec"] = "FREQ_44100";
 					row["ConParams_Format_BitsPerSample"] = "BITS_16";
 					row["ConParams_Format_Channels"] = "MONO";
-					row["ConParams_BitRate"] = "BITRATE_64";
+					row["ConParams_BitRate"] = "RATE_64k";
 					table.Rows.Add(row);
 					DbBasicView host = new DbBasicView();
 					ConnectionProp props = new ConnectionProp { m_Parameter = kind.Item1 };
@@ -150,8 +150,8 @@ namespace Tests.ZaldeDex
 					Pump();
 					var values = AllControls(props).OfType<ComboBox>().SelectMany(c => c.Items.OfType<DbAssignEnumItem>()).Select(i => (string)i.m_Value).ToList();
 					Assert.Equal(new[] { "FREQ_44100" }, values.Where(v => v.StartsWith("FREQ_")));
-					Assert.Contains("BITRATE_64", values);
-					Assert.DoesNotContain("BITRATE_24", values);
+					Assert.Contains("RATE_64k", values);
+					Assert.DoesNotContain("RATE_24k", values);
 					host.DisposeView();
 				}
 			});
