@@ -9,6 +9,7 @@ using Wrapper;
 using Xunit;
 using static Tests.TestUI;
 using ZaldeDex.Sources;
+using ZaldeDex.Sessions;
 
 namespace Tests.ZaldeDex
 {
@@ -100,6 +101,59 @@ namespace Tests.ZaldeDex
 				sources.View.Focus();
 				Assert.Equal(name, second["pName"]);
 				Assert.Equal(name, field.Text);
+			});
+		}
+
+		[Fact]
+		public void SourcesGoToTheSessionPickedInTheContextMenu()
+		{
+			WithSourcesScreen((main, sources) =>
+			{
+				SessionManager.Instance.CreateSession(new DbAccessor());
+				sources.CreatePort();
+				Pump();
+				Pump();
+				DataRow session = Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS").Select());
+				// The screen itself gives no session (-1): the combo of "add to session..." picks it.
+				ToolStripComboBox sessions = sources.contextMenuStrip1.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripComboBox>()).Single();
+				sessions.Items.Add(new ContextMenuSessionItem(session));
+				sessions.SelectedIndex = 0;
+				Pump();
+				Assert.Single(DbMain.GetTable("ELLELIX_SEST_SESSIONS_SOURCES").Select("Type='PORT' AND SessionId=" + session["SessionId"]));
+			});
+		}
+
+		[Fact]
+		public void ConnectionPropertiesOfferOnlyTheUsableFormats()
+		{
+			WithSourcesScreen((main, sources) =>
+			{
+				// A net speaker (whose channels the view leaves unlisted) and a virtual input, each at 44.1 kHz, 64 kbit/s.
+				foreach (var kind in new[] { Tuple.Create(ConnectionProp.ConnectionPreset.NetSpeaker, "ELLELIX_SRVT_SPEAKERS", "SpeakerId"),
+					Tuple.Create(ConnectionProp.ConnectionPreset.VirtualInput, "ELLELIX_SRVT_VIRTUAL_INPUTS", "VirtualInputId") })
+				{
+					DataTable table = DbMain.GetTable(kind.Item2);
+					DataRow row = table.NewRow();
+					row[kind.Item3] = 5m;
+					row["ConParams_Format_SamplesPerSec"] = "FREQ_44100";
+					row["ConParams_Format_BitsPerSample"] = "BITS_16";
+					row["ConParams_Format_Channels"] = "MONO";
+					row["ConParams_BitRate"] = "RATE_64k";
+					table.Rows.Add(row);
+					DbBasicView host = new DbBasicView();
+					ConnectionProp props = new ConnectionProp { m_Parameter = kind.Item1 };
+					host.Controls.Add(props);
+					host.AddChildView(props);
+					host.SetProvidedPar(kind.Item3, 5m);
+					main.FindForm().Controls.Add(host);
+					DbBasicView.InitView(host, null);
+					Pump();
+					var values = AllControls(props).OfType<ComboBox>().SelectMany(c => c.Items.OfType<DbAssignEnumItem>()).Select(i => (string)i.m_Value).ToList();
+					Assert.Equal(new[] { "FREQ_44100" }, values.Where(v => v.StartsWith("FREQ_")));
+					Assert.Contains("RATE_64k", values);
+					Assert.DoesNotContain("RATE_24k", values);
+					host.DisposeView();
+				}
 			});
 		}
 
