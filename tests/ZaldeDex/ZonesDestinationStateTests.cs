@@ -1,4 +1,5 @@
 using System.Data;
+using System.Reflection;
 using Xunit;
 using ZaldeDex.Constants;
 using ZaldeDex.Entities;
@@ -47,6 +48,24 @@ namespace Tests.ZaldeDex
 			info["State"] = "TRANSMITTING";
 			common.DestinationInfo = new ELLELIX_SRVT_COMMON_DSTS_INFO_Entity(info);
 			Assert.Equal(BasicDestinationState.Transmitting, common.State);
+		}
+
+		[Fact]
+		public void HttpPropertiesShowNoUrlOfThePreviousDestination()
+		{
+			DataTable table = new DataTable(ELLELIX_SRVT_HTTP_DESTS.TableName);
+			table.Columns.Add("pName", typeof(string));
+			table.Columns.Add("Start_pUrl", typeof(string));
+			table.Columns.Add("Stop_pUrl", typeof(string));
+			table.Rows.Add("HTTP 1", "http://a/start", "http://a/stop");
+			table.Rows.Add("HTTP 2", null, null);
+			HttpPropertiesData data = new HttpPropertiesData();
+			MethodInfo init = typeof(HttpPropertiesData).GetMethod("InitHttpData", BindingFlags.NonPublic | BindingFlags.Instance);
+			init.Invoke(data, new object[] { new DataView(table, "pName='HTTP 1'", "", DataViewRowState.CurrentRows) });
+			Assert.Equal("http://a/start", data.StartUrl);
+			// The view reloads for the other destination, whose URLs are null.
+			init.Invoke(data, new object[] { new DataView(table, "pName='HTTP 2'", "", DataViewRowState.CurrentRows) });
+			Assert.Equal(new[] { "HTTP 2", "", "" }, new[] { data.Title, data.StartUrl, data.StopUrl });
 		}
 	}
 }

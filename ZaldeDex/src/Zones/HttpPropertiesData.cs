@@ -72,7 +72,7 @@ namespace ZaldeDex.Zones
 
         /// <summary>
         /// Only the first row is used. A null or empty view leaves the fields unchanged but still
-        /// notifies the UI. A DBNull URL keeps the previous value, which starts as an empty string.
+        /// notifies the UI. A DBNull URL is shown as an empty string.
         /// </summary>
         internal void InitHttpData(DataView dvDest)
         {
@@ -86,9 +86,13 @@ namespace ZaldeDex.Zones
 
                 if (_drvDest[ELLELIX_SRVT_HTTP_DESTS.Stop_pUrl.ColumnName] != DBNull.Value)
                     _stopUrl = (string)_drvDest[ELLELIX_SRVT_HTTP_DESTS.Stop_pUrl.ColumnName];
+                else
+                    _stopUrl = string.Empty;
 
                 if (_drvDest[ELLELIX_SRVT_HTTP_DESTS.Start_pUrl.ColumnName] != DBNull.Value)
                     _startUrl = (string)_drvDest[ELLELIX_SRVT_HTTP_DESTS.Start_pUrl.ColumnName];
+                else
+                    _startUrl = string.Empty;
 
             }
             
