@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using TracePrintGenerated;
 using Xunit;
@@ -90,6 +91,23 @@ namespace Tests.ZaldeDex
 			item.Occured = false;
 			item.Occured = true;
 			Assert.True(item.OccuredAgain);
+		}
+
+		[Fact]
+		public void FindAllNodesReturnsEveryMatchingNode()
+		{
+			AVLTree<int, string> tree = new AVLTree<int, string>();
+			foreach (int key in new[] { 5, 3, 8, 1, 9 })
+				tree.Add(key, "v" + key);
+			Func<int, BinarySearchTree<int, string>.CompareFnEnum, int[]> find = (x, fn) =>
+			{
+				List<int> keys = new List<int>();
+				tree.FindAllNodes<AVLTree<int, string>>(x, fn).TraverseAll(n => keys.Add(n.Key));
+				return keys.ToArray();
+			};
+			Assert.Equal(new[] { 8, 9 }, find(5, BinarySearchTree<int, string>.CompareFnEnum.LessThan));
+			Assert.Equal(new[] { 1, 3 }, find(3, BinarySearchTree<int, string>.CompareFnEnum.MoreEquals));
+			Assert.Equal(new[] { 3 }, find(3, BinarySearchTree<int, string>.CompareFnEnum.Equals));
 		}
 	}
 }

@@ -443,7 +443,16 @@ namespace ZaldeDex.Common
                 if (comparationFunction(value, node, out next))
                 {
                     Direction dir;
-                    node.GetOppositeChild(next, out dir);
+                    resultTree.Add(node.Key, node.Value);
+                    // The subtree the walk leaves behind is searched too. All of it matches for the
+                    // ordered functions; Equals ends the walk with a null next, which
+                    // GetOppositeChild may take for either child, so each node is checked.
+                    Traverse(node.GetOppositeChild(next, out dir), n =>
+                    {
+                        BinaryTreeNode<TKey, TValue> skip;
+                        if (comparationFunction(value, n, out skip))
+                            resultTree.Add(n.Key, n.Value);
+                    });
                 }
                 node = next;
             }
