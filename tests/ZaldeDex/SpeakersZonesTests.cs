@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CommonUtils.ContextLinks;
@@ -324,6 +325,34 @@ namespace Tests.ZaldeDex
 			{
 				SGIndices.pName = group;
 				SIndices.pName = speaker;
+			}
+		}
+
+		[Fact]
+		public void SpeakerWithoutInfoRowShowsNoImpedanceOfTheLastSpeaker()
+		{
+			DbExternal.m_SchemeFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scheme", "scheme.xml");
+			WrapperTestLogin.Use(false, 6985);
+			WrapperMain.Login();
+			Form form = new Form();
+			SpeakerAudio audio = new SpeakerAudio();
+			try
+			{
+				new DbAccessor().Insert("ELLELIX_SRVT_SPEAKERS_INFO", "", new DbColFill("ImpedLeft", 80m), new DbColFill("ImpedRight", 90m));
+				object spk = DbMain.GetTable("ELLELIX_SRVT_SPEAKERS_INFO").Rows[0]["SpeakerId"];
+				form.Controls.Add(audio);
+				form.Show();
+				DbBasicView.InitView(audio, null);
+				Func<string[]> shown = () => audio.Controls.Cast<Control>().Where(c => c.Visible && c.Text.EndsWith("Ohm")).Select(c => c.Text).ToArray();
+				audio.SetProvidedPar("SpeakerId", spk);
+				Assert.Equal(new[] { "8.0 Ohm", "9.0 Ohm" }, shown());
+				audio.SetProvidedPar("SpeakerId", (decimal)spk + 1);
+				Assert.Empty(shown());
+			}
+			finally
+			{
+				form.Dispose();
+				WrapperMain.LogoutWithoutPrompts();
 			}
 		}
 

@@ -63,7 +63,10 @@ namespace ZaldeDex.Speakers
             }
             // No info row (a speaker not in the database yet): nothing to show.
             if (dv == null || dv.Count == 0)
+            {
+                ClearData();
                 return;
+            }
 
             // Values are stored at ten times the shown ohms, so 80 is shown as "8.0 Ohm".
             decimal ImpedanceLeft = (decimal)dv[0].Row["ImpedLeft"];
