@@ -250,6 +250,33 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
+        public void SwSequencePriorityThatItsListDoesNotShowIsKeptWhenItsCellIsOpenedAndClosed()
+        {
+            WithAdmin(admin =>
+            {
+                // A software PBX's database has no DSS1 configuration: the priority list shows two entries.
+                DbMain.m_ActDb.Tables.Remove("DSS1T_CFG");
+                DbAccessor accessor = new DbAccessor();
+                accessor.Begin(null);
+                accessor.Insert("SW_PROGRESS", "", new DbColFill("Name", "Busy"));
+                decimal progress = (decimal)accessor.m_LastInserted["Id"];
+                // File, then aux, then tone: FILE 0 | AUX 3 << 3 | TONE 2 << 6 = 152.
+                accessor.Insert("SW_PROGRESS_COMMAND", "", new DbColFill("ProgressId", progress), new DbColFill("Order", 1m),
+                    new DbColFill("Action", "PLAY_SOUND"), new DbColFill("Priority", 152m));
+                DataRow command = accessor.m_LastInserted;
+                accessor.End();
+                Control screen = admin.Open(typeof(global::AdminAPI.Sw.SwProgressMain), null);
+                TestUI.Pump();
+                TestUI.Find<ListBox>(TestUI.Find<global::AdminAPI.Sw.SwProgressSeqMain>(screen)).SelectedIndex = 0;
+                TestUI.Pump();
+                FastDataGrid grid = TestUI.Find<FastDataGrid>(TestUI.Find<global::AdminAPI.Sw.SwProgressSeqProp>(screen));
+                Assert.True(grid.BeginEditCell(0, 1));
+                grid.EndEditing(true);
+                Assert.Equal(152m, command["Priority"]);
+            });
+        }
+
+        [Fact]
         public void EveryRootScreenOpensOnAnOfflineDatabase()
         {
             WithAdmin(admin =>

@@ -418,9 +418,10 @@ namespace AdminAPI.Sw
                 {
                     row.BeginEdit();
                     // The combo index is cast straight to the enum, which relies on the item order
-                    // set in BeginEdit. An index of -1, meaning nothing is selected, reaches the
-                    // default case and stores 0.
-                    row[this.m_PriorityPos] = Convert.ToDecimal(EnumToPriorityValue(row, (SwProgressSourcePriority)combo.SelectedIndex));
+                    // set in BeginEdit. With nothing selected (a stored priority that the shortened
+                    // Sw list does not show), the row keeps its stored priority.
+                    if (combo.SelectedIndex != -1)
+                        row[this.m_PriorityPos] = Convert.ToDecimal(EnumToPriorityValue(row, (SwProgressSourcePriority)combo.SelectedIndex));
                     row.EndEdit();
                     // Restores the sorting that BeginEdit turned off for the index mapping.
                     combo.Sorted = true;
