@@ -291,7 +291,6 @@ namespace AdminAPI.Bill
                 {
                     CCAddComboItem tarifit = dlg.SelectedTarif;
                     m_ExemplaryCredit = dlg.ExemplaryCredit;
-                    m_TarifNameId = tarifit.m_Value;
                     // Keeps the ObjId of the first sample row, or -1 when no sample was chosen or
                     // it is empty.
                     if ((m_ExemplaryCredit != null) && (dlg.ExemplaryCredit.Length != 0))
@@ -300,6 +299,7 @@ namespace AdminAPI.Bill
                         m_LastObjId = -1;
                     if (tarifit != null)
                     {
+                        m_TarifNameId = tarifit.m_Value;
                         // With a sample, SetExemplaryCredits runs after CreateCredits completes
                         // and copies the sample's values onto the new rows.
                         if (dlg.ExemplaryCredit == null)
