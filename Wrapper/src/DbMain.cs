@@ -1419,7 +1419,8 @@ namespace Wrapper
                      m_CheckSavedDoneResult = false;
                      Save(false, true, CheckSavedDone);
                      // The code waits at most about 30000 iterations of 1 ms plus message pumping,
-                     // roughly 30 s or more. On timeout the last result, false, is returned.
+                     // roughly 30 s or more. On timeout the last result, false, is returned; after
+                     // a device save that worked, the local changes are saved next.
                      for (int p = 0; p < 30000; p++)
                      {
                         Application.DoEvents();
@@ -1429,7 +1430,10 @@ namespace Wrapper
                            break;
                         }
                      }
-                     return m_CheckSavedDoneResult;
+                     if (!m_CheckSavedDoneResult)
+                     {
+                        return false;
+                     }
                   }
 
                   if (local_need_save)

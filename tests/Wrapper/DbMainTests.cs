@@ -44,5 +44,23 @@ namespace Tests.Wrapper
             Assert.Equal(2, t.Select().Length);
             WrapperMain.LogoutWithoutPrompts();
         }
+
+        [Fact]
+        public void CheckSavedSavesBothTheDeviceAndTheLocalChanges()
+        {
+            // The local database, as the control panel's start makes it.
+            DbMain.InitLocalDb();
+            TestDevice.OverMainForm(delegate
+            {
+                TestDevice.AddUnsavedSession("Both");
+                DbAccessor acc = new DbAccessor();
+                acc.Begin(delegate { acc.Insert("loc_ELLELIX_SEST_CMDS", "", new DbColFill("Cmd", "NONE")); });
+                acc.End();
+                TestDevice.Until(() => DbMain.m_LocalDb.HasChanges());
+                // Exit's "Save the changes?" answered Yes, with the save's progress.
+                Assert.True(DbMain.CheckSaved(false, true, null));
+                Assert.False(DbMain.HasChanges(true));
+            });
+        }
     }
 }
