@@ -344,7 +344,7 @@ namespace Wrapper
 							}
 							else if (tableRow.Table.Columns[s].DataType == typeof(byte[]))
 							{
-								strDefault = "#b0#";
+								strDefault = "#b#";
 							}
 							strColumns = strColumns + "," + s;
 							strDefaults = strDefaults + "," + strDefault;
@@ -384,7 +384,8 @@ namespace Wrapper
 									}
 									else if (dataRow.Table.Columns[s].DataType == typeof(String))
 									{
-										value = value + ",'" + Convert.ToString(dataRow[s]) + "'";
+										// A quote or backslash is written after a backslash, as the string literals read.
+										value = value + ",'" + Convert.ToString(dataRow[s]).Replace("\\", "\\\\").Replace("'", "\\'") + "'";
 									}
 									else if (dataRow.Table.Columns[s].DataType == typeof(Boolean))
 									{
@@ -396,7 +397,8 @@ namespace Wrapper
 									}
 									else if (dataRow.Table.Columns[s].DataType == typeof(byte[]))
 									{
-										value = value + ",#b" + Convert.ToString(dataRow[s]) + "#";
+										// Two hex digits a byte, as "#b...#" reads them.
+										value = value + ",#b" + (dataRow[s] is byte[] ? BitConverter.ToString((byte[])dataRow[s]).Replace("-", "") : "") + "#";
 									}
 								}
 

@@ -51,5 +51,35 @@ namespace Tests.Wrapper
             Assert.Null(DbXmlExecutor.GetFunc("TestAddSessions"));
             WrapperMain.LogoutWithoutPrompts();
         }
+
+        const string ExportScript = @"<Scripts>
+  <function Name=""TestExportOptions"" In=""file"">
+    <insert Table=""'DHCP_OPTIONS'"" Var=""row"">
+      <col Subnet=""1"" ValueStr=""'It\'s 1,5'"" ValueBin=""#b0AFF#""/>
+    </insert>
+    <select Table=""'DHCP_OPTIONS'"" Var=""rows""/>
+    <export_tables_to_xml File=""file"" OverWrite=""true"">
+      <table Name=""'Options'"" Rows=""rows"" Columns=""Subnet,ValueStr,ValueBin""/>
+    </export_tables_to_xml>
+  </function>
+</Scripts>";
+
+        [Fact]
+        public void ExportedTableIsReadBackWithItsTextsAndBytes()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            WrapperTestLogin.Use(false, 6992);
+            WrapperMain.Login();
+            int id = DbXmlExecutor.AddResource("Export.xml", ExportScript);
+            Scripts.Run("TestExportOptions", file);
+            int loaded = DbXmlExecutor.AddFile(file);
+            DataRow row = DbXmlExecutor.GetTable(System.IO.Path.GetFileName(file) + "_Options").Rows[0];
+            Assert.Equal("It's 1,5", row["ValueStr"]);
+            Assert.Equal(new byte[] { 0x0A, 0xFF }, row["ValueBin"]);
+            DbXmlExecutor.DeleteItems(loaded);
+            DbXmlExecutor.DeleteItems(id);
+            WrapperMain.LogoutWithoutPrompts();
+            System.IO.File.Delete(file);
+        }
     }
 }
