@@ -393,7 +393,8 @@ namespace Wrapper
 									}
 									else if (dataRow.Table.Columns[s].DataType == typeof(DateTime))
 									{
-										value = value + ",#" + Convert.ToString(dataRow[s]) + "#";
+										// "#d...#" in the French form, as date literals read.
+										value = value + ",#d" + Convert.ToString(dataRow[s], new System.Globalization.CultureInfo("fr-FR")) + "#";
 									}
 									else if (dataRow.Table.Columns[s].DataType == typeof(byte[]))
 									{

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using Wrapper;
 using Xunit;
@@ -57,9 +58,14 @@ namespace Tests.Wrapper
     <insert Table=""'DHCP_OPTIONS'"" Var=""row"">
       <col Subnet=""1"" ValueStr=""'It\'s 1,5'"" ValueBin=""#b0AFF#""/>
     </insert>
+    <insert Table=""'FS_FILE'"" Var=""f"">
+      <col Key_CreateTime=""#d3/2/2001 4:05:06#""/>
+    </insert>
     <select Table=""'DHCP_OPTIONS'"" Var=""rows""/>
+    <select Table=""'FS_FILE'"" Var=""files""/>
     <export_tables_to_xml File=""file"" OverWrite=""true"">
       <table Name=""'Options'"" Rows=""rows"" Columns=""Subnet,ValueStr,ValueBin""/>
+      <table Name=""'Files'"" Rows=""files"" Columns=""Key_CreateTime""/>
     </export_tables_to_xml>
   </function>
 </Scripts>";
@@ -76,6 +82,7 @@ namespace Tests.Wrapper
             DataRow row = DbXmlExecutor.GetTable(System.IO.Path.GetFileName(file) + "_Options").Rows[0];
             Assert.Equal("It's 1,5", row["ValueStr"]);
             Assert.Equal(new byte[] { 0x0A, 0xFF }, row["ValueBin"]);
+            Assert.Equal(new DateTime(2001, 2, 3, 4, 5, 6), DbXmlExecutor.GetTable(System.IO.Path.GetFileName(file) + "_Files").Rows[0]["Key_CreateTime"]);
             DbXmlExecutor.DeleteItems(loaded);
             DbXmlExecutor.DeleteItems(id);
             WrapperMain.LogoutWithoutPrompts();
