@@ -570,18 +570,23 @@ namespace AdminAPI.CC.Add
         public override void ExecuteDone(DbXmlTask taskDone)
         {
             // The exported table is filled by the base call first, and only then written to the
-            // file; the write results are not checked.
+            // file; a write that failed is told to the user.
             base.ExecuteDone(taskDone);
             if (m_ExportedData != null)
             {
+                bool written = true;
                 switch (m_ExportFormat)
                 {
                     case Format.CSV:
-                        WriteDataTableToCSVFile(m_ExportedData, m_ExportFileName);
+                        written = WriteDataTableToCSVFile(m_ExportedData, m_ExportFileName);
                         break;
                     case Format.XML:
-                        WriteDataTableToXMLFile(m_ExportedData, m_ExportFileName);
+                        written = WriteDataTableToXMLFile(m_ExportedData, m_ExportFileName);
                         break;
+                }
+                if (!written)
+                {
+                    MessageBox.Show(National.GetText("EXPORT_FILE_NOT_WRITTEN"));
                 }
             }
         }
