@@ -83,6 +83,23 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
+        public void ExportedTableIsReadBackWithItsTextsAndBytes()
+        {
+            string file = Path.GetTempFileName();
+            DataTable table = new DataTable("Numbers");
+            table.Columns.Add("Name", typeof(object));
+            table.Columns.Add("Key", typeof(object));
+            table.Rows.Add("O'Neil, 2", new byte[] { 0x0A, 0xFF });
+            Assert.True(global::AdminAPI.CC.Add.CSVXMLExport.WriteDataTableToXMLFile(table, file));
+            int loaded = DbXmlExecutor.AddFile(Path.GetDirectoryName(file), Path.GetFileName(file));
+            DataRow row = DbXmlExecutor.GetTable("Numbers").Rows[0];
+            DbXmlExecutor.DeleteItems(loaded);
+            File.Delete(file);
+            Assert.Equal("O'Neil, 2", row["Name"]);
+            Assert.Equal(new byte[] { 0x0A, 0xFF }, row["Key"]);
+        }
+
+        [Fact]
         public void ExportThatCannotWriteItsFileSaysSo()
         {
             bool told = false;

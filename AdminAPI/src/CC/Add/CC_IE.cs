@@ -641,7 +641,7 @@ namespace AdminAPI.CC.Add
                             }
                             else if (data.Rows[0][dtc.ColumnName] is byte[])
                             {
-                                val = "#b0#";
+                                val = "#b#";
                             }
                             fields += "," + dtc.ColumnName;
                             vals += "," + val;
@@ -687,7 +687,8 @@ namespace AdminAPI.CC.Add
                             }
                             else if (dr[dtc.ColumnName] is string)
                             {
-                                recs += ",'" + Convert.ToString(dr[dtc.ColumnName]) + "'";
+                                // A quote or backslash is written after a backslash, as the string literals read.
+                                recs += ",'" + Convert.ToString(dr[dtc.ColumnName]).Replace("\\", "\\\\").Replace("'", "\\'") + "'";
                             }
                             else if (dr[dtc.ColumnName] is bool)
                             {
@@ -699,7 +700,8 @@ namespace AdminAPI.CC.Add
                             }
                             else if (dr[dtc.ColumnName] is byte[])
                             {
-                                recs += ",#b" + Convert.ToString(dr[dtc.ColumnName]) + "#";
+                                // Two hex digits a byte, as "#b...#" reads them.
+                                recs += ",#b" + BitConverter.ToString((byte[])dr[dtc.ColumnName]).Replace("-", "") + "#";
                             }
                         }
                         if (recs.Length > 0)
@@ -779,7 +781,7 @@ namespace AdminAPI.CC.Add
                             }
                             else if (dr[dtc.ColumnName] is byte[])
                             {
-                                recs += TAB + "#b" + Convert.ToString(dr[dtc.ColumnName]) + "#";
+                                recs += TAB + "#b" + BitConverter.ToString((byte[])dr[dtc.ColumnName]).Replace("-", "") + "#";
                             }
                             else
                             {
