@@ -89,7 +89,8 @@ namespace Tests.AdminAPI
             DataTable table = new DataTable("Numbers");
             table.Columns.Add("Name", typeof(object));
             table.Columns.Add("Key", typeof(object));
-            table.Rows.Add("O'Neil, 2", new byte[] { 0x0A, 0xFF });
+            table.Columns.Add("Since", typeof(object));
+            table.Rows.Add("O'Neil, 2", new byte[] { 0x0A, 0xFF }, new DateTime(2001, 2, 3, 4, 5, 6));
             Assert.True(global::AdminAPI.CC.Add.CSVXMLExport.WriteDataTableToXMLFile(table, file));
             int loaded = DbXmlExecutor.AddFile(Path.GetDirectoryName(file), Path.GetFileName(file));
             DataRow row = DbXmlExecutor.GetTable("Numbers").Rows[0];
@@ -97,6 +98,7 @@ namespace Tests.AdminAPI
             File.Delete(file);
             Assert.Equal("O'Neil, 2", row["Name"]);
             Assert.Equal(new byte[] { 0x0A, 0xFF }, row["Key"]);
+            Assert.Equal(new DateTime(2001, 2, 3, 4, 5, 6), row["Since"]);
         }
 
         [Fact]

@@ -696,7 +696,8 @@ namespace AdminAPI.CC.Add
                             }
                             else if (dr[dtc.ColumnName] is DateTime)
                             {
-                                recs += ",#" + Convert.ToString(dr[dtc.ColumnName]) + "#";
+                                // "#d...#" in the French form, as date literals read.
+                                recs += ",#d" + Convert.ToString(dr[dtc.ColumnName], new System.Globalization.CultureInfo("fr-FR")) + "#";
                             }
                             else if (dr[dtc.ColumnName] is byte[])
                             {
