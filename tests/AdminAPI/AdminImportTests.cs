@@ -81,5 +81,48 @@ namespace Tests.AdminAPI
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ExportedTableIsReadBackWithItsTextsAndBytes()
+        {
+            string file = Path.GetTempFileName();
+            DataTable table = new DataTable("Numbers");
+            table.Columns.Add("Name", typeof(object));
+            table.Columns.Add("Key", typeof(object));
+            table.Columns.Add("Since", typeof(object));
+            table.Rows.Add("O'Neil, 2", new byte[] { 0x0A, 0xFF }, new DateTime(2001, 2, 3, 4, 5, 6));
+            Assert.True(global::AdminAPI.CC.Add.CSVXMLExport.WriteDataTableToXMLFile(table, file));
+            int loaded = DbXmlExecutor.AddFile(Path.GetDirectoryName(file), Path.GetFileName(file));
+            DataRow row = DbXmlExecutor.GetTable("Numbers").Rows[0];
+            DbXmlExecutor.DeleteItems(loaded);
+            File.Delete(file);
+            Assert.Equal("O'Neil, 2", row["Name"]);
+            Assert.Equal(new byte[] { 0x0A, 0xFF }, row["Key"]);
+            Assert.Equal(new DateTime(2001, 2, 3, 4, 5, 6), row["Since"]);
+        }
+
+        [Fact]
+        public void ExportThatCannotWriteItsFileSaysSo()
+        {
+            bool told = false;
+            Timer ok = new Timer { Interval = 50 };
+            ok.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (TestUI.MessageBoxForm.IsInstanceOfType(f) && f.Visible)
+                    {
+                        ok.Dispose();
+                        told = true;
+                        f.DialogResult = DialogResult.OK;
+                        return;
+                    }
+            };
+            ok.Start();
+            // The file in a folder that does not exist.
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "numbers.xml");
+            new global::AdminAPI.CC.Add.CSVXMLExport("Numbers", new global::AdminAPI.CC.Add.ColumnMappingCollection(), global::AdminAPI.CC.Add.CSVXMLExport.Format.XML, file).ExecuteDone(null);
+            ok.Dispose();
+            Assert.True(told);
+        }
     }
 }

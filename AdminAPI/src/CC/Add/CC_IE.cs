@@ -570,18 +570,23 @@ namespace AdminAPI.CC.Add
         public override void ExecuteDone(DbXmlTask taskDone)
         {
             // The exported table is filled by the base call first, and only then written to the
-            // file; the write results are not checked.
+            // file; a write that failed is told to the user.
             base.ExecuteDone(taskDone);
             if (m_ExportedData != null)
             {
+                bool written = true;
                 switch (m_ExportFormat)
                 {
                     case Format.CSV:
-                        WriteDataTableToCSVFile(m_ExportedData, m_ExportFileName);
+                        written = WriteDataTableToCSVFile(m_ExportedData, m_ExportFileName);
                         break;
                     case Format.XML:
-                        WriteDataTableToXMLFile(m_ExportedData, m_ExportFileName);
+                        written = WriteDataTableToXMLFile(m_ExportedData, m_ExportFileName);
                         break;
+                }
+                if (!written)
+                {
+                    MessageBox.Show(National.GetText("EXPORT_FILE_NOT_WRITTEN"));
                 }
             }
         }
@@ -636,7 +641,7 @@ namespace AdminAPI.CC.Add
                             }
                             else if (data.Rows[0][dtc.ColumnName] is byte[])
                             {
-                                val = "#b0#";
+                                val = "#b#";
                             }
                             fields += "," + dtc.ColumnName;
                             vals += "," + val;
@@ -682,7 +687,8 @@ namespace AdminAPI.CC.Add
                             }
                             else if (dr[dtc.ColumnName] is string)
                             {
-                                recs += ",'" + Convert.ToString(dr[dtc.ColumnName]) + "'";
+                                // A quote or backslash is written after a backslash, as the string literals read.
+                                recs += ",'" + Convert.ToString(dr[dtc.ColumnName]).Replace("\\", "\\\\").Replace("'", "\\'") + "'";
                             }
                             else if (dr[dtc.ColumnName] is bool)
                             {
@@ -690,11 +696,13 @@ namespace AdminAPI.CC.Add
                             }
                             else if (dr[dtc.ColumnName] is DateTime)
                             {
-                                recs += ",#" + Convert.ToString(dr[dtc.ColumnName]) + "#";
+                                // "#d...#" in the French form, as date literals read.
+                                recs += ",#d" + Convert.ToString(dr[dtc.ColumnName], new System.Globalization.CultureInfo("fr-FR")) + "#";
                             }
                             else if (dr[dtc.ColumnName] is byte[])
                             {
-                                recs += ",#b" + Convert.ToString(dr[dtc.ColumnName]) + "#";
+                                // Two hex digits a byte, as "#b...#" reads them.
+                                recs += ",#b" + BitConverter.ToString((byte[])dr[dtc.ColumnName]).Replace("-", "") + "#";
                             }
                         }
                         if (recs.Length > 0)
@@ -774,7 +782,7 @@ namespace AdminAPI.CC.Add
                             }
                             else if (dr[dtc.ColumnName] is byte[])
                             {
-                                recs += TAB + "#b" + Convert.ToString(dr[dtc.ColumnName]) + "#";
+                                recs += TAB + "#b" + BitConverter.ToString((byte[])dr[dtc.ColumnName]).Replace("-", "") + "#";
                             }
                             else
                             {
