@@ -709,15 +709,16 @@ namespace Wrapper
                                 int ss = stp.St != null ? stp.St.Value : -1;
                                 port = this.GetAddress(typeof(CCStation), Rec, ss);
                                 stp.Link(port);
-                                // The STATION node is linked to the PORT node created above. That
-                                // node exists only if a port value was present.
+                                // The STATION node is linked to the PORT node created above, or
+                                // to the Stp when no port value was present.
                                 if (ss > -1 & !wasLinked)
                                 {
                                     scDest = this.GetAddress(typeof(CCRDest), Rec, stp.GetValue(Rec.Time).Value, ss, "STATION", 0) as CCRDest;
                                     scDest.SetEndTime(this.m_Tar.GetTime());
-                                    // The head is kept as a chain, port to station to user. Only
-                                    // the PORT node is linked to the Stp directly.
-                                    apDest.Link(scDest);
+                                    // The head is kept as a chain, port to station to user. A
+                                    // missing node is skipped, and only the first node is linked
+                                    // to the Stp directly.
+                                    (apDest ?? (TraceAddress)stp).Link(scDest);
                                     lastId = scDest.Id;
                                 }
                             }
@@ -732,7 +733,7 @@ namespace Wrapper
                                 {
                                     usrDest = this.GetAddress(typeof(CCRDest), Rec, stp.GetValue(Rec.Time).Value, us, "USER", 0) as CCRDest;
                                     usrDest.SetEndTime(this.m_Tar.GetTime());
-                                    scDest.Link(usrDest);
+                                    (scDest ?? apDest ?? (TraceAddress)stp).Link(usrDest);
                                     lastId = usrDest.Id;
                                 }
                             }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using CommonUtils;
 using Wrapper;
@@ -30,6 +33,65 @@ namespace Tests.Trace
 				texts.Add(n.Text);
 				Chain(n.Nodes, texts);
 			}
+		}
+
+		private static void Paths(TreeNodeCollection nodes, List<string> paths)
+		{
+			foreach (TreeNode n in nodes)
+			{
+				paths.Add(n.FullPath);
+				Paths(n.Nodes, paths);
+			}
+		}
+
+		/// <summary>routing.trc with the records Extra (hex) appended, analyzed once: the path of each node of the tree of call Cr.</summary>
+		private static List<string> Route(int Cr, string Extra)
+		{
+			if (WrapperMain.m_AppStorage == null)
+			{
+				WrapperMain.m_AppStorage = new AppStorage("NetSpkTests", "Trace");
+			}
+			string file = Path.GetTempFileName();
+			Extra = Extra.Replace(" ", "");
+			File.WriteAllBytes(file, File.ReadAllBytes(TraceFileTests.DataFile()).Concat(Enumerable.Range(0, Extra.Length / 2)
+				.Select(i => Convert.ToByte(Extra.Substring(i * 2, 2), 16))).ToArray());
+			TraceMain trace = new TraceMain();
+			TraceTab tab = new TraceTab();
+			List<string> paths = new List<string>();
+			using (Form form = new Form())
+			{
+				tab.Dock = DockStyle.Fill;
+				form.Controls.Add(tab);
+				form.Show();
+				TraceAnalyzerManager manager = tab.traceAnalyzerManagerViewer1.TraceAnalyzerManager;
+				trace.AddTraceChild(manager);
+				trace.LoadTraceFile(file);
+				File.Delete(file);
+				tab.tabTrace.SelectedIndex = 1;
+				manager.SetAnalyzeMode(TraceAnalyzerMode.Once);
+
+				manager.Start();
+				RoutingDisplay display = null;
+				foreach (Control c in All(tab))
+				{
+					display = c as RoutingDisplay ?? display;
+				}
+				display.m_List.Items.Cast<ListViewItem>().First(i => i.SubItems[1].Text == Cr.ToString()).Selected = true;
+				Application.DoEvents();
+				Paths(display.m_Tree.Nodes, paths);
+			}
+			return paths;
+		}
+
+		/// <summary>Call 40 accepted for port 3 and user 4 with no station (id -1): the user hangs below the port.</summary>
+		[Fact]
+		public void UserWithoutStationHangsBelowThePort()
+		{
+			List<string> route = Route(40, "02 00000000 90030000 00000000 0f000000 00 0000 0400 0100 0000 0400 28000000"
+				+ "02 01000000 91030000 00000000 30000000 01 0000 0200 0100 0900 0d00 28000000 01000000 01 03000000"
+				+ "0b00 1400 03000000 ffffffff 04000000 01000000 01000000");
+
+			Assert.Equal(new string[] { "SETUP_IND[CR : 40]", @"SETUP_IND[CR : 40]\PORT[3] <- CR:40", @"SETUP_IND[CR : 40]\PORT[3] <- CR:40\USER[4]" }, route);
 		}
 
 		[Fact]
