@@ -1267,14 +1267,13 @@ namespace Wrapper
             CCRDest p = ParseDest(id, type, par, s, rec, from, stp, tid.Value, sid);
 
             // When the child has the same type and id as its parent, every pending entry of that
-            // type is replaced by this one child. The loop runs backwards so RemoveAt can be used,
-            // and it reuses from as its cursor.
+            // type is replaced by this one child. The loop runs backwards so RemoveAt can be used.
             if (last_id == id && last_type == type)
             {
                 for (int x = m_LastBinded[tid.Value].Count - 1; x > -1; x--)
                 {
-                    from = this.GetAddress(m_LastBinded[tid.Value][x]) as CCRDest;
-                    if (from.Value[2].Equals(last_type))
+                    CCRDest pending = this.GetAddress(m_LastBinded[tid.Value][x]) as CCRDest;
+                    if (pending.Value[2].Equals(last_type))
                     {
                         this.m_LastBinded[tid.Value].RemoveAt(x);
                     }

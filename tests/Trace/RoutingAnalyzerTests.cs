@@ -83,6 +83,19 @@ namespace Tests.Trace
 			return paths;
 		}
 
+		private const string Station9 = @"SETUP_IND[CR : 26]\PORT[3] <- CR:26\STATION[7]\USER[4]\ROUTER[2]\USER[8]\STATION[9]";
+
+		/// <summary>STATION[9] confirmed with the destinations STATION[9] (itself) and USER[10]: both hang below it.</summary>
+		[Fact]
+		public void DestinationAfterOneLikeItsParentHangsBelowTheSameParent()
+		{
+			List<string> route = Route(26, "02 01000000 90030000 00000000 26000000 01 0200 0200 0100"
+				+ "0900 0d00 1a000000 04000000 02 09000000 0e00 0a00 02 09000000 03 0a000000");
+
+			Assert.Contains(Station9 + @"\STATION[9]", route);
+			Assert.Contains(Station9 + @"\USER[10]", route);
+		}
+
 		/// <summary>Call 40 accepted for port 3 and user 4 with no station (id -1): the user hangs below the port.</summary>
 		[Fact]
 		public void UserWithoutStationHangsBelowThePort()
