@@ -1211,7 +1211,8 @@ namespace Wrapper
 
             for (int x = 0; x < ss.Length; x++)
             {
-                string s0 = m_Tar.GetStrOfElement("Dest:");
+                // Each item reads "Dest:TYPE[id]"; the text after "Dest:" is parsed.
+                string s0 = ss[x].Substring(ss[x].IndexOf("Dest:") + 5);
                 type = m_Tar.ParseDest(s0, out sid);
                 pid = -1;
                 this.ParseMayBeHex(sid, ref pid);

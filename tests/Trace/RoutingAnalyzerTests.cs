@@ -96,6 +96,16 @@ namespace Tests.Trace
 			Assert.Contains(Station9 + @"\USER[10]", route);
 		}
 
+		/// <summary>STATION[9] confirmed with ADDRESS[0], whose parameters list USER[11] and USER[12]: each once below it.</summary>
+		[Fact]
+		public void AddressParametersGiveEachListedDestination()
+		{
+			List<string> route = Route(26, "02 01000000 90030000 00000000 2f000000 01 0200 0200 0100"
+				+ "0900 0d00 1a000000 05000000 02 09000000 0e00 0500 12 00000000 1200 0a00 03 0b000000 03 0c000000");
+
+			Assert.Equal(new string[] { Station9 + @"\USER[11]", Station9 + @"\USER[12]" }, route.Where(p => p.StartsWith(Station9 + @"\")));
+		}
+
 		/// <summary>Call 40 accepted for port 3 and user 4 with no station (id -1): the user hangs below the port.</summary>
 		[Fact]
 		public void UserWithoutStationHangsBelowThePort()
