@@ -345,9 +345,8 @@ namespace Wrapper
             Tree.BeginUpdate();
             Tree.Nodes.Clear();
             TraceAddress stp = Analyzer.GetAddress(typeof(Stp), CR);
-            // The result of this call is not used. stp is dereferenced here before the null check
-            // on the next lines.
-            stp.GetLinked(typeof(CCRDest));
+            // The result of this call is not used. stp is null when no call has that CR.
+            stp?.GetLinked(typeof(CCRDest));
             List<RoutingNode> allNodes = new List<RoutingNode>();
             if (stp != null)
             {
