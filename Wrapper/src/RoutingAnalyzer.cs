@@ -968,7 +968,7 @@ namespace Wrapper
                 {
                     ccrDest.SetEndTime(this.m_Tar.GetTime());
                 }
-                if (type != "SERVICE" && (int)ccrDest.Value[1] == id && (string)ccrDest.Value[2] == type)
+                if (type != "SERVICE" && ccrDest.Value[1].Equals(id) && (string)ccrDest.Value[2] == type)
                 {
                     // RING_TAB entries stay pending, so each later confirmation of the same ring
                     // table matches the same node again.

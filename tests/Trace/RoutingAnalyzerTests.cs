@@ -106,6 +106,17 @@ namespace Tests.Trace
 			Assert.Equal(new string[] { Station9 + @"\USER[11]", Station9 + @"\USER[12]" }, route.Where(p => p.StartsWith(Station9 + @"\")));
 		}
 
+		/// <summary>STATION[9] confirmed with SERVICE[1] and USER[10], then USER[10] with STATION[11]: the service pending before it does not drop that.</summary>
+		[Fact]
+		public void ConfirmationAfterAPendingServiceIsKept()
+		{
+			List<string> route = Route(26, "02 01000000 90030000 00000000 26000000 01 0200 0200 0100"
+				+ "0900 0d00 1a000000 06000000 02 09000000 0e00 0a00 11 01000000 03 0a000000"
+				+ "02 01000000 91030000 00000000 21000000 01 0200 0200 0100 0900 0d00 1a000000 07000000 03 0a000000 0e00 0500 02 0b000000");
+
+			Assert.Contains(Station9 + @"\USER[10]\STATION[11]", route);
+		}
+
 		/// <summary>Call 40 accepted for port 3 and user 4 with no station (id -1): the user hangs below the port.</summary>
 		[Fact]
 		public void UserWithoutStationHangsBelowThePort()
