@@ -345,9 +345,8 @@ namespace Wrapper
             Tree.BeginUpdate();
             Tree.Nodes.Clear();
             TraceAddress stp = Analyzer.GetAddress(typeof(Stp), CR);
-            // The result of this call is not used. stp is dereferenced here before the null check
-            // on the next lines.
-            stp.GetLinked(typeof(CCRDest));
+            // The result of this call is not used. stp is null when no call has that CR.
+            stp?.GetLinked(typeof(CCRDest));
             List<RoutingNode> allNodes = new List<RoutingNode>();
             if (stp != null)
             {
@@ -709,15 +708,16 @@ namespace Wrapper
                                 int ss = stp.St != null ? stp.St.Value : -1;
                                 port = this.GetAddress(typeof(CCStation), Rec, ss);
                                 stp.Link(port);
-                                // The STATION node is linked to the PORT node created above. That
-                                // node exists only if a port value was present.
+                                // The STATION node is linked to the PORT node created above, or
+                                // to the Stp when no port value was present.
                                 if (ss > -1 & !wasLinked)
                                 {
                                     scDest = this.GetAddress(typeof(CCRDest), Rec, stp.GetValue(Rec.Time).Value, ss, "STATION", 0) as CCRDest;
                                     scDest.SetEndTime(this.m_Tar.GetTime());
-                                    // The head is kept as a chain, port to station to user. Only
-                                    // the PORT node is linked to the Stp directly.
-                                    apDest.Link(scDest);
+                                    // The head is kept as a chain, port to station to user. A
+                                    // missing node is skipped, and only the first node is linked
+                                    // to the Stp directly.
+                                    (apDest ?? (TraceAddress)stp).Link(scDest);
                                     lastId = scDest.Id;
                                 }
                             }
@@ -732,7 +732,7 @@ namespace Wrapper
                                 {
                                     usrDest = this.GetAddress(typeof(CCRDest), Rec, stp.GetValue(Rec.Time).Value, us, "USER", 0) as CCRDest;
                                     usrDest.SetEndTime(this.m_Tar.GetTime());
-                                    scDest.Link(usrDest);
+                                    (scDest ?? apDest ?? (TraceAddress)stp).Link(usrDest);
                                     lastId = usrDest.Id;
                                 }
                             }
@@ -968,7 +968,7 @@ namespace Wrapper
                 {
                     ccrDest.SetEndTime(this.m_Tar.GetTime());
                 }
-                if (type != "SERVICE" && (int)ccrDest.Value[1] == id && (string)ccrDest.Value[2] == type)
+                if (type != "SERVICE" && ccrDest.Value[1].Equals(id) && (string)ccrDest.Value[2] == type)
                 {
                     // RING_TAB entries stay pending, so each later confirmation of the same ring
                     // table matches the same node again.
@@ -1210,7 +1210,8 @@ namespace Wrapper
 
             for (int x = 0; x < ss.Length; x++)
             {
-                string s0 = m_Tar.GetStrOfElement("Dest:");
+                // Each item reads "Dest:TYPE[id]"; the text after "Dest:" is parsed.
+                string s0 = ss[x].Substring(ss[x].IndexOf("Dest:") + 5);
                 type = m_Tar.ParseDest(s0, out sid);
                 pid = -1;
                 this.ParseMayBeHex(sid, ref pid);
@@ -1266,14 +1267,13 @@ namespace Wrapper
             CCRDest p = ParseDest(id, type, par, s, rec, from, stp, tid.Value, sid);
 
             // When the child has the same type and id as its parent, every pending entry of that
-            // type is replaced by this one child. The loop runs backwards so RemoveAt can be used,
-            // and it reuses from as its cursor.
+            // type is replaced by this one child. The loop runs backwards so RemoveAt can be used.
             if (last_id == id && last_type == type)
             {
                 for (int x = m_LastBinded[tid.Value].Count - 1; x > -1; x--)
                 {
-                    from = this.GetAddress(m_LastBinded[tid.Value][x]) as CCRDest;
-                    if (from.Value[2].Equals(last_type))
+                    CCRDest pending = this.GetAddress(m_LastBinded[tid.Value][x]) as CCRDest;
+                    if (pending.Value[2].Equals(last_type))
                     {
                         this.m_LastBinded[tid.Value].RemoveAt(x);
                     }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using CommonUtils;
 using Wrapper;
@@ -30,6 +33,99 @@ namespace Tests.Trace
 				texts.Add(n.Text);
 				Chain(n.Nodes, texts);
 			}
+		}
+
+		private static void Paths(TreeNodeCollection nodes, List<string> paths)
+		{
+			foreach (TreeNode n in nodes)
+			{
+				paths.Add(n.FullPath);
+				Paths(n.Nodes, paths);
+			}
+		}
+
+		/// <summary>routing.trc with the records Extra (hex) appended, analyzed once: the path of each node of the tree of call Cr.</summary>
+		private static List<string> Route(int Cr, string Extra)
+		{
+			if (WrapperMain.m_AppStorage == null)
+			{
+				WrapperMain.m_AppStorage = new AppStorage("NetSpkTests", "Trace");
+			}
+			string file = Path.GetTempFileName();
+			Extra = Extra.Replace(" ", "");
+			File.WriteAllBytes(file, File.ReadAllBytes(TraceFileTests.DataFile()).Concat(Enumerable.Range(0, Extra.Length / 2)
+				.Select(i => Convert.ToByte(Extra.Substring(i * 2, 2), 16))).ToArray());
+			TraceMain trace = new TraceMain();
+			TraceTab tab = new TraceTab();
+			List<string> paths = new List<string>();
+			using (Form form = new Form())
+			{
+				tab.Dock = DockStyle.Fill;
+				form.Controls.Add(tab);
+				form.Show();
+				TraceAnalyzerManager manager = tab.traceAnalyzerManagerViewer1.TraceAnalyzerManager;
+				trace.AddTraceChild(manager);
+				trace.LoadTraceFile(file);
+				File.Delete(file);
+				tab.tabTrace.SelectedIndex = 1;
+				manager.SetAnalyzeMode(TraceAnalyzerMode.Once);
+
+				manager.Start();
+				RoutingDisplay display = null;
+				foreach (Control c in All(tab))
+				{
+					display = c as RoutingDisplay ?? display;
+				}
+				display.m_List.Items.Cast<ListViewItem>().First(i => i.SubItems[1].Text == Cr.ToString()).Selected = true;
+				Application.DoEvents();
+				Paths(display.m_Tree.Nodes, paths);
+			}
+			return paths;
+		}
+
+		private const string Station9 = @"SETUP_IND[CR : 26]\PORT[3] <- CR:26\STATION[7]\USER[4]\ROUTER[2]\USER[8]\STATION[9]";
+
+		/// <summary>STATION[9] confirmed with the destinations STATION[9] (itself) and USER[10]: both hang below it.</summary>
+		[Fact]
+		public void DestinationAfterOneLikeItsParentHangsBelowTheSameParent()
+		{
+			List<string> route = Route(26, "02 01000000 90030000 00000000 26000000 01 0200 0200 0100"
+				+ "0900 0d00 1a000000 04000000 02 09000000 0e00 0a00 02 09000000 03 0a000000");
+
+			Assert.Contains(Station9 + @"\STATION[9]", route);
+			Assert.Contains(Station9 + @"\USER[10]", route);
+		}
+
+		/// <summary>STATION[9] confirmed with ADDRESS[0], whose parameters list USER[11] and USER[12]: each once below it.</summary>
+		[Fact]
+		public void AddressParametersGiveEachListedDestination()
+		{
+			List<string> route = Route(26, "02 01000000 90030000 00000000 2f000000 01 0200 0200 0100"
+				+ "0900 0d00 1a000000 05000000 02 09000000 0e00 0500 12 00000000 1200 0a00 03 0b000000 03 0c000000");
+
+			Assert.Equal(new string[] { Station9 + @"\USER[11]", Station9 + @"\USER[12]" }, route.Where(p => p.StartsWith(Station9 + @"\")));
+		}
+
+		/// <summary>STATION[9] confirmed with SERVICE[1] and USER[10], then USER[10] with STATION[11]: the service pending before it does not drop that.</summary>
+		[Fact]
+		public void ConfirmationAfterAPendingServiceIsKept()
+		{
+			List<string> route = Route(26, "02 01000000 90030000 00000000 26000000 01 0200 0200 0100"
+				+ "0900 0d00 1a000000 06000000 02 09000000 0e00 0a00 11 01000000 03 0a000000"
+				+ "02 01000000 91030000 00000000 21000000 01 0200 0200 0100 0900 0d00 1a000000 07000000 03 0a000000 0e00 0500 02 0b000000");
+
+			Assert.Contains(Station9 + @"\USER[10]\STATION[11]", route);
+		}
+
+		/// <summary>Call 40 accepted for port 3 and user 4 with no station (id -1): the user hangs below the port.</summary>
+		[Fact]
+		public void UserWithoutStationHangsBelowThePort()
+		{
+			List<string> route = Route(40, "02 00000000 90030000 00000000 0f000000 00 0000 0400 0100 0000 0400 28000000"
+				+ "02 01000000 91030000 00000000 30000000 01 0000 0200 0100 0900 0d00 28000000 01000000 01 03000000"
+				+ "0b00 1400 03000000 ffffffff 04000000 01000000 01000000");
+
+			Assert.Equal(new string[] { "SETUP_IND[CR : 40]", @"SETUP_IND[CR : 40]\PORT[3] <- CR:40", @"SETUP_IND[CR : 40]\PORT[3] <- CR:40\USER[4]" }, route);
 		}
 
 		[Fact]
