@@ -104,23 +104,12 @@ namespace Tests.AdminAPI
         [Fact]
         public void ExportThatCannotWriteItsFileSaysSo()
         {
-            bool told = false;
-            Timer ok = new Timer { Interval = 50 };
-            ok.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms)
-                    if (TestUI.MessageBoxForm.IsInstanceOfType(f) && f.Visible)
-                    {
-                        ok.Dispose();
-                        told = true;
-                        f.DialogResult = DialogResult.OK;
-                        return;
-                    }
-            };
-            ok.Start();
+            // The message box answered OK; the timer ends with its answer.
+            Timer ok = TestUI.Answer(TestUI.MessageBoxForm, DialogResult.OK);
             // The file in a folder that does not exist.
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "numbers.xml");
             new global::AdminAPI.CC.Add.CSVXMLExport("Numbers", new global::AdminAPI.CC.Add.ColumnMappingCollection(), global::AdminAPI.CC.Add.CSVXMLExport.Format.XML, file).ExecuteDone(null);
+            bool told = !ok.Enabled;
             ok.Dispose();
             Assert.True(told);
         }
