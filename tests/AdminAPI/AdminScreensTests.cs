@@ -304,5 +304,35 @@ namespace Tests.AdminAPI
                 Assert.True(failed.Count == 0, string.Join("\n\n", failed));
             });
         }
+
+        [Fact]
+        public void StationProfilesListFollowsTheProfilesWhileNoneIsSelected()
+        {
+            Form host = Login();
+            try
+            {
+                DbAccessor acc = new DbAccessor();
+                acc.Insert("CCT_USER_PROFILES", "", new DbColFill("UserId", 1m), new DbColFill("Name", "Night"));
+                acc.Insert("CCT_STATION_PROFILES", "", new DbColFill("StationId", 2m), new DbColFill("PropertiesId", -1m));
+                DbBasicView station = new DbBasicView();
+                DbBasicView.InitView(station, null);
+                station.SetProvidedPar("StationId", 2m);
+                station.SetProvidedPar("UserId", 1m);
+                global::AdminAPI.CC.Stations.StationProfilesList list = new global::AdminAPI.CC.Stations.StationProfilesList();
+                station.AddChildView(list);
+                DbBasicView.InitView(list, null);
+                Assert.Equal(new[] { "Night" }, list.listBox1.Items.Cast<object>().Select(i => i.ToString()));
+
+                // The list, with no profile selected, still shows a profile added or removed.
+                acc.Insert("CCT_USER_PROFILES", "", new DbColFill("UserId", 1m), new DbColFill("Name", "Day"));
+                acc.Insert("CCT_STATION_PROFILES", "", new DbColFill("StationId", 2m), new DbColFill("PropertiesId", -1m));
+                acc.Delete(DbMain.GetTable("CCT_STATION_PROFILES").Select("Id=1")[0]);
+                Assert.Equal(new[] { "Day" }, list.listBox1.Items.Cast<object>().Select(i => i.ToString()));
+            }
+            finally
+            {
+                Logout(host);
+            }
+        }
     }
 }

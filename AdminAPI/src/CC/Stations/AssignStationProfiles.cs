@@ -35,8 +35,9 @@ namespace AdminAPI.CC.Stations
 		}
 
 		/// <summary>
-		/// The provided values follow the selection. With no row selected they are cleared; with a
-		/// row selected they take its Id, StationId and PropertiesId.
+		/// The provided values follow the selection. With no row selected they are cleared, but for
+		/// StationId, which keeps the parent's station the list is filtered by; with a row selected
+		/// they take its Id, StationId and PropertiesId.
 		/// </summary>
 		private void m_Listbox_SelectedIndexChanged(object sender, EventArgs e)
 		{
@@ -60,7 +61,7 @@ namespace AdminAPI.CC.Stations
 		{
 			m_View.ProvidedUpdateBegin();
 			m_View.SetProvidedPar("StationProfileId", null);
-			m_View.SetProvidedPar("StationId", null);
+			m_View.SetProvidedPar("StationId", m_View.GetProvidedParFromParent("StationId"));
 			m_View.SetProvidedPar("PropertiesId", null);
 			m_View.ProvidedUpdateEnd();
 		}
