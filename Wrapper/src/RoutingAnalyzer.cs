@@ -411,7 +411,7 @@ namespace Wrapper
                         // once.
                         TraceAddress[] s1 = s.GetLinked(typeof(Stp), "SETUP_IND");
                         List<TraceAddress> list = new List<TraceAddress>();
-                        for (int i = 0; i < s1.Length; i++)
+                        for (int i = 0; s1 != null && i < s1.Length; i++)
                         {
                             if (Ids.IndexOf(s1[i].Id) == -1)
                             {

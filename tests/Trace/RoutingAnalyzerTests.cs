@@ -44,8 +44,9 @@ namespace Tests.Trace
 			}
 		}
 
-		/// <summary>routing.trc with the records Extra (hex) appended, analyzed once: the path of each node of the tree of call Cr.</summary>
-		private static List<string> Route(int Cr, string Extra)
+		/// <summary>routing.trc with the records Extra (hex) appended, analyzed once: the path of each node of the tree of call Cr.
+		/// With CrFilter the calls are filtered by that CR, not only its own calls, as set on the routing settings.</summary>
+		private static List<string> Route(int Cr, string Extra, string CrFilter = null)
 		{
 			if (WrapperMain.m_AppStorage == null)
 			{
@@ -65,6 +66,15 @@ namespace Tests.Trace
 				form.Show();
 				TraceAnalyzerManager manager = tab.traceAnalyzerManagerViewer1.TraceAnalyzerManager;
 				trace.AddTraceChild(manager);
+				if (CrFilter != null)
+				{
+					RoutingSettings settings = All(tab).OfType<RoutingSettings>().First();
+					foreach (CheckBox box in All(settings).OfType<CheckBox>().Take(3))
+					{
+						box.Checked = box.Text != "Only the calls of these CRs";
+					}
+					All(settings).OfType<TextBox>().First().Text = CrFilter;
+				}
 				trace.LoadTraceFile(file);
 				File.Delete(file);
 				tab.tabTrace.SelectedIndex = 1;
@@ -115,6 +125,25 @@ namespace Tests.Trace
 				+ "02 01000000 91030000 00000000 21000000 01 0200 0200 0100 0900 0d00 1a000000 07000000 03 0a000000 0e00 0500 02 0b000000");
 
 			Assert.Contains(Station9 + @"\USER[10]\STATION[11]", route);
+		}
+
+		/// <summary>CR 26, released, set up again as an outgoing leg, and listed by the CR filter: its route is shown though its old leg 27 has no SETUP_IND left.</summary>
+		[Fact]
+		public void CallWhoseCrALegTakesAgainShowsItsRoute()
+		{
+			AppStorage oldStorage = WrapperMain.m_AppStorage;
+			List<string> route;
+			try
+			{
+				WrapperMain.m_AppStorage = new AppStorage("NetSpkTests", "TraceCrFilter");
+				route = Route(26, "02 00000000 90030000 00000000 17000000 00 0100 0400 0100 0000 0400 1a000000 0100 0400 63000000", "26");
+			}
+			finally
+			{
+				WrapperMain.m_AppStorage = oldStorage;
+			}
+
+			Assert.Contains(@"SETUP_IND[CR : 26]\PORT[3]\STATION[7]\USER[4]\ROUTER[2]\USER[8]\STATION[9]", route);
 		}
 
 		/// <summary>Call 40 accepted for port 3 and user 4 with no station (id -1): the user hangs below the port.</summary>
