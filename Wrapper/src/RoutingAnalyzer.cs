@@ -783,16 +783,15 @@ namespace Wrapper
                                             to = this.m_Tar.GetStrOfElement(new char[] { ' ', ')' });
                                         }
                                         string s = string.Format("IN calling:{0}~IN called:{1}", from, to);
-                                        // Both branches leave the text under parentCr. The lookup
-                                        // checks the CR value at this record's time, while the
-                                        // write uses the parsed CR.
+                                        // Both branches leave the text under the call's CR at this
+                                        // record's time, where the ROUTER destination reads it.
                                         if(m_LastStpRouterExtra.ContainsKey(p.GetValue(Rec.Time).Value))
                                         {
-                                            m_LastStpRouterExtra[parentCr.Value] = s;
+                                            m_LastStpRouterExtra[p.GetValue(Rec.Time).Value] = s;
                                         }
                                         else
                                         {
-                                            m_LastStpRouterExtra.Add(parentCr.Value, s);
+                                            m_LastStpRouterExtra.Add(p.GetValue(Rec.Time).Value, s);
                                         }
                                             
                                     }

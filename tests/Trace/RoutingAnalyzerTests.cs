@@ -146,6 +146,17 @@ namespace Tests.Trace
 			Assert.Contains(@"SETUP_IND[CR : 26]\PORT[3]\STATION[7]\USER[4]\ROUTER[2]\USER[8]\STATION[9]", route);
 		}
 
+		/// <summary>Route requests for CR 26 before and after its join into CR 40: the analysis ends and shows the call.</summary>
+		[Fact]
+		public void RouteRequestAfterAJoinKeepsTheAnalysis()
+		{
+			List<string> route = Route(26, "02 01000000 a0030000 00000000 18000000 01 0100 0200 0100 0900 0d00 1a000000 08000000 04 02000000"
+				+ "02 03000000 a1030000 00000000 17000000 03 0000 0400 0100 0100 0400 1a000000 0300 0400 28000000"
+				+ "02 01000000 a2030000 00000000 18000000 01 0100 0200 0100 0900 0d00 1a000000 09000000 04 02000000");
+
+			Assert.Contains(Station9, route);
+		}
+
 		/// <summary>Call 40 accepted for port 3 and user 4 with no station (id -1): the user hangs below the port.</summary>
 		[Fact]
 		public void UserWithoutStationHangsBelowThePort()
