@@ -296,19 +296,22 @@ namespace Tests.AdminAPI
             }
         }
 
-        [Fact]
-        public void ExportedCompanyProfileIsImportedIntoAnEmptyDatabase()
+        [Theory]
+        [InlineData(CompanyProfileImport.Format.XML, ".xml")]
+        [InlineData(CompanyProfileImport.Format.CSV, ".csv")]
+        public void ExportedCompanyProfileIsImportedIntoAnEmptyDatabase(CompanyProfileImport.Format format, string extension)
         {
-            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + ".xml");
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + extension);
             Form host = Login();
             try
             {
                 decimal firm = Insert("CCT_GROUPS", new DbColFill("Name", "Firm"), new DbColFill("GroupId", -1m));
-                decimal sales = Insert("CCT_GROUPS", new DbColFill("Name", "Sales"), new DbColFill("GroupId", firm));
+                // A quote, an apostrophe, an ampersand and a backslash come back as they were.
+                decimal sales = Insert("CCT_GROUPS", new DbColFill("Name", "Sales \"O'Neil\" & Co\\"), new DbColFill("GroupId", firm));
                 decimal eva = Insert("CCT_USERS", new DbColFill("Name", "Eva"), new DbColFill("GroupId", sales));
                 Scripts.Run("InsertLogin", "eva", "MANAGER", eva, "USER", false);
                 TextBox result = new TextBox();
-                new CompanyProfileImport(result).Export(file, CompanyProfileImport.Format.XML);
+                new CompanyProfileImport(result).Export(file, format);
                 for (int i = 0; i < 50 && result.Text == ""; i++) TestUI.Pump();
                 Assert.True(Errors() == "", Errors());
             }
@@ -324,7 +327,7 @@ namespace Tests.AdminAPI
                 for (int i = 0; i < 50 && done == null; i++) TestUI.Pump();
                 Assert.True(Errors() == "", Errors());
                 Assert.NotNull(done);
-                DataRow sales = Rows("CCT_GROUPS", "Name='Sales'").Single();
+                DataRow sales = Rows("CCT_GROUPS", "Name='Sales \"O''Neil\" & Co\\'").Single();
                 Assert.Equal("Firm", Rows("CCT_GROUPS", "Id=" + sales["GroupId"]).Single()["Name"]);
                 DataRow eva = Rows("CCT_USERS", "Name='Eva'").Single();
                 Assert.Equal(sales["Id"], eva["GroupId"]);

@@ -979,8 +979,8 @@ public class CompanyProfileImport
 
 	protected string WriteRecord(Hashtable values)
 	{
-		// CSV records and the header both use the list separator. XML values are quoted but not
-		// escaped.
+		// CSV records and the header both use the list separator. XML values are quoted, a quote or
+		// backslash after a backslash as the string literals read, and escaped for the attribute.
 		string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
 
 		StringBuilder sb = new StringBuilder();
@@ -994,7 +994,7 @@ public class CompanyProfileImport
 						sb.Append(",");
 					}
 
-					sb.Append("'" + values[m_ExportColumns[i].exportName] + "'");
+					sb.Append("'" + System.Security.SecurityElement.Escape(Convert.ToString(values[m_ExportColumns[i].exportName]).Replace("\\", "\\\\").Replace("'", "\\'")) + "'");
 					break;
 				case Format.CSV:
 					if (i > 0)
@@ -1598,10 +1598,10 @@ public class CompanyProfileImport
 				}
 				else if (row != "" && !row.StartsWith(" "))
 				{
-					// Empty lines and lines starting with a space are skipped. Values are only
-					// wrapped in quotes and are not escaped, so a value holding a quote or the
-					// separator shifts or breaks the record.
-					swriter.WriteLine(String.Format("\t\t<rec Rec=\"'{0}'\"/>", row.Replace(separator, "','")));
+					// Empty lines and lines starting with a space are skipped. Values are wrapped in
+					// quotes, a quote or backslash after a backslash, and escaped for the attribute;
+					// a value holding the separator shifts the record.
+					swriter.WriteLine(String.Format("\t\t<rec Rec=\"'{0}'\"/>", System.Security.SecurityElement.Escape(row.Replace("\\", "\\\\").Replace("'", "\\'").Replace(separator, "','"))));
 
 					int num = row.Split(separator.ToCharArray()).Length;
 
