@@ -302,6 +302,9 @@ namespace Tests.AdminAPI
         public void ExportedCompanyProfileIsImportedIntoAnEmptyDatabase(CompanyProfileImport.Format format, string extension)
         {
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + extension);
+            // A file of the same name with the other extension, which the import leaves as it is.
+            string other = System.IO.Path.ChangeExtension(file, extension == ".csv" ? ".xml" : ".csv");
+            System.IO.File.WriteAllText(other, "kept");
             Form host = Login();
             try
             {
@@ -332,11 +335,13 @@ namespace Tests.AdminAPI
                 DataRow eva = Rows("CCT_USERS", "Name='Eva'").Single();
                 Assert.Equal(sales["Id"], eva["GroupId"]);
                 Assert.Equal("MANAGER", Rows("SEC_LOGINS", "UserName_Login='eva'").Single()["Role"]);
+                Assert.Equal("kept", System.IO.File.ReadAllText(other));
             }
             finally
             {
                 Logout(host);
                 System.IO.File.Delete(file);
+                System.IO.File.Delete(other);
             }
         }
 

@@ -468,9 +468,9 @@ public class CompanyProfileImport
 
 		if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
 		{
-			// The extension is swapped whatever its case, so a name like "A.CSV" becomes "A.xml"
-			// and the converter never writes over the source file itself.
-			m_TemporalFile = Path.ChangeExtension(fileinfo.Name, ".xml");
+			// ".xml" is added to the whole name, so "A.csv" becomes "A.csv.xml" and the converter
+			// writes over neither the source file nor an "A.xml" beside it.
+			m_TemporalFile = fileinfo.Name + ".xml";
 
 			try
 			{
