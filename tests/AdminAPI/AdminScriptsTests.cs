@@ -346,6 +346,24 @@ namespace Tests.AdminAPI
         }
 
         [Fact]
+        public void CompanyProfileThatDoesNotParseIsToldAsAWrongFile()
+        {
+            // As the export wrote an ampersand before it was escaped.
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + ".xml");
+            System.IO.File.WriteAllText(file, "<root><table Name=\"CompanyProfile\" Fields=\"Name,SIP\" Default=\"'',''\"><rec Rec=\"'A & B',''\"/></table></root>");
+            try
+            {
+                TextBox result = new TextBox();
+                Assert.False(new CompanyProfileImport(result).Import(false, false, file, null));
+                Assert.Equal(National.GetText("IMPORT_CP_WRONGFILEFORMAT"), result.Text);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void GsmNetworkIsNamedWithItsCountry()
         {
             AdminMain.SetAdminApiResources();

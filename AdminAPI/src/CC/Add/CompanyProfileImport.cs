@@ -466,57 +466,70 @@ public class CompanyProfileImport
 
 		m_TickNeeded = Environment.TickCount;
 
-		if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
+		// A file that is no readable XML, or whose records are no literals, throws in AddFile; it
+		// is told as a wrong file format.
+		try
 		{
-			// ".xml" is added to the whole name, so "A.csv" becomes "A.csv.xml" and the converter
-			// writes over neither the source file nor an "A.xml" beside it.
-			m_TemporalFile = fileinfo.Name + ".xml";
-
-			try
+			if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
 			{
-				int errorNum = CheckColumnNames(fileinfo.FullName);
-				if (errorNum > -1)
+				// ".xml" is added to the whole name, so "A.csv" becomes "A.csv.xml" and the converter
+				// writes over neither the source file nor an "A.xml" beside it.
+				m_TemporalFile = fileinfo.Name + ".xml";
+
+				try
 				{
-					ShowErrorMessage(Error.BAD_COLUMNS, m_RequestedColumns[errorNum], CreateSampleCSVFile());
+					int errorNum = CheckColumnNames(fileinfo.FullName);
+					if (errorNum > -1)
+					{
+						ShowErrorMessage(Error.BAD_COLUMNS, m_RequestedColumns[errorNum], CreateSampleCSVFile());
+						return false;
+					}
+				}
+				catch (IOException)
+				{
+					ShowErrorMessage(Error.FILE_IN_USE);
+
 					return false;
 				}
+
+				if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + m_TemporalFile))
+				{
+					ShowErrorMessage(Error.BAD_FILE);
+					return false;
+				}
+
+				// m_TemporalFile is set to the full path only after AddFile, because AddFile takes the
+				// directory and the name separately.
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, m_TemporalFile);
+				m_TemporalFile = fileinfo.DirectoryName + "/" + m_TemporalFile;
 			}
-			catch (IOException)
+			else if (fileinfo.Extension.Equals(".xml", StringComparison.InvariantCultureIgnoreCase))
 			{
-				ShowErrorMessage(Error.FILE_IN_USE);
-
-				return false;
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
 			}
-
-			if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + m_TemporalFile))
+			else if (IsXML(fileinfo.FullName))
 			{
-				ShowErrorMessage(Error.BAD_FILE);
-				return false;
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
 			}
-
-			// m_TemporalFile is set to the full path only after AddFile, because AddFile takes the
-			// directory and the name separately.
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, m_TemporalFile);
-			m_TemporalFile = fileinfo.DirectoryName + "/" + m_TemporalFile;
-		}
-		else if (fileinfo.Extension.Equals(".xml", StringComparison.InvariantCultureIgnoreCase))
-		{
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
-		}
-		else if (IsXML(fileinfo.FullName))
-		{
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
-		}
-		else
-		{
-			if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml"))
+			else
 			{
-				ShowErrorMessage(Error.BAD_FILE);
-				return false;
-			}
+				if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml"))
+				{
+					ShowErrorMessage(Error.BAD_FILE);
+					return false;
+				}
 
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name + ".xml");
-			m_TemporalFile = fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml";
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name + ".xml");
+				m_TemporalFile = fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml";
+			}
+		}
+		catch (System.Xml.XmlException)
+		{
+			m_XmlHandle = -1;
+		}
+		catch (DbXmlExc)
+		{
+			m_XmlHandle = -1;
 		}
 
 		if (m_XmlHandle == -1)
