@@ -296,19 +296,25 @@ namespace Tests.AdminAPI
             }
         }
 
-        [Fact]
-        public void ExportedCompanyProfileIsImportedIntoAnEmptyDatabase()
+        [Theory]
+        [InlineData(CompanyProfileImport.Format.XML, ".xml")]
+        [InlineData(CompanyProfileImport.Format.CSV, ".csv")]
+        public void ExportedCompanyProfileIsImportedIntoAnEmptyDatabase(CompanyProfileImport.Format format, string extension)
         {
-            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + ".xml");
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + extension);
+            // A file of the same name with the other extension, which the import leaves as it is.
+            string other = System.IO.Path.ChangeExtension(file, extension == ".csv" ? ".xml" : ".csv");
+            System.IO.File.WriteAllText(other, "kept");
             Form host = Login();
             try
             {
                 decimal firm = Insert("CCT_GROUPS", new DbColFill("Name", "Firm"), new DbColFill("GroupId", -1m));
-                decimal sales = Insert("CCT_GROUPS", new DbColFill("Name", "Sales"), new DbColFill("GroupId", firm));
+                // A quote, an apostrophe, an ampersand and a backslash come back as they were.
+                decimal sales = Insert("CCT_GROUPS", new DbColFill("Name", "Sales \"O'Neil\" & Co\\"), new DbColFill("GroupId", firm));
                 decimal eva = Insert("CCT_USERS", new DbColFill("Name", "Eva"), new DbColFill("GroupId", sales));
                 Scripts.Run("InsertLogin", "eva", "MANAGER", eva, "USER", false);
                 TextBox result = new TextBox();
-                new CompanyProfileImport(result).Export(file, CompanyProfileImport.Format.XML);
+                new CompanyProfileImport(result).Export(file, format);
                 for (int i = 0; i < 50 && result.Text == ""; i++) TestUI.Pump();
                 Assert.True(Errors() == "", Errors());
             }
@@ -324,15 +330,35 @@ namespace Tests.AdminAPI
                 for (int i = 0; i < 50 && done == null; i++) TestUI.Pump();
                 Assert.True(Errors() == "", Errors());
                 Assert.NotNull(done);
-                DataRow sales = Rows("CCT_GROUPS", "Name='Sales'").Single();
+                DataRow sales = Rows("CCT_GROUPS", "Name='Sales \"O''Neil\" & Co\\'").Single();
                 Assert.Equal("Firm", Rows("CCT_GROUPS", "Id=" + sales["GroupId"]).Single()["Name"]);
                 DataRow eva = Rows("CCT_USERS", "Name='Eva'").Single();
                 Assert.Equal(sales["Id"], eva["GroupId"]);
                 Assert.Equal("MANAGER", Rows("SEC_LOGINS", "UserName_Login='eva'").Single()["Role"]);
+                Assert.Equal("kept", System.IO.File.ReadAllText(other));
             }
             finally
             {
                 Logout(host);
+                System.IO.File.Delete(file);
+                System.IO.File.Delete(other);
+            }
+        }
+
+        [Fact]
+        public void CompanyProfileThatDoesNotParseIsToldAsAWrongFile()
+        {
+            // As the export wrote an ampersand before it was escaped.
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cp_" + Guid.NewGuid().ToString("N") + ".xml");
+            System.IO.File.WriteAllText(file, "<root><table Name=\"CompanyProfile\" Fields=\"Name,SIP\" Default=\"'',''\"><rec Rec=\"'A & B',''\"/></table></root>");
+            try
+            {
+                TextBox result = new TextBox();
+                Assert.False(new CompanyProfileImport(result).Import(false, false, file, null));
+                Assert.Equal(National.GetText("IMPORT_CP_WRONGFILEFORMAT"), result.Text);
+            }
+            finally
+            {
                 System.IO.File.Delete(file);
             }
         }

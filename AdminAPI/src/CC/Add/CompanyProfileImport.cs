@@ -466,57 +466,70 @@ public class CompanyProfileImport
 
 		m_TickNeeded = Environment.TickCount;
 
-		if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
+		// A file that is no readable XML, or whose records are no literals, throws in AddFile; it
+		// is told as a wrong file format.
+		try
 		{
-			// The extension is swapped whatever its case, so a name like "A.CSV" becomes "A.xml"
-			// and the converter never writes over the source file itself.
-			m_TemporalFile = Path.ChangeExtension(fileinfo.Name, ".xml");
-
-			try
+			if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
 			{
-				int errorNum = CheckColumnNames(fileinfo.FullName);
-				if (errorNum > -1)
+				// ".xml" is added to the whole name, so "A.csv" becomes "A.csv.xml" and the converter
+				// writes over neither the source file nor an "A.xml" beside it.
+				m_TemporalFile = fileinfo.Name + ".xml";
+
+				try
 				{
-					ShowErrorMessage(Error.BAD_COLUMNS, m_RequestedColumns[errorNum], CreateSampleCSVFile());
+					int errorNum = CheckColumnNames(fileinfo.FullName);
+					if (errorNum > -1)
+					{
+						ShowErrorMessage(Error.BAD_COLUMNS, m_RequestedColumns[errorNum], CreateSampleCSVFile());
+						return false;
+					}
+				}
+				catch (IOException)
+				{
+					ShowErrorMessage(Error.FILE_IN_USE);
+
 					return false;
 				}
+
+				if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + m_TemporalFile))
+				{
+					ShowErrorMessage(Error.BAD_FILE);
+					return false;
+				}
+
+				// m_TemporalFile is set to the full path only after AddFile, because AddFile takes the
+				// directory and the name separately.
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, m_TemporalFile);
+				m_TemporalFile = fileinfo.DirectoryName + "/" + m_TemporalFile;
 			}
-			catch (IOException)
+			else if (fileinfo.Extension.Equals(".xml", StringComparison.InvariantCultureIgnoreCase))
 			{
-				ShowErrorMessage(Error.FILE_IN_USE);
-
-				return false;
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
 			}
-
-			if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + m_TemporalFile))
+			else if (IsXML(fileinfo.FullName))
 			{
-				ShowErrorMessage(Error.BAD_FILE);
-				return false;
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
 			}
-
-			// m_TemporalFile is set to the full path only after AddFile, because AddFile takes the
-			// directory and the name separately.
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, m_TemporalFile);
-			m_TemporalFile = fileinfo.DirectoryName + "/" + m_TemporalFile;
-		}
-		else if (fileinfo.Extension.Equals(".xml", StringComparison.InvariantCultureIgnoreCase))
-		{
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
-		}
-		else if (IsXML(fileinfo.FullName))
-		{
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
-		}
-		else
-		{
-			if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml"))
+			else
 			{
-				ShowErrorMessage(Error.BAD_FILE);
-				return false;
-			}
+				if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml"))
+				{
+					ShowErrorMessage(Error.BAD_FILE);
+					return false;
+				}
 
-			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name + ".xml");
-			m_TemporalFile = fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml";
+				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name + ".xml");
+				m_TemporalFile = fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml";
+			}
+		}
+		catch (System.Xml.XmlException)
+		{
+			m_XmlHandle = -1;
+		}
+		catch (DbXmlExc)
+		{
+			m_XmlHandle = -1;
 		}
 
 		if (m_XmlHandle == -1)
@@ -979,8 +992,8 @@ public class CompanyProfileImport
 
 	protected string WriteRecord(Hashtable values)
 	{
-		// CSV records and the header both use the list separator. XML values are quoted but not
-		// escaped.
+		// CSV records and the header both use the list separator. XML values are quoted, a quote or
+		// backslash after a backslash as the string literals read, and escaped for the attribute.
 		string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
 
 		StringBuilder sb = new StringBuilder();
@@ -994,7 +1007,7 @@ public class CompanyProfileImport
 						sb.Append(",");
 					}
 
-					sb.Append("'" + values[m_ExportColumns[i].exportName] + "'");
+					sb.Append("'" + System.Security.SecurityElement.Escape(Convert.ToString(values[m_ExportColumns[i].exportName]).Replace("\\", "\\\\").Replace("'", "\\'")) + "'");
 					break;
 				case Format.CSV:
 					if (i > 0)
@@ -1598,10 +1611,10 @@ public class CompanyProfileImport
 				}
 				else if (row != "" && !row.StartsWith(" "))
 				{
-					// Empty lines and lines starting with a space are skipped. Values are only
-					// wrapped in quotes and are not escaped, so a value holding a quote or the
-					// separator shifts or breaks the record.
-					swriter.WriteLine(String.Format("\t\t<rec Rec=\"'{0}'\"/>", row.Replace(separator, "','")));
+					// Empty lines and lines starting with a space are skipped. Values are wrapped in
+					// quotes, a quote or backslash after a backslash, and escaped for the attribute;
+					// a value holding the separator shifts the record.
+					swriter.WriteLine(String.Format("\t\t<rec Rec=\"'{0}'\"/>", System.Security.SecurityElement.Escape(row.Replace("\\", "\\\\").Replace("'", "\\'").Replace(separator, "','"))));
 
 					int num = row.Split(separator.ToCharArray()).Length;
 
