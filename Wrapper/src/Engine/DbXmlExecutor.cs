@@ -75,10 +75,22 @@ namespace Wrapper
             return Load(path, new XPathDocument(path), Path.GetFileName(path) + "_");
         }
 
+        /// <summary>Registers the scripts and tables of a file; -1 for a file that is no XML or whose items do not load, as its import callers check.</summary>
         public static int AddFile(string dir, string name)
         {
             string path = Path.Combine(dir, name);
-            return Load(path, new XPathDocument(path), null);
+            try
+            {
+                return Load(path, new XPathDocument(path), null);
+            }
+            catch (XmlException)
+            {
+                return -1;
+            }
+            catch (DbXmlExc)
+            {
+                return -1;
+            }
         }
 
         /// <summary>Registers every *.xml script file of a sub-folder; a file already registered is skipped.</summary>
@@ -100,7 +112,7 @@ namespace Wrapper
                     continue;
                 try
                 {
-                    s_Loaded.Add(Path.GetFullPath(file), AddFile(file.Substring(0, file.Length - Path.GetFileName(file).Length), Path.GetFileName(file)));
+                    s_Loaded.Add(Path.GetFullPath(file), Load(file, new XPathDocument(file), null));
                 }
                 catch (Exception e)
                 {

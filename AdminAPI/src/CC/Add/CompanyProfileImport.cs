@@ -466,70 +466,57 @@ public class CompanyProfileImport
 
 		m_TickNeeded = Environment.TickCount;
 
-		// A file that is no readable XML, or whose records are no literals, throws in AddFile; it
-		// is told as a wrong file format.
-		try
+		if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
 		{
-			if (fileinfo.Extension.Equals(".csv", StringComparison.InvariantCultureIgnoreCase))
+			// ".xml" is added to the whole name, so "A.csv" becomes "A.csv.xml" and the converter
+			// writes over neither the source file nor an "A.xml" beside it.
+			m_TemporalFile = fileinfo.Name + ".xml";
+
+			try
 			{
-				// ".xml" is added to the whole name, so "A.csv" becomes "A.csv.xml" and the converter
-				// writes over neither the source file nor an "A.xml" beside it.
-				m_TemporalFile = fileinfo.Name + ".xml";
-
-				try
+				int errorNum = CheckColumnNames(fileinfo.FullName);
+				if (errorNum > -1)
 				{
-					int errorNum = CheckColumnNames(fileinfo.FullName);
-					if (errorNum > -1)
-					{
-						ShowErrorMessage(Error.BAD_COLUMNS, m_RequestedColumns[errorNum], CreateSampleCSVFile());
-						return false;
-					}
-				}
-				catch (IOException)
-				{
-					ShowErrorMessage(Error.FILE_IN_USE);
-
+					ShowErrorMessage(Error.BAD_COLUMNS, m_RequestedColumns[errorNum], CreateSampleCSVFile());
 					return false;
 				}
-
-				if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + m_TemporalFile))
-				{
-					ShowErrorMessage(Error.BAD_FILE);
-					return false;
-				}
-
-				// m_TemporalFile is set to the full path only after AddFile, because AddFile takes the
-				// directory and the name separately.
-				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, m_TemporalFile);
-				m_TemporalFile = fileinfo.DirectoryName + "/" + m_TemporalFile;
 			}
-			else if (fileinfo.Extension.Equals(".xml", StringComparison.InvariantCultureIgnoreCase))
+			catch (IOException)
 			{
-				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
-			}
-			else if (IsXML(fileinfo.FullName))
-			{
-				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
-			}
-			else
-			{
-				if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml"))
-				{
-					ShowErrorMessage(Error.BAD_FILE);
-					return false;
-				}
+				ShowErrorMessage(Error.FILE_IN_USE);
 
-				m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name + ".xml");
-				m_TemporalFile = fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml";
+				return false;
 			}
+
+			if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + m_TemporalFile))
+			{
+				ShowErrorMessage(Error.BAD_FILE);
+				return false;
+			}
+
+			// m_TemporalFile is set to the full path only after AddFile, because AddFile takes the
+			// directory and the name separately.
+			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, m_TemporalFile);
+			m_TemporalFile = fileinfo.DirectoryName + "/" + m_TemporalFile;
 		}
-		catch (System.Xml.XmlException)
+		else if (fileinfo.Extension.Equals(".xml", StringComparison.InvariantCultureIgnoreCase))
 		{
-			m_XmlHandle = -1;
+			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
 		}
-		catch (DbXmlExc)
+		else if (IsXML(fileinfo.FullName))
 		{
-			m_XmlHandle = -1;
+			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name);
+		}
+		else
+		{
+			if (!ReadWriteCSVCompanyProfileFile(fileinfo.FullName, fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml"))
+			{
+				ShowErrorMessage(Error.BAD_FILE);
+				return false;
+			}
+
+			m_XmlHandle = DbXmlExecutor.AddFile(fileinfo.DirectoryName, fileinfo.Name + ".xml");
+			m_TemporalFile = fileinfo.DirectoryName + "/" + fileinfo.Name + ".xml";
 		}
 
 		if (m_XmlHandle == -1)
