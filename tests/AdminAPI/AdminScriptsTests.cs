@@ -311,7 +311,7 @@ namespace Tests.AdminAPI
                 decimal firm = Insert("CCT_GROUPS", new DbColFill("Name", "Firm"), new DbColFill("GroupId", -1m));
                 // A quote, an apostrophe, an ampersand and a backslash come back as they were.
                 decimal sales = Insert("CCT_GROUPS", new DbColFill("Name", "Sales \"O'Neil\" & Co\\"), new DbColFill("GroupId", firm));
-                decimal eva = Insert("CCT_USERS", new DbColFill("Name", "Eva"), new DbColFill("GroupId", sales));
+                decimal eva = Insert("CCT_USERS", new DbColFill("Name", "Eva O'Neil"), new DbColFill("GroupId", sales));
                 Scripts.Run("InsertLogin", "eva", "MANAGER", eva, "USER", false);
                 TextBox result = new TextBox();
                 new CompanyProfileImport(result).Export(file, format);
@@ -332,7 +332,7 @@ namespace Tests.AdminAPI
                 Assert.NotNull(done);
                 DataRow sales = Rows("CCT_GROUPS", "Name='Sales \"O''Neil\" & Co\\'").Single();
                 Assert.Equal("Firm", Rows("CCT_GROUPS", "Id=" + sales["GroupId"]).Single()["Name"]);
-                DataRow eva = Rows("CCT_USERS", "Name='Eva'").Single();
+                DataRow eva = Rows("CCT_USERS", "Name='Eva O''Neil'").Single();
                 Assert.Equal(sales["Id"], eva["GroupId"]);
                 Assert.Equal("MANAGER", Rows("SEC_LOGINS", "UserName_Login='eva'").Single()["Role"]);
                 Assert.Equal("kept", System.IO.File.ReadAllText(other));
